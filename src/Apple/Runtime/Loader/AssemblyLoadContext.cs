@@ -1,0 +1,6 @@
+namespace Apple.Runtime.Loader
+{
+    public class AssemblyLoadContext
+    {
+    }
+}

@@ -1,0 +1,18 @@
+using UnityEngine;
+
+public class CFX_Demo_RandomDir : MonoBehaviour {
+
+	public Vector3 min = new Vector3(0, 0, 0);
+	public Vector3 max = new Vector3(0, 360, 0);
+
+	/// <summary>
+	/// Each axis draws from its own min/max; the defaults spin only around Y.
+	/// </summary>
+	void Start () {
+		// Random direction
+		transform.eulerAngles = new Vector3(
+			Random.Range(min.x, max.x),
+			Random.Range(min.y, max.y),
+			Random.Range(min.z, max.z));
+	}
+}

@@ -1,0 +1,38 @@
+using System.Reflection;
+
+public static class FlagConvertor
+{
+	public static int BitToInt<T>(T sFlag)
+	{
+		int num = 1;
+		int num2 = 0;
+		FieldInfo[] fields = sFlag.GetType().GetFields();
+		foreach (FieldInfo fieldInfo in fields)
+		{
+			if ((bool)fieldInfo.GetValue(sFlag))
+			{
+				num2 |= num;
+			}
+			num <<= 1;
+		}
+		return num2;
+	}
+
+	public static void IntToBit<T>(int iValue, ref T sFlag)
+	{
+		int num = 1;
+		FieldInfo[] fields = sFlag.GetType().GetFields();
+		foreach (FieldInfo fieldInfo in fields)
+		{
+			if ((iValue & num) == 1)
+			{
+				fieldInfo.SetValue(sFlag, true);
+			}
+			else
+			{
+				fieldInfo.SetValue(sFlag, false);
+			}
+			iValue >>= 1;
+		}
+	}
+}

@@ -1,0 +1,12 @@
+using DoozyUI;
+using MTAssets.EasyMinimapSystem;
+using UnityEngine;
+using UnityEngine.EventSystems;
+
+namespace Robot
+{
+    public class ArrowEffect : MonoBehaviour
+    {
+
+    }
+}

@@ -1,0 +1,11 @@
+using DoozyUI;
+using UnityEngine;
+using UnityEngine.EventSystems;
+
+namespace Robot
+{
+    public class DragTrapButton : DragBuildingButton
+    {
+
+    }
+}

@@ -1,0 +1,9 @@
+using Facebook.Unity;
+
+namespace Robot
+{
+    public static class FBLogin
+    {
+
+    }
+}

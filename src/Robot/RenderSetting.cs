@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace Robot
+{
+    public class RenderSetting : MonoBehaviour
+    {
+    }
+}

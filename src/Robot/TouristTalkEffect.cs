@@ -1,0 +1,8 @@
+using DG.Tweening;
+using UnityEngine;
+namespace Robot
+{
+    public class TouristTalkEffect : MonoBehaviour
+    {
+    }
+}

@@ -1,0 +1,13 @@
+using UnityEngine;
+using DarkTonic.MasterAudio;
+using DG.Tweening;
+
+public class TutorialMsg : MonoBehaviour
+{
+    public int m_MsgID;
+
+    void Start () {
+        // The text is filled in once at start; a later change to m_MsgID has no effect.
+        transform.GetComponent<TextMesh>().text = GameDataDB.StrID(m_MsgID);
+    }
+}

@@ -1,0 +1,113 @@
+using UnityEngine;
+
+/// <summary>
+/// Slot for one stage on the map; call Init before the other methods.
+/// </summary>
+public class cUI_PVEMapSlot {
+    public tk2dUIItem m_Base;
+    public tk2dSlicedSprite m_Disable;
+    public tk2dTextMesh m_DebugGUIDText;
+    public tk2dSprite m_ClearSprite;
+    public TextMesh m_StageNameText;
+
+    /// <summary>
+    /// Exactly three stars, matching the three-star score cap.
+    /// </summary>
+    public tk2dSprite[] m_StarSprite = new tk2dSprite[3];
+    public GameObject m_StarContent;
+
+
+
+    public S_Pve_Tmp m_Data;
+    public int m_SlotGUID;
+
+    public void Init(GameObject GameObjectParent) {
+
+        m_Base = GameObjectParent.GetComponent<tk2dUIItem>() as tk2dUIItem;
+        m_Disable = GameObjectParent.transform.Find("ButtonGraphic_Disable").GetComponent<tk2dSlicedSprite>() as tk2dSlicedSprite;
+        m_DebugGUIDText = GameObjectParent.transform.Find("ButtonGraphic/DebugGUIDText").GetComponent<tk2dTextMesh>() as tk2dTextMesh;
+        m_DebugGUIDText.text = "GUID 999";
+        m_ClearSprite = GameObjectParent.transform.Find("ButtonGraphic/ClearSprite").GetComponent<tk2dSprite>() as tk2dSprite;
+        m_ClearSprite.SetSprite("ToggleButton_Star_Off");
+
+        m_StageNameText = GameObjectParent.transform.Find("ButtonGraphic/StageNameText").GetComponent<TextMesh>() as TextMesh;
+        m_StageNameText.text = "第一關";
+
+        m_StarContent = GameObjectParent.transform.Find("ButtonGraphic/StarContent").gameObject as GameObject;
+        for (int i = 0; i < m_StarSprite.Length; i++) {
+            m_StarSprite[i] = m_StarContent.transform.Find("StarSprite" + i).GetComponent<tk2dSprite>() as tk2dSprite;
+        }
+
+
+    }
+
+    /// <summary>
+    /// Returns with no change when the data or the role is missing, so the slot keeps its previous
+    /// stage.
+    /// </summary>
+    public void SetData(S_Pve_Tmp sData) {
+        if (sData == null) { return; }
+
+        
+
+        C_RoleDataEx roleData = Project2App.instance.roleSystem.GetRoleData();
+        if (roleData == null) { return; }
+
+        m_Data = sData;
+
+        S_PveLevelData levelData = null;
+        roleData.pveLevelData.TryGetValue(sData.GUID, out levelData);
+        
+        m_StageNameText.text = sData.Name_CH;
+                
+        m_DebugGUIDText.text = "GUID " + sData.GUID;
+
+        // Reset all stars before filling, so a reused slot never keeps stars from an earlier
+        // stage.
+        m_ClearSprite.SetSprite("ToggleButton_Star_Off");
+        m_StarSprite[0].SetSprite("Pic_1StarEmpty");
+        m_StarSprite[1].SetSprite("Pic_2StarEmpty");
+        m_StarSprite[2].SetSprite("Pic_3StarEmpty");
+
+        if (levelData != null) {
+            // Clamps the score so the loop never indexes past the third star; zero or negative
+            // scores leave every star empty.
+            int iScore = Mathf.Min(levelData.score, 3);
+            if (iScore > 0) {
+                m_ClearSprite.SetSprite("ToggleButton_Star_On");
+                for (int iStarIndex = 0; iStarIndex < iScore; iStarIndex++) {
+                    m_StarSprite[iStarIndex].SetSprite(string.Format("Pic_{0}StarSolid", iStarIndex + 1 ));
+                }
+            }
+        }
+
+
+        //non level lock and still have enough times to play
+        if (roleData.CheckPveOpenCondition(m_Data) && roleData.CheckPveOpenTime(m_Data)) {
+            m_Disable.gameObject.SetActive(false);
+        } else {
+            m_Disable.gameObject.SetActive(true);
+        }
+    }
+
+    /// <summary>
+    /// An empty slot always shows the disabled overlay.
+    /// </summary>
+    public void SetEmpty() {
+
+
+        m_Data = null;
+
+        m_DebugGUIDText.text = "";
+        m_StageNameText.text = "";
+
+        m_ClearSprite.SetSprite("ToggleButton_Star_Off");
+        m_StarSprite[0].SetSprite("Pic_1StarEmpty");
+        m_StarSprite[1].SetSprite("Pic_2StarEmpty");
+        m_StarSprite[2].SetSprite("Pic_3StarEmpty");
+
+        m_Disable.gameObject.SetActive(true);
+
+    }
+
+}

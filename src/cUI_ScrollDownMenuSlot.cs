@@ -1,0 +1,33 @@
+using UnityEngine;
+
+public class cUI_ScrollDownMenuSlot : MonoBehaviour {
+
+    public TextMesh m_Text;
+    public tk2dUIItem m_BG_Button;
+    public tk2dSprite m_BG;
+    System.DateTime m_CreateTime;
+
+
+    /// <summary>
+    /// Subscribes once on Start; the click handler does nothing.
+    /// </summary>
+    void Start () {        
+        m_BG_Button.OnClickUIItem += OnClickItemButton;
+    }
+
+    public void SetData ( string stringToShow) {
+        m_Text.text = stringToShow;
+    }
+
+    public void SetSelected (bool isSelected) {
+        if (isSelected) {
+            m_BG.gameObject.SetActive(true);
+        } else {
+            m_BG.gameObject.SetActive(false);
+        }
+    }
+
+
+	public void OnClickItemButton (tk2dUIItem uiItem) {
+    }
+}
