@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using Robot;
 
 /// <summary>
 /// Banana trap: stepping on it clones the unit and slides the clone along the road to the last road

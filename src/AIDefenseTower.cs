@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Text;
 using System.Linq;
 using System.Collections.Generic;
+using Robot;
 
 public class AIDefenseTower : MonoBehaviour
 {

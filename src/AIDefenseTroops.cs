@@ -1,7 +1,7 @@
 using DG.Tweening;
 using System.Collections.Generic;
 using UnityEngine;
-using RaldeNoLibrary;
+using Robot;
 
 public class AIDefenseTroops : AITroops
 {
@@ -1163,7 +1163,7 @@ public class AIDefenseTroops : AITroops
         gameObject.transform.position = pos;
         // Energy is only added when the icon finishes flying to the HUD counter, through the
         // AddOneEnergyPoint callback.
-        gameObject.GetComponent<ResourceIconAnimator>().Init(GUIHUDFight.instance.m_EnergyText.transform, 660f, true, ENUM_ResourceIconAnimateType.ENUM_ResourceIconAnimateType_3, Project2App.instance.combatManager.AddOneEnergyPoint);
+        gameObject.GetComponent<ResourceIconAnimator>().Init(GUIHUDFight.instance.m_EnergyText.transform, 660f, true, ENUM_ResourceIconAnimateType.ENUM_ResourceIconAnimateType_3, Project2App.instance.combatManager.AddOneEnergyPoint, false);
         gameObject.SetActive(true);
     }
     #endregion

@@ -3,6 +3,7 @@ using System;
 using UnityEngine;
 using System.Collections.Generic;
 using DG.Tweening;
+using Robot;
 
 /// <summary>
 /// 攻方AI
@@ -1429,7 +1430,7 @@ public class AIOffenseTroops : AITroops
             // For example, a delay of 500, a count of 2 and an attackSpeed of 125 give 1.0 s × 0.8
             // = 0.8 s. A non-positive attackSpeed falls through to the unscaled branch, which
             // keeps the division from blowing up.
-            invokeTime = (m_SkillCurrent.Touch_AttackDelay * m_SkillCurrent.Touch_AttackCount / 1000.0f) * (100.0f / m_TempCitizenData.citizenAttr.final.attackSpeed);
+            invokeTime = (m_SkillCurrent.Touch_AttackDelay * m_SkillCurrent.Touch_AttackCount / 1000.0f) * (100.0f / (float)m_TempCitizenData.citizenAttr.final.attackSpeed);
         }
         else
         {
@@ -1712,7 +1713,7 @@ public class AIOffenseTroops : AITroops
             // Same formula as the building cooldown. For example, a delay of 400, a count of 3 and
             // an attackSpeed of 80 give 1.2 s × 1.25 = 1.5 s. Both copies must stay in step, or
             // buff rescaling will compute against a different base.
-            invokeTime = (m_SkillCurrent.Touch_AttackDelay * m_SkillCurrent.Touch_AttackCount / 1000.0f) * (100.0f / m_TempCitizenData.citizenAttr.final.attackSpeed);
+            invokeTime = (m_SkillCurrent.Touch_AttackDelay * m_SkillCurrent.Touch_AttackCount / 1000.0f) * (100.0f / (float)m_TempCitizenData.citizenAttr.final.attackSpeed);
         }
         else
         {
@@ -2474,7 +2475,7 @@ public class AIOffenseTroops : AITroops
             if (m_TempCitizenData.citizenAttr.final.attackSpeed > 0)
             {
                 t = (m_SkillCurrent.Touch_AttackDelay * m_SkillCurrent.Touch_AttackCount / 1000.0f) 
-                * (100.0f / m_TempCitizenData.citizenAttr.final.attackSpeed);
+                * (100.0f / (float)m_TempCitizenData.citizenAttr.final.attackSpeed);
                 // Rescales the remaining wait by the ratio of the new full cooldown to the old
                 // one. For example, 0.6 s left of a 1.2 s interval, with a buff making the full
                 // cooldown 0.8 s, gives 0.6 × (0.8 / 1.2) = 0.4 s. m_lastAttackTimeInterval must

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using DG.Tweening;
 using UnityEngine;
+using Robot;
 
 public class AIPKTroops : AITroops
 {
@@ -762,7 +763,7 @@ public class AIPKTroops : AITroops
                 continue;
             }
             float aiHP = aiTroops.m_TempCitizenData.hp;
-            float aiMAXHP = aiTroops.m_TempCitizenData.citizenAttr.final.maxHP;
+            float aiMAXHP = (float)aiTroops.m_TempCitizenData.citizenAttr.final.maxHP;
             // A maxHP of 0 would give infinity or NaN, and such a unit is never chosen. Starting
             // at 1.0 means only units below full HP qualify.
             float lastPercent = aiHP / aiMAXHP;

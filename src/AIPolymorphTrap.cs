@@ -1,4 +1,5 @@
 using UnityEngine;
+using Robot;
 
 /// <summary>
 /// Polymorph trap: on trigger it transforms the unit stepping on it, then cools down for

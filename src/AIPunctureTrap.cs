@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using Robot;
 
 /// <summary>
 /// Puncture trap: fires on a fixed timer, not on contact, and damages every unit in its area at the

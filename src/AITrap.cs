@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using Robot;
 
 /// <summary>
 /// Base for road traps: loads the trap's data, template, skill and map position from its GUID.

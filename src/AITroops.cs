@@ -1,7 +1,7 @@
 using DG.Tweening;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.EventSystems;
+using Robot;
 
 public class AITroops : MonoBehaviour
 {
@@ -382,7 +382,7 @@ public class AITroops : MonoBehaviour
         else
         {
             Project2App.instance.pkManager.CalcuDirection();
-            List<S_PathNode> nodes = Project2App.instance.combatManager.GetPathNodes();
+            List<S_PathNode> nodes = Project2App.instance.pkManager.GetPathNodes();
             for (int i = 0; i < nodes.Count; i++)
             {
                 m_PathNodes.Add(nodes[i]);
@@ -723,7 +723,7 @@ public class AITroops : MonoBehaviour
     }
 
     /*被攻擊產生*/
-    public bool BeAttack(ENUM_AttackerType attackerType, int attackerGUID, int skillID, bool isAreaDamage, float damageScale)
+    public bool BeAttack(ENUM_AttackerType attackerType, int attackerGUID, int skillID, bool isAreaDamage = false, float damageScale = 1.0f)
     {
         var troops = this;
         // A hidden renderer means the unit is not placed on a tile yet, so the hit is ignored and

@@ -97,7 +97,7 @@ public abstract class Agent : MonoBehaviour
         m_WorkingSequence = null;
     }
 
-    protected void Goto(Tile tileA, Tile tileB, float delay, bool running)
+    protected void Goto(Tile tileA, Tile tileB, float delay = 0f, bool running = false)
     {
         m_Running = running;
         FindAndGetPath(tileA, tileB);
@@ -113,7 +113,7 @@ public abstract class Agent : MonoBehaviour
         Invoke("BeginMove", delay);
     }
 
-    protected void Goto(Tile tileA, Building buildingB, float delay, bool running)
+    protected void Goto(Tile tileA, Building buildingB, float delay = 0f, bool running = false)
     {
         m_Running = running;
         FindAndGetPath(tileA, buildingB.GetEntryTile());
@@ -141,7 +141,7 @@ public abstract class Agent : MonoBehaviour
         Invoke("BeginMove", delay);
     }
 
-    protected void Goto(Building buildingA, Tile tileB, float delay, bool running)
+    protected void Goto(Building buildingA, Tile tileB, float delay = 0f, bool running = false)
     {
         m_Running = running;
         FindAndGetPath(buildingA.GetEntryTile(), tileB);
@@ -165,7 +165,7 @@ public abstract class Agent : MonoBehaviour
         Invoke("BeginMove", delay);
     }
 
-    protected void Goto(Building buildingA, Building buildingB, float delay, bool running)
+    protected void Goto(Building buildingA, Building buildingB, float delay = 0f, bool running = false)
     {
         if (buildingA == null || buildingA.GetDoorTile() == null ||
             buildingB == null || buildingB.GetDoorTile() == null)
@@ -210,7 +210,7 @@ public abstract class Agent : MonoBehaviour
         Invoke("BeginMove", delay);
     }
 
-    protected void Goto(Building buildingA, float delay, bool running)
+    protected void Goto(Building buildingA, float delay = 0f, bool running = false)
     {
         if (buildingA == null || buildingA.GetDoorTile() == null)
         {
@@ -536,7 +536,7 @@ public abstract class Agent : MonoBehaviour
         Dictionary<int, S_RoadData> roadData = null;
         // Outside NORMAL mode the roads come from the visited host's data instead of the player's
         // own.
-        if (Project2App.instance.mapManager.GameMode == eGameMode.NORMAL)
+        if (Project2App.instance.mapManager.GameMode == ENUM_GameMode.ENUM_GameMode_Manage)
         {
             roadData = Project2App.instance.roleSystem.GetRoleData().roadData;
         }

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using MinoLin;
+using Robot;
 
 public class AgentManager : MonoBehaviour
 {
@@ -1365,7 +1365,7 @@ public class AgentManager : MonoBehaviour
     {
         if (m_Ronin != null)
         {
-            Ray ray = Project2App.instance.minoLinSystem.GetMainCamera().GetComponent<Camera>().ScreenPointToRay(Input.mousePosition);
+            Ray ray = Project2App.instance.mit2DSystem.GetMainCamera().GetComponent<Camera>().ScreenPointToRay(Input.mousePosition);
             RaycastHit hit;
             if (m_Ronin.HireIconCollider.Raycast(ray, out hit, Mathf.Infinity))
             {
@@ -1378,7 +1378,7 @@ public class AgentManager : MonoBehaviour
         {
             if (m_Tourists[i].HappyIconCollider.gameObject.activeInHierarchy && m_Tourists[i].Renderer.enabled)
             {
-                Ray ray = Project2App.instance.minoLinSystem.GetMainCamera().GetComponent<Camera>().ScreenPointToRay(Input.mousePosition);
+                Ray ray = Project2App.instance.mit2DSystem.GetMainCamera().GetComponent<Camera>().ScreenPointToRay(Input.mousePosition);
                 RaycastHit hit;
                 if (m_Tourists[i].HappyIconCollider.Raycast(ray, out hit, Mathf.Infinity))
                 {
@@ -1390,7 +1390,7 @@ public class AgentManager : MonoBehaviour
         {
             if (m_PlayerTourists[i].Renderer.enabled)
             {
-                Ray ray = Project2App.instance.minoLinSystem.GetMainCamera().GetComponent<Camera>().ScreenPointToRay(Input.mousePosition);
+                Ray ray = Project2App.instance.mit2DSystem.GetMainCamera().GetComponent<Camera>().ScreenPointToRay(Input.mousePosition);
                 RaycastHit hit;
                 if (m_PlayerTourists[i].PlayerTouristPhotoCollider.Raycast(ray, out hit, Mathf.Infinity))
                 {

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Xml;
 using UnityEngine;
-using UnityEngine.SceneManagement;
+using Robot;
 
 
 public class AutoChooseCountry : MonoBehaviour

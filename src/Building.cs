@@ -6,6 +6,7 @@ using System.Linq;
 using System.Text;
 using TMPro;
 using UnityEngine;
+using Robot;
 
 public class Building : Unit
 {
@@ -1597,7 +1598,7 @@ public class Building : Unit
 	/// Checks upgrade eligibility apart from cost and workers: not building, upgradable type, below
 	/// the level cap, next template present and unlocked by castle level.
 	/// </summary>
-	public bool CanUpgradeNotCheckResources(bool showMessage)
+	public bool CanUpgradeNotCheckResources(bool showMessage = true)
 	{
 		S_BuildingData s_BuildingData = Project2App.instance.roleSystem.GetRoleData().buildingData[this.m_GUID];
 		if (s_BuildingData == null)
@@ -1714,7 +1715,7 @@ public class Building : Unit
 		return true;
 	}
 
-	public bool CanFunctionBuildingUpgrade(bool showMessage)
+	public bool CanFunctionBuildingUpgrade(bool showMessage = true)
 	{
 		S_BuildingData s_BuildingData = Project2App.instance.roleSystem.GetRoleData().buildingData[this.m_GUID];
 		if (s_BuildingData == null)

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
+using Robot;
 
 /// <summary>
 /// One stored, unplaced item: the building or trap GUID plus its unit template.

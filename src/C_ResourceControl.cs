@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using Robot;
 
 public static class C_ResourceControl {
 
@@ -23,6 +24,8 @@ public static class C_ResourceControl {
 	/// <value>The now language type.</value>
 	public static ENUM_LanguageType NowLanguageType{
 		get{
+			// Tables read without the application (tests) use the default language.
+			if(Project2App.instance == null || Project2App.instance.m_GameDataManager == null) return ENUM_LanguageType.ENUM_LanguageType_ZHTW;
 			// Detection runs only while the stored type is Null. Once it is set, the stored value
 			// wins and the device language is no longer read.
 			if(Project2App.GetGameSystemData().languageType == ENUM_LanguageType.ENUM_LanguageType_Null){

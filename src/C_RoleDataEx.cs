@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Security.Cryptography;
 using System.Linq;
+using Robot;
 
 // 擴充RoleData的類別函數集
 public class C_RoleDataEx : S_RoleData

@@ -21,7 +21,7 @@ public class Citizen : Agent
         m_WorkingAnimationNames = new string[1] { "nWork" };
 
         S_TempCitizenData tempCitizenData = null;
-        if (Project2App.instance.mapManager.GameMode == MapManager.ENUM_GAMEMODE.NORMAL)
+        if (Project2App.instance.mapManager.GameMode == ENUM_GameMode.ENUM_GameMode_Manage)
         {
             tempCitizenData = Project2App.instance.roleSystem.GetRoleData().tempCitizenData[guid];
         }

@@ -1,12 +1,12 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.UI;
 using System.Xml;
 using System.Xml.Serialization; // XML
 using System.IO;  // FileStream
 using MsgPack.Serialization;
 using Facebook.Unity;
+using Robot;
 
 public class CombatManager
 {

@@ -1,5 +1,6 @@
 using UnityEngine;
 using TMPro;
+using Robot;
 
 ///<summary>
 ///戰鬥相關Panel UI
@@ -73,7 +74,7 @@ public class CombatPreviewPanel : Singleton<CombatPreviewPanel>
 		int moveY = 0 ;
 
 		//資源型建築 , 不顯示攻擊力
-		if (Project2App.instance.mapManager.GameMode == Game_Mode.Home &&
+		if (Project2App.instance.mapManager.GameMode == ENUM_GameMode.ENUM_GameMode_Manage &&
 			C_RoleDataEx.IsBizBuildingUnit(buildingTemplete.Type)  ) 
 		{
 			m_CombatPreviewResource.SetActive(true);

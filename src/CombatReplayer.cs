@@ -3,6 +3,7 @@ using System;
 
 using UnityEngine;
 using TMPro;
+using Robot;
 
 /// <summary>
 /// Replays recorded key events in time order against the live combat, and drives the guided opening

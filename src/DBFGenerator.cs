@@ -1,5 +1,4 @@
 using UnityEngine;
-using AssetBundles;
 
 
 public static class DBFGenerator

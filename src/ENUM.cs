@@ -6,6 +6,7 @@ public enum ENUM_FormType
     ENUM_FormType_Null      = 0,
     ENUM_FormType_Ground    = 1,
     ENUM_FormType_Air       = 2,
+    ENUM_FormType_All       = 3,        //不限 (skills that hit any form)
 }
 
 
@@ -64,10 +65,18 @@ public enum ENUM_GameMode
     ENUM_GameMode_Manage        = 0,    //主畫面
     ENUM_GameMode_Combat        = 1,    //對戰畫面
     ENUM_GameMode_Visit         = 2,
+    ENUM_GameMode_PKGame        = 3,    //PK對戰
     /// <summary>
-    /// Equals 3 and counts the modes. Add new modes above it.
+    /// Equals 4 and counts the modes. Add new modes above it.
     /// </summary>
     ENUM_GameMode_Max,
+
+    // Other spellings that callers use for the main city and the visit.
+    ENUM_GameMode_Normal        = ENUM_GameMode_Manage,
+    ENUM_GameMode_MainCity      = ENUM_GameMode_Manage,
+    Mode_Main                   = ENUM_GameMode_Manage,
+    SINGLE                      = ENUM_GameMode_Manage,
+    ENUM_GameMode_Goto          = ENUM_GameMode_Visit,
 }
 
 /// <summary>
@@ -107,7 +116,7 @@ public enum ENUM_DelFriendResult
 public enum ENUM_CreateAccount_Result
 {
     /// <summary>
-    /// Failures are grouped by explicit bases: 10..14, then 20..23, then ServerShutdown = 100, so
+    /// Failures are grouped by explicit bases: 10..14, then 20..23, then 30..38, then ServerShutdown = 100, so
     /// Max = 101. An implicit member added inside a group shifts nothing after the next explicit
     /// base.
     /// </summary>
@@ -122,6 +131,15 @@ public enum ENUM_CreateAccount_Result
     ENUM_CreateAccount_QueryError,              //資料庫資料讀取失敗
     ENUM_CreateAccount_AccountExist,            //指定account已存在
     ENUM_CreateAccount_DBCreateError,           //DB帳號創立失敗
+    ENUM_CreateAccount_Failed = 30,             //創立失敗
+    ENUM_CreateAccount_NoDefaultSetting,        //沒有預設設定
+    ENUM_CreateAccount_DBError,                 //DB錯誤
+    ENUM_CreatAccount_MissionFail,              //任務建立失敗
+    ENUM_CreateAccount_AddItemFail,             //道具建立失敗
+    ENUM_CreateAccount_CaptainFail,
+    ENUM_CreateAccount_HeroFail,
+    ENUM_CreateAccount_ShipFail,
+    ENUM_CreateAccount_MainShipFail,
     ENUM_CreateAccount_ServerShutdown = 100,    //準備關機，直接斷
     ENUM_CreateAccount_Max
 };
@@ -186,6 +204,10 @@ public enum ENUM_GetMailAttachmentResult
     ENUM_GetMailAttachmentRs_ParamError,
     ENUM_GetMailAttachmentRs_NoAttachment,
     ENUM_GetMailAttachmentRs_GetAttachmentFail,
+    ENUM_GetMailAttachmentRs_NotExist,
+    ENUM_GetMailAttachmentRs_HasReceived,
+    ENUM_GetMailAttachmentRs_ItemNotExist,
+    ENUM_GetMailAttachmentRs_NoProcess,
     ENUM_GetMailAttachmentRs_Max
 };
 
@@ -261,6 +283,15 @@ public enum ENUM_BuildingState
     ENUM_BuildingState_Normal,                      // 正常
     ENUM_BuildingState_Destroyed = 5,               // 被摧毀
     ENUM_BuildingState_Max,
+
+    // Other spellings that callers use for a building under construction.
+    ENUM_BuildingState_CONSTRUCT = ENUM_BuildingState_Build,
+    ENUM_BuildingState_Create = ENUM_BuildingState_Build,
+    ENUM_BuildingState_Creating = ENUM_BuildingState_Build,
+    ENUM_BuildingState_Building = ENUM_BuildingState_Build,
+    ENUM_BuildingState_PreBuild = ENUM_BuildingState_Build,
+    ENUM_BuildingState_None = ENUM_BuildingState_Build,
+    ENUM_BuildingState_Completed = ENUM_BuildingState_Build,
 };
 
 /// <summary>
@@ -439,7 +470,12 @@ public enum ENUM_CitizenListNewShowType
     Manage,			//管理
     Battle,			//對戰
 	Mercenary,
-    Max
+    Max,
+    // Other spellings that callers use.
+    Building = Manage,
+    ENUM_Manage = Manage,
+    ENUM_BattleSelect = Battle,
+    ENUM_BattleList = Mercenary,
 };
 
 public enum ENUM_BARRACK_MERCENARY_SLOT_TYPE
@@ -524,6 +560,8 @@ public enum ENUM_GameVersion
 {
     ENUM_GameVersion_Develop = 0,
     ENUM_GameVersion_Australia,
+    ENUM_GameVersion_Trial,
+    ENUM_GameVersion_Online = ENUM_GameVersion_Australia,
 };
 
 public enum ENUM_GamePlatform
@@ -641,7 +679,8 @@ public enum ENUM_CreateGuildResult
 public enum ENUM_FindGuildResult
 {
     /// <summary>
-    /// GetRoleFail = 10 and GetGuildFail = 11. The CS code is pinned at 100, so Max = 101.
+    /// GetRoleFail = 10 and GetGuildFail = 11. The CS code is pinned at 100 and the TG codes at
+    /// 200..201, so Max = 202.
     /// </summary>
     ENUM_FindGuildRs_Null = 0,
     ENUM_FindGuildRs_Success,
@@ -650,6 +689,9 @@ public enum ENUM_FindGuildResult
     ENUM_FindGuildRs_GetGuildFail,          //公會檢查失敗
 
     ENUM_FindGuildRs_GuildNotExist_CS = 100,//CS 報沒有此公會(or不存在)
+    //TG Error Code 200 ~
+    ENUM_FindGuildRs_TG_NONE = 200,
+    ENUM_FindGuildRs_TG_GuildNotExist,      //TG 報沒有此公會
     ENUM_FindGuildRs_Max
 };
 
@@ -727,9 +769,11 @@ public enum ENUM_GachaType
 {
     ENUM_GachaType_Citizen      = 0,        //扭蛋機
     ENUM_GachaType_GiftBox      = 1,        //禮物箱
+    ENUM_GachaType_Advanced     = 2,        //高級扭蛋機
 
     ENUM_GachaType_Citizen_GM   = 10,        //GM扭蛋機
     ENUM_GachaType_Citizen_GiftBox   = 11,        //禮物箱
+    ENUM_GachaType_Test         = 20,        //測試(直接顯示結果)
 }
 
 public enum ENUM_GachaResult
@@ -773,6 +817,7 @@ public enum ENUM_DisconnectType
     ENUM_DisconnectType_DuplicateLogin,                     //帳號在其它地方登入
     ENUM_DisconnectType_Normal,                             //正常斷線
     ENUM_DisconnectType_EvilKC,                             //你是不速之客被踢
+    ENUM_Disconnect_UNKNOWN,                                //尚未斷線(初始值)
 }
 
 public enum ENUM_CombatSysType
@@ -780,6 +825,7 @@ public enum ENUM_CombatSysType
     ENUM_CombatSys_Pvp = 0,
     ENUM_CombatSys_Event,
     ENUM_CombatSys_Pve,
+    ENUM_CombatSys_PvP = ENUM_CombatSys_Pvp,
 }
 
 /// <summary>
@@ -795,7 +841,12 @@ public enum ENUM_CombatState
     ENUM_CombatState_Replaying,         //戰鬥中[回放]
     ENUM_CombatState_OpenningBattle,    //播放開場動畫
     ENUM_CombatState_End,               //計算結果
-    ENUM_CombatState_Max
+    ENUM_CombatState_Max,
+
+    // The fighting states as MapManager names them.
+    ENUM_CombatState_Fight1 = ENUM_CombatState_Battling,
+    ENUM_CombatState_Fight2 = ENUM_CombatState_Replaying,
+    ENUM_CombatState_Fight3 = ENUM_CombatState_OpenningBattle,
 };
 
 public enum ENUM_FinishCombatResult
@@ -926,6 +977,7 @@ public enum ENUM_EXCHANGE_TYPE
     MY_MERCENARY,           //跳傭兵清單 在換傭兵
     HIRED_MERCENARY,         //跳傭兵僱用清單 在換傭兵
     END,
+    NONE = NULL,
 };
 
 public enum ENUM_FadeInType
@@ -1055,14 +1107,7 @@ public enum ENUM_GUILD_CHANNEL_SLOT_TYPE
     MESSAGE,
     NOTE,
     END,
-};
-
-public enum ENUM_EVENT_TAG_TYPE
-{
-    NORMAL,                                                         //通常
-    CHALLENGE,                                                      //チャレンジ
-    GUILD,                                                          //ギルド
-    END
+    Normal = MESSAGE,
 };
 
 public enum ENUM_GET_GUILD_TYPE
@@ -1081,5 +1126,689 @@ public enum ENUM_GUILD_TAG_TYPE
     GUILD_LIST,
     MY_GUILD,
     GUILD_MERCENARY,
-    END
+    END,
+    ENUM_GUILD_TAG_TYPE_LIST = GUILD_LIST,
+    ENUM_GUILD_TAG_TYPE_MYGUILD = MY_GUILD,
+    ENUM_GUILD_TAG_TYPE_MERCENARY = GUILD_MERCENARY,
 };
+
+/// <summary>
+/// 進攻AI類型 (S_Citizen_Tmp.AIType): the target a troop seeks first.
+/// </summary>
+public enum ENUM_ADType
+{
+    ENUM_ADType_Unity = 0,      //Unity Ads
+    ENUM_ADType_Max,            //ad index wraps here
+}
+
+public enum ENUM_AIType
+{
+    ENUM_AIType_Normal      = 0,    //先找防守部隊,再找建築
+    ENUM_AIType_Gold        = 1,    //金礦建築
+    ENUM_AIType_SP          = 2,    //SP建築
+    ENUM_AIType_Tower       = 3,    //防禦塔
+    ENUM_AIType_Troop       = 4,    //防守部隊
+    ENUM_AIType_Assist      = 5,    //協助友軍
+    ENUM_AIType_Castle      = 6,    //城堡
+    ENUM_AIType_Resource    = 7,    //資源建築
+}
+
+public enum ENUM_AccountType
+{
+    ENUM_AccountType_NULL   = 0,    //一般玩家
+    ENUM_AccountType_PVE    = 1,    //PVE關卡帳號
+    ENUM_AccountType_Event  = 2,    //活動關卡帳號
+}
+
+/// <summary>
+/// 成就類型: the value is the achievement's GUID in the achievement table and its index in
+/// rewardStage/finishStage; 13 invites friends, 14 opens the fan page, 15 the rating page.
+/// </summary>
+public enum ENUM_AchievementType
+{
+    ENUM_Achievement_FBFriendInGame = 13,
+    ENUM_Achievement_FBLiked        = 14,
+    ENUM_Achievement_Platform5Score = 15,
+}
+
+public enum ENUM_Achievement_State
+{
+    InProgress      = 0,    //進行中
+    Achieved        = 1,    //可領獎
+    FinishLastStage = 2,    //全部完成
+}
+
+public enum ENUM_GetPKRivalResult
+{
+    ENUM_GetPKRivalRs_NULL = 0,
+    ENUM_GetPKRivalRs_Success,
+    ENUM_GetPKRivalRs_GetRoleFail = 10,
+    ENUM_GetPKRivalRs_NoRival,
+    ENUM_GetPKRivalRs_SysShutdown = 100,
+    ENUM_GetPKRivalRs_Max
+};
+
+public enum ENUM_GetPveGameBonusResult
+{
+    ENUM_GetPveGameBonusRs_NULL = 0,
+    ENUM_GetPveGameBonusRs_Success,
+    ENUM_GetPveGameBonusRs_GetRoleFail = 10,
+    ENUM_GetPveGameBonusRs_ConditionFail,
+    ENUM_GetPveGameBonusRs_GiveRewardFail,
+    ENUM_GetPveGameBonusRs_Max
+};
+
+public enum ENUM_GetPvpChartResult
+{
+    ENUM_GetPvpChartRs_NULL = 0,
+    ENUM_GetPvpChartRs_Success,
+    ENUM_GetPvpChartRs_GetRoleFail = 10,
+    ENUM_GetPvpChartRs_SysShutdown = 100,
+    ENUM_GetPvpChartRs_Max
+};
+
+public enum ENUM_GetQuestRewardResult
+{
+    ENUM_GetQuestRewardRs_NULL = 0,
+    ENUM_GetQuestRewardRs_Success,
+    ENUM_GetQuestRewardRs_GetRoleFail = 10,
+    ENUM_GetQuestRewardRs_GetQuestFail,
+    ENUM_GetQuestRewardRs_NotFinish,
+    ENUM_GetQuestRewardRs_GiveRewardFail,
+    ENUM_GetQuestRewardRs_Max
+};
+
+public enum ENUM_GetReplayResult
+{
+    ENUM_GetReplayRs_NULL = 0,
+    ENUM_GetReplayRs_Success,
+    ENUM_GetReplayRs_GetRoleFail = 10,
+    ENUM_GetReplayRs_GetDataFail,           //找不到重播資料
+    ENUM_GetReplayRs_Max
+};
+
+/// <summary>
+/// 兌換碼
+/// </summary>
+public enum ENUM_GetSerialRewardResult
+{
+    ENUM_GetSerialRewardRs_NULL = 0,
+    ENUM_GetSerialRewardRs_Success,
+    ENUM_GetSerialRewardRs_PlayerNotExist = 10, //玩家不存在
+    ENUM_GetSerialRewardRs_SerialNotExist,      //序號不存在
+    ENUM_GetSerialRewardRs_HasReceived,         //序號已領取
+    ENUM_GetSerialRewardRs_GroupHasReceived,    //同組序號已領取
+    ENUM_GetSerialRewardRs_ScopeFail,           //不在使用範圍
+    ENUM_GetSerialRewardRs_ItemNotExist,        //獎勵不存在
+    ENUM_GetSerialRewardRs_Max
+};
+
+public enum ENUM_GetSlotBonusResult
+{
+    ENUM_GetSlotBonusRs_NULL = 0,
+    ENUM_GetSlotBonusRs_Success,
+    ENUM_GetSlotBonusRs_GetRoleFail = 10,
+    ENUM_GetSlotBonusRs_GiveRewardFail,
+    ENUM_GetSlotBonusRs_ProgressError = 100,
+    ENUM_GetSlotBonusRs_Max
+};
+
+public enum ENUM_GetTimeCardBonusResult
+{
+    ENUM_GetTimeCardBonusRs_NULL = 0,
+    ENUM_GetTimeCardBonusRs_Success,
+    ENUM_GetTimeCardBonusRs_GetRoleFail = 10,
+    ENUM_GetTimeCardBonusRs_NoTimeCard,
+    ENUM_GetTimeCardBonusRs_AlreadyGot,
+    ENUM_GetTimeCardBonusRs_Max
+};
+
+public enum ENUM_GetVisitorGiftResult
+{
+    ENUM_GetVisitorGiftRs_NULL = 0,
+    ENUM_GetVisitorGiftRs_Success,
+    ENUM_GetVisitorGiftRs_GetRoleFail = 10,
+    ENUM_GetVisitorGiftRs_GetVisitorFail,
+    ENUM_GetVisitorGiftRs_GiveRewardFail,
+    ENUM_GetVisitorGiftRs_Max
+};
+
+/// <summary>
+/// 禮物類型 (GiftType_n of the gift box table). ItemmallPoint, Gold and SP are 1..3 because
+/// their icon is I_IconRes(value - 1); the four EP types are 7..10, contiguous from EP_Start.
+/// </summary>
+public enum ENUM_GiftType
+{
+    ENUM_GiftType_Null          = 0,
+    ENUM_GiftType_ItemmallPoint = 1,
+    ENUM_GiftType_Gold          = 2,
+    ENUM_GiftType_SP            = 3,
+    ENUM_GiftType_Citizen       = 4,
+    ENUM_GiftType_GachaTicket   = 5,
+    ENUM_GiftType_Item          = 6,
+    ENUM_GiftType_EP_Start      = 7,
+    ENUM_GiftType_EP_STR        = 7,
+    ENUM_GiftType_EP_AGI        = 8,
+    ENUM_GiftType_EP_INT        = 9,
+    ENUM_GiftType_EP_ETC        = 10,
+}
+
+public enum ENUM_GodPowerCompletedType
+{
+    ENUM_GodPowerCompletedType_Create   = 0,    //建造完成
+    ENUM_GodPowerCompletedType_Upgrade  = 1,    //升級完成
+}
+
+public enum ENUM_GodPowerCreateCancelResult
+{
+    ENUM_GodPowerCreateCancelRs_NULL = 0,
+    ENUM_GodPowerCreateCancelRs_Success,
+    ENUM_GodPowerCreateCancelRs_GetRoleFail = 10,
+    ENUM_GodPowerCreateCancelRs_StateError,
+    ENUM_GodPowerCreateCancelRs_Max
+};
+
+public enum ENUM_GodPowerCreateResult
+{
+    ENUM_GodPowerCreateRs_NULL = 0,
+    ENUM_GodPowerCreateRs_Success,
+    ENUM_GodPowerCreateRs_GetRoleFail = 10,
+    ENUM_GodPowerCreateRs_GetTemplateFail,
+    ENUM_GodPowerCreateRs_StateError,
+    ENUM_GodPowerCreateRs_ChargeFail,
+    ENUM_GodPowerCreateRs_Max
+};
+
+/// <summary>
+/// Slot of a god power: the table GUID is (id + 1) * 10 + level, and GUIHUDFight keeps one
+/// button per slot, five in all.
+/// </summary>
+public enum ENUM_GodPowerID
+{
+    ENUM_GodPowerID_Null        = -1,
+    NONE                        = -1,
+    ENUM_GodPowerID_FireStone   = 0,
+    ENUM_GodPowerID_AngelHeal   = 1,
+    ENUM_GodPowerID_Freeze      = 2,
+    MAX_GOD_POWER_NUM           = 5,
+}
+
+public enum ENUM_GodPowerUpgradeCancelResult
+{
+    ENUM_GodPowerUpgradeCancelRs_NULL = 0,
+    ENUM_GodPowerUpgradeCancelRs_Success,
+    ENUM_GodPowerUpgradeCancelRs_GetRoleFail = 10,
+    ENUM_GodPowerUpgradeCancelRs_StateError,
+    ENUM_GodPowerUpgradeCancelRs_Max
+};
+
+public enum ENUM_GodPowerUpgradeResult
+{
+    ENUM_GodPowerUpgradeRs_NULL = 0,
+    ENUM_GodPowerUpgradeRs_Success,
+    ENUM_GodPowerUpgradeRs_GetRoleFail = 10,
+    ENUM_GodPowerUpgradeRs_GetTemplateFail,
+    ENUM_GodPowerUpgradeRs_StateError,
+    ENUM_GodPowerUpgradeRs_ChargeFail,
+    ENUM_GodPowerUpgradeRs_Max
+};
+
+/// <summary>
+/// 公會欄位同步類型
+/// </summary>
+public enum ENUM_GuildSyncType
+{
+    ENUM_GuildSyncType_Null = 0,
+    ENUM_GuildSyncType_ChiefRoleDBID,
+    ENUM_GuildSyncType_ChiefRoleName,
+    ENUM_GuildSyncType_MemberSize,
+    ENUM_GuildSyncType_GuildFlag,
+    ENUM_GuildSyncType_Icon1,
+    ENUM_GuildSyncType_Icon2,
+    ENUM_GuildSyncType_Icon3,
+    ENUM_GuildSyncType_Slogan,
+    ENUM_GuildSyncType_JoinLimit_PvpExp,
+    ENUM_GuildSyncType_Lv,
+    ENUM_GuildSyncType_Score,
+    ENUM_GuildSyncType_Power,
+    ENUM_GuildSyncType_Exp,
+    ENUM_GuildSyncType_ChipA,
+    ENUM_GuildSyncType_MemberTitle,
+    ENUM_GuildSyncType_McBonus_Got,
+    ENUM_GuildSyncType_McBonus_Can,
+    ENUM_GuildSyncType_Max
+};
+
+public enum ENUM_HireMercenaryResult
+{
+    ENUM_HireMercenaryRs_NULL = 0,
+    ENUM_HireMercenaryRs_Success,
+    ENUM_HireMercenaryRs_GetRoleFail = 10,
+    ENUM_HireMercenaryRs_GetMercenaryFail,
+    ENUM_HireMercenaryRs_FeeError,              //傭兵費用不符
+    ENUM_HireMercenaryRs_Max
+};
+
+public enum ENUM_IAPBuyResult
+{
+    ENUM_IAPBuyRs_NULL = 0,
+    ENUM_IAPBuyRs_Success,
+    ENUM_IAPBuyRs_GetRoleFail = 10,
+    ENUM_IAPBuyRs_VerifyFail,
+    ENUM_IAPBuyRs_Max
+};
+
+public enum ENUM_InfoAndUpgradeShowType
+{
+    Normal = 0,
+    Build,
+    Upgrade,
+    Upgrading,
+    BuildingInfo,
+    BuildingInfoAndUpgrade,
+    PreviewBuildingInfoAndUpgrade,
+}
+
+public enum ENUM_ItemMallBuyResult
+{
+    ENUM_ItemMallBuyRs_NULL = 0,
+    ENUM_ItemMallBuyRs_Success,
+    ENUM_ItemMallBuyRs_GetRoleFail = 10,
+    ENUM_ItemMallBuyRs_GetTemplateFail,
+    ENUM_ItemMallBuyRs_ChargeFail,
+    ENUM_ItemMallBuyRs_CombatSysShutdown = 100, //對戰系統關閉中
+    ENUM_ItemMallBuyRs_CombatSysReset,          //對戰系統重置中
+    ENUM_ItemMallBuyRs_Max
+};
+
+/// <summary>
+/// 商城分頁: the tab index, 0 IAP, 1 Goods, 2 Protect, 3 Special.
+/// </summary>
+public enum ENUM_ItemMallSellType
+{
+    IAP     = 0,
+    Goods   = 1,
+    Protect = 2,
+    Special = 3,
+}
+
+/// <summary>
+/// 商城服務類型: the gacha services come last, so Gacha_SP up to Max is the gacha range.
+/// </summary>
+public enum ENUM_ItemMallServiceType
+{
+    ENUM_IMService_NULL = 0,
+    ENUM_IMService_Item_Normal,
+    ENUM_IMService_GiftBox,
+    ENUM_IMService_OpenGiftBox,
+    ENUM_IMService_AddMax_Worker,
+    ENUM_IMService_AddMax_Citizen,
+    ENUM_IMService_AddMax_Road,
+    ENUM_IMService_AddMax_BarrackStarLv,
+    ENUM_IMService_MapExpand,
+    ENUM_IMService_MapExpandBonus,
+    ENUM_IMService_CombatProtect,
+    ENUM_IMService_PvpDefBonus,
+    ENUM_IMService_GameLvUpgradeBonus,
+    ENUM_IMService_GuildMercenary,
+    ENUM_IMService_Debut,
+    ENUM_IMService_IAP_TimeCard_15,
+    ENUM_IMService_IAP_TimeCard_30,
+    ENUM_IMService_IAP_TimeCard_90,
+    ENUM_IMService_Gacha_SP,
+    ENUM_IMService_Gacha_IM,
+    ENUM_IMService_Gacha_IMNewbieFree,
+    ENUM_IMService_Max
+};
+
+/// <summary>
+/// 道具/服務類型
+/// </summary>
+public enum ENUM_ItemMallType
+{
+    ENUM_IMType_Null    = 0,
+    ENUM_IMType_Item    = 1,
+    ENUM_IMType_Service = 2,
+}
+
+/// <summary>
+/// Joining runs on this server (10..), then the center server (CS, 100..) and the target
+/// guild's server (TG, 200..).
+/// </summary>
+public enum ENUM_JoinGuildResult
+{
+    ENUM_JoinGuildRs_Null = 0,
+    ENUM_JoinGuildRs_Success,
+    ENUM_JoinGuildRs_GuildFull = 10,
+    ENUM_JoinGuildRs_GuildNotOpen,
+    ENUM_JoinGuildRs_CheckQuilityFail,
+    ENUM_JoinGuildRs_CS_GuildFull = 100,
+    ENUM_JoinGuildRs_CS_GuildNotOpen,
+    ENUM_JoinGuildRs_CS_CheckQuilityFail,
+    ENUM_JoinGuildRs_TG_GuildFull = 200,
+    ENUM_JoinGuildRs_TG_GuildNotOpen,
+    ENUM_JoinGuildRs_TG_CheckQuilityFail,
+    ENUM_JoinGuildRs_Max
+};
+
+/// <summary>
+/// 語系: the option list index; values from 2 up are the languages other than Chinese.
+/// Null (unset) picks one from the device.
+/// </summary>
+public enum ENUM_LanguageType
+{
+    ENUM_LanguageType_Null  = -1,
+    ENUM_LanguageType_ZHTW  = 0,
+    ENUM_LanguageType_TW    = 0,
+    ENUM_LanguageType_ZHCN  = 1,
+    ENUM_LanguageType_EN    = 2,
+}
+
+public enum ENUM_LeaveGuildResult
+{
+    ENUM_LeaveGuildRs_Null = 0,
+    ENUM_LeaveGuildRs_Success,
+    ENUM_LeaveGuildRs_GetRoleFail = 10,
+    ENUM_LeaveGuildRs_GetGuildFail,
+    ENUM_LeaveGuildRs_ChiefCantLeave,
+    ENUM_LeaveGuildRs_Max
+};
+
+public enum ENUM_Level
+{
+    ENUM_Level_NONE     = 0,
+    ENUM_Level_Manage   = 1,
+    ENUM_Level_Combat   = 2,
+}
+
+public enum ENUM_LoadRoleDataResult
+{
+    ENUM_LoadRoleDataRs_NULL = 0,
+    ENUM_LoadRoleDataRs_Success,
+    ENUM_LoadRoleDataRs_GetRoleFail = 10,
+    ENUM_LoadRoleDataRs_QueryError,
+    ENUM_LoadRoleDataRs_Max
+};
+
+public enum ENUM_LoginType
+{
+    ENUM_LoginType_Null     = 0,
+    ENUM_LoginType_Normal   = 1,
+}
+
+public enum ENUM_MailType
+{
+    ENUM_MailType_Null = 0,
+    ENUM_MailType_Normal,
+    ENUM_MailType_Sys_ReparationIAP,    //IAP補償
+    ENUM_MailType_Sys_SerialReward,     //兌換碼
+    ENUM_MailType_Max
+};
+
+public enum ENUM_MessageBoxType
+{
+    OK      = 0,
+    POPUP   = 1,
+}
+
+/// <summary>
+/// 訊息分頁: the tab index, 2 is mail.
+/// </summary>
+public enum ENUM_MessageType
+{
+    Defense = 0,
+    Attack  = 1,
+    Mail    = 2,
+}
+
+/// <summary>
+/// 飛彈類型 (S_Skill_Tmp.Missile_Type)
+/// </summary>
+public enum ENUM_MissileType
+{
+    ENUM_MissileType_Normal     = 0,
+    ENUM_MissileType_Cross      = 1,
+    ENUM_MissileType_Piercing   = 2,
+    ENUM_MissileType_Chain      = 3,
+    ENUM_MissileType_Donuts     = 4,
+    ENUM_MissileType_Electronic = 5,
+}
+
+public enum ENUM_ModifySettingResult
+{
+    ENUM_ModifySettingRs_NULL = 0,
+    ENUM_ModifySettingRs_Success,
+    ENUM_ModifySettingRs_GetRoleFail = 10,
+    ENUM_ModifySettingRs_ArgumentError,
+    ENUM_ModifySettingRs_Max
+};
+
+/// <summary>
+/// 幣別: Gold..Cash name strings are 900 + value. Priceless means no price.
+/// </summary>
+public enum ENUM_MoneyType
+{
+    ENUM_MoneyType_Priceless        = 0,
+    ENUM_MoneyType_Gold             = 1,
+    ENUM_MoneyType_SP               = 2,
+    ENUM_MoneyType_ItemMallPoint    = 3,
+    ENUM_MoneyType_Coupon           = 4,
+    ENUM_MoneyType_Cash             = 5,
+}
+
+/// <summary>
+/// 移動的方向
+/// </summary>
+public enum ENUM_MoveType
+{
+    Null = 0,
+    UtoD,
+    DtoU,
+    LtoR,
+    RtoL,
+}
+
+public enum ENUM_MultiEditResult
+{
+    ENUM_MultiEditRs_NULL = 0,
+    ENUM_MultiEditRs_Success,
+    ENUM_MultiEditRs_GetRoleFail = 10,
+    ENUM_MultiEditRs_ArgumentError,
+    ENUM_MultiEditRs_Max
+};
+
+public enum ENUM_OffenseTroopsState
+{
+    ENUM_OffenseTroopsState_MoveToBuilding = 0,
+    ENUM_OffenseTroopsState_AttackBuilding,
+    ENUM_OffenseTroopsState_MoveToTargetTroops,
+    ENUM_OffenseTroopsState_AttackTargetTroops,
+    ENUM_OffenseTroopsState_SeekingPartner,
+    ENUM_OffenseTroopsState_Polymorph,
+    ENUM_OffenseTroopsState_Stop,
+    ENUM_OffenseTroopsState_Dead,
+    ENUM_OffenseTroopsState_Max
+};
+
+/// <summary>
+/// Null, None and NULL all mean no OpenID bound.
+/// </summary>
+public enum ENUM_OpenIDType
+{
+    ENUM_OpenIDType_Null    = 0,
+    ENUM_OpenIDType_None    = 0,
+    ENUM_OpenID_NULL        = 0,
+    ENUM_OpenID_Facebook    = 1,
+    ENUM_OpenID_Google      = 2,
+    ENUM_OpenID_Apple       = 3,
+}
+
+public enum ENUM_PKDefCitizenDeployResult
+{
+    ENUM_PKDefCitizenDeployRs_NULL = 0,
+    ENUM_PKDefCitizenDeployRs_Success,
+    ENUM_PKDefCitizenDeployRs_GetRoleFail = 10,
+    ENUM_PKDefCitizenDeployRs_GetCitizenFail,
+    ENUM_PKDefCitizenDeployRs_ArgumentError,
+    ENUM_PKDefCitizenDeployRs_Max
+};
+
+public enum ENUM_PKDefCitizenDeployType
+{
+    ENUM_PKDefCitizenDeployType_Add     = 0,
+    ENUM_PKDefCitizenDeployType_Del     = 1,
+    ENUM_PKDefCitizenDeployType_Switch  = 2,
+}
+
+public enum ENUM_PKTroopsState
+{
+    ENUM_PKTroopsState_Seeking = 0,
+    ENUM_PKTroopsState_MoveToTargetTroops,
+    ENUM_PKTroopsState_AttackTargetTroops,
+    ENUM_PKTroopsState_SeekingPartner,
+    ENUM_PKTroopsState_Pause,
+    ENUM_PKTroopsState_Dead,
+    ENUM_PKTroopsState_Max
+};
+
+public enum ENUM_PROJECTILE_PARENT_TYPE
+{
+    ENUM_PROJECTILE_PARENT_TYPE_OFFENSE     = 0,
+    ENUM_PROJECTILE_PARENT_TYPE_DEFENSE     = 1,
+    ENUM_PROJECTILE_PARENT_TYPE_BUILDING    = 2,
+}
+
+public enum ENUM_PVPPVEType
+{
+    PVP = 0,
+    PVE = 1,
+}
+
+public enum ENUM_PaymentType
+{
+    Null    = 0,
+    Normal  = 1,
+}
+
+public enum DailyRewardType
+{
+    Past    = 0,
+    Today   = 1,
+    Future  = 2,
+}
+
+/// <summary>
+/// Ids of the language table's texts that the handlers show; the value is the text id.
+/// </summary>
+public enum ENUM_Language_Text
+{
+    TEXTID_1453 = 1453,
+    TEXTID_1458 = 1458,
+    TEXTID_7101 = 7101,
+    TEXTID_7106 = 7106,
+    TEXTID_7175 = 7175,
+    TEXTID_7176 = 7176,
+    TEXTID_7177 = 7177,
+    TEXTID_7178 = 7178,
+    TEXTID_7179 = 7179,
+    TEXTID_7183 = 7183,
+    TEXTID_7184 = 7184,
+    TEXTID_7185 = 7185,
+    TEXTID_7186 = 7186,
+    TEXTID_7187 = 7187,
+    TEXTID_7189 = 7189,
+    TEXTID_7200 = 7200,
+}
+
+/// <summary>
+/// Where item mall points went, as GUIWaitServerResponse.LogItemMallPointTransfer records it.
+/// The handlers log 2402 (PVE fee), 2403 (combat) and 2404 (event) as plain numbers; these
+/// follow them.
+/// </summary>
+public enum ItemMallLog
+{
+    ItemMallPointTransfer_BuildingCreate = 2405,
+    ItemMallPointTransfer_PraymentCreate = 2406,
+    ItemMallPointTransfer_CitizenIntensify = 2407,
+    ItemMallPointTransfer_CitizenEvolution = 2408,
+    ItemMallPointTransfer_VisitorEmploy = 2409,
+}
+
+/// <summary>
+/// Guild spendings logged as item mall point transfers.
+/// </summary>
+public enum GameGiftType
+{
+    gg_guild_create = 0,
+    gg_hire_mercenary = 1,
+}
+
+/// <summary>
+/// Tutorials by their GUID in the user guide table (GUIUserGuide.UserGuidePlayedCheckByGUID).
+/// </summary>
+public enum UserGuide
+{
+    Guide16_Bunker_1 = 16,
+    Guide31_Bunker_8_1 = 31,
+}
+
+/// <summary>
+/// The tabs of GUIGuildChannel: zone first, then guild.
+/// </summary>
+public enum ENUM_Guild_Channel
+{
+    Enum_ZoneChannel = 0,
+    Enum_GuildChannel = 1,
+}
+
+/// <summary>
+/// iType of JSONPG_CtoS_PrepareEventGame: 0 previews the stage, 1 attacks it.
+/// </summary>
+public enum PrepareEventType
+{
+    Preview = 0,
+    Attack = 1,
+}
+
+/// <summary>
+/// S_Event_Tmp.IsChallenge: 1 is a challenge event.
+/// </summary>
+public enum ENUM_EventChallenge
+{
+    Normal = 0,
+    Challenge = 1,
+}
+
+/// <summary>
+/// The step that follows an item mall purchase (value3 of the buy packet, echoed back by the
+/// server); 0 is a plain purchase.
+/// </summary>
+public enum ENUM_ItemMallUseType
+{
+    None = 0,
+    BuildingCompleteThenBulidNewConfirm = 1,    //完成建造後確認建造新建築
+    BuildingCompleteThenBuildingUpgrad = 2,     //完成建造後升級建築
+    ItemMallBuyGoldGoods = 3,                   //補足金幣後購買商品
+    ItemMallBuySoulGoods = 4,                   //補足魂後購買商品
+}
+
+/// <summary>
+/// State of a PK bunker fight (PKManager).
+/// </summary>
+public enum ENUM_PKState
+{
+    ENUM_PKState_None   = 0,    //沒有PK
+    ENUM_PKState_Fight  = 1,    //PK中
+    ENUM_PKState_End    = 2,    //PK結束
+}
+
+/// <summary>
+/// Outcome of a PK bunker fight; Null until the fight ends.
+/// </summary>
+public enum ENUM_PKResult
+{
+    ENUM_PKResult_Null  = 0,
+    ENUM_PKResult_Win   = 1,
+    ENUM_PKResult_Lose  = 2,
+    ENUM_PKResult_Draw  = 3,
+}

@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using TMPro;
+using Robot;
 
 /// <summary>
 /// Guild create and edit panel: flag picker (icon, frame, background), motto, join limit, plus

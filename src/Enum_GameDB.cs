@@ -2,8 +2,6 @@ using System;
 using MsgPack;
 using MsgPack.Serialization;
 using UnityEngine;
-using DataCenter;
-using GameEvent;
 
 /// <summary>
 /// Wire codes shared with the game server. Each value must match the server's table exactly, so

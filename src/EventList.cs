@@ -1,10 +1,12 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
+using Robot;
 
 public enum ENUM_EVENT_TAG_TYPE
 {
     DEFAULT,
+    REGULAR = DEFAULT,
     CHALLENGE,
 
     /// <summary>

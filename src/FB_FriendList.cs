@@ -34,13 +34,6 @@ public class FB_app_installed_paging
 }
 
 [System.Serializable]
-public class FB_app_installed_data
-{
-    public string name;
-    public string id;
-}
-
-[System.Serializable]
 public class FB_AppInstalled
 {
     public FB_app_installed_data[] data;

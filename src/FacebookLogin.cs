@@ -1,4 +1,5 @@
 using UnityEngine;
+using Robot;
 
 /// <summary>
 /// Static bridge over the Facebook SDK. Every request reports back only through the finish callback

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using NPBinding = VoxelBusters.NativePlugins.NPBinding;
+using Robot;
 
 public class FacebookSystem
 {
@@ -192,7 +193,7 @@ public class FacebookSystem
                 // user cancelled. This is the real failure check for the login step.
                 if (FacebookLogin.IsLoggedIn() == false)
                 {
-                    Singleton<GUIMessageBox>.instance.Show(GameDataDB.StrID(812), GameDataDB.StrID(1701));
+                    Singleton<GUIMessageBox>.instance.Show(GameDataDB.StrID(812), GameDataDB.StrID(1701), ENUM_MessageBoxType.OK);
                     if (m_LoginFailCB != null)
                     {
                         m_LoginFailCB();
@@ -315,12 +316,12 @@ public class FacebookSystem
                 return;
         }
         string FBErrorMsg = string.Format(GameDataDB.StrID(809), GameDataDB.StrID(StrID));
-        Singleton<GUIMessageBox>.instance.Show(FBErrorMsg, GameDataDB.StrID(1701));
+        Singleton<GUIMessageBox>.instance.Show(FBErrorMsg, GameDataDB.StrID(1701), ENUM_MessageBoxType.OK);
     }
 
     void ShowError(string Msg)
     {
-        Singleton<GUIMessageBox>.instance.Show(Msg, GameDataDB.StrID(1701));
+        Singleton<GUIMessageBox>.instance.Show(Msg, GameDataDB.StrID(1701), ENUM_MessageBoxType.OK);
     }
 
     public void SetNotAutoLoginAfterInit(bool value)

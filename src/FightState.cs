@@ -1,5 +1,6 @@
 using GameFramework;
 using UnityEngine;
+using Robot;
 
 /// <summary>
 /// Game state for the battle scene: each frame turns touch, mouse drag, flick and scroll wheel into

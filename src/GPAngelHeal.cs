@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Text;
 using System.Collections.Generic;
+using Robot;
 
 public class GPAngelHeal : MonoBehaviour {
 	int m_GodPowerGUID;

@@ -1,6 +1,7 @@
 using DG.Tweening;
 using System.Collections.Generic;
 using UnityEngine;
+using Robot;
 
 /// <summary>
 /// Meteor god power. Live, it reads a press-and-drag aim and records what it hits. In replay, it

@@ -1,5 +1,4 @@
 using System;
-using tk2dRuntime.TileMap;
 using UnityEngine;
 
 public class GUIAccountLogin : MonoBehaviour

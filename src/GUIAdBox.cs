@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using tk2dRuntime.TileMap;
 using UnityEngine;
 
 [Prefab("Prefabs/HUD/Menu/AdBox")]

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using Robot;
 
 [Prefab("Prefabs/HUD/Menu/BarrackMenu")]
 public class GUIBarrack : Singleton<GUIBarrack>

@@ -6,6 +6,7 @@ using System;
 using System.Linq;
 using UnityEngine;
 using TMPro;
+using Robot;
 
 //===================================
 //            Singleton

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using TMPro;
 using UnityEngine;
+using Robot;
 
 [Prefab("Prefabs/HUD/Menu/BuildingMenu")]
 public class GUIBuilding : Singleton<GUIBuilding>
@@ -981,7 +982,7 @@ public class GUIBuilding : Singleton<GUIBuilding>
 		case ENUM_UnitType.ENUM_UnitType_Colosseum:
 			if (Project2App.instance.pkManager == null)
 			{
-				UnityEngine.Object.Instantiate(Resources.Load("Prefabs/PK/PKManager", typeof(GameObject)) as GameObject);
+				UnityEngine.Object.Instantiate(Resources.Load("Prefabs/PK/PKManager", typeof(GameObject)) as GameObject).GetComponent<PKManager>();
 				Project2App.instance.pkManager.Init(this.m_Building);
 			}
 			if (clickedUIItem.name.IndexOf(this.m_PKDefenseButtonRefObj.name) != -1)

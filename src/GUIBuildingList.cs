@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using DG.Tweening;
-using Mit2D;
+using Robot;
 
 ////& Menu attributes
 [Prefab("Prefabs/HUD/Menu/BuildingListMenu")]

@@ -2,6 +2,7 @@ using DG.Tweening;
 using System.Collections.Generic;
 using TMPro;
 using UnityEngine;
+using Robot;
 
 
 [PrefabAttribute("Prefabs/HUD/Menu/BuildingStorage")]
@@ -201,7 +202,7 @@ public class GUIBuildingStorage : Singleton<GUIBuildingStorage>
 
 	void CollectTrapData()
 	{
-		RoleData roleData = Project2App.instance.roleSystem.GetRoleData();
+		C_RoleDataEx roleData = Project2App.instance.roleSystem.GetRoleData();
 
 		foreach (KeyValuePair<int, S_TrapData> trapData in roleData.trapData)
 		{
@@ -222,7 +223,7 @@ public class GUIBuildingStorage : Singleton<GUIBuildingStorage>
 
 	void CollectDecoData()
 	{
-		RoleData roleData = Project2App.instance.roleSystem.GetRoleData();
+		C_RoleDataEx roleData = Project2App.instance.roleSystem.GetRoleData();
 
 		foreach (KeyValuePair<int, S_BuildingData> buildingData in roleData.buildingData)
 		{

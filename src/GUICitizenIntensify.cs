@@ -3,6 +3,7 @@ using UnityEngine;
 using TMPro;
 using DG.Tweening;
 using System;
+using Robot;
 
 /// <summary>
 /// Screen for strengthening one citizen by sacrificing the citizens picked in the small citizen

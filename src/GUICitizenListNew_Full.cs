@@ -3,8 +3,8 @@ using MsgPack.Serialization;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using tk2dRuntime.TileMap;
 using UnityEngine;
+using Robot;
 
 [Prefab("Prefabs/HUD/Menu/CitizenListNew_FullMenu")]
 public class GUICitizenListNew_Full : Singleton<GUICitizenListNew_Full>

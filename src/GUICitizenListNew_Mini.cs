@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using DG.Tweening;
 using UnityEngine;
+using Robot;
 
 [Prefab("Prefabs/HUD/Menu/CitizenListNew_MiniMenu")]
 public class GUICitizenListNew_Mini : Singleton<GUICitizenListNew_Mini>

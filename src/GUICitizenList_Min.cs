@@ -1,28 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-
-public enum ENUM_CitizenListNewAttributeSortType
-{
-	ENUM_CitizenListNew_AttributeSort_Invalid = -1,
-	ENUM_CitizenListNew_AttributeSort_Index,
-	ENUM_CitizenListNew_AttributeSort_Lv,
-	ENUM_CitizenListNew_AttributeSort_Rank,
-	ENUM_CitizenListNew_AttributeSort_StarLv,
-	ENUM_CitizenListNew_AttributeSort_ATK,
-	ENUM_CitizenListNew_AttributeSort_DEF,
-	ENUM_CitizenListNew_AttributeSort_MATK,
-	ENUM_CitizenListNew_AttributeSort_MDEF,
-	ENUM_CitizenListNew_AttributeSort_CRI,
-	ENUM_CitizenListNew_AttributeSort_REA,
-	ENUM_CitizenListNew_AttributeSort_EVA,
-	ENUM_CitizenListNew_AttributeSort_WeaponClass,
-	ENUM_CitizenListNew_AttributeSort_ArmorClass,
-	ENUM_CitizenListNew_AttributeSort_RingClass,
-	ENUM_CitizenListNew_AttributeSort_NecklaceClass,
-	ENUM_CitizenListNew_AttributeSort_CloakClass,
-	ENUM_CitizenListNew_AttributeSort_CloakColor,
-	ENUM_CitizenListNew_AttributeSort_TaskID,
-}
+using Robot;
 
 public class S_CitizenListNewAttributeSort
 {

@@ -702,7 +702,7 @@ public class GUIDialogue : Singleton<GUIDialogue>
             case ENUM_DialogueEffect.ImageIcon_Color:
                 if (pTargetSprite != null)
                 {
-                    m_Effect1.AddColor(++NowID, gameObject, pTargetSprite.name, Color.white, pDialogueTmp.fEffectParam_Color, 0.4f, 0.0f, true, Ease.INTERNAL_Custom);
+                    m_Effect1.AddColor(++NowID, gameObject, pTargetSprite.name, Color.white, pDialogueTmp.fEffectParam_Color, 0.4f, 0.0f, true, Ease.INTERNAL_Custom, "", null);
                     m_Effect1.SetAnimationCurve(NowID, m_OrgImageColorAnimtionCurve);
                 }
                 break;

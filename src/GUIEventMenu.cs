@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using TMPro;
 using System;
-using tk2dRuntime.TileMap;
 
 /// <summary>
 /// The resource path has a trailing space inside the string, so it must match the asset path

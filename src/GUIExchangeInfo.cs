@@ -445,7 +445,7 @@ public class GUIExchangeInfo : Singleton<GUIExchangeInfo>
             case ENUM_EXCHANGE_TYPE.BARRACK:
                 {
                     // Dropping a barrack card outside any UI removes that citizen from its slot.
-                    Singleton<GUIBarrack>.instance.AddOperation(ENUM_BarrackDeployType.ENUM_BarrackDeployType_Del, m_Info.m_SlotID, m_Info.m_GUID);
+                    Singleton<GUIBarrack>.instance.AddOperation(ENUM_BarrackDeployType.ENUM_BarrackDeployType_Del, m_Info.m_SlotID, m_Info.m_GUID, false);
 
                     Drop();
                     break;

@@ -2,8 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System;
 using System.Collections.Generic;
-using TinyJSON;
-using Colossal;
 
 [Prefab("Prefabs/HUD/Menu/GMCommandMenu")]
 public class GUIGMCommand : Singleton<GUIGMCommand>
@@ -861,7 +859,7 @@ public class GUIGMCommand : Singleton<GUIGMCommand>
     {
         // Higher order values sort first: 9999, then 9998 and 9990, then 0, then -1. This keeps
         // frequently used commands at the top and the destructive reset commands last.
-        m_GMCommandList.InsertionSort(new TopPriorityComparer().Compare);
+        WelriNia.InsertionSort(m_GMCommandList, new TopPriorityComparer().Compare);
         // Only the first word of the input filters the list, so "/addgold 100" still matches
         // "/addgold ". An empty input yields an empty filter, which matches every command.
         StringFilter(m_GMCommandList, ref m_TempGMCommandList, GetFirstString(m_TextInput.Text));

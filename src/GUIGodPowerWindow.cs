@@ -1,6 +1,6 @@
 using UnityEngine;
-using Mit2D;
 using System;
+using Robot;
 
 /// <summary>
 /// Ball slot for one divine power position, showing level and stock when owned, or a disabled icon

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using Stopwatch = System.Diagnostics.Stopwatch;
 using Regex = System.Text.RegularExpressions.Regex;
 using DG.Tweening;
+using Robot;
 
 /// <summary>
 /// Chat panel that slides in from the middle-left anchor; holds a world (zone) tab at index 0 and a
@@ -74,7 +75,7 @@ public class GUIGuildChannel : Singleton<GUIGuildChannel>
         int diamondCost = 0;
         // Cost label falls back to 0 when the switch row is missing, while the paid send handler
         // falls back to 2, so the shown and charged price can differ in that case.
-        S_FunctionSwitch_Tmp functionSwitchTmp = GameDataDB.FunctionSwitchDB.GetData((int)Enum_FunctionSwitch.Enum_FunctionSwitch_ChannelCost);
+        S_FunctionSwitch_Tmp functionSwitchTmp = GameDataDB.FunctionSwitchDB.GetData((int)ENUM_FunctionSwitchType.ENUM_FSType_ZoneMessageCost);
         if(functionSwitchTmp != null)
             diamondCost = functionSwitchTmp.Value1;
 
@@ -87,7 +88,7 @@ public class GUIGuildChannel : Singleton<GUIGuildChannel>
         m_ZoneTextInput.emptyDisplayText = GameDataDB.StrID(3573);
 
         int freeCountMax = 0;
-        functionSwitchTmp = GameDataDB.FunctionSwitchDB.GetData((int)Enum_FunctionSwitch.Enum_FunctionSwitch_FreeChannelCount);
+        functionSwitchTmp = GameDataDB.FunctionSwitchDB.GetData((int)ENUM_FunctionSwitchType.ENUM_FSType_ZoneMessageFreeCount);
         if(functionSwitchTmp != null)
             freeCountMax = functionSwitchTmp.Value1;
 
@@ -369,7 +370,7 @@ public class GUIGuildChannel : Singleton<GUIGuildChannel>
         if(string.IsNullOrEmpty(m_ZoneTextInput.inputLabel.text) == false)
         {
             int diamondCost = 2;
-            S_FunctionSwitch_Tmp functionSwitchTmp = GameDataDB.FunctionSwitchDB.GetData((int)Enum_FunctionSwitch.Enum_FunctionSwitch_ChannelCost);
+            S_FunctionSwitch_Tmp functionSwitchTmp = GameDataDB.FunctionSwitchDB.GetData((int)ENUM_FunctionSwitchType.ENUM_FSType_ZoneMessageCost);
             if(functionSwitchTmp != null)
                 diamondCost = functionSwitchTmp.Value1;
 

@@ -57,7 +57,7 @@ public class GUIGuildMemberCommand : MonoBehaviour
         {
             cmdType = ENU_GUILD_MEMBER_COMMAND.NOT_MEMBER;
         }
-        else if( myTitle <= Enum_MemberTitle.Enum_MemberTitle_None || myTitle <= memberData.title)
+        else if( myTitle <= Enum_MemberTitle.Enum_MemberTitle_Member || myTitle <= memberData.title)
         {
             cmdType = ENU_GUILD_MEMBER_COMMAND.SAME_TITLE;
         }
@@ -67,7 +67,7 @@ public class GUIGuildMemberCommand : MonoBehaviour
         }
         else if(myTitle == Enum_MemberTitle.Enum_MemberTitle_Chief)
         {
-            if( memberData.title == Enum_MemberTitle.Enum_MemberTitle_None)
+            if( memberData.title == Enum_MemberTitle.Enum_MemberTitle_Member)
             {
                 cmdType = ENU_GUILD_MEMBER_COMMAND.CHIEF_TO_MEMBER;
             }

@@ -5,6 +5,7 @@ using System.Text;
 using UnityEngine;
 using TMPro;
 using DG.Tweening;
+using Robot;
 
 public class GUIHUD : MonoBehaviour
 {
@@ -344,7 +345,7 @@ public class GUIHUD : MonoBehaviour
 			UpdateUnbuildBuildingCount();
 
 			//GM指令按鈕......
-			if(Project2App.instance.GameVersion == ENUM_GameVersionType.ENUM_GameVersionTest)
+			if(Project2App.instance.GameVersion == ENUM_GameVersion.ENUM_GameVersion_Develop)
 			{
 				m_GMCommandButton.gameObject.SetActive(true);
 				m_GMCommandButton.OnClickUIItem += OnGMCommandButtonClick;
@@ -756,7 +757,7 @@ public class GUIHUD : MonoBehaviour
 			}
 		}
 
-		if(Project2App.instance.GameVersion == ENUM_GameVersionType.ENUM_GameVersionTest)
+		if(Project2App.instance.GameVersion == ENUM_GameVersion.ENUM_GameVersion_Develop)
 		{
 			m_GMCommandButton.gameObject.SetActive(on);
 		}
@@ -1386,7 +1387,7 @@ public class GUIHUD : MonoBehaviour
 	{	
 		Singleton<GUIOption>.instance.OpenEX();
 
-		if(Project2App.instance.GameVersion != ENUM_GameVersionType.ENUM_GameVersionTest 
+		if(Project2App.instance.GameVersion != ENUM_GameVersion.ENUM_GameVersion_Develop 
 		   && Project2App.instance.m_GameDataManager.m_GameSystemData.BindedOpenID == ENUM_OpenIDType.ENUM_OpenID_Facebook
 		   && !Project2App.instance.FacebookSys.IsLoggedIn()){
 			Singleton<GUIOKCancelBox>.instance.SetTitle(GameDataDB.StrID(1823));
@@ -1783,7 +1784,7 @@ public class GUIHUD : MonoBehaviour
 		S_BuildingData templeData = Project2App.instance.roleSystem.GetRoleData().GetFunctionBuildingData(ENUM_UnitType.ENUM_UnitType_Temple);
 		
 		if(GUITemple.GetGodPowerCanCreatCount() > 0 
-		   && templeData.state != ENUM_BUILDING_STATE.ENUM_BUILDING_STATE_SETUP
+		   && templeData.state != ENUM_BuildingState.ENUM_BuildingState_Build
 		   && !Project2App.instance.m_VisitSystem.Visiting
 		   )
 		{
@@ -2410,7 +2411,7 @@ public class GUIHUD : MonoBehaviour
 	}
 
 	//添加獲得的物資細節訊息
-	public void AddPopMessage(ENUM_GiftType giftType, int giftID, int amount, int gachaCitizenGUID)
+	public void AddPopMessage(ENUM_GiftType giftType, int giftID, int amount, int gachaCitizenGUID = -1)
 	{
 		GameObject popRewardMessage = Instantiate(Resources.Load("Prefabs/HUD/Menu/PopRewardMessage")) as GameObject; 
 		popRewardMessage.transform.GetComponent<PopRewardMessage>().SetMessage(giftType, giftID, amount, gachaCitizenGUID);

@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using DG.Tweening;
 using TMPro;
+using Robot;
 
 public partial class GUIHUDFight : MonoBehaviour
 {
@@ -40,7 +41,7 @@ public partial class GUIHUDFight : MonoBehaviour
 			}
 			break;
 		case ENUM_CombatSysType.ENUM_CombatSys_Event: {
-			PlayerEventData playerEventData = Project2App.instance.roleSystem.GetRoleData ().eventData;
+			S_EventData playerEventData = Project2App.instance.roleSystem.GetRoleData ().eventData;
 			// The event template is picked through the role's current event slot
 			// (tempRoleData.eventPos), which must be a valid index into eventData.tmpID.
 			m_EventTemplete = GameDataDB.EventDB.GetData (playerEventData.tmpID [Project2App.instance.roleSystem.GetRoleData ().tempRoleData.eventPos]);
@@ -155,7 +156,7 @@ public partial class GUIHUDFight : MonoBehaviour
 				m_PVEOpponentBaseDataMenu.gameObject.SetActive (false);
 				m_EventOpponentBaseDataMenu.gameObject.SetActive (false);
 				
-				if (Project2App.instance.GameVersion != VersionInfo.VERSION.VERSION_GOOGLE) {				
+				if (Project2App.instance.GameVersion != ENUM_GameVersion.ENUM_GameVersion_Develop) {				
 					m_GetSaveBackButton.gameObject.SetActive (true);
 					m_GetSaveBackButton.OnClickUIItem += new System.Action<tk2dUIItem> (OnGetSaveBackButtonClick);
 					m_GetSaveBackText.text = GameDataDB.StrID (1821);
@@ -577,7 +578,7 @@ public partial class GUIHUDFight : MonoBehaviour
 			m_ReplaySpeedUpButton.gameObject.SetActive (false);
 		}
 		
-		if (Project2App.instance.GameVersion == VersionInfo.VERSION.VERSION_GOOGLE)
+		if (Project2App.instance.GameVersion == ENUM_GameVersion.ENUM_GameVersion_Develop)
 			m_ReplayTimerText.gameObject.SetActive (true);
 		else
 			m_ReplayTimerText.gameObject.SetActive (false);

@@ -2,6 +2,7 @@ using DG.Tweening;
 using System.Collections.Generic;
 using TMPro;
 using UnityEngine;
+using Robot;
 
 public partial class GUIHUDFight : MonoBehaviour
 {
@@ -15,7 +16,7 @@ public partial class GUIHUDFight : MonoBehaviour
                 m_CombatData.state == ENUM_CombatState.ENUM_CombatState_OpenningBattle)
             {
                 // Update Timer
-                if (Project2App.instance.GameVersion == APP_GAME_VERSION.Replay)
+                if (Project2App.instance.GameVersion == ENUM_GameVersion.ENUM_GameVersion_Develop)
                 {
                     float timer = Time.time - m_CombatData.combatStartTime;
                     // ToString of the fraction gives text like "0.4567"; dropping the first two

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using DG.Tweening;
 using TMPro;
 using UnityEngine;
+using Robot;
 
 public partial class GUIHUDFight : MonoBehaviour
 {

@@ -4,6 +4,7 @@ using UnityEngine;
 using TMPro;
 using DG.Tweening;
 using Facebook.Unity;
+using Robot;
 
 public partial class GUIHUDFight : MonoBehaviour {
   private void BeginShowTreasureBoxGoldSPAnimation(int type, int income) {
@@ -165,7 +166,7 @@ public partial class GUIHUDFight : MonoBehaviour {
     // The mood panel is held back while the chest-opening animation is still pending.
     if (m_IsWaitForBoxOpen) return;	//开宝箱的动画还没出现时
 
-    if (m_CombatData.combatMode == ENUM_CombatMode.ENUM_CombatMode_PVP) {
+    if (m_CombatData.combatMode == ENUM_CombatSysType.ENUM_CombatSys_Pvp) {
       if (!Project2App.instance.combatManager.IsReplayMode) {
         m_MoodMenu.GetComponent<MoodMenu>().ShowPanel();
       }

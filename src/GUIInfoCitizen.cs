@@ -101,7 +101,7 @@ public class GUIInfoCitizen : Singleton<GUIInfoCitizen>
 		if (m_tipScript.GetShow())
 			if (Input.GetKeyDown(KeyCode.Mouse0))
 			{
-				Ray ray = Project2App.instance.dalvitix2DSystem.GetGUICamera().GetComponent<Camera>().ScreenPointToRay(Input.mousePosition);
+				Ray ray = Project2App.instance.mit2DSystem.GetGUICamera().GetComponent<Camera>().ScreenPointToRay(Input.mousePosition);
 
 				RaycastHit hit;
 				// The ray is tested only against the mask collider.
@@ -541,7 +541,7 @@ public class GUIInfoCitizen : Singleton<GUIInfoCitizen>
 		if (bizBuilding != null)
 		{
 			bizBuilding.LocatedTile.OnSelect();
-			Dalvitix2DCamera.MoveToBuilding(bizGUID, null);
+			Mit2DCamera.MoveToBuilding(bizGUID, null);
 		}
 		// The panel and every listed popup close even when no building was found.
 		CloseEX();
@@ -563,7 +563,7 @@ public class GUIInfoCitizen : Singleton<GUIInfoCitizen>
 		if (bunkerBuilding != null)
 		{
 			bunkerBuilding.LocatedTile.OnSelect();
-			Dalvitix2DCamera.MoveToBuilding(bunkerGUID, null);
+			Mit2DCamera.MoveToBuilding(bunkerGUID, null);
 		}
 		CloseEX();
 		CloseOpenUI();

@@ -1,8 +1,8 @@
 using UnityEngine;
 using System.Collections.Generic;
-using CallbackDef;
 using System;
 using System.Linq;
+using Robot;
 
 //道具商城整合U
 

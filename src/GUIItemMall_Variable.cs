@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using CallbackDef;
 using System;
 
 public partial class GUIItemMall : Singleton<GUIItemMall>

@@ -1,6 +1,6 @@
 using System;
 using UnityEngine;
-using Mit2DPrefab;
+using Robot;
 
 /// <summary>
 /// Loading screen for resource steps (two progress bars) and the login server steps (one text

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Mit2DPrefab;
 using UnityEngine;
 
 /// <summary>

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using TMPro;
+using Robot;
 
 [PrefabAttribute("Prefabs/HUD/Menu/MessageMenu")]
 public class GUIMessage : Singleton<GUIMessage>
@@ -242,7 +243,7 @@ public class GUIMessage : Singleton<GUIMessage>
 			S_CombatHistory s_CombatHistory = m_DisplayData[m_NowClickID];
 			// The rival and the combat ID of the chosen history entry are passed, so the revenge
 			// is tied to that fight.
-			JsonSlot_Combat.PrepareCombat(0, ENUM_PrepareCombatMode.ENUM_PrepareCombatMode_Revenge, 0, s_CombatHistory.rivalRoleDBID, s_CombatHistory.combatDBID);
+			JsonSlot_Combat.PrepareCombat(0, ENUM_PrepareCombatMode.ENUM_PrepareCombatMode_Revenge, 0, s_CombatHistory.rivalRoleDBID, s_CombatHistory.combatDBID, 0u);
 			Debug.Log("OnRevengeOKClick()");
 		}
 

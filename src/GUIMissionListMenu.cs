@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using DG.Tweening;
 using TMPro;
 using UnityEngine;
+using Robot;
 
 [Prefab("Prefabs/HUD/Menu/MissionListMenu")]
 public class GUIMissionListMenu : Singleton<GUIMissionListMenu>

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using Robot;
 
 /// <summary>
 /// Options menu: audio, language, Facebook binding, support links, logout and server info.
@@ -391,7 +392,7 @@ public class GUIOption : Singleton<GUIOption>
         mailComposer.IsHTMLBody = false;
         mailComposer.ToRecipients = new string[] { GameDataDB.StrID(1846) };
 
-        NPBinding.Sharing.ShowView(mailComposer);
+        VoxelBusters.NativePlugins.NPBinding.Sharing.ShowView(mailComposer);
     }
 
     public void OnMoreAppButtonClick(tk2dUIItem uiItem)

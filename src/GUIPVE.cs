@@ -5,6 +5,7 @@ using System.Linq;
 using UnityEngine;
 using DG.Tweening;
 using Holoville.HOTween;
+using Robot;
 
 // Menu - GUIPVE
 //
@@ -1426,7 +1427,7 @@ public class GUIPVE: Singleton<GUIPVE> {
             if (CheckIfEnoughResourceSpace(m_NowPveTemplete) == true)
             {
                 // 進遊戲戰鬥場景
-                JsonSlot_Pve.StartPveGame(1, this.m_NowPveTemplete.GUID);
+                JsonSlot_Pve.StartPveGame(1, this.m_NowPveTemplete.GUID, 0u);
 
                 // 標記非評分 PVE
                 SetNoScorePveGUID();
@@ -1463,7 +1464,7 @@ public class GUIPVE: Singleton<GUIPVE> {
     private void NoEnoughResourceSpaceAttackConfirm(tk2dUIItem uiItem)
     {
         // 進遊戲戰鬥場景
-        JsonSlot_Pve.StartPveGame(1, this.m_NowPveTemplete.GUID);
+        JsonSlot_Pve.StartPveGame(1, this.m_NowPveTemplete.GUID, 0u);
 
         // 標記非評分 PVE
         SetNoScorePveGUID();
@@ -1520,7 +1521,7 @@ public class GUIPVE: Singleton<GUIPVE> {
         }
 
         // 預覽時進戰鬥場景
-        JsonSlot_Pve.StartPveGame(0, this.m_NowPveTemplete.GUID);
+        JsonSlot_Pve.StartPveGame(0, this.m_NowPveTemplete.GUID, 0u);
 
         // 標記非評分 PVE
         SetNoScorePveGUID();
@@ -1559,7 +1560,7 @@ public class GUIPVE: Singleton<GUIPVE> {
             }
         }
         // 進遊戲戰鬥場景
-        JsonSlot_Pve.StartPveGame(1, this.m_NowPveTemplete.GUID);
+        JsonSlot_Pve.StartPveGame(1, this.m_NowPveTemplete.GUID, 0u);
 
         // 標記非評分 PVE
         SetNoScorePveGUID();
@@ -1573,7 +1574,7 @@ public class GUIPVE: Singleton<GUIPVE> {
     {
         if (m_tipScript.GetShow() == false)
         {
-            string ExplainString = TextMeshHelper.WarpWord(GameDataDB.TipDB.GetData(30000/*ＰＶＰ積分說明*/).TipText);
+            string ExplainString = TextMeshHelper.WarpWord(GameDataDB.TipDB.GetData(30000/*ＰＶＰ積分說明*/).TipText, 999);
             m_tipScript.ShowTip(ExplainString, uiItem.transform.position);
         }
     }

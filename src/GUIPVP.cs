@@ -6,6 +6,7 @@ using Holoville.HOTween;
 using Holoville.HOTween.Plugins;
 using TMPro;
 using UnityEngine;
+using Robot;
 
 [Prefab("Prefabs/HUD/Menu/PVPMenu")]
 public class GUIPVP : Singleton<GUIPVP>
@@ -559,9 +560,9 @@ public class GUIPVP : Singleton<GUIPVP>
 		{
 			return;
 		}
-		m_AttackNeedGoldText.text = $"{CombatManager.CalPrepareCombatFee(bNeedCheckPVEPacUse: false):N0}";
+		m_AttackNeedGoldText.text = $"{CombatManager.CalPrepareCombatFee(false):N0}";
 		VertexGradient colorGradient = m_AttackNeedGoldText.colorGradient;
-		if (Project2App.instance.roleSystem.m_PlayerRoleData.baseRoleData.gold < CombatManager.CalPrepareCombatFee(bNeedCheckPVEPacUse: false))
+		if (Project2App.instance.roleSystem.m_PlayerRoleData.baseRoleData.gold < CombatManager.CalPrepareCombatFee(false))
 		{
 			colorGradient.topLeft = new Color32(254, 61, 29, byte.MaxValue);
 			colorGradient.topRight = new Color32(254, 61, 29, byte.MaxValue);
@@ -1003,7 +1004,7 @@ public class GUIPVP : Singleton<GUIPVP>
 				num++;
 				continue;
 			}
-			mSlot.SetArrowContentVisible(bVisible: false);
+			mSlot.SetArrowContentVisible(false);
 			num++;
 		}
 	}
@@ -1113,7 +1114,7 @@ public class GUIPVP : Singleton<GUIPVP>
 				Singleton<GUIItemMallConfirmBox>.instance.SetTitle(GameDataDB.StrID(2003));
 				Singleton<GUIItemMallConfirmBox>.instance.SetMessage(string.Format(GameDataDB.StrID(2005), num, GameDataDB.StrID(903)));
 				Singleton<GUIItemMallConfirmBox>.instance.SetOKButtonOnClick(OnGemRefreshOKClick);
-				Singleton<GUIItemMallConfirmBox>.instance.CustomOpen(bNeedPrice: true, ENUM_MoneyType.ENUM_MoneyType_ItemMallPoint, num);
+				Singleton<GUIItemMallConfirmBox>.instance.CustomOpen(true, ENUM_MoneyType.ENUM_MoneyType_ItemMallPoint, num);
 			}
 		}
 	}
@@ -1153,7 +1154,7 @@ public class GUIPVP : Singleton<GUIPVP>
 				cUI_PVPBallSlot slot = m_SlotList[num2];
 				if (slot != null)
 				{
-					slot.SetArrowContentVisible(bVisible: true);
+					slot.SetArrowContentVisible(true);
 					m_NowPvpRivalData = data;
 					// The box is only refilled right away when it is hidden. When it is already
 					// open, OnScaleComplete refills it after the pop-out, so the content switches
@@ -1197,7 +1198,7 @@ public class GUIPVP : Singleton<GUIPVP>
 			Singleton<GUIOKCancelBox>.instance.OpenEX();
 			return;
 		}
-		int num = CombatManager.CalPrepareCombatFee(bNeedCheckPVEPacUse: false);
+		int num = CombatManager.CalPrepareCombatFee(false);
 		if (Project2App.instance.roleSystem.m_PlayerRoleData.baseRoleData.gold >= num)
 		{
 			if (CheckIfEnoughResourceSpace(m_NowPvpRivalData))
@@ -1230,7 +1231,7 @@ public class GUIPVP : Singleton<GUIPVP>
 		Singleton<GUIItemMallConfirmBox>.instance.SetTitle(string.Format(GameDataDB.StrID(103), ""));
 		Singleton<GUIItemMallConfirmBox>.instance.SetMessage(string.Format(GameDataDB.StrID(2008), num2, GameDataDB.StrID(901), giveNV, GameDataDB.StrID(903), m_NowPvpRivalData.roleName));
 		Singleton<GUIItemMallConfirmBox>.instance.SetOKButtonOnClick(OnBuyGoldThenPVPAttackConfirmOKClick);
-		Singleton<GUIItemMallConfirmBox>.instance.CustomOpen(bNeedPrice: true, ENUM_MoneyType.ENUM_MoneyType_ItemMallPoint, giveNV);
+		Singleton<GUIItemMallConfirmBox>.instance.CustomOpen(true, ENUM_MoneyType.ENUM_MoneyType_ItemMallPoint, giveNV);
 	}
 
 	private void NoEnoughResourceSpaceAttackConfirm(tk2dUIItem uiItem)
@@ -1243,7 +1244,7 @@ public class GUIPVP : Singleton<GUIPVP>
 
 	private bool CheckIfEnoughResourceSpace(S_PvpRivalData pvpRivalData)
 	{
-		int num = CombatManager.CalPrepareCombatFee(bNeedCheckPVEPacUse: false);
+		int num = CombatManager.CalPrepareCombatFee(false);
 		int gold = Project2App.instance.roleSystem.m_PlayerRoleData.baseRoleData.gold;
 		int resGoldMax = Project2App.instance.roleSystem.GetRoleData().baseRoleData.resGoldMax;
 		int sp = Project2App.instance.roleSystem.m_PlayerRoleData.baseRoleData.sp;
@@ -1294,7 +1295,7 @@ public class GUIPVP : Singleton<GUIPVP>
 		{
 			// The shortfall is recomputed at confirm time, because gold may have changed while the
 			// box was open.
-			int num2 = CombatManager.CalPrepareCombatFee(bNeedCheckPVEPacUse: false) - Project2App.instance.roleSystem.m_PlayerRoleData.baseRoleData.gold;
+			int num2 = CombatManager.CalPrepareCombatFee(false) - Project2App.instance.roleSystem.m_PlayerRoleData.baseRoleData.gold;
 			int giveNV = 0;
 			C_RoleDataEx.GetResourceBuyPrice(ENUM_ResourceBuyType.ENUM_ResourceBuy_Gold, num2, ref giveNV);
 			int num3 = giveNV;

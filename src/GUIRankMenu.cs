@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using TMPro;
 using UnityEngine;
+using Robot;
 
 [Prefab("Prefabs/HUD/Menu/RankMenu")]
 public class GUIRankMenu : Singleton<GUIRankMenu>

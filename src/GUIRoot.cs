@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using Robot;
 
 [Prefab("Prefabs/HUD/Menu/RootMenu")]
 public class GUIRoot : Singleton<GUIRoot>
@@ -31,7 +32,7 @@ public class GUIRoot : Singleton<GUIRoot>
 	private void Update()
 	{
 		// While an exchange-info lock is active, the pending tap is dropped and no panel closes.
-		if (Singleton<GUIExchangeInfo>.m_IsAwake && Singleton<GUIExchangeInfo>.instance.m_Info.m_From_type != ENUM_LOCK_TYPE.ENUM_LOCK_TYPE_0)
+		if (Singleton<GUIExchangeInfo>.m_IsAwake && Singleton<GUIExchangeInfo>.instance.m_Info.m_From_type != ENUM_EXCHANGE_TYPE.NULL)
 		{
 			this.m_KeyDownUIItem = null;
 			return;

@@ -156,7 +156,7 @@ public class GUISceneTransfer : MonoBehaviour
 				async = Application.LoadLevelAdditiveAsync("Main");
 				break;
 			case ENUM_Level.ENUM_Level_Combat:
-				Project2App.instance.combatManager.PreLoadAllCitizen();
+				Project2App.instance.combatManager.PreLoadAllCitizen(false);
 
 				async = Application.LoadLevelAdditiveAsync("Fight");
 				break;

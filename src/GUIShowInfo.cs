@@ -1,6 +1,7 @@
 using UnityEngine;
 using TMPro;
 using System;
+using Robot;
 
 [PrefabAttribute("Prefabs/HUD/Menu/ShowInfoMenu")]
 public class GUIShowInfo : Singleton<GUIShowInfo> {

@@ -256,7 +256,7 @@ public class GUISlotReward : Singleton<GUISlotReward>
 			spinCost.text = GameDataDB.StrID(183);
 			this.freeSpinCount.text = string.Format(GameDataDB.StrID(2601), freeSpinCount);
 			freeSpinCountDown.gameObject.SetActive(value: true);
-			freeSpinCountDown.text = slotAvailableTime.TimeSpanToString() + " " + GameDataDB.StrID(2607);
+			freeSpinCountDown.text = WelriNia.TimeSpanToString(slotAvailableTime) + " " + GameDataDB.StrID(2607);
 			break;
 		case 2:
 			spinCost.text = GameDataDB.StrID(183);
@@ -275,7 +275,7 @@ public class GUISlotReward : Singleton<GUISlotReward>
 				spinCost.text = num.ToString();
 				this.freeSpinCount.text = string.Format(GameDataDB.StrID(2601), freeSpinCount);
 				freeSpinCountDown.gameObject.SetActive(value: true);
-				freeSpinCountDown.text = slotAvailableTime.TimeSpanToString() + " " + GameDataDB.StrID(2607);
+				freeSpinCountDown.text = WelriNia.TimeSpanToString(slotAvailableTime) + " " + GameDataDB.StrID(2607);
 				break;
 			}
 		}
@@ -289,12 +289,12 @@ public class GUISlotReward : Singleton<GUISlotReward>
 		{
 			Invoke("setSlotRefreshTime", 1f);
 		}
-		refreshCountDown.text = GameDataDB.StrID(2606) + slotRefreshTime.TimeSpanToString();
+		refreshCountDown.text = GameDataDB.StrID(2606) + WelriNia.TimeSpanToString(slotRefreshTime);
 	}
 
 	private void OnCloseButtonClick(tk2dUIItem uiItem)
 	{
-		base.transform.ChangeLayersRecursively("TouchDisabled");
+		WelriNia.ChangeLayersRecursively(base.transform, "TouchDisabled");
 		CloseEX();
 	}
 
@@ -320,7 +320,7 @@ public class GUISlotReward : Singleton<GUISlotReward>
 	public override void Open()
 	{
 		base.Open();
-		base.transform.ChangeLayersRecursively("GUI");
+		WelriNia.ChangeLayersRecursively(base.transform, "GUI");
 		Project2App.instance.AddShowTranslucentMaskMenuList(base.gameObject);
 		Project2App.instance.mapManager.AddLockInputMenuList(base.gameObject);
 		Singleton<GUIRoot>.instance.AddOpenUI(this, UICloseCondition.Both);
@@ -369,7 +369,7 @@ public class GUISlotReward : Singleton<GUISlotReward>
 		if (Project2App.instance.roleSystem.GetRoleData().GetItemMallPoint() >= a_value)
 		{
 			Singleton<GUIOKCancelBox>.instance.SetTitle(string.Format(GameDataDB.StrID(2604), ""));
-			Singleton<GUIOKCancelBox>.instance.SetMessage(string.Format(GameDataDB.StrID(2605), GetSlotRefreshTime().TimeSpanToString(), a_value + WelriNia.GetMoneyStringByType(ENUM_MoneyType.ENUM_MoneyType_ItemMallPoint)));
+			Singleton<GUIOKCancelBox>.instance.SetMessage(string.Format(GameDataDB.StrID(2605), WelriNia.TimeSpanToString(GetSlotRefreshTime()), a_value + WelriNia.GetMoneyStringByType(ENUM_MoneyType.ENUM_MoneyType_ItemMallPoint)));
 			Singleton<GUIOKCancelBox>.instance.SetOKButtonOnClick(PayForRefresh);
 			Singleton<GUIOKCancelBox>.instance.OpenEX();
 		}

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using DG.Tweening;
 using Holoville.HOTween;
 using UnityEngine;
+using Robot;
 
 /// <summary>
 /// Prefab path this singleton menu loads from. The three per-currency arrays below are indexed by

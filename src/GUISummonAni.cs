@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System;
 using TMPro;
 using DG.Tweening;
-using UnityEngine.UI;
-using UnityEngine.EventSystems;
 
 [PrefabAttribute("Prefabs/HUD/Menu/SummonAniMenu")]
 public class GUISummonAni : Singleton<GUISummonAni>

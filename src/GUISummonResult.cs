@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Holoville.HOTween;
-using MinoLin;
+using Robot;
 
 [System.Serializable]
 public class S_Status

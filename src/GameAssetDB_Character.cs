@@ -1,5 +1,5 @@
 using UnityEngine;
-using Kit;
+using Robot;
 
 
 public class GameResourceType_Character : IGameResourceType

@@ -1,6 +1,5 @@
 using UnityEngine;
-using Kit;
-using AssetBundles;
+using Robot;
 
 public class GameResourceType_DBF : IGameResourceType
 {

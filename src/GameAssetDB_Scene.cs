@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Kit;
+using Robot;
 
 
 public class GameResourceType_Scene : IGameResourceType

@@ -1,6 +1,6 @@
 using UnityEngine;
-using Kit;
 using System.Collections.Generic;
+using Robot;
 
 public class GameResourceType_Sound : IGameResourceType
 {

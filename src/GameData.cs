@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
-using RenleRen;
+using Robot;
 
 public class S_VisitorEmploy_Tmp : I_BaseDBF {
 
@@ -358,18 +358,6 @@ public class S_UserGuideFS_Tmp : I_BaseDBF {
     }
 }//EOF ...
 
-public enum ENUM_FadeInType {
-    None,                               // 無
-    AlphaFade,                          // 透明淡化
-    AlphaFade_CircleMask,               // 透明淡化 + 圓形遮罩    
-    AlphaFade_RectangleMask,            // 透明淡化 + 方型遮罩
-}
-public enum ENUM_DialogueEffect {
-    Screen_Shark, //螢幕震動
-    Screen_Color, //螢幕閃爍
-    ImageIcon_Shark, //圖示震動
-    ImageIcon_Color, //圖示閃爍
-}
 public class S_Dialogue_Tmp : I_BaseDBF {
 
     public int GUID;        //流水號

@@ -6,6 +6,7 @@ using System.IO;
 using System.Text;
 using UnityEngine;
 using LitJson;
+using Robot;
 
 /// <summary>
 /// Static registry of every game data table plus the localized string table. InitGameDB must run

@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
-using Mit2DPrefab;
 using MsgPack;
 using MsgPack.Serialization;
 using UnityEngine;
+using Robot;
 
 /// <summary>
 /// Guild mercenary panel: hired mercenary slots unlocked by guild building level, the player's own

@@ -16,7 +16,7 @@ public static class IAPSystem
         Unibiller.onBillerReady += onInitialised;
         Unibiller.Initialise( GetRuntimeProducts() );
 
-        string strVersion = Project2App.instance.GameVersion;
+        string strVersion = Project2App.instance.GameVersion.ToString();
     }
 
     static private void onInitialised(UnibillState result)
@@ -48,9 +48,9 @@ public static class IAPSystem
         {
             ItemMall = GameDataDB.ItemMallDB.GetDataByOrder();
             // A shop item is offered to the store only if its GUID is between 0 and 99, it is
-            // shown, and its service type is TW. Every such item is registered as consumable under
+            // shown, and its service type is 0 (a plain gem purchase). Every such item is registered as consumable under
             // its GooglePlayID.
-            if (ItemMall.GUID >= 0 && ItemMall.GUID <= 99 && ItemMall.Show != 0 && ItemMall.ServiceType == AvailableInterfaceType.TW)
+            if (ItemMall.GUID >= 0 && ItemMall.GUID <= 99 && ItemMall.Show != 0 && ItemMall.ServiceType == ENUM_ItemMallServiceType.ENUM_IMService_NULL)
             {
                 ItemMallList.Add(ItemMall);
             }

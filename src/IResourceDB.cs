@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using Robot;
 
 // 查詢條件
 public class ResourceQuery

@@ -54,7 +54,7 @@ public class ItemmallSystem
     // 初始化IAP
     public void InitIAP()
     {
-        IAPSystem.Init();
+        IAPSystem.Init(null);
     }
 
     // 確認IAP是否Init成功
@@ -151,7 +151,7 @@ public class ItemmallSystem
         UnityEngine.Debug.LogWarning("ItemmallSystem , CB_PurchaseSuccess - ID:" + ID);
 
         // Facebook and AppsFlyer purchase events are skipped in the GameVersion_TMP build.
-        if (Project2App.instance.GameVersion != GameVersionType.GameVersion_TMP)
+        if (Project2App.instance.GameVersion != ENUM_GameVersion.ENUM_GameVersion_Develop)
         {
             var itemInfo = Unibiller.GetPurchasableItemById(ID);
 

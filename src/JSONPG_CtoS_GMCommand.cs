@@ -1,5 +1,3 @@
-using JSONDATA;
-
 public class JSONPG_CtoS_GMCommand
 {
     /// <summary>

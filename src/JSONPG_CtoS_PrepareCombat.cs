@@ -1,3 +1,5 @@
+using Robot;
+
 /// <summary>
 /// iIsCoercivePreview is sent as an int, not a bool.
 /// </summary>

@@ -1,4 +1,5 @@
 using System;
+using Robot;
 
 /// <summary>
 /// This is the only message here marked Serializable. The combat ID is a string, while

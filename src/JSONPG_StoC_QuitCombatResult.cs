@@ -1,3 +1,5 @@
+using Robot;
+
 /// <summary>
 /// Echoes the combat type together with the result.
 /// </summary>

@@ -1,3 +1,5 @@
+using Robot;
+
 /// <summary>
 /// Result of refreshing the PvP rival list.
 /// </summary>

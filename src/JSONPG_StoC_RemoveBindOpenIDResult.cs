@@ -1,3 +1,5 @@
+using Robot;
+
 /// <summary>
 /// Result of an unbind request.
 /// </summary>

@@ -1,9 +1,9 @@
 /// <summary>
-/// Uses PKID 2030, the same value as the client-to-server replay chunk.
+/// One chunk of a replay's key data from the server; iPos orders the chunks.
 /// </summary>
 public class JSONPG_StoC_ReplayKeyData
 {
-    public int PKID = 2030;
+    public int PKID = 2043;
     public int iPos;
     public string dataStr;
 }

@@ -1,3 +1,5 @@
+using Robot;
+
 /// <summary>
 /// strOpenID_FB is read by the Google and Apple paths; an empty strRoleName makes the Facebook path
 /// disconnect from the policy server.

@@ -1,3 +1,5 @@
+using Robot;
+
 /// <summary>
 /// 取得系統公告
 /// </summary>

@@ -1,6 +1,7 @@
 using System;
 using GameFramework;
 using UnityEngine;
+using Robot;
 
 /// <summary>
 /// Registers the account packet handlers and sends the bind and unbind requests.

@@ -78,7 +78,7 @@ public class JsonSlot_Achievement : BaseHandler
         }
 
         // The gift box is only checked to exist here; its contents are not sent with the request.
-        GiftBoxTmpData giftBoxTmp = GameDataDB.GiftBoxDB.GetData(achievementTmp.RewardBoxID[nextRewardIndex]);
+        S_GiftBox_Tmp giftBoxTmp = GameDataDB.GiftBoxDB.GetData(achievementTmp.RewardBoxID[nextRewardIndex]);
         if (giftBoxTmp == null)
         {
             GUIMessageBox.instance.DebugShow("無法取得禮包樣版", "JSONPG_CtoS_GetAchievementReward Failed!", ENUM_MessageBoxType.OK);

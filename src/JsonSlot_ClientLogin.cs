@@ -1,6 +1,7 @@
 using System;
 using GameFramework;
 using UnityEngine;
+using Robot;
 
 /// <summary>
 /// Every reply handler closes the wait overlay that the matching request helper opened.

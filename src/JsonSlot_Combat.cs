@@ -5,8 +5,8 @@ using System.Collections.Concurrent;
 using System.Security.Cryptography;
 using System.Net.Sockets;
 using MsgPack.Serialization;
-using Package;
 using GameFramework;
+using Robot;
 
 public class JsonSlot_Combat : BaseHandler
 {
@@ -22,62 +22,62 @@ public class JsonSlot_Combat : BaseHandler
 		registerServerListener(
 			PacketID.ENUM_JSONPG_StoC_QuitCombatResult,
 			typeof(JSONPG_StoC_QuitCombatResult),
-			new VeldavelServerService.ReceivedDataDelegate(_JSONPG_StoC_QuitCombatResult)
+			new SwdServerService.ReceivedDataDelegate(_JSONPG_StoC_QuitCombatResult)
 			);
 		registerServerListener(
 			PacketID.ENUM_JSONPG_StoC_RequestVerifyCombatData,
 			typeof(JSONPG_StoC_RequestVerifyCombatData),
-			new VeldavelServerService.ReceivedDataDelegate(_JSONPG_StoC_RequestVerifyCombatData)
+			new SwdServerService.ReceivedDataDelegate(_JSONPG_StoC_RequestVerifyCombatData)
 			);
 		registerServerListener(
 			PacketID.ENUM_JSONPG_StoC_GetReplayResult,
 			typeof(JSONPG_StoC_GetReplayResult),
-			new VeldavelServerService.ReceivedDataDelegate(_JSONPG_StoC_GetReplayResult)
+			new SwdServerService.ReceivedDataDelegate(_JSONPG_StoC_GetReplayResult)
 			);
 		registerServerListener(
 			PacketID.ENUM_JSONPG_StoC_ReplayData,
 			typeof(JSONPG_StoC_ReplayData),
-			new VeldavelServerService.ReceivedDataDelegate(_JSONPG_StoC_ReplayData)
+			new SwdServerService.ReceivedDataDelegate(_JSONPG_StoC_ReplayData)
 			);
 		registerServerListener(
 			PacketID.ENUM_JSONPG_StoC_ReplayKeyData,
 			typeof(JSONPG_StoC_ReplayKeyData),
-			new VeldavelServerService.ReceivedDataDelegate(_JSONPG_StoC_ReplayKeyData)
+			new SwdServerService.ReceivedDataDelegate(_JSONPG_StoC_ReplayKeyData)
 			);
 		registerServerListener(
 			PacketID.ENUM_JSONPG_StoC_SendReplayDataDone,
 			typeof(JSONPG_StoC_SendReplayDataDone),
-			new VeldavelServerService.ReceivedDataDelegate(_JSONPG_StoC_SendReplayDataDone)
+			new SwdServerService.ReceivedDataDelegate(_JSONPG_StoC_SendReplayDataDone)
 			);
 		registerServerListener(
 			PacketID.ENUM_JSONPG_StoC_DefBuildingCombatData,
 			typeof(JSONPG_StoC_DefBuildingCombatData),
-			new VeldavelServerService.ReceivedDataDelegate(_JSONPG_StoC_DefBuildingCombatData)
+			new SwdServerService.ReceivedDataDelegate(_JSONPG_StoC_DefBuildingCombatData)
 			);
 		registerServerListener(
 			PacketID.ENUM_JSONPG_StoC_SendCombatDataDone,
 			typeof(JSONPG_StoC_SendCombatDataDone),
-			new VeldavelServerService.ReceivedDataDelegate(_JSONPG_StoC_SendCombatDataDone)
+			new SwdServerService.ReceivedDataDelegate(_JSONPG_StoC_SendCombatDataDone)
 			);
 		registerServerListener(
 			PacketID.ENUM_JSONPG_StoC_RefreshPvpRivalListResult,
 			typeof(JSONPG_StoC_RefreshPvpRivalListResult),
-			new VeldavelServerService.ReceivedDataDelegate(_JSONPG_StoC_RefreshPvpRivalListResult)
+			new SwdServerService.ReceivedDataDelegate(_JSONPG_StoC_RefreshPvpRivalListResult)
 			);
 		registerServerListener(
 			PacketID.ENUM_JSONPG_StoC_GetCombatDefBonusResult,
 			typeof(JSONPG_StoC_GetCombatDefBonusResult),
-			new VeldavelServerService.ReceivedDataDelegate(_JSONPG_StoC_GetCombatDefBonusResult)
+			new SwdServerService.ReceivedDataDelegate(_JSONPG_StoC_GetCombatDefBonusResult)
 			);
 		registerServerListener(
 			PacketID.ENUM_JSONPG_StoC_PrepareCombatResult,
 			typeof(JSONPG_StoC_PrepareCombatResult),
-			new VeldavelServerService.ReceivedDataDelegate(_JSONPG_StoC_PrepareCombatResult)
+			new SwdServerService.ReceivedDataDelegate(_JSONPG_StoC_PrepareCombatResult)
 			);
 		registerServerListener(
 			PacketID.ENUM_JSONPG_StoC_FinishCombatResult,
 			typeof(JSONPG_StoC_FinishCombatResult),
-			new VeldavelServerService.ReceivedDataDelegate(_JSONPG_StoC_FinishCombatResult)
+			new SwdServerService.ReceivedDataDelegate(_JSONPG_StoC_FinishCombatResult)
 			);
 	}
 
@@ -301,7 +301,7 @@ public class JsonSlot_Combat : BaseHandler
 				combinedStr += replayKeyDataTemp[i];
 			}
 
-			VeldavelJsonCovertor jsonCovertor = new VeldavelJsonCovertor();
+			SwdJsonCovertor jsonCovertor = new SwdJsonCovertor();
 			List<JSON_ReplayKeyData> jRKDs = jsonCovertor.deserializeObject<List<JSON_ReplayKeyData>>(combinedStr);
 
 			List<ReplayKeyData> rkds = JSONToKeyData(jRKDs);
@@ -471,7 +471,7 @@ public class JsonSlot_Combat : BaseHandler
 
 		//刷新POP UI畫面
 		Singleton<GUIPVP>.instance.ResetRefreshingFlag();
-		Singleton<GUIPVP>.instance.CreateAllSlot();
+		Singleton<GUIPVP>.instance.CreateAllSlot(false);
 		Singleton<GUIPVP>.instance.UpdateRefreshButton();
 
 		Dictionary<string,object> dictionary = new Dictionary<string, object>();
@@ -550,7 +550,7 @@ public class JsonSlot_Combat : BaseHandler
 			{
 				combatData.isPreview = true;
 				Project2App.instance.combatManager.ExitCombat();
-				Project2App.instance.combatManager.InitCombatData(combatData);
+				Project2App.instance.combatManager.InitCombatData(combatData, false);
 				
 				Project2App.instance.combatManager.ReplayData.pvpPrepareCombatResult = source;
 
@@ -565,7 +565,7 @@ public class JsonSlot_Combat : BaseHandler
 				if(Project2App.instance.combatManager.RivalLastLogoutTime != source.uiLastLogoutTime)
 				{
 					Project2App.instance.combatManager.ExitCombat();
-					Project2App.instance.combatManager.InitCombatData(combatData);
+					Project2App.instance.combatManager.InitCombatData(combatData, false);
 
 					Project2App.instance.combatManager.ReplayData.pvpPrepareCombatResult = source;
 
@@ -681,7 +681,7 @@ public class JsonSlot_Combat : BaseHandler
 
 				if(Singleton<GUIPVP>.m_IsAwake && Singleton<GUIPVP>.instance.gameObject.activeInHierarchy)
 				{
-					Singleton<GUIPVP>.instance.CreateAllSlot();
+					Singleton<GUIPVP>.instance.CreateAllSlot(false);
 				}
 			}
 
@@ -728,7 +728,7 @@ public class JsonSlot_Combat : BaseHandler
 			Singleton<GUIMessageBox>.instance.DebugShow("狀態不正確", "JSONPG_CtoS_StartCombat Failed!", ENUM_MessageBoxType.OK);
 			return false;
 		}
-		VeldavelServerService.send
+		SwdServerService.send
 		(
 			new JSONPG_CtoS_StartCombat()
 			{
@@ -745,7 +745,7 @@ public class JsonSlot_Combat : BaseHandler
 			Singleton<GUIMessageBox>.instance.DebugShow("狀態不正確", "JSONPG_CtoS_DispatchArmy Failed!", ENUM_MessageBoxType.OK);
 			return false;
 		}
-		VeldavelServerService.send
+		SwdServerService.send
 		(
 			new JSONPG_CtoS_DispatchArmy()
 			{
@@ -764,7 +764,7 @@ public class JsonSlot_Combat : BaseHandler
 			Singleton<GUIMessageBox>.instance.DebugShow("狀態不正確", "JSONPG_CtoS_CastSkill Failed!", ENUM_MessageBoxType.OK);
 			return false;
 		}
-		VeldavelServerService.send
+		SwdServerService.send
 		(
 			new JSONPG_CtoS_CastSkill()
 			{
@@ -835,13 +835,13 @@ public class JsonSlot_Combat : BaseHandler
 		{
 			cmd.iEventTmpID = eventTmp.GUID;
 		}
-		VeldavelServerService.send(cmd);
+		SwdServerService.send(cmd);
 		return true;
 	}
 
 	public static bool UseGuildMercenary(ENUM_CombatSysType combatSysType, int pos)
 	{
-		VeldavelServerService.send
+		SwdServerService.send
 		(
 			new JSONPG_CtoS_UseGuildMercenary()
 			{
@@ -859,7 +859,7 @@ public class JsonSlot_Combat : BaseHandler
 			Singleton<GUIMessageBox>.instance.DebugShow("狀態不正確", "JSONPG_CtoS_DestroyUnit Failed!", ENUM_MessageBoxType.OK);
 			return false;
 		}
-		VeldavelServerService.send
+		SwdServerService.send
 		(
 			new JSONPG_CtoS_DestroyUnit()
 			{
@@ -891,7 +891,7 @@ public class JsonSlot_Combat : BaseHandler
 		}
 
 
-		VeldavelServerService.send
+		SwdServerService.send
 		(
 			new JSONPG_CtoS_QuitCombat()
 			{
@@ -908,7 +908,7 @@ public class JsonSlot_Combat : BaseHandler
 			Singleton<GUIMessageBox>.instance.DebugShow("非戰鬥狀態", "JSONPG_CtoS_VerifyData_DefTroop Failed!", ENUM_MessageBoxType.OK);
 			return false;
 		}
-		VeldavelServerService.send
+		SwdServerService.send
 		(
 			new JSONPG_CtoS_VerifyData_Citizen()
 			{
@@ -946,7 +946,7 @@ public class JsonSlot_Combat : BaseHandler
 			Singleton<GUIMessageBox>.instance.DebugShow("非戰鬥狀態", "JSONPG_CtoS_VerifyData_Building Failed!", ENUM_MessageBoxType.OK);
 			return false;
 		}
-		VeldavelServerService.send
+		SwdServerService.send
 		(
 			new JSONPG_CtoS_VerifyData_Building()
 			{
@@ -977,7 +977,7 @@ public class JsonSlot_Combat : BaseHandler
 
 	public static void ReplayKeyData(string combatDBID, List<ReplayKeyData> keyData, int iIsChallenge = 0, int iEventTmpGUID = -1)
 	{
-		VeldavelJsonCovertor jsonCovertor = new VeldavelJsonCovertor();
+		SwdJsonCovertor jsonCovertor = new SwdJsonCovertor();
 		JSONPG_CtoS_ReplayKeyData cmd = new JSONPG_CtoS_ReplayKeyData();
 		
 		cmd.uiCombatDBID = combatDBID;
@@ -1010,7 +1010,7 @@ public class JsonSlot_Combat : BaseHandler
 				cmd.dataStr = keyDataStr.Substring(j * cutNumber, cutNumber);
 			}
 			cmd.iPos = j;
-			VeldavelServerService.send(cmd);
+			SwdServerService.send(cmd);
 		}
 
 	}
@@ -1066,7 +1066,7 @@ public class JsonSlot_Combat : BaseHandler
 			return false;
 		}
 
-		VeldavelServerService.send
+		SwdServerService.send
 		(
 			new JSONPG_CtoS_GetReplay()
 			{
@@ -1120,7 +1120,7 @@ public class JsonSlot_Combat : BaseHandler
 
 		Singleton<GUIWaitServerResponse>.instance.Show();
 
-		VeldavelServerService.send(source);
+		SwdServerService.send(source);
 	}
 
 	public static bool RefreshPvpRivalList()
@@ -1133,7 +1133,7 @@ public class JsonSlot_Combat : BaseHandler
 			return false;
 		}
 
-		VeldavelServerService.send
+		SwdServerService.send
 		(
 			new JSONPG_CtoS_RefreshPvpRivalList()
 		);
@@ -1159,7 +1159,7 @@ public class JsonSlot_Combat : BaseHandler
 			return false;
 		}
 
-		VeldavelServerService.send
+		SwdServerService.send
 		(
 			new JSONPG_CtoS_GetCombatDefBonus()
 			{
@@ -1225,7 +1225,7 @@ public class JsonSlot_Combat : BaseHandler
 			return false;
 		}
 
-		VeldavelServerService.send
+		SwdServerService.send
 		(
 			new JSONPG_CtoS_PrepareCombat()
 			{
@@ -1245,7 +1245,7 @@ public class JsonSlot_Combat : BaseHandler
 
 	public static bool FinishCombat(S_FinishCombatData finishCombatData)
 	{
-		VeldavelServerService.send
+		SwdServerService.send
 		(
 			new JSONPG_CtoS_FinishCombat()
 			{
@@ -1274,7 +1274,7 @@ public class JsonSlot_Combat : BaseHandler
 
 	public static bool SendMood(ulong combatDBID, int defRoleDBID, int moodID)
 	{
-		VeldavelServerService.send
+		SwdServerService.send
 		(
 			new JSONPG_CtoS_SendMood()
 			{

@@ -4,6 +4,7 @@ using System.Linq;
 using GameFramework;
 using UnityEngine;
 using Object = System.Object;
+using Robot;
 
 /// <summary>
 /// Sends the player's town requests to the server and handles the server's replies. The static
@@ -580,26 +581,27 @@ public class JsonSlot_Farm : BaseHandler
         }
         else
         {
+            // These texts have no language table id, so they are shown as written.
             string txt = "";
             switch (_Data.emResult)
             {
                 case ENUM_VisitSomeoneResult.ENUM_VisitSomeoneRs_GetRoleFail:
                     //禁止訪問
-                    txt = GameDataDB.StrID("工會 拜訪他人失敗_1");
+                    txt = "工會 拜訪他人失敗_1";
                     break;
                 case ENUM_VisitSomeoneResult.ENUM_VisitSomeoneRs_OpenIDNotExit:
                     //openID is not exit
-                    txt = GameDataDB.StrID("工會 拜訪他人失敗_2");
+                    txt = "工會 拜訪他人失敗_2";
                     break;
                 case ENUM_VisitSomeoneResult.ENUM_VisitSomeoneRs_QueryFail:
-                    txt = GameDataDB.StrID("工會 拜訪他人失敗_3");
+                    txt = "工會 拜訪他人失敗_3";
                     break;
                 default:
                     //未知情形
-                    txt = GameDataDB.StrID("工會 拜訪他人失敗_4");
+                    txt = "工會 拜訪他人失敗_4";
                     break;
             }
-            Singleton<GUIMessageBox>.instance.Show(txt, GameDataDB.StrID("工會 拜訪他人"), ENUM_MessageBoxType.OK);
+            Singleton<GUIMessageBox>.instance.Show(txt, "工會 拜訪他人", ENUM_MessageBoxType.OK);
         }
 
         // This runs on both success and failure, so the visit system always leaves its receiving
@@ -939,7 +941,7 @@ public class JsonSlot_Farm : BaseHandler
 
         //暫時給予返還的金幣
         int _nReturnGold = _BuildingTemplate.Cost / 2;
-        if(Project2App.instance.roleSystem.AddGold(_nReturnGold) == false)
+        if(Project2App.instance.roleSystem.AddGold(_nReturnGold, false) == false)
         {
             Singleton<GUIMessageBox>.instance.DebugShow("給予金幣失敗", "BuildingUpgradeCancel Failed!", ENUM_MessageBoxType.OK);
             return false;
@@ -1211,7 +1213,7 @@ public class JsonSlot_Farm : BaseHandler
             }
             //給予SP
             if (_nReturnTotalSp > 0)
-                Project2App.instance.roleSystem.AddSP(_nReturnTotalSp);
+                Project2App.instance.roleSystem.AddSP(_nReturnTotalSp, false);
 
             
             // The queue is cleared only after the refund total has been read from the waitCounts.
@@ -1257,7 +1259,7 @@ public class JsonSlot_Farm : BaseHandler
 
             //給予SP
             if (_nReturnTotalSp > 0)
-                Project2App.instance.roleSystem.AddSP(_nReturnTotalSp);
+                Project2App.instance.roleSystem.AddSP(_nReturnTotalSp, false);
 
 
 
@@ -1476,7 +1478,7 @@ public class JsonSlot_Farm : BaseHandler
 
         //暫時給測試用SP
         int _nReturnSp = _GodPowerTemplateTemp.UpgradeCost / 2;
-        if (Project2App.instance.roleSystem.AddSP(_nReturnSp) == false)
+        if (Project2App.instance.roleSystem.AddSP(_nReturnSp, false) == false)
         {
             Singleton<GUIMessageBox>.instance.DebugShow("給予SP失敗", "JSONPG_CtoS_GodPowerUpgradeCancel Failed!", ENUM_MessageBoxType.OK);
             return false;

@@ -1,3 +1,4 @@
+using GameFramework;
 /*
  * 朋友系统相关协议
  */

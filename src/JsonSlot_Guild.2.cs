@@ -1,7 +1,7 @@
 using UnityEngine;
 using System;
 using GameFramework;
-using D_EventBus;
+using Robot;
 
 /// <summary>
 /// Implements Guild-specific JSON packet handlers; registers server listeners and sends guild requests.

@@ -1,6 +1,6 @@
 using System;
 using GameFramework;
-using msg;
+using Robot;
 
 /*
  * 军团系统相关协议

@@ -3,8 +3,8 @@ using System.Collections.Generic;
 using System;
 using DG.Tweening;
 using GameFramework;
-using MapUnit;
 using Holoville.HOTween;
+using Robot;
 
 public class JSONPG_StoC_ItemMallBuyHistory
 {

@@ -1,6 +1,7 @@
 using GameFramework;
 using System;
 using UnityEngine;
+using Robot;
 
 [Serializable]
 public class JSONPG_CtoS_PKDefCitizenDeploy
@@ -69,7 +70,7 @@ public class JsonSlot_PK : BaseHandler
 		if (PKTemp.emResult != ENUM_PKDefCitizenDeployResult.ENUM_PKDefCitizenDeployRs_Success)
 		{
 			string strMsg = GameDataDB.StrID(7135) + string.Format(GameDataDB.StrID(7106), (int)PKTemp.emResult);
-			Singleton<GUIMessageBox>.instance.Show(strMsq: strMsg, strHeader: GameDataDB.StrID(7101), emType: ENUM_MessageBoxType.OK);
+			Singleton<GUIMessageBox>.instance.Show(strMsg, GameDataDB.StrID(7101), ENUM_MessageBoxType.OK);
 			return;
 		}
 
@@ -113,7 +114,7 @@ public class JsonSlot_PK : BaseHandler
                     break;
 			}
 			
-			Singleton<GUIMessageBox>.instance.Show(strMsq: strMsg, strHeader: GameDataDB.StrID(7101), emType: ENUM_MessageBoxType.OK);
+			Singleton<GUIMessageBox>.instance.Show(strMsg, GameDataDB.StrID(7101), ENUM_MessageBoxType.OK);
 			return;
 		}
 
@@ -130,20 +131,20 @@ public class JsonSlot_PK : BaseHandler
 
 		if (buildingData == null)
 		{
-			Singleton<GUIMessageBox>.instance.DebugShow(strMsq: "無法取得建築物資料", strHeader: "JSONPG_CtoS_BarrackDeploy Failed!", emType: ENUM_MessageBoxType.OK);
+			Singleton<GUIMessageBox>.instance.DebugShow("無法取得建築物資料", "JSONPG_CtoS_BarrackDeploy Failed!", ENUM_MessageBoxType.OK);
 			return false;
 		}
 
 		if (GameDataDB.UnitDB.GetData(buildingData.tmpID) == null)
 		{
-			Singleton<GUIMessageBox>.instance.DebugShow(strMsq: "無法取得場景單位樣版", strHeader: "JSONPG_CtoS_BarrackDeploy Failed!", emType: ENUM_MessageBoxType.OK);
+			Singleton<GUIMessageBox>.instance.DebugShow("無法取得場景單位樣版", "JSONPG_CtoS_BarrackDeploy Failed!", ENUM_MessageBoxType.OK);
 			return false;
 		}
 
 		// A colosseum still under construction cannot take defenders.
 		if (buildingData.state == ENUM_BuildingState.ENUM_BuildingState_CONSTRUCT)
 		{
-			Singleton<GUIMessageBox>.instance.DebugShow(strMsq: "建築物狀態不正確", strHeader: "JSONPG_CtoS_BarrackDeploy Failed!", emType: ENUM_MessageBoxType.OK);
+			Singleton<GUIMessageBox>.instance.DebugShow("建築物狀態不正確", "JSONPG_CtoS_BarrackDeploy Failed!", ENUM_MessageBoxType.OK);
 			return false;
 		}
 
@@ -151,21 +152,21 @@ public class JsonSlot_PK : BaseHandler
 		S_CitizenData citizenData = Project2App.instance.roleSystem.GetRoleData().citizenData[citizenGUID];
 		if (citizenData == null)
 		{
-			Singleton<GUIMessageBox>.instance.DebugShow(strMsq: "無法取得居民資料", strHeader: "JSONPG_CtoS_BarrackDeploy Failed!", emType: ENUM_MessageBoxType.OK);
+			Singleton<GUIMessageBox>.instance.DebugShow("無法取得居民資料", "JSONPG_CtoS_BarrackDeploy Failed!", ENUM_MessageBoxType.OK);
 			return false;
 		}
 
 		S_Citizen_Tmp citizenTmpData = GameDataDB.CitizenDB.GetData(citizenData.tmpID);
 		if (citizenTmpData == null)
 		{
-			Singleton<GUIMessageBox>.instance.DebugShow(strMsq: "無法取得居民樣版", strHeader: "JSONPG_CtoS_BarrackDeploy Failed!", emType: ENUM_MessageBoxType.OK);
+			Singleton<GUIMessageBox>.instance.DebugShow("無法取得居民樣版", "JSONPG_CtoS_BarrackDeploy Failed!", ENUM_MessageBoxType.OK);
 			return false;
 		}
 
 		// STUFF-type citizens cannot be deployed as defenders.
 		if (citizenTmpData.Type == ENUM_CitizenType.ENUM_CitizenType_STUFF)
 		{
-			Singleton<GUIMessageBox>.instance.DebugShow(strMsq: "居民類型錯誤", strHeader: "JSONPG_CtoS_BarrackDeploy Failed!", emType: ENUM_MessageBoxType.OK);
+			Singleton<GUIMessageBox>.instance.DebugShow("居民類型錯誤", "JSONPG_CtoS_BarrackDeploy Failed!", ENUM_MessageBoxType.OK);
 			return false;
 		}
 
@@ -189,25 +190,25 @@ public class JsonSlot_PK : BaseHandler
 
 		if (buildingData == null)
 		{
-			Singleton<GUIMessageBox>.instance.DebugShow(strMsq: "無法取得建築物資料", strHeader: "JSONPG_CtoS_GetPKRival Failed!", emType: ENUM_MessageBoxType.OK);
+			Singleton<GUIMessageBox>.instance.DebugShow("無法取得建築物資料", "JSONPG_CtoS_GetPKRival Failed!", ENUM_MessageBoxType.OK);
 			return false;
 		}
 
 		if (GameDataDB.UnitDB.GetData(buildingData.tmpID) == null)
 		{
-			Singleton<GUIMessageBox>.instance.DebugShow(strMsq: "無法取得場景單位樣版", strHeader: "JSONPG_CtoS_GetPKRival Failed!", emType: ENUM_MessageBoxType.OK);
+			Singleton<GUIMessageBox>.instance.DebugShow("無法取得場景單位樣版", "JSONPG_CtoS_GetPKRival Failed!", ENUM_MessageBoxType.OK);
 			return false;
 		}
 
 		if (buildingData.state == ENUM_BuildingState.ENUM_BuildingState_CONSTRUCT)
 		{
-			Singleton<GUIMessageBox>.instance.DebugShow(strMsq: "建築物狀態不正確", strHeader: "JSONPG_CtoS_GetPKRival Failed!", emType: ENUM_MessageBoxType.OK);
+			Singleton<GUIMessageBox>.instance.DebugShow("建築物狀態不正確", "JSONPG_CtoS_GetPKRival Failed!", ENUM_MessageBoxType.OK);
 			return false;
 		}
 
 		if (!Project2App.instance.roleSystem.GetRoleData().CheckHavePKDefCitizen())
 		{
-			Singleton<GUIMessageBox>.instance.DebugShow(strMsq: "尚未佈署防守居民", strHeader: "JSONPG_CtoS_GetPKRival Failed!", emType: ENUM_MessageBoxType.OK);
+			Singleton<GUIMessageBox>.instance.DebugShow("尚未佈署防守居民", "JSONPG_CtoS_GetPKRival Failed!", ENUM_MessageBoxType.OK);
 			return false;
 		}
 

@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using GameFramework;
 
 /// <summary>
 /// Replies to server ping requests and forwards ping-check replies to the ping display.

@@ -1,6 +1,7 @@
 using GameFramework;
 using System;
 using UnityEngine;
+using Robot;
 
 [Serializable]
 public class JSONPG_CtoS_StartPveGame
@@ -116,9 +117,9 @@ public class JsonSlot_Pve : BaseHandler
             }
 
             Singleton<GUIMessageBox>.instance.Show(
-                strMsq: strMsg,
-                strHeader: GameDataDB.StrID(7101),
-                emType: ENUM_MessageBoxType.OK);
+                strMsg,
+                GameDataDB.StrID(7101),
+                ENUM_MessageBoxType.OK);
             return;
         }
 
@@ -168,7 +169,7 @@ public class JsonSlot_Pve : BaseHandler
             // Defender citizens are scaled by difficulty before attributes are set with max HP,
             // then the scene is prepared; this order applies scaling before stats are derived.
             Project2App.instance.combatManager.DefenseSideRoleData.AdjustAllCitizenData_RefByHardLv(ENUM_AccountType.ENUM_AccountType_PVE);
-            Project2App.instance.combatManager.DefenseSideRoleData.SetAllCitizenAttr(isAddMaxHP: true);
+            Project2App.instance.combatManager.DefenseSideRoleData.SetAllCitizenAttr(true);
             Project2App.instance.combatManager.PrepareCombatScene();
         }
     }
@@ -185,9 +186,9 @@ public class JsonSlot_Pve : BaseHandler
             string strMsg = GameDataDB.StrID(7133) + string.Format(GameDataDB.StrID(7106), (int)PKTemp.emResult);
 
             Singleton<GUIMessageBox>.instance.Show(
-                strMsq: strMsg,
-                strHeader: GameDataDB.StrID(7101),
-                emType: ENUM_MessageBoxType.OK);
+                strMsg,
+                GameDataDB.StrID(7101),
+                ENUM_MessageBoxType.OK);
         }
 
         if (Project2App.instance.mapManager.GameMode == ENUM_GameMode.ENUM_GameMode_Combat)
@@ -218,9 +219,9 @@ public class JsonSlot_Pve : BaseHandler
             string strMsg = GameDataDB.StrID(7134) + string.Format(GameDataDB.StrID(7106), (int)PKTemp.emResult);
 
             Singleton<GUIMessageBox>.instance.Show(
-                strMsq: strMsg,
-                strHeader: GameDataDB.StrID(7101),
-                emType: ENUM_MessageBoxType.OK);
+                strMsg,
+                GameDataDB.StrID(7101),
+                ENUM_MessageBoxType.OK);
             return;
         }
 
@@ -241,13 +242,13 @@ public class JsonSlot_Pve : BaseHandler
         S_Pve_Tmp tmpData = GameDataDB.PveDB.GetData(tmpID);
         if (tmpData == null)
         {
-            Singleton<GUIMessageBox>.instance.DebugShow(strMsq: "無法取得PVE關卡樣版", strHeader: "JSONPG_CtoS_StartPveGame Failed!", emType: ENUM_MessageBoxType.OK);
+            Singleton<GUIMessageBox>.instance.DebugShow("無法取得PVE關卡樣版", "JSONPG_CtoS_StartPveGame Failed!", ENUM_MessageBoxType.OK);
             return;
         }
 
         if (!Project2App.instance.roleSystem.GetRoleData().CheckPveOpenTime(tmpData))
         {
-            Singleton<GUIMessageBox>.instance.DebugShow(strMsq: "非開放時間", strHeader: "JSONPG_CtoS_StartPveGame Failed!", emType: ENUM_MessageBoxType.OK);
+            Singleton<GUIMessageBox>.instance.DebugShow("非開放時間", "JSONPG_CtoS_StartPveGame Failed!", ENUM_MessageBoxType.OK);
             return;
         }
 
@@ -256,7 +257,7 @@ public class JsonSlot_Pve : BaseHandler
         {
             if (!Project2App.instance.roleSystem.GetRoleData().CheckPveOpenCondition(tmpData))
             {
-                Singleton<GUIMessageBox>.instance.DebugShow(strMsq: "開放條件不符", strHeader: "JSONPG_CtoS_StartPveGame Failed!", emType: ENUM_MessageBoxType.OK);
+                Singleton<GUIMessageBox>.instance.DebugShow("開放條件不符", "JSONPG_CtoS_StartPveGame Failed!", ENUM_MessageBoxType.OK);
                 return;
             }
         }
@@ -300,7 +301,7 @@ public class JsonSlot_Pve : BaseHandler
         S_Pve_Tmp tmpData = GameDataDB.PveDB.GetData(tmpID);
         if (tmpData == null)
         {
-            Singleton<GUIMessageBox>.instance.DebugShow(strMsq: "無法取得PVE關卡樣版", strHeader: "JSONPG_CtoS_GetPveGameBonus Failed!", emType: ENUM_MessageBoxType.OK);
+            Singleton<GUIMessageBox>.instance.DebugShow("無法取得PVE關卡樣版", "JSONPG_CtoS_GetPveGameBonus Failed!", ENUM_MessageBoxType.OK);
             return;
         }
 
@@ -308,14 +309,14 @@ public class JsonSlot_Pve : BaseHandler
         // 0 and that stage's maximum.
         if (score <= 0 || score > 3 || gold < 0 || sp < 0 || extraBonusA < 0 || extraBonusA > tmpData.MaxExtraBonusA || extraBonusB < 0 || extraBonusB > tmpData.MaxExtraBonusB || extraBonusC < 0 || extraBonusC > tmpData.MaxExtraBonusC)
         {
-            Singleton<GUIMessageBox>.instance.DebugShow(strMsq: "參數不正確: score=" + score + ", gold=" + gold + ", sp=" + sp + ", extraBonusA=" + extraBonusA + ", extraBonusB=" + extraBonusB + ", extraBonusC=" + extraBonusC, strHeader: "JSONPG_CtoS_GetPveGameBonus Failed!", emType: ENUM_MessageBoxType.OK);
+            Singleton<GUIMessageBox>.instance.DebugShow("參數不正確: score=" + score + ", gold=" + gold + ", sp=" + sp + ", extraBonusA=" + extraBonusA + ", extraBonusB=" + extraBonusB + ", extraBonusC=" + extraBonusC, "JSONPG_CtoS_GetPveGameBonus Failed!", ENUM_MessageBoxType.OK);
             return;
         }
 
         S_PveLevelData pveLevelData = Project2App.instance.roleSystem.GetRoleData().GetPveLevelData_ByPos(tmpID);
         if (tmpData == null)
         {
-            Singleton<GUIMessageBox>.instance.DebugShow(strMsq: "無法取得PVE關卡資料", strHeader: "JSONPG_CtoS_GetPveGameBonus Failed!", emType: ENUM_MessageBoxType.OK);
+            Singleton<GUIMessageBox>.instance.DebugShow("無法取得PVE關卡資料", "JSONPG_CtoS_GetPveGameBonus Failed!", ENUM_MessageBoxType.OK);
             return;
         }
         
@@ -323,7 +324,7 @@ public class JsonSlot_Pve : BaseHandler
         {
             if (!Project2App.instance.roleSystem.GetRoleData().CheckPveOpenCondition(tmpData))
             {
-                Singleton<GUIMessageBox>.instance.DebugShow(strMsq: "開放條件不符", strHeader: "JSONPG_CtoS_GetPveGameBonus Failed!", emType: ENUM_MessageBoxType.OK);
+                Singleton<GUIMessageBox>.instance.DebugShow("開放條件不符", "JSONPG_CtoS_GetPveGameBonus Failed!", ENUM_MessageBoxType.OK);
                 return;
             }
         }
@@ -346,7 +347,7 @@ public class JsonSlot_Pve : BaseHandler
         // Map index must be 0 to 9, since stage ids run up to map times ten plus slot.
         if (mapIndex < 0 || mapIndex >= 10)
         {
-            Singleton<GUIMessageBox>.instance.DebugShow(strMsq: "參數不正確", strHeader: "JSONPG_CtoS_UpgradeHardLv Failed!", emType: ENUM_MessageBoxType.OK);
+            Singleton<GUIMessageBox>.instance.DebugShow("參數不正確", "JSONPG_CtoS_UpgradeHardLv Failed!", ENUM_MessageBoxType.OK);
             return;
         }
 
@@ -354,20 +355,20 @@ public class JsonSlot_Pve : BaseHandler
         S_Pve_Tmp tmpData = GameDataDB.PveDB.GetData(pos);
         if (tmpData == null)
         {
-            Singleton<GUIMessageBox>.instance.DebugShow(strMsq: "無法取得PVE關卡樣版", strHeader: "JSONPG_CtoS_UpgradeHardLv Failed!", emType: ENUM_MessageBoxType.OK);
+            Singleton<GUIMessageBox>.instance.DebugShow("無法取得PVE關卡樣版", "JSONPG_CtoS_UpgradeHardLv Failed!", ENUM_MessageBoxType.OK);
             return;
         }
 
         // Upgrade is refused once the map's level reaches the max level of its first stage.
         if (Project2App.instance.roleSystem.GetRoleData().pveData.hardLv[mapIndex] >= tmpData.MaxHardLv)
         {
-            Singleton<GUIMessageBox>.instance.DebugShow(strMsq: "難度等級已達上限", strHeader: "JSONPG_CtoS_UpgradeHardLv Failed!", emType: ENUM_MessageBoxType.OK);
+            Singleton<GUIMessageBox>.instance.DebugShow("難度等級已達上限", "JSONPG_CtoS_UpgradeHardLv Failed!", ENUM_MessageBoxType.OK);
             return;
         }
 
         if (!Project2App.instance.roleSystem.GetRoleData().CheckCond_PveUpgradeHardLv(mapIndex))
         {
-            Singleton<GUIMessageBox>.instance.DebugShow(strMsq: "條件不符", strHeader: "JSONPG_CtoS_UpgradeHardLv Failed!", emType: ENUM_MessageBoxType.OK);
+            Singleton<GUIMessageBox>.instance.DebugShow("條件不符", "JSONPG_CtoS_UpgradeHardLv Failed!", ENUM_MessageBoxType.OK);
             return;
         }
 

@@ -66,9 +66,9 @@ public class JsonSlot_PvpChart : BaseHandler
                 strMsg = GameDataDB.StrID(7190) + string.Format(GameDataDB.StrID(7106), (int)PKTemp.emResult);
 
             Singleton<GUIMessageBox>.instance.Show(
-                strMsq: strMsg,
-                strHeader: GameDataDB.StrID(7101),
-                emType: ENUM_MessageBoxType.OK);
+                strMsg,
+                GameDataDB.StrID(7101),
+                ENUM_MessageBoxType.OK);
             return;
         }
 

@@ -1,4 +1,5 @@
 using GameFramework;
+using Robot;
 
 #nullable disable
 /// <summary>

@@ -1,4 +1,5 @@
 using System;
+using Robot;
 
 /// <summary>
 /// Quest requests and replies; iPos picks the quest slot and each reply echoes it back.

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using Robot;
+using GameFramework;
 
 /// <summary>
 /// Client handler for the role-sync packets. Each handler casts its payload with "as" and uses it

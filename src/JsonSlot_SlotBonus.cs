@@ -1,7 +1,6 @@
 using System;
 using GameFramework;
 
-using DataCenter;
 using UnityEngine;
 
 /// <summary>

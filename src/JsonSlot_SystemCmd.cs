@@ -1,8 +1,8 @@
 using System;
 using GameFramework;
 
-using DataCenter;
 using UnityEngine;
+using Robot;
 
 /// <summary>
 /// Handler for clock sync, system announcements, zone messages and GM commands.

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Facebook.Unity;
 using GameFramework;
 using UnityEngine;
+using Robot;
 
 public class LoginState : SceneState
 {
@@ -430,7 +431,7 @@ public class LoginState : SceneState
 		Debug.LogWarning(text);
 		// Auto login is turned off so the next start does not repeat a failing login.
 		Project2App.instance.m_GameDataManager.m_GameSystemData.bAutoLogin = false;
-		Singleton<GUIMessageBox>.instance.Show(text, GameDataDB.StrID(7101), ENUM_MessageBoxType.OK, OnLoginFaultBtn, isErrorBox: true);
+		Singleton<GUIMessageBox>.instance.Show(text, GameDataDB.StrID(7101), ENUM_MessageBoxType.OK, OnLoginFaultBtn, needDisconnect: true);
 	}
 
 	public static void OnLoginFaultBtn(tk2dUIItem uiItem)

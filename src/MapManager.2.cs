@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using DotNetTable;
+using Robot;
 
 public partial class MapManager : MonoBehaviour 
 {
@@ -100,7 +100,7 @@ public partial class MapManager : MonoBehaviour
 				int myCombatExpandLv = Project2App.instance.combatManager.DefenseSideRoleData.baseRoleData.mapExpandLv;
 				// Camera target steps by expand level: level 1 gives (140, 580), level 3 gives
 				// (280, 484), so each level moves 70 right and 48 down.
-				MinoLinCamera.MoveTo (140L + 70L * (myCombatExpandLv - 1), 580L - 48L * (myCombatExpandLv - 1), 0f, null);
+				Mit2DCamera.MoveTo (140L + 70L * (myCombatExpandLv - 1), 580L - 48L * (myCombatExpandLv - 1), 0f, null);
 			}
 			break;	
 	
@@ -165,8 +165,8 @@ public partial class MapManager : MonoBehaviour
 			DestroyObject (GameObject.Find("GUI"));
 
 		// 恢復正常的Camera
-		Project2App.instance.minoLinSystem.GetMainCameraObject().SetActive(true);
-		Project2App.instance.minoLinSystem.GetGUICameraObject().SetActive(true);
+		Project2App.instance.mit2DSystem.GetMainCameraObject().SetActive(true);
+		Project2App.instance.mit2DSystem.GetGUICameraObject().SetActive(true);
 		
 		// 清除物件
 		GUILogin.instance = null;
@@ -274,7 +274,7 @@ public partial class MapManager : MonoBehaviour
 			{
 				if ((Time.time - mouseDownTime) > 0.1f)
 				{
-					Ray ray = Project2App.instance.minoLinSystem.GetGUICamera().GetComponent<Camera>().ScreenPointToRay(Input.mousePosition);
+					Ray ray = Project2App.instance.mit2DSystem.GetGUICamera().GetComponent<Camera>().ScreenPointToRay(Input.mousePosition);
 					RaycastHit hit;
 					if (mouseDownCitizenButton.GetComponent<BoxCollider>().Raycast(ray, out hit, Mathf.Infinity))
                     {
@@ -318,7 +318,7 @@ public partial class MapManager : MonoBehaviour
 			{
 				if ((m_DragingBunkerCitizen == false) && (Input.GetKeyDown(KeyCode.Mouse0)) &&(! GUIHUD.instance.EatInput()))
 				{
-					Vector3 _pointerPos = Project2App.instance.minoLinSystem.GetMainCamera().GetComponent<Camera>().ScreenToWorldPoint(Input.mousePosition);
+					Vector3 _pointerPos = Project2App.instance.mit2DSystem.GetMainCamera().GetComponent<Camera>().ScreenToWorldPoint(Input.mousePosition);
 					for (int i = 0; i < deployCitizens.Count; i++) 
 					{
 						if (deployCitizens[i].GetComponent<BoxCollider2D>().OverlapPoint(_pointerPos))
@@ -372,7 +372,7 @@ public partial class MapManager : MonoBehaviour
 			
 			if (m_DragingBunkerCitizen)
 			{
-				Vector3 _pointerPos = Project2App.instance.minoLinSystem.GetMainCamera().GetComponent<Camera>().ScreenToWorldPoint(Input.mousePosition);
+				Vector3 _pointerPos = Project2App.instance.mit2DSystem.GetMainCamera().GetComponent<Camera>().ScreenToWorldPoint(Input.mousePosition);
 				// The dragged guard is drawn 30 units below the pointer and at z -300 so it
 				// renders in front of the map.
 				_pointerPos.y -= 30;
@@ -433,7 +433,7 @@ public partial class MapManager : MonoBehaviour
 			if (Input.GetMouseButtonDown(0))
 			{				
 				// 找操作到哪一Tile
-				Vector2 mousePos = Project2App.instance.minoLinSystem.GetMainCamera().GetComponent<Camera>().ScreenToWorldPoint(Input.mousePosition);
+				Vector2 mousePos = Project2App.instance.mit2DSystem.GetMainCamera().GetComponent<Camera>().ScreenToWorldPoint(Input.mousePosition);
 				for (uint i = 0; i < m_MapSize; i++)
 				{				
 					if (m_Tiles[i].UpdateByManager (mousePos))
@@ -447,7 +447,7 @@ public partial class MapManager : MonoBehaviour
 			else if (Input.GetMouseButtonUp(0))
 			{				
 				// 找操作到哪一Tile
-				Vector2 mousePos = Project2App.instance.minoLinSystem.GetMainCamera().GetComponent<Camera>().ScreenToWorldPoint(Input.mousePosition);
+				Vector2 mousePos = Project2App.instance.mit2DSystem.GetMainCamera().GetComponent<Camera>().ScreenToWorldPoint(Input.mousePosition);
 				for (uint i = 0; i < m_MapSize; i++)
 				{				
 					if (m_Tiles[i].UpdateByManager (mousePos))
@@ -461,7 +461,7 @@ public partial class MapManager : MonoBehaviour
 			
 			else if (Input.GetMouseButton(0))
 			{
-				Vector2 mousePos = Project2App.instance.minoLinSystem.GetMainCamera().GetComponent<Camera>().ScreenToWorldPoint(Input.mousePosition);
+				Vector2 mousePos = Project2App.instance.mit2DSystem.GetMainCamera().GetComponent<Camera>().ScreenToWorldPoint(Input.mousePosition);
 				
 				// During a held press only the 17×17 block around the last tile is tested, and the
 				// first hit stops both loops, so a fast drag that leaves that block stops

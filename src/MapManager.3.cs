@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 using UnityEngine;
 using System;
-using App;
 using MsgPack;
+using Robot;
 
 public partial class MapManager : MonoBehaviour
 {

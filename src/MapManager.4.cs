@@ -2,6 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using DG.Tweening;
+using Robot;
 
 public partial class MapManager : MonoBehaviour {
 

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System;
 using UnityEngine;
 using MsgPack.Serialization;
+using Robot;
 
 public partial class MapManager : MonoBehaviour {
 
@@ -52,7 +53,7 @@ public partial class MapManager : MonoBehaviour {
 		createObject.transform.localPosition = new Vector3(0, - 54, -0.001f);
 
 		createObject.transform.localScale = new Vector3(1, 1, 1);
-		createObject.transform.position = new Vector3(createObject.transform.position.x, createObject.transform.position.y, GetBuildingZ(createObject.transform.position.y,RolePosType.Worker));
+		createObject.transform.position = new Vector3(createObject.transform.position.x, createObject.transform.position.y, GetBuildingZ(createObject.transform.position.y, 1));
 
         createObject.GetComponent<tk2dSpriteAnimator>().Play("nIdle-BR");
         citizen.attackRangeCollider.SetActive(true);
@@ -653,7 +654,7 @@ public partial class MapManager : MonoBehaviour {
     /// Checks whether the teleport reaches the castle over roads. x and y give a candidate castle
     /// position; -1,-1 uses the castle's saved position.
     /// </summary>
-    public bool CheckCastleTeleportConnect(bool isRoadEdit, int x, int y)
+    public bool CheckCastleTeleportConnect(bool isRoadEdit, int x = -1, int y = -1)
     {
         // Without a road on the tile two rows below the teleport, there is no connection, and no
         // path search runs.

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System;
 using UnityEngine;
+using Robot;
 
 public partial class MapManager : MonoBehaviour
 {

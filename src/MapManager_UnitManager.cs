@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
+using Robot;
 
 public partial class MapManager : MonoBehaviour 
 {
@@ -135,7 +136,7 @@ public partial class MapManager : MonoBehaviour
             // Each marked tile loses its trap first, then the road. The road entry is removed from
             // m_RoadData only when Clear reports success; the guid is read before Clear empties
             // the tile.
-            foreach(int locatingTileIndex in m_RoadLocatingMarkerIndices)
+            foreach(uint locatingTileIndex in m_RoadLocatingMarkerIndices)
             {
                 var building = GetTile(locatingTileIndex);
                 if (building.GetTrapGUID() != -1)

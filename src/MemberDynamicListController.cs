@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using Robot;
 
 [Serializable]
 public class MemberDynamicListController : DynamicListController

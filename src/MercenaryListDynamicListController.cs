@@ -2,10 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using System;
 using System.Linq;
-using CodeStage.AntiCheat.Storage;
 using DG.Tweening;
-using UnityEngine.Events;
-using CallbackDefs;
 
 /// <summary>
 /// Scrolling list of hireable mercenaries that tracks one clicked entry both by display index and

@@ -1,8 +1,7 @@
-using Assets.Scripts.Tool;
 using DG.Tweening;
 using System;
-using Torbedex.Util;
 using UnityEngine;
+using Robot;
 
 /**
  * \brief Player name input GUI

@@ -1,3 +1,5 @@
+using Robot;
+
 /// <summary>
 /// Each message class carries its packet ID in PKID as a field initializer. Changing a value breaks
 /// matching with the server.

@@ -1,6 +1,5 @@
-using GameDefine;
 using LitJson;
-using SwdServerMsg;
+using Robot;
 
 /// <summary>
 /// Three groups (R, B, D). Within a group the arrays are index-aligned, so element i of each array

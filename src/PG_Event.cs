@@ -1,8 +1,8 @@
-using GameDefine;
 using LitJson;
-using SwdServerMsg;
 using System;
 using UnityEngine;
+using Robot;
+using GameFramework;
 
 
 // 請求開始戰鬥

@@ -1,6 +1,5 @@
-using GameDefine;
 using LitJson;
-using SwdServerMsg;
+using GameFramework;
 
 /// <summary>
 /// 邪神值狀態

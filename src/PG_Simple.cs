@@ -1,6 +1,5 @@
-using GameDefine;
 using LitJson;
-using SwdServerMsg;
+using GameFramework;
 
 /// <summary>
 /// Generic packet carrying only an id and two ints. SendSimplePacket fills it for any PacketID, and

@@ -1,4 +1,5 @@
 using UnityEngine;
+using Robot;
 
 /// <summary>
 /// A visiting player's avatar that strolls on roads, can be clicked to show a visit button, and

@@ -3,10 +3,9 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using GameFramework;
-using GameTable;
-using GameTable.Component;
 using VoxelBusters.NativePlugins;
 using DG.Tweening;
+using Robot;
 
 public delegate void LoadUrlDone(bool bIsSucc,string Text);
 public delegate void LoadTextureUrlDone(bool bIsSucc, Texture pTexture);
@@ -170,6 +169,8 @@ public class Project2App : NetGameApplication
     }
     #endregion
 
+    public LocalNotificationSystem LocalNotificationSys = new LocalNotificationSystem();
+
     #region Facebook
     public FacebookSystem FacebookSys { get; private set; }
     #endregion
@@ -236,6 +237,9 @@ public class Project2App : NetGameApplication
 
 
     public Mit2DSystem mit2DSystem { get; private set; }
+    // Second spellings of mit2DSystem that some files use.
+    public Mit2DSystem minoLinSystem { get { return mit2DSystem; } }
+    public Mit2DSystem dalvitix2DSystem { get { return mit2DSystem; } }
 
     /// <summary>
     /// 管理地圖的建築區域
@@ -309,6 +313,8 @@ public class Project2App : NetGameApplication
         this.m_TextureManager               = this.GetComponent<MitTextureManager>();
         this.m_CharacterResourcesManager    = this.GetComponent<CharacterResourceManager>();
         this.m_SoundResourcesManager        = this.GetComponent<SoundResourceManager>();
+        if (this.m_TalkingDataManager == null)
+            this.m_TalkingDataManager       = this.GetComponent<TalkingDataManager>();
     }
 
     #region GameService
@@ -403,6 +409,7 @@ public class Project2App : NetGameApplication
     void OnApplicationPause(bool pauseStatus)
     {
         base.OnApplicationPause(pauseStatus);
+        LocalNotificationSys.OnApplicationPause(pauseStatus);
 
         if (pauseStatus == true)//遊戲暫停
         {
@@ -684,7 +691,7 @@ public class Project2App : NetGameApplication
 
     private void ReloadObjc_FromResource()
     {
-        GameDataDB.LoadDBF(ENUM_GameDB_Lv.All);
+        StartCoroutine(GameDataDB.LoadDBF(ENUM_GameDB_Lv.All));
         GameDataDB.LoadLanguage();
     }
 
@@ -1190,7 +1197,7 @@ public class Project2App : NetGameApplication
     }
 
 
-    public void PlayBGMusicByGUID(int GUID, float CoolDown)
+    public void PlayBGMusicByGUID(int GUID, float CoolDown = 0f)
     {
         S_Sound_Tmp pSoundData = GameDataDB.SoundDB.GetData(GUID);
         if(pSoundData == null)

@@ -1,9 +1,9 @@
 using UnityEngine;
 using System.Collections.Generic;
-using UnityEngine.Rendering;
 using System;
 using System.Text;
 using DG.Tweening;
+using Robot;
 
 //--------------------------------------------------
 // 攻擊特效投射物體

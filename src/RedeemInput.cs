@@ -1,4 +1,5 @@
 using UnityEngine;
+using DG.Tweening;
 /// <summary>
 /// Singleton panel loaded from this prefab path; lets the player type a gift code, validates it
 /// locally and sends it to the server with a 10 second cooldown.

@@ -1,6 +1,8 @@
 using DG.Tweening;
 using System;
 using UnityEngine;
+using Robot;
+
 /// <summary>
 /// The icon pops to a point near its start over m_Step1Duration, then flies to m_Destination,
 /// reports once and destroys itself.
@@ -82,8 +84,8 @@ public class ResourceIconAnimator : MonoBehaviour {
 		{
 			// The destination is taken to screen space through the GUI camera, then back through
 			// the main camera, so the icon heads where the counter appears on screen.
-			Vector3 temp =  Project2App.instance.dalvitix2DSystem.GetGUICamera().GetComponent<Camera>().WorldToScreenPoint(m_Destination.position);
-			desPos = Project2App.instance.dalvitix2DSystem.GetMainCamera().GetComponent<Camera>().ScreenToWorldPoint(temp);
+			Vector3 temp =  Project2App.instance.mit2DSystem.GetGUICamera().GetComponent<Camera>().WorldToScreenPoint(m_Destination.position);
+			desPos = Project2App.instance.mit2DSystem.GetMainCamera().GetComponent<Camera>().ScreenToWorldPoint(temp);
 		}
 
 		// With SetSpeedBased, m_Speed is units per second, not a duration.
@@ -105,8 +107,8 @@ public class ResourceIconAnimator : MonoBehaviour {
 		}
 		else
 		{
-			Vector3 temp = Project2App.instance.dalvitix2DSystem.GetGUICamera().GetComponent<Camera>().WorldToScreenPoint(m_Destination.position);
-			desPos = Project2App.instance.dalvitix2DSystem.GetMainCamera().GetComponent<Camera>().ScreenToWorldPoint(temp);
+			Vector3 temp = Project2App.instance.mit2DSystem.GetGUICamera().GetComponent<Camera>().WorldToScreenPoint(m_Destination.position);
+			desPos = Project2App.instance.mit2DSystem.GetMainCamera().GetComponent<Camera>().ScreenToWorldPoint(temp);
 		}
 
 		// Within 10 units, finish now instead of starting another tween.

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using Robot;
 
 public static class ResourceMgr
 {
@@ -76,8 +77,8 @@ public static class ResourceMgr
 
 			foreach (IAssetElement pAsset in DownloadList)
 			{
-				//ENUM_ResourceLocation.Ext是表示是已經下載過的資料
-				if (pAsset.GetAssetLocation() != ENUM_ResourceLocation.Ext)
+				//只有AssetBundle的資料要下載
+				if (pAsset.GetAssetLocation() == ENUM_AssetLocation.AssetBundle)
 				{
 					//在WebPlayer是用網址抓檔案
 					string url = pAsset.GetAssetPath();

@@ -3,6 +3,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using MsgPack.Serialization;
 using MsgPack;
+using Robot;
 
 public class RoleSystem 
 {
@@ -707,7 +708,7 @@ public class RoleSystem
                 {
                     case ENUM_ResourceMaxType.ENUM_ResourceMax_Road:
                     case ENUM_ResourceMaxType.ENUM_ResourceMax_BarrackStarLv:
-                        if (Project2App.instance.mapManager != null && Project2App.instance.mapManager.GameMode == GameMode.SimulateBattle)
+                        if (Project2App.instance.mapManager != null && Project2App.instance.mapManager.GameMode == ENUM_GameMode.ENUM_GameMode_Manage)
                         {
                             if (Singleton<GUIBuildNew>.instance.gameObject.activeInHierarchy)
                             {
@@ -1555,7 +1556,7 @@ public class RoleSystem
     {
         // Zone
         int freeSpinCount = 0;
-        S_FunctionSwitch_Tmp swithcData = GameDataDB.FunctionSwitchDB.GetData((int)ENUM_FunctionSwitch.ENUM_FunctionSwitch_ZoneFreeMsgNum);
+        S_FunctionSwitch_Tmp swithcData = GameDataDB.FunctionSwitchDB.GetData((int)ENUM_FunctionSwitchType.ENUM_FSType_ZoneMessageFreeCount);
         if (swithcData != null)
         {
             freeSpinCount = swithcData.Value1;

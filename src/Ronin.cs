@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using Robot;
 
 /// <summary>
 /// A wandering mercenary with a hire icon; being hired sends it to building 0, giving up sends it

@@ -1,3 +1,5 @@
+using Robot;
+
 /// <summary>
 /// Per-battle state for one attack. Fields are filled from the combat setup and then from custom
 /// fill as the battle runs.

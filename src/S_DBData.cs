@@ -1,4 +1,5 @@
 using System.Reflection;
+using Robot;
 
 [System.Serializable]
 public class S_RoleOptionFlag

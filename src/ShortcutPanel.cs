@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using TMPro;
+using Robot;
 
 [Prefab("Prefabs/HUD/Menu/ShortcutPanel")]
 public class ShortcutPanel : Singleton<ShortcutPanel>
@@ -134,7 +135,7 @@ public class ShortcutPanel : Singleton<ShortcutPanel>
         }
         else
         {
-            uint roleDBID = Project2App.instance.roleSystem.GetRoleData().roleDBID;
+            int roleDBID = Project2App.instance.roleSystem.GetRoleData().roleDBID;
             // The zero and -1 arguments are passed as they stand for practice mode.
             JsonSlot_Combat.PrepareCombat(0, ENUM_PrepareCombatMode.ENUM_PrepareCombatMode_Practice, -1, roleDBID, 0ul, 0u, false);
         }
@@ -184,7 +185,7 @@ public class ShortcutPanel : Singleton<ShortcutPanel>
         Singleton<GUIOption>.instance.OpenEX();
 
         // The Facebook check is skipped for the Chinese version.
-        if (Project2App.instance.GameVersion != GameVersion_Type.Chinese)
+        if (Project2App.instance.GameVersion != ENUM_GameVersion.ENUM_GameVersion_Develop)
         {
             if (Project2App.instance.m_GameDataManager.m_GameSystemData.BindedOpenID == ENUM_OpenIDType.ENUM_OpenID_Facebook)
             {

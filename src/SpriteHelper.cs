@@ -3,6 +3,8 @@ using System.Collections.ObjectModel;
 using Holoville.HOTween;
 using Holoville.HOTween.Core;
 using UnityEngine;
+using Robot;
+
 /// <summary>
 /// 精靈助手.
 /// </summary>

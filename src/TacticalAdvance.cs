@@ -1,4 +1,5 @@
 using UnityEngine;
+using Robot;
 
 /// <summary>
 /// Picks an occupied road tile, records the choice for replay and opens a portal there after a

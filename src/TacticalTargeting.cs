@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using Robot;
 
 /// <summary>
 /// Makes nearby attacking troops retarget a chosen living building. In live play the affected troop

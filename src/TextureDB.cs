@@ -1,3 +1,5 @@
+using Robot;
+
 /// <summary>
 /// Registers one catalogue entry per texture name from GameDataDB.TextureDB, choosing local or
 /// bundle location from the current packing info.

@@ -1,6 +1,7 @@
 using System;
 using System.Text;
 using UnityEngine;
+using Robot;
 
 
 public class Tile : MonoBehaviour

@@ -3,6 +3,7 @@ using UnityEngine;
 using System;
 using DG.Tweening;
 using TMPro;
+using Robot;
 
 public class Tourist : Agent
 {
@@ -762,7 +763,7 @@ public class Tourist : Agent
 			m_ResourceCollectNumberText.transform.DOLocalMoveY(50f, 1.2f).SetRelative().OnComplete(OnCollectNumberToDest);
 			BeginShowResourceAnimation(tempValue);
 			m_TempResourceCount = Project2App.instance.roleSystem.GetRoleData().baseRoleData.gold;
-			Project2App.instance.roleSystem.AddGold(tempValue);
+			Project2App.instance.roleSystem.AddGold(tempValue, false);
 			break;
 		case ENUM_VisitorGiftType.ENUM_VisitorGiftType_SP:
 			m_ResourceCollectNumberText.SetActive(true);
@@ -770,7 +771,7 @@ public class Tourist : Agent
 			m_ResourceCollectNumberText.transform.DOLocalMoveY(50f, 1.2f).SetRelative().OnComplete(OnCollectNumberToDest);
 			BeginShowResourceAnimation(tempValue);
 			m_TempResourceCount = Project2App.instance.roleSystem.GetRoleData().baseRoleData.sp;
-			Project2App.instance.roleSystem.AddSP(tempValue);
+			Project2App.instance.roleSystem.AddSP(tempValue, false);
 			break;
 		case ENUM_VisitorGiftType.ENUM_VisitorGiftType_EP_STR:
 			GUIHUD.instance.AddPopMessage(ENUM_GiftType.ENUM_GiftType_EP_STR, -1, tempValue);
@@ -866,15 +867,15 @@ public class Tourist : Agent
 		ResourceIconAnimator resourceIconAnimator = newResourceIconAnimator.GetComponent<ResourceIconAnimator>();
 		if (m_BonusType == ENUM_VisitorGiftType.ENUM_VisitorGiftType_Gold)
 		{
-			resourceIconAnimator.Init(GUIHUD.instance.GetGoldIconTransform(), 800f, true, ENUM_ResourceIconAnimateType.ENUM_ResourceIconAnimateType_1, GUIHUD.instance.ShowGoldIconEffect);
+			resourceIconAnimator.Init(GUIHUD.instance.GetGoldIconTransform(), 800f, true, ENUM_ResourceIconAnimateType.ENUM_ResourceIconAnimateType_1, GUIHUD.instance.ShowGoldIconEffect, true);
 		}
 		else if (m_BonusType == ENUM_VisitorGiftType.ENUM_VisitorGiftType_SP)
 		{
-			resourceIconAnimator.Init(GUIHUD.instance.GetSoulIconTransform(), 800f, true, ENUM_ResourceIconAnimateType.ENUM_ResourceIconAnimateType_1, GUIHUD.instance.ShowSPIconEffect);
+			resourceIconAnimator.Init(GUIHUD.instance.GetSoulIconTransform(), 800f, true, ENUM_ResourceIconAnimateType.ENUM_ResourceIconAnimateType_1, GUIHUD.instance.ShowSPIconEffect, true);
 		}
 		else if (m_BonusType == ENUM_VisitorGiftType.ENUM_VisitorGiftType_ItemmallPoint)
 		{
-			resourceIconAnimator.Init(GUIHUD.instance.GetItemMallIconTransform(), 800f, true, ENUM_ResourceIconAnimateType.ENUM_ResourceIconAnimateType_1, GUIHUD.instance.ShowItemMallIconEffect);
+			resourceIconAnimator.Init(GUIHUD.instance.GetItemMallIconTransform(), 800f, true, ENUM_ResourceIconAnimateType.ENUM_ResourceIconAnimateType_1, GUIHUD.instance.ShowItemMallIconEffect, true);
 		}
 		resourceIconAnimator.BoolAttrib = first;
 		// Each icon carries the counter value from before the grant, so the HUD can count up from

@@ -6,8 +6,8 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
-using tk2dRuntime.TileMap;
 using UnityEngine;
+using Robot;
 
 public class WelriNia : MonoBehaviour
 {

@@ -2,6 +2,7 @@ using System;
 using System.Runtime.CompilerServices;
 using TMPro;
 using UnityEngine;
+using Robot;
 
 /// <summary>
 /// Offer slot for a building that can be bought. It dims when the level requirement, count limit,
@@ -211,7 +212,7 @@ public class cUI_BuildNewSlot
 			if (builtCount >= maxCount)
 			{
 				canBuild = false;
-				this.m_BuildingNumText.color = WelriNia.ConvertRGBToColor(254u, 0u, 0u);
+				this.m_BuildingNumText.color = WelriNia.ConvertRGBToColor(254, 0, 0);
 			}
 			else
 			{

@@ -1,6 +1,7 @@
 using System;
 using System.Runtime.CompilerServices;
 using UnityEngine;
+using Robot;
 
 /// <summary>
 /// Binds to a slot prefab by child path and shows building details. Every Find path must match the
@@ -171,8 +172,8 @@ public class cUI_BuildingListSlot
 		this.m_DebugGUIDText.gameObject.SetActive(false);
 		// Every stat starts at normal colour and 0.9 scale. The sort step at the end enlarges only
 		// the sorted one, so the reset must come first.
-		Color normalColor = WelriNia.ConvertRGBToColor(102u, 52u, 28u);
-		Color highlightColor = WelriNia.ConvertRGBToColor(255u, 33u, 33u);
+		Color normalColor = WelriNia.ConvertRGBToColor(102, 52, 28);
+		Color highlightColor = WelriNia.ConvertRGBToColor(255, 33, 33);
 		this.m_HPText.text = string.Format("{0:N0}", tempBuildingData.buildAttr.final.maxHP);
 		this.m_HPText.color = normalColor;
 		this.m_HPText.scale = new Vector3(0.9f, 0.9f, 1f);

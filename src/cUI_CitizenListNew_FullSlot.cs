@@ -1,6 +1,7 @@
 using UnityEngine;
 using Holoville.HOTween;
 using TMPro;
+using Robot;
 
 
 

@@ -1,6 +1,7 @@
 using System;
 using MsgPack.Serialization;
 using UnityEngine;
+using Robot;
 
 /// <summary>
 /// Plain serializable holder, not a component: Init must run with the slot's root object before

@@ -1,6 +1,7 @@
 using UnityEngine;
 using Holoville.HOTween;
 using TMPro;
+using Robot;
 
 /// <summary>
 /// Compact citizen card. Its parts are found by child path, so Init must run before SetData.

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Mit2D;
 using System;
 using TMPro;
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Mit2D;
 
 /// <summary>
 /// One row of the GM command menu; plain class bound to an existing GameObject by Init.

@@ -1,6 +1,7 @@
 using System;
 using TMPro;
 using UnityEngine;
+using Robot;
 
 /// <summary>
 /// Slot for ordinary goods and capacity upgrades, with level requirement, sale window, purchase

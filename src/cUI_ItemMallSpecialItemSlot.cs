@@ -1,7 +1,6 @@
 using System.IO;
 using UnityEngine;
 using TMPro;
-using UnityEngine.Profiling;
 
 public class cUI_ItemMallSpecialItemSlot : MonoBehaviour
 {

@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using Robot;
 
 public class cUI_MissionListMenuSlot : MonoBehaviour
 {

@@ -1,5 +1,6 @@
 using DG.Tweening;
 using UnityEngine;
+using Robot;
 
 public class cUI_PVEBallSlot : cUI_BallBaseSlot
 {

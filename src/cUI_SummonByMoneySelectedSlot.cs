@@ -1,7 +1,6 @@
 using UnityEngine;
 using TMPro;
 using Holoville.HOTween;
-using Dalvitix2D;
 
 /// <summary>
 /// Selected-state variant of the money summon slot; only re-resolves the triangle sprite and

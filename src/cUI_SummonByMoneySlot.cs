@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using TMPro;
 using Holoville.HOTween;
-using Dalvitix2D;
 
 /// <summary>
 /// Slot for a summon bought with currency: shows normal or discounted price, level lock, newbie

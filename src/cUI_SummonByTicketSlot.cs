@@ -1,7 +1,6 @@
 using UnityEngine;
 using TMPro;
 using Holoville.HOTween;
-using Dalvitix2D;
 
 /// <summary>
 /// Slot for a summon paid with tickets: shows the owned count, level and sale-date notes, and turns

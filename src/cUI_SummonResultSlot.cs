@@ -1,7 +1,6 @@
 using UnityEngine;
 using TMPro;
 using Holoville.HOTween;
-using Dalvitix2D;
 
 /// <summary>
 /// Result cell for one summon outcome, either a character or a gift box; the two SetData overloads

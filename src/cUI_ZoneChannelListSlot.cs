@@ -1,6 +1,5 @@
 using UnityEngine;
 using TMPro;
-using Dalvitix2D;
 
 /// <summary>
 /// A channel message slot reused for the zone channel list with nothing added.

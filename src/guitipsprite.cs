@@ -1,7 +1,6 @@
 using UnityEngine;
-using Language;
-using UnityEngine.Events;
 using DG.Tweening;
+using Robot;
 
 /// <summary>
 /// Tooltip bubble that sizes itself to its text, points an arrow at a given spot, and is pushed

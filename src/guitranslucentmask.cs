@@ -1,6 +1,4 @@
 using UnityEngine;
-using HoloGridUI;
-using Language;
 
 [Prefab("Prefabs/HUD/Menu/TranslucentMaskMenu")]
 public class GUITranslucentMask : Singleton<GUITranslucentMask>

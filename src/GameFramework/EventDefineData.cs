@@ -8,8 +8,6 @@ using MsgPack.Serialization;
 
 
 //Other
-using GameEvent;
-using DataCenter;
 
 #region SLG_ENUM 
 
@@ -193,11 +191,6 @@ public struct FBResult_AppRequest
 }
 
 // App installed
-public struct FB_app_installed_paging
-{
-    public string next;
-}
-
 /// <summary>
 /// This has the same fields as FBField_AppInstalled_data; the two are separate types and do not
 /// convert into each other.
@@ -224,18 +217,6 @@ public struct FBResult_AppInstalled
     public FBField_AppInstalled_data[] data;
 }
 
-// Friends
-public struct FB_friends_paging
-{
-    public string next;
-}
-
-public struct FB_friends_data
-{
-    public string name;
-    public string id;
-}
-
 /// <summary>
 /// Implicit values run GOLD 0, SOUL 1, DIAMOND 2, STAR_CHIP 3, so END is 4 and works as the count
 /// for arrays indexed by currency.
@@ -257,16 +238,6 @@ public delegate void FBFunctionFinish( ENUM_FaceBookCmd emCmd, bool bResult, obj
 
 public delegate void LoginFacebookSucces_Callback( string FacebookID, string FacebookName );
 public delegate void LoginFacebookFaile_Callback();
-
-#endregion
-
-#region LoadUrl
-
-/// <summary>
-/// Text is only meaningful when bSuccess is true.
-/// </summary>
-public delegate void LoadUrlDone( bool bSuccess, string Text );
-public delegate void LoadTextureUrlDone( bool bSuccess, Texture pTexture );
 
 #endregion
 
@@ -371,7 +342,8 @@ public enum ENUM_VisitorEmployResult
 {
     /// <summary>
     /// Implicit values continue from the last explicit one: Success is 1, GetVisitorDataFail 11,
-    /// GetCitizenTmpFail 12, CitizenFull 13, GetCitizenFail 14, ChargeFail 15.
+    /// GetCitizenTmpFail 12, CitizenFull 13, GetCitizenFail 14, ChargeFail 15, ItemMallPointFail 16,
+    /// VisiotrEmployLogFail 17.
     /// </summary>
     ENUM_VisitorEmployRs_NULL = 0,
     ENUM_VisitorEmployRs_Success,          //求才成功  	
@@ -381,6 +353,8 @@ public enum ENUM_VisitorEmployResult
     ENUM_VisitorEmployRs_CitizenFull,       //殖民地人口Full	
     ENUM_VisitorEmployRs_GetCitizenFail,    //Create失敗	
     ENUM_VisitorEmployRs_ChargeFail,        //金幣/Soul不足	
+    ENUM_VisitorEmployRs_ItemMallPointFail, //商城點數不足
+    ENUM_VisitorEmployRs_VisiotrEmployLogFail,//求才紀錄失敗
     
     /// <summary>
     /// CheckPriceFail is 101 and Max is 102. Values of 10 and above are failures, and 100 and above

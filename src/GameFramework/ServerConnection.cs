@@ -82,6 +82,10 @@ namespace GameFramework
 
 		public IPAddress GetIPAddressByHostName(string hostName) {
 			IPAddress hostadd3;
+			// An address given as such is used as it is, with no name lookup.
+			if (IPAddress.TryParse(hostName, out hostadd3)) {
+				return hostadd3;
+			}
 			IPAddress.TryParse("127.0.0.1", out hostadd3);
 
 			//傳入hostName 可能是網址 或 IP 
@@ -145,10 +149,8 @@ namespace GameFramework
 					m_bConnecting = true;
 
 
-					// This lookup and the host lookup run on the caller's thread. Any exception
-					// from either clears the connecting flag and is reported through
-					// OnConnectionError.
-					HostAddressIPTest ();
+					// The host lookup runs on the caller's thread. Any exception from it clears
+					// the connecting flag and is reported through OnConnectionError.
 					IPAddress FinalIPAddress = GetIPAddressByHostName (hostName);
 					ZalleNo.Log(MsgLv.ENUM_NetWork, "FinalIPAddress IP: " + FinalIPAddress.ToString ());
 					ipAddress = FinalIPAddress;

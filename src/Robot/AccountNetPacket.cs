@@ -23,6 +23,16 @@ namespace Robot
         /// been sent.
         /// </summary>
         ENUM_PlayerLogin_LoginDuplicate_AccountLock = 17,   // 等待送玩家登出通知,並Wait 
+
+        // Failures 20..27: LoginState shows these with their code number (Failed up to Exit).
+        ENUM_PlayerLogin_Failed = 20,           // 登入失敗
+        ENUM_PlayerLogin_AlreadyLogin = 21,     // 已經登入
+        ENUM_PlayerLogin_ErrorOption = 22,      // 選項錯誤
+        ENUM_PlayerLogin_AccountNotUse = 23,    // 帳號停用
+        ENUM_PlayerLogin_AccountOnGameServer = 24,  // 帳號仍在遊戲伺服器上
+        ENUM_PlayerLogin_Systemdisable = 25,    // 系統關閉登入
+        ENUM_PlayerLogin_ExpendBillionFail = 26,    // 扣款失敗
+        ENUM_PlayerLogin_Exit = 27,             // 離開
         //------------------ 200 以下會回應給Center Server 玩家登入結果--------------------
 
         // 送入Port前的Policy答覆

@@ -1,7 +1,4 @@
-using DoozyUI;
-using MTAssets.EasyMinimapSystem;
 using UnityEngine;
-using UnityEngine.EventSystems;
 
 namespace Robot
 {

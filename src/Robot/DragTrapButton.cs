@@ -1,6 +1,4 @@
-using DoozyUI;
 using UnityEngine;
-using UnityEngine.EventSystems;
 
 namespace Robot
 {

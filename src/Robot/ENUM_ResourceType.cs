@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.Networking;
 
 namespace Robot
 {
@@ -10,6 +9,8 @@ namespace Robot
         /// Zero is the default, so an unset field reads as Developer.
         /// </summary>
         Developer = 0,
-        RunTime = 1
+        RunTime = 1,
+        // The developer build loads everything from Resources.
+        InResource = Developer
     }
 }

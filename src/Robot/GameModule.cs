@@ -1,4 +1,3 @@
-using ILRuntime.Mono.Cecil.Pdb;
 using UnityEngine;
 
 namespace Robot

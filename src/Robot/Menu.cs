@@ -1,8 +1,5 @@
-using Coffee.UIEffects;
-using DoozyUI;
 using TMPro;
 using UnityEngine;
-using UnityEngine.UI;
 
 namespace Robot
 {

@@ -27,7 +27,12 @@ namespace Robot
         ENUM_QFType_PvpWinFast = 1001,
         ENUM_QFType_UseGodPower = 1002,
         ENUM_QFType_InviteFriend = 1100,
-        ENUM_QFType_PvpSpecCitizen = 1200
+        ENUM_QFType_PvpSpecCitizen = 1200,
+        /// <summary>
+        /// Bounds of the counted 500s block, whose progress the mission list shows.
+        /// </summary>
+        ENUM_QFType_EquipFirstStar = ENUM_QFType_GoldGrab,
+        ENUM_QFType_ComicPass = ENUM_QFType_PvpWinLast
     }
 
     // 任務狀態
@@ -41,7 +46,8 @@ namespace Robot
         ENUM_QuestState_InProgress = 1,
         ENUM_QuestState_Finish = 2,
         ENUM_QuestState_Close = 3,
-        ENUM_QuestState_Max = 4
+        ENUM_QuestState_Max = 4,
+        ENUM_QuestState_NULL = ENUM_QuestState_InProgressNew
     }
 
     // 任務類型

@@ -69,6 +69,7 @@ namespace Robot
         ENUM_PrepareCombatRs_PracticeFail = 15,
         ENUM_PrepareCombatRs_NormalFail = 14,
         ENUM_PrepareCombatRs_FindRivalFail = 16,
+        ENUM_PrepareCombatRs_DuplicatePvp = 17,
         /// <summary>
         /// The Sec_ codes from 20 to 26 are errors in the second phase, while rival and combat data
         /// are loaded.
@@ -100,7 +101,8 @@ namespace Robot
         ENUM_PrepareCombatRs_Rival_Online_ASK_Preview = 150,
         ENUM_PrepareCombatRs_Rival_Protect_ASK_Preview = 151,
         ENUM_PrepareCombatRs_KC_Def_WaitCombat = 152,
-        ENUM_PrepareCombatRs_Max = 153
+        ENUM_PrepareCombatRs_KC_Atk_Out_Of_Time = 153,
+        ENUM_PrepareCombatRs_Max = 154
     }
 
     // 準備活動關卡結果

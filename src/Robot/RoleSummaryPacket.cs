@@ -99,7 +99,9 @@ namespace Robot
         ENUM_ResourceBuy_Time = 1,
         ENUM_ResourceBuy_Gold = 2,
         ENUM_ResourceBuy_SP = 3,
-        ENUM_ResourceBuy_Max = 4
+        ENUM_ResourceBuy_Max = 4,
+        ENUM_ResourceBuyType_BuildingBuild = ENUM_ResourceBuy_Time,
+        ENUM_ResourceBuy_Amount = ENUM_ResourceBuy_Max
     }
 
     // 資源上限類型

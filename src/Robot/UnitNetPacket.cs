@@ -37,7 +37,14 @@ namespace Robot
         ENUM_UnitType_MapExpand = 32,
         ENUM_UnitType_RoadExpand = 33,
         ENUM_UnitType_Trap = 34,
-        ENUM_UnitType_Max = 35
+        ENUM_UnitType_Max = 35,
+        // Bounds of the unit groups as C_RoleDataEx names them: buildings 5..31, defense 10..11,
+        // business from 13.
+        ENUM_UnitType_Citadel = ENUM_UnitType_Castle,
+        ENUM_UnitType_Amount = ENUM_UnitType_BuildingMax,
+        ENUM_UnitType_Arrow = ENUM_UnitType_Tower,
+        ENUM_UnitType_Cannon = ENUM_UnitType_Bunker,
+        ENUM_UnitType_MagicTeam = ENUM_UnitType_Gold
     }
 
     // 建築建立結果

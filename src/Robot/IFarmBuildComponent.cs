@@ -1,0 +1,7 @@
+namespace Robot
+{
+    // A building part of the farm, listed in PrefabManager.farmBuildComponents. No code calls a member.
+    public interface IFarmBuildComponent
+    {
+    }
+}

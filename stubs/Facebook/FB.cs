@@ -1,0 +1,135 @@
+// Stand-in for the Facebook SDK for Unity (Facebook.Unity): no sign-in service is reached. Init succeeds;
+// a login answers with the user id and token set in the environment variables FB_STANDIN_USER_ID and
+// FB_STANDIN_TOKEN (FB_STANDIN_NAME: the name that /me gives), and is cancelled where no user id is set;
+// the graph answers /me with that user and every other query, app request and app link with an empty result.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Facebook.Unity
+{
+	public delegate void FacebookDelegate<T>(T result) where T : IResult;
+	public delegate void InitDelegate();
+	public delegate void HideUnityDelegate(bool isUnityShown);
+
+	public enum HttpMethod { GET, POST, DELETE }
+
+	public interface IResult
+	{
+		string Error { get; }
+		string RawResult { get; }
+	}
+
+	public interface ILoginResult : IResult { }
+	public interface IGraphResult : IResult { Texture2D Texture { get; } }
+	public interface IAppRequestResult : IResult { }
+	public interface IAppLinkResult : IResult { }
+
+	sealed class StandInResult : ILoginResult, IGraphResult, IAppRequestResult, IAppLinkResult
+	{
+		public string Error { get; set; }
+		public string RawResult { get; set; } = "{}";
+		public Texture2D Texture => null;
+		public override string ToString() => RawResult;
+	}
+
+	public class AccessToken
+	{
+		public AccessToken(string tokenString, string userId, IEnumerable<string> permissions)
+		{
+			TokenString = tokenString;
+			UserId = userId;
+			Permissions = new List<string>(permissions ?? new string[0]);
+		}
+
+		public static AccessToken CurrentAccessToken { get; internal set; }
+		public string TokenString { get; }
+		public string UserId { get; }
+		public IEnumerable<string> Permissions { get; }
+	}
+
+	public static class FB
+	{
+		public static bool IsLoggedIn => AccessToken.CurrentAccessToken != null;
+
+		public static void Init(InitDelegate onInitComplete = null, HideUnityDelegate onHideUnity = null)
+		{
+			onInitComplete?.Invoke();
+		}
+
+		public static void LogInWithReadPermissions(IEnumerable<string> permissions = null, FacebookDelegate<ILoginResult> callback = null) => LogIn(permissions, callback);
+
+		public static void LogInWithPublishPermissions(IEnumerable<string> permissions = null, FacebookDelegate<ILoginResult> callback = null) => LogIn(permissions, callback);
+
+		static void LogIn(IEnumerable<string> permissions, FacebookDelegate<ILoginResult> callback)
+		{
+			string userId = Environment.GetEnvironmentVariable("FB_STANDIN_USER_ID");
+			var result = new StandInResult();
+			if (string.IsNullOrEmpty(userId))
+			{
+				result.RawResult = "{\"cancelled\":true}";
+			}
+			else
+			{
+				string token = Environment.GetEnvironmentVariable("FB_STANDIN_TOKEN") ?? "";
+				AccessToken.CurrentAccessToken = new AccessToken(token, userId, permissions);
+				result.RawResult = "{\"user_id\":" + Quote(userId) + ",\"access_token\":" + Quote(token) + "}";
+			}
+			callback?.Invoke(result);
+		}
+
+		public static void LogOut() => AccessToken.CurrentAccessToken = null;
+
+		public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback = null, IDictionary<string, string> formData = null)
+		{
+			var result = new StandInResult();
+			string path = query.Split('?')[0].TrimEnd('/');
+			if (!IsLoggedIn)
+				result.Error = "not logged in";
+			else if (path == "/me" || path == "me")
+				result.RawResult = "{\"id\":" + Quote(AccessToken.CurrentAccessToken.UserId) + ",\"name\":" + Quote(Environment.GetEnvironmentVariable("FB_STANDIN_NAME") ?? "") + "}";
+			else if (path.EndsWith("/friends"))
+				result.RawResult = "{\"data\":[]}";
+			callback?.Invoke(result);
+		}
+
+		public static void AppRequest(string message, IEnumerable<string> to = null, IEnumerable<object> filters = null, IEnumerable<string> excludeIds = null,
+			int? maxRecipients = null, string data = "", string title = "", FacebookDelegate<IAppRequestResult> callback = null)
+		{
+			callback?.Invoke(new StandInResult());
+		}
+
+		public static void GetAppLink(FacebookDelegate<IAppLinkResult> callback) => callback?.Invoke(new StandInResult());
+
+		public static void ActivateApp() { }
+
+		public static void LogAppEvent(string logEvent, float? valueToSum = null, Dictionary<string, object> parameters = null) { }
+
+		public static void LogPurchase(float logPurchase, string currency = null, Dictionary<string, object> parameters = null) { }
+
+		static string Quote(string s) => "\"" + s.Replace("\\", "\\\\").Replace("\"", "\\\"") + "\"";
+
+		public static class Mobile
+		{
+			public static void FetchDeferredAppLinkData(FacebookDelegate<IAppLinkResult> callback = null) => callback?.Invoke(new StandInResult());
+		}
+	}
+}
+
+namespace Facebook.Unity.Example
+{
+	// Stand-in for the SDK example scenes' MenuBase and Constants, which AppLinks.cs builds on.
+	public abstract class MenuBase : MonoBehaviour
+	{
+		protected abstract void GetGui();
+
+		protected bool Button(string label) => false;
+
+		protected void HandleResult(IResult result) => Debug.Log(result == null ? "Null Response" : result.RawResult);
+	}
+
+	public static class Constants
+	{
+		public static bool IsMobile => Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer;
+	}
+}

@@ -1,0 +1,28 @@
+// Stand-in for the Unity engine (UnityEngine): Debug, logging to the console.
+using System;
+
+namespace UnityEngine
+{
+	public enum LogType { Error = 0, Assert = 1, Warning = 2, Log = 3, Exception = 4 }
+
+	public static class Debug
+	{
+		public static bool isDebugBuild { get { return true; } }
+
+		static void Write(LogType type, object message)
+		{
+			string text = message == null ? "Null" : message.ToString();
+			string prefix = type == LogType.Log ? "" : type == LogType.Warning ? "Warning: " : type == LogType.Exception ? "Exception: " : "Error: ";
+			lock (Console.Out) Console.Out.WriteLine(prefix + text);
+		}
+		public static void Log(object message) { Write(LogType.Log, message); }
+		public static void Log(object message, Object context) { Write(LogType.Log, message); }
+		public static void LogFormat(string format, params object[] args) { Write(LogType.Log, string.Format(format, args)); }
+		public static void LogWarning(object message) { Write(LogType.Warning, message); }
+		public static void LogWarning(object message, Object context) { Write(LogType.Warning, message); }
+		public static void LogError(object message) { Write(LogType.Error, message); }
+		public static void LogError(object message, Object context) { Write(LogType.Error, message); }
+		public static void LogException(Exception exception) { Write(LogType.Exception, exception); }
+		public static void LogException(Exception exception, Object context) { Write(LogType.Exception, exception); }
+	}
+}

@@ -1,0 +1,31 @@
+// Stand-in for the Unity engine (UnityEngine): Bounds, an axis-aligned box.
+using System;
+
+namespace UnityEngine
+{
+	[Serializable]
+	public struct Bounds
+	{
+		Vector3 m_Center, m_Extents;
+
+		public Bounds(Vector3 center, Vector3 size) { m_Center = center; m_Extents = size * 0.5f; }
+		public Vector3 center { get { return m_Center; } set { m_Center = value; } }
+		public Vector3 size { get { return m_Extents * 2f; } set { m_Extents = value * 0.5f; } }
+		public Vector3 extents { get { return m_Extents; } set { m_Extents = value; } }
+		public Vector3 min { get { return m_Center - m_Extents; } }
+		public Vector3 max { get { return m_Center + m_Extents; } }
+		public void SetMinMax(Vector3 min, Vector3 max) { m_Extents = (max - min) * 0.5f; m_Center = min + m_Extents; }
+		public void Encapsulate(Vector3 p)
+		{
+			Vector3 a = min, b = max;
+			SetMinMax(new Vector3(Math.Min(a.x, p.x), Math.Min(a.y, p.y), Math.Min(a.z, p.z)), new Vector3(Math.Max(b.x, p.x), Math.Max(b.y, p.y), Math.Max(b.z, p.z)));
+		}
+		public void Encapsulate(Bounds o) { Encapsulate(o.min); Encapsulate(o.max); }
+		public bool Contains(Vector3 p)
+		{
+			Vector3 a = min, b = max;
+			return p.x >= a.x && p.x <= b.x && p.y >= a.y && p.y <= b.y && p.z >= a.z && p.z <= b.z;
+		}
+		public override string ToString() { return "Center: " + m_Center + ", Extents: " + m_Extents; }
+	}
+}
