@@ -314,10 +314,7 @@ public class GUITemple : Singleton<GUITemple>
     public void GodPowerCreateProcessInvoke()
     {
         CancelInvoke("GodPowerCreateProcess");
-        if (GodPowerCreateCatchUp(GetRoleData()))
-        {
-            OnGodPowerDataChanged();
-        }
+        bool Changed = GodPowerCreateCatchUp(GetRoleData());
         S_GodPower GodPower = GetRoleData().GetGodPower_ByPos(GetRoleData().GetGPHighestCreateOrderPos());
         S_GodPower_Tmp Template = GetTemplate(GetRoleData(), GetRoleData().GetGPHighestCreateOrderPos(), 0);
         if (GodPower != null && Template != null && GodPower.createTime > NoTime)
@@ -325,16 +322,18 @@ public class GUITemple : Singleton<GUITemple>
             float Remain = (float)(GodPower.createTime.AddSeconds(Template.CreateTime) - Now()).TotalSeconds;
             Invoke("GodPowerCreateProcess", Mathf.Max(Remain, 0f) + 0.1f);
         }
+        // The next timer is set before the screens are told, so a failing screen cannot stop it.
         UpdateBuildingTimer();
+        if (Changed)
+        {
+            OnGodPowerDataChanged();
+        }
     }
 
     public void GodPowerUpgradeProcessInvoke()
     {
         CancelInvoke("GodPowerUpgradeProcess");
-        if (GodPowerUpgradeCatchUp(GetRoleData()))
-        {
-            OnGodPowerDataChanged();
-        }
+        bool Changed = GodPowerUpgradeCatchUp(GetRoleData());
         for (int i = 0; i < GOD_POWER_NUM; i++)
         {
             S_GodPower GodPower = GetRoleData().GetGodPower_ByPos(i);
@@ -347,6 +346,10 @@ public class GUITemple : Singleton<GUITemple>
             }
         }
         UpdateBuildingTimer();
+        if (Changed)
+        {
+            OnGodPowerDataChanged();
+        }
     }
 
     void GodPowerCreateProcess()

@@ -313,8 +313,6 @@ public class Project2App : NetGameApplication
         this.m_TextureManager               = this.GetComponent<MitTextureManager>();
         this.m_CharacterResourcesManager    = this.GetComponent<CharacterResourceManager>();
         this.m_SoundResourcesManager        = this.GetComponent<SoundResourceManager>();
-        if (this.m_TalkingDataManager == null)
-            this.m_TalkingDataManager       = this.GetComponent<TalkingDataManager>();
     }
 
     #region GameService

@@ -2,7 +2,7 @@
 // Usage: dotnet run --project start [frames]   (without a count it runs until the game quits)
 using UnityEngine;
 
-static class Program
+public static class Program
 {
 	static void Main(string[] args)
 	{
@@ -15,7 +15,8 @@ static class Program
 	}
 
 	// The objects that the first scene holds: the camera that Project2App.initialize finds by name, and
-	// the Application object with Project2App and the components that Project2App.Start looks up.
+	// the Application object with Project2App and the components that Project2App.Start looks up or that
+	// register themselves with it.
 	public static void BuildFirstScene()
 	{
 		GameObject camera = new GameObject("tk2dCamera");
@@ -26,5 +27,7 @@ static class Program
 		app.AddComponent<CharacterResourceManager>();
 		app.AddComponent<SoundResourceManager>();
 		app.AddComponent<Project2App>();
+		// Sets itself into Project2App.instance in its Awake, so it comes after Project2App.
+		app.AddComponent<TalkingDataManager>();
 	}
 }

@@ -28,11 +28,8 @@ public class tk2dSpriteCollectionData : MonoBehaviour
 		m_Defs.Add(new tk2dSpriteDefinition { name = name });
 		return m_Defs.Count - 1;
 	}
-	internal tk2dSpriteDefinition GetDefinition(int id)
-	{
-		while (m_Defs.Count <= Mathf.Max(id, 0)) m_Defs.Add(new tk2dSpriteDefinition { name = "sprite" + m_Defs.Count });
-		return m_Defs[id < 0 ? 0 : id];
-	}
+	// An id never handed out reads as a blank 1x1 sprite.
+	internal tk2dSpriteDefinition GetDefinition(int id) { return id >= 0 && id < m_Defs.Count ? m_Defs[id] : new tk2dSpriteDefinition { name = "" }; }
 }
 
 public class tk2dSpriteCollectionSize
@@ -144,10 +141,11 @@ public class tk2dSpriteFromTexture : MonoBehaviour
 		tk2dBaseSprite sprite = GetComponent<tk2dBaseSprite>() ?? gameObject.AddComponent<tk2dSprite>();
 		tk2dSpriteCollectionData data = (tk2dSpriteCollectionData)Resources.Placeholder(name + " texture", typeof(tk2dSpriteCollectionData));
 		data.spriteCollectionName = texture != null ? texture.name : "";
-		tk2dSpriteDefinition def = data.GetDefinition(0);
+		int id = data.GetSpriteIdByName(data.spriteCollectionName);
+		tk2dSpriteDefinition def = data.GetDefinition(id);
 		if (texture != null) def.boundsSize = new Vector3(texture.width / size.pixelsPerMeter, texture.height / size.pixelsPerMeter, 0f);
 		def.boundsCenter = tk2dBaseSprite.AnchorCenter(anchor, def.boundsSize);
-		sprite.SetSprite(data, 0);
+		sprite.SetSprite(data, id);
 	}
 }
 

@@ -1,0 +1,23 @@
+using Xunit;
+
+[Collection("Game")]
+public class BootTests
+{
+	readonly GameFixture m_Game;
+
+	public BootTests(GameFixture game)
+	{
+		m_Game = game;
+	}
+
+	// Start and boot: settings, language and tables are loaded and the game waits in the login state.
+	[Fact]
+	public void BootsToTheLoginStateWithTablesAndTexts()
+	{
+		Assert.Equal("LoginState", GameFixture.StateName);
+		Assert.True(Project2App.instance.InitializeOK);
+		Assert.Equal(18431, Project2App.instance.GetServerSetting().ServerPort);
+		Assert.NotNull(GameDataDB.UnitDB.GetData(GameDefine.TMP_UNIT_CASTLE_ID));
+		Assert.False(string.IsNullOrEmpty(GameDataDB.StrID(101)));
+	}
+}
