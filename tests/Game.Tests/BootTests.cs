@@ -16,7 +16,7 @@ public class BootTests
 	{
 		Assert.Equal("LoginState", GameFixture.StateName);
 		Assert.True(Project2App.instance.InitializeOK);
-		Assert.Equal(18431, Project2App.instance.GetServerSetting().ServerPort);
+		Assert.Equal(m_Game.Server.GamePort, Project2App.instance.GetServerSetting().ServerPort);
 		Assert.NotNull(GameDataDB.UnitDB.GetData(GameDefine.TMP_UNIT_CASTLE_ID));
 		Assert.False(string.IsNullOrEmpty(GameDataDB.StrID(101)));
 	}
