@@ -576,7 +576,7 @@ public class AgentManager : MonoBehaviour
             // Coordinates of -1 mark a building that is not placed; those get no worker.
             if (item.Value.x != -1 && item.Value.y != -1)
             {
-                if (item.Value.state == ENUM_BuildingState.ENUM_BuildingState_Normal || item.Value.state == ENUM_BuildingState.ENUM_BuildingState_Upgrade)
+                if (item.Value.state == ENUM_BuildingState.ENUM_BuildingState_Build || item.Value.state == ENUM_BuildingState.ENUM_BuildingState_Upgrade)
                 {
                     SendWorkerToWorking(Project2App.instance.mapManager.FindBuilding(item.Value.guid), false);
                 }

@@ -1687,14 +1687,14 @@ public class C_RoleDataEx : S_RoleData
     public static bool IsFunctionBuildingUnit(ENUM_UnitType type)
     {
         // 18 <= 功能性建築物類型 <= 27
-        return (int)type >= (int)ENUM_UnitType.ENUM_UnitType_Barrack && (int)type <= (int)ENUM_UnitType.ENUM_UnitType_Bunker;
+        return (int)type >= (int)ENUM_UnitType.ENUM_UnitType_SummonTower && (int)type <= (int)ENUM_UnitType.ENUM_UnitType_ShoeStore;
     }
 
     /// <summary>是否為特殊建築物單位類型</summary> 
     public static bool IsBizBuildingUnit(ENUM_UnitType type)
     {
         // 13 <= 特殊建築物類型 <= 14
-        return (int)type >= (int)ENUM_UnitType.ENUM_UnitType_MagicTeam && (int)type <= (int)ENUM_UnitType.ENUM_UnitType_ShoeStore;
+        return (int)type >= (int)ENUM_UnitType.ENUM_UnitType_Gold && (int)type <= (int)ENUM_UnitType.ENUM_UnitType_SP;
     }
 
     /// <summary>是否為可輔助市民的特殊建築物單位類型</summary> 

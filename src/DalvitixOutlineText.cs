@@ -96,15 +96,7 @@ public class DalvitixOutlineText : MonoBehaviour
         for (int i = 0; i < fontPositions.Length; ++i)
         {
             TextMesh tm = textMeshes[i + 1];
-            tm.font = baseTextMesh.font;
-            tm.text = WelriNia.RemoveHTMLCode(baseTextMesh.text, 0);
-            tm.alignment = baseTextMesh.alignment;
-            tm.anchor = baseTextMesh.anchor;
-            tm.characterSize = baseTextMesh.characterSize;
-            tm.fontSize = baseTextMesh.fontSize;
-            tm.fontStyle = baseTextMesh.fontStyle;
-            tm.richText = baseTextMesh.richText;
-            tm.lineSpacing = baseTextMesh.lineSpacing;
+            DalvitixShadowText.UpdateFont(baseTextMesh, tm);
             tm.color = outlineColor;
             tm.transform.localPosition = new Vector3(fontPositions[i].x * size, fontPositions[i].y * size, 0.0001f);
         }

@@ -84,7 +84,7 @@ public class DalvitixShadowText : MonoBehaviour
         return result.ToArray();
     }
 
-    protected static void UpdateFont(TextMesh baseTextMesh, TextMesh newTextMesh)
+    internal static void UpdateFont(TextMesh baseTextMesh, TextMesh newTextMesh)
     {
         // Every layout setting is copied so the copy lines up glyph for glyph with the base.
         newTextMesh.font = baseTextMesh.font;

@@ -745,8 +745,8 @@ public class GUIBuildNew : Singleton<GUIBuildNew>
 	}
 
 	
-	[SerializeField] public TextMeshPro[] m_countText = new TextMeshPro[1];
-	[SerializeField] public tk2dSlicedSprite[] m_countContent = new tk2dSlicedSprite[1];
+	[SerializeField] public TextMeshPro[] m_countText = new TextMeshPro[5];
+	[SerializeField] public tk2dSlicedSprite[] m_countContent = new tk2dSlicedSprite[5];
 
 	private void UpdateCountContent()
 	{

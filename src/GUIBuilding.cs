@@ -418,7 +418,7 @@ public class GUIBuilding : Singleton<GUIBuilding>
 				GUIHUD.instance.m_EatInputUIItems.Add(this.m_UpgradeButton);
 			}
 		}
-		if (buildingData.state == ENUM_BuildingState.ENUM_BuildingState_Disable || buildingData.state == ENUM_BuildingState.ENUM_BuildingState_Upgrade)
+		if (buildingData.state == ENUM_BuildingState.ENUM_BuildingState_Build || buildingData.state == ENUM_BuildingState.ENUM_BuildingState_Upgrade)
 		{
 			this.m_FinishNowButton.gameObject.SetActive(true);
 			bounds = this.m_FinishNowButton.gameObject.transform.Find("ButtonGraphic").GetComponent<tk2dSprite>().GetBounds();
@@ -430,7 +430,7 @@ public class GUIBuilding : Singleton<GUIBuilding>
 			this.m_FinishNowButton.OnClickUIItem += this.OnFinishNowButtonClick;
 			GUIHUD.instance.m_EatInputUIItems.Add(this.m_FinishNowButton);
 		}
-		if (buildingData.state == ENUM_BuildingState.ENUM_BuildingState_Disable || buildingData.state == ENUM_BuildingState.ENUM_BuildingState_Upgrade)
+		if (buildingData.state == ENUM_BuildingState.ENUM_BuildingState_Build || buildingData.state == ENUM_BuildingState.ENUM_BuildingState_Upgrade)
 		{
 			this.m_BuildUpgradeCancelButton.gameObject.SetActive(true);
 			bounds = this.m_BuildUpgradeCancelButton.gameObject.transform.Find("ButtonGraphic").GetComponent<tk2dSprite>().GetBounds();
@@ -595,7 +595,7 @@ public class GUIBuilding : Singleton<GUIBuilding>
 		{
 			this.UpdateProeuceSellBar_LeftTime();
 		}
-		if (buildingData.state == ENUM_BuildingState.ENUM_BuildingState_Disable || buildingData.state == ENUM_BuildingState.ENUM_BuildingState_Upgrade)
+		if (buildingData.state == ENUM_BuildingState.ENUM_BuildingState_Build || buildingData.state == ENUM_BuildingState.ENUM_BuildingState_Upgrade)
 		{
 			this.UpdateFinishNowButton();
 		}
@@ -1389,7 +1389,7 @@ public class GUIBuilding : Singleton<GUIBuilding>
 	private void OnBuildUpgradeCancelButtonClick(tk2dUIItem clickedUIItem)
 	{
 		S_BuildingData buildingData = Project2App.instance.roleSystem.GetRoleData().buildingData[this.m_UnitGUID];
-		if (buildingData.state == ENUM_BuildingState.ENUM_BuildingState_Disable)
+		if (buildingData.state == ENUM_BuildingState.ENUM_BuildingState_Build)
 		{
 			Singleton<GUIOKCancelBox>.instance.SetTitle(GameDataDB.StrID(1020));
 			Singleton<GUIOKCancelBox>.instance.SetOKButtonOnClick(new Action<tk2dUIItem>(this.OnBuildCancelOKClick));
@@ -1408,7 +1408,7 @@ public class GUIBuilding : Singleton<GUIBuilding>
 		Singleton<GUIOKCancelBox>.instance.CloseEX();
 		// The state is checked again because it may have changed while the confirm box was open.
 		// If the build is no longer pending, a message is shown instead of cancelling.
-		if (Project2App.instance.roleSystem.GetRoleData().buildingData[this.m_UnitGUID].state == ENUM_BuildingState.ENUM_BuildingState_Disable)
+		if (Project2App.instance.roleSystem.GetRoleData().buildingData[this.m_UnitGUID].state == ENUM_BuildingState.ENUM_BuildingState_Build)
 		{
 			this.BuildingBuildCancel();
 			return;

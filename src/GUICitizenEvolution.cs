@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 using TMPro;
 using Robot;
@@ -37,6 +36,7 @@ public class GUICitizenEvolution : Singleton<GUICitizenEvolution>
 
     [HideInInspector]
     public int m_CitizneGUID = 0;
+    private int m_AskType = 0;
 
     protected virtual void Awake()
     {
@@ -241,8 +241,6 @@ public class GUICitizenEvolution : Singleton<GUICitizenEvolution>
     {
         AskEvolution(1);
     }
-
-    int m_AskType = 0;
 
     void AskEvolution(int type)
     {

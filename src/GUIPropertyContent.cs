@@ -39,6 +39,12 @@ public class GUIPropertyContent : MonoBehaviour
 		GUIItemMall.instance.GoToIAP();
 	}
 
+	static float ShownValue(TextMeshPro label)
+	{
+		float value;
+		return float.TryParse(label.text, out value) ? value : 0f;
+	}
+
 	/// 依据不同类型更新资源数值
 	public void updateValueWithAnimation(ENU_PROPERTY type, int endValue)
 	{
@@ -60,8 +66,8 @@ public class GUIPropertyContent : MonoBehaviour
 
 				// The start value is parsed from the shown text, which updateValue formats with
 				// "{0:N0}" group separators, for example "1,234". That parse depends on the
-				// current culture, and an empty label throws.
-				DOTween.To(updateGoldValueWithAnimaton, float.Parse(m_GoldNumText.text), endValue, duration);
+				// current culture; a label not yet filled counts from 0.
+				DOTween.To(updateGoldValueWithAnimaton, ShownValue(m_GoldNumText), endValue, duration);
 				// The icon scales to 1.2 and back while the number counts up.
 				DOTween.Sequence().Append(m_GoldIcon.transform.DOScale(bigScale, iconDuration).SetEase(Ease.InElastic,0.3f,0.0f))
 								   .Append(m_GoldIcon.transform.DOScale(normalScale, iconDuration).SetEase(Ease.OutElastic,0.3f,0.0f));
@@ -73,7 +79,7 @@ public class GUIPropertyContent : MonoBehaviour
 				if(m_SoulNumText == null || m_SoulIcon == null)
 					return;
 
-				DOTween.To(updateSoulValueWithAnimaton, float.Parse(m_SoulNumText.text), endValue, duration);
+				DOTween.To(updateSoulValueWithAnimaton, ShownValue(m_SoulNumText), endValue, duration);
 				DOTween.Sequence().Append(m_SoulIcon.transform.DOScale(bigScale, iconDuration).SetEase(Ease.InElastic,0.3f,0.0f))
 								   .Append(m_SoulIcon.transform.DOScale(normalScale, iconDuration).SetEase(Ease.OutElastic,0.3f,0.0f));
 			}
@@ -84,7 +90,7 @@ public class GUIPropertyContent : MonoBehaviour
 				if(m_DiamondNumText == null || m_DiamondIcon == null)
 					return;
 
-				DOTween.To(updateDiamondValueWithAnimaton, float.Parse(m_DiamondNumText.text), endValue, duration);
+				DOTween.To(updateDiamondValueWithAnimaton, ShownValue(m_DiamondNumText), endValue, duration);
 				DOTween.Sequence().Append(m_DiamondIcon.transform.DOScale(bigScale, iconDuration).SetEase(Ease.InElastic,0.3f,0.0f))
 								   .Append(m_DiamondIcon.transform.DOScale(normalScale, iconDuration).SetEase(Ease.OutElastic,0.3f,0.0f));
 			}
@@ -95,7 +101,7 @@ public class GUIPropertyContent : MonoBehaviour
 				if(m_StarChipNumText == null || m_StarChipIcon == null)
 					return;
 				
-				DOTween.To(updateStarChipValueWithAnimaton, float.Parse(m_StarChipNumText.text), endValue, duration);
+				DOTween.To(updateStarChipValueWithAnimaton, ShownValue(m_StarChipNumText), endValue, duration);
 				DOTween.Sequence().Append(m_StarChipIcon.transform.DOScale(bigScale, iconDuration).SetEase(Ease.InElastic,0.3f,0.0f))
 				.Append(m_StarChipIcon.transform.DOScale(normalScale, iconDuration).SetEase(Ease.OutElastic,0.3f,0.0f));
 			}

@@ -260,8 +260,11 @@ public class GUITemple : Singleton<GUITemple>
             {
                 break;
             }
-            GodPower.nowCount++;
-            GodPower.waitCount--;
+            if (GodPower.waitCount > 0)
+            {
+                GodPower.nowCount++;
+                GodPower.waitCount--;
+            }
             Changed = true;
             if (GodPower.waitCount > 0)
             {

@@ -1043,12 +1043,12 @@ public partial class MapManager : MonoBehaviour
                     Debug.LogError("建築物編號: " + data.guid + "在座標(" + data.x + ", " + data.y + ")放置失敗, 可能指定位置已有建物或超出範圍!");
                 }
 
-                // Every building in Normal or Upgrade state takes one worker from the count set to
+                // Every building being built or upgraded takes one worker from the count set to
                 // the maximum in LayoutMap. This happens even when placement above failed. The
                 // count can go negative if more buildings are counted than the maximum allows.
                 if (m_GameMode == ENUM_GameMode.ENUM_GameMode_Manage)
                 {
-                    if (data.state == ENUM_BuildingState.ENUM_BuildingState_Normal || data.state == ENUM_BuildingState.ENUM_BuildingState_Upgrade)
+                    if (data.state == ENUM_BuildingState.ENUM_BuildingState_Build || data.state == ENUM_BuildingState.ENUM_BuildingState_Upgrade)
                     {
                         Project2App.instance.roleSystem.m_PlayerRoleData.tempRoleData.leftWorkerCount--;
 

@@ -68,7 +68,9 @@ public class Singleton<T> : cSingleton where T : MonoBehaviour
 		s_Making = obj;
 		try
 		{
-			return obj.AddComponent<T>();
+			T t = obj.AddComponent<T>();
+			if (typeof(T) == typeof(GUIBuilding)) obj.SetActive(false);
+			return t;
 		}
 		finally
 		{

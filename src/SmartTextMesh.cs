@@ -84,12 +84,8 @@ public class SmartTextMesh : MonoBehaviour
             if (breakable)
             {
                 // The word so far fits or not as a whole; a wide character is a word of its own.
-                if (lineWidth + wordWidth > MaxWidth && lineWidth > 0f)
-                {
-                    TrimEndSpace(result);
-                    result.Append('\n');
+                if (Break(result, lineWidth, wordWidth))
                     lineWidth = 0f;
-                }
                 result.Append(word);
                 lineWidth += wordWidth;
                 word.Length = 0;
@@ -103,12 +99,8 @@ public class SmartTextMesh : MonoBehaviour
                     }
                     continue;
                 }
-                if (lineWidth + w > MaxWidth && lineWidth > 0f)
-                {
-                    TrimEndSpace(result);
-                    result.Append('\n');
+                if (Break(result, lineWidth, w))
                     lineWidth = 0f;
-                }
                 result.Append(c);
                 lineWidth += w;
                 continue;
@@ -116,18 +108,19 @@ public class SmartTextMesh : MonoBehaviour
             word.Append(c);
             wordWidth += w;
         }
-        if (lineWidth + wordWidth > MaxWidth && lineWidth > 0f)
-        {
-            TrimEndSpace(result);
-            result.Append('\n');
-        }
+        Break(result, lineWidth, wordWidth);
         result.Append(word);
         return result.ToString();
     }
 
-    static void TrimEndSpace(StringBuilder sb)
+    // Ends the line, less its trailing spaces, when the added width would overflow a line that holds something.
+    bool Break(StringBuilder sb, float lineWidth, float add)
     {
+        if (lineWidth + add <= MaxWidth || lineWidth <= 0f)
+            return false;
         while (sb.Length > 0 && sb[sb.Length - 1] == ' ')
             sb.Length--;
+        sb.Append('\n');
+        return true;
     }
 }

@@ -103,7 +103,7 @@ public class TDataAsset<D,T> : IAssetElement where D : IGameResourceType where T
             return true;
 
         // Loaded lazily on the first check; a missing resource is retried on every call.
-        m_GameObjectAsset = Resources.Load(m_GameObjectAssetPath) as T;
+        m_GameObjectAsset = Resources.Load(m_GameObjectAssetPath, typeof(T)) as T;
 
         if (m_GameObjectAsset == null)
         {

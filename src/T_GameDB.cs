@@ -18,11 +18,6 @@ public class T_GameDB<T> : I_GameDB
 		GameDataDB.AddGameDB(this, FileName);
 	}
 
-	public string GetFileName()
-	{
-		return m_FileName;
-	}
-
 	/// <summary>
 	/// Each string is one JSON row; rows that do not parse are logged and skipped.
 	/// </summary>

@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class TileSelector : MonoBehaviour {
 
-    public GameObject[] m_Selector;
+    public GameObject[] m_Selector = new GameObject[5];
 
     public void SetSelector(int size)
     {

@@ -8,10 +8,90 @@ public static class Program
 	{
 		// Frames last 1/30 s of real time, so that the game's timeouts leave the server time to answer.
 		EngineLoop.Paced = true;
-		// "Start" is the first scene (Project2App.GameReStart loads it again); the other scenes hold no objects here.
-		EngineLoop.SceneLoader = () => { if (Application.loadedLevelName == "Start") BuildFirstScene(); };
+		EngineLoop.SceneLoader = () => LoadScene(Application.loadedLevelName);
 		BuildFirstScene();
 		EngineLoop.Run(args.Length > 0 ? int.Parse(args[0]) : int.MaxValue);
+	}
+
+	// "Start" is the first scene (Project2App.GameReStart loads it again). The screens' scenes hold their GUI
+	// camera (looked up by name) and their windows under "GUI"; the map scenes hold the MapManager. Their prefabs
+	// are not in the repo, so they are blank objects that the components' own code fills in.
+	public static void LoadScene(string name)
+	{
+		switch (name)
+		{
+		case "Start":
+			BuildFirstScene();
+			break;
+		case "Login":
+			BuildScreen(typeof(GUILogin), typeof(GUIAccountLogin));
+			break;
+		case "Transfer":
+			BuildScreen(typeof(GUISceneTransfer));
+			break;
+		case "Disconnect":
+			BuildScreen(typeof(GUIDisconnect));
+			break;
+		case "Main":
+			BuildCity(typeof(GUIHUD), ENUM_GameMode.ENUM_GameMode_Manage);
+			break;
+		case "Fight":
+			BuildCity(typeof(GUIHUDFight), ENUM_GameMode.ENUM_GameMode_Combat);
+			new GameObject("CombatTile"); // the root of CombatManager's combat cells
+			break;
+		}
+	}
+
+	// The city: the scene and HUD cameras that GUIHUD looks up, the roots that MapManager looks up ("MapExpand"
+	// with a graphic a level, "SceneEffect"), the HUD, and the map with its unit and agent managers and its tourist pool.
+	// "Fight" holds the same with the fight HUD and the map in combat mode.
+	static void BuildCity(System.Type hudType, ENUM_GameMode mode)
+	{
+		GameObject scene = new GameObject("tk2dCamera_Scene"), hud = new GameObject("tk2dCamera_HUD");
+		foreach (GameObject camera in new[] { scene, hud })
+		{
+			camera.AddComponent<Camera>();
+			camera.AddComponent<tk2dCamera>();
+		}
+		new GameObject("SceneEffect");
+		GameObject expand = new GameObject("MapExpand");
+		for (int lv = 2; lv <= 6; lv++)
+			new GameObject("MapExpand_lv" + lv).transform.parent = expand.transform;
+		if (mode == ENUM_GameMode.ENUM_GameMode_Manage)
+			Blank(hudType.Name, null).AddComponent(hudType);
+		GameObject map = Blank("Map", null);
+		map.AddComponent<UnitManager>();
+		map.AddComponent<AgentManager>();
+		map.AddComponent<SceneEffect>();
+		map.AddComponent<TouristPool>();
+		MapManager manager = map.AddComponent<MapManager>();
+		manager.m_MainCamera = scene;
+		manager.m_GUICamera = hud;
+		manager.m_GameMode = mode;
+		// The fight HUD sizes its masks by the GUI camera that the map's Start sets, so it starts after the map.
+		if (mode == ENUM_GameMode.ENUM_GameMode_Combat)
+		{
+			GUIHUDFight fight = (GUIHUDFight)Blank(hudType.Name, null).AddComponent(hudType);
+			// The premium currency icon sits in a panel of its own, which the HUD hides in a city without a temple.
+			fight.m_PlayerItemMallIcon.transform.parent = Blank("ItemMallPanel", fight.transform).transform;
+		}
+	}
+
+	static void BuildScreen(params System.Type[] windows)
+	{
+		GameObject camera = new GameObject("tk2dCamera");
+		camera.AddComponent<Camera>();
+		camera.AddComponent<tk2dCamera>();
+		GameObject gui = new GameObject("GUI");
+		foreach (System.Type window in windows)
+			Blank(window.Name, gui.transform).AddComponent(window);
+	}
+
+	static GameObject Blank(string name, Transform parent)
+	{
+		GameObject obj = (GameObject)Object.Instantiate(Resources.Load<GameObject>(name), parent);
+		obj.name = name;
+		return obj;
 	}
 
 	// The objects that the first scene holds: the camera that Project2App.initialize finds by name, and

@@ -120,26 +120,6 @@ namespace GameFramework
 		}
 
 		/// <summary>
-		/// Suspends the current state and begins the named one above it.
-		/// </summary>
-		public void PushState(string stateName)
-		{
-			GameState next = GetGameStateByName(stateName);
-			if (next == null)
-			{
-				Debug.LogError("PushState: no state named " + stateName);
-				return;
-			}
-			GameState current = GetCurrentGameState();
-			if (current != null)
-			{
-				current.suspend();
-			}
-			m_StateStack.Add(next);
-			next.begin();
-		}
-
-		/// <summary>
 		/// Ends the current state and resumes the one below it. The last state is never popped.
 		/// </summary>
 		public void PopState()

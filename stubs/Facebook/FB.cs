@@ -35,15 +35,13 @@ namespace Facebook.Unity
 
 	public class AccessToken
 	{
-		public AccessToken(string tokenString, string userId, IEnumerable<string> permissions)
+		public AccessToken(string userId, IEnumerable<string> permissions)
 		{
-			TokenString = tokenString;
 			UserId = userId;
 			Permissions = new List<string>(permissions ?? new string[0]);
 		}
 
 		public static AccessToken CurrentAccessToken { get; internal set; }
-		public string TokenString { get; }
 		public string UserId { get; }
 		public IEnumerable<string> Permissions { get; }
 	}
@@ -72,10 +70,35 @@ namespace Facebook.Unity
 			else
 			{
 				string token = Environment.GetEnvironmentVariable("FB_STANDIN_TOKEN") ?? "";
-				AccessToken.CurrentAccessToken = new AccessToken(token, userId, permissions);
+				AccessToken.CurrentAccessToken = new AccessToken(userId, permissions);
 				result.RawResult = "{\"user_id\":" + Quote(userId) + ",\"access_token\":" + Quote(token) + "}";
 			}
-			callback?.Invoke(result);
+			// The SDK answers a login after its dialog, on a later frame, never inside the call.
+			if (callback != null)
+				Later.Post(() => callback(result));
+		}
+
+		sealed class Later : MonoBehaviour
+		{
+			static Later s_Runner;
+			readonly Queue<Action> m_Calls = new Queue<Action>();
+
+			public static void Post(Action call)
+			{
+				if (s_Runner == null)
+				{
+					var go = new GameObject("FacebookSDK");
+					DontDestroyOnLoad(go);
+					s_Runner = go.AddComponent<Later>();
+				}
+				s_Runner.m_Calls.Enqueue(call);
+			}
+
+			void Update()
+			{
+				while (m_Calls.Count > 0)
+					m_Calls.Dequeue()();
+			}
 		}
 
 		public static void LogOut() => AccessToken.CurrentAccessToken = null;

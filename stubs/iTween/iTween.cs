@@ -8,7 +8,7 @@ using UnityEngine;
 
 public class iTween : MonoBehaviour
 {
-	public enum EaseType { easeInQuad, easeOutQuad, easeInOutQuad, easeInCubic, easeOutCubic, easeInOutCubic, easeInQuart, easeOutQuart, easeInOutQuart, easeInQuint, easeOutQuint, easeInOutQuint, easeInSine, easeOutSine, easeInOutSine, easeInExpo, easeOutExpo, easeInOutExpo, easeInCirc, easeOutCirc, easeInOutCirc, linear, spring, easeInBounce, easeOutBounce, easeInOutBounce, easeInBack, easeOutBack, easeInOutBack, easeInElastic, easeOutElastic, easeInOutElastic, punch }
+	public enum EaseType { easeOutQuad, easeInCubic, easeOutCubic, easeInOutCubic, easeInQuart, easeOutQuart, easeInOutQuint, easeInSine, easeOutSine, easeOutExpo, easeOutCirc, linear, easeInElastic, easeOutElastic }
 
 	enum Kind { Move, Scale, Rotate, Value, Shake }
 
@@ -54,7 +54,7 @@ public class iTween : MonoBehaviour
 		tween.m_IsLocal = args.ContainsKey("islocal") && (bool)args["islocal"];
 		tween.m_Delay = args.ContainsKey("delay") ? Convert.ToSingle(args["delay"]) : 0f;
 		if (args.ContainsKey("easetype"))
-			tween.m_Ease = args["easetype"] is EaseType ? (EaseType)args["easetype"] : (EaseType)Enum.Parse(typeof(EaseType), args["easetype"].ToString());
+			tween.m_Ease = (EaseType)args["easetype"];
 		Transform t = target.transform;
 		if (kind == Kind.Value)
 		{
@@ -147,7 +147,6 @@ public class iTween : MonoBehaviour
 		switch (type)
 		{
 			case EaseType.linear: return t;
-			case EaseType.easeInQuad: return t * t;
 			case EaseType.easeOutQuad: return -t * (t - 2f);
 			case EaseType.easeInCubic: return t * t * t;
 			case EaseType.easeOutCubic: t -= 1f; return t * t * t + 1f;

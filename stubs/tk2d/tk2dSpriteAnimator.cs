@@ -8,7 +8,6 @@ using UnityEngine;
 
 public class tk2dSpriteAnimationFrame
 {
-	public tk2dSpriteCollectionData spriteCollection;
 	public int spriteId;
 	public bool triggerEvent;
 	public string eventInfo = "";
@@ -16,12 +15,9 @@ public class tk2dSpriteAnimationFrame
 
 public class tk2dSpriteAnimationClip
 {
-	public enum WrapMode { Loop, LoopSection, Once, PingPong, RandomFrame, RandomLoop, Single }
 	public string name = "";
 	public tk2dSpriteAnimationFrame[] frames = new tk2dSpriteAnimationFrame[0];
 	public float fps = 30f;
-	public int loopStart;
-	public WrapMode wrapMode = WrapMode.Loop;
 	public tk2dSpriteAnimationFrame GetFrame(int frame) { return frames[frame]; }
 }
 
@@ -65,7 +61,6 @@ public class tk2dSpriteAnimator : MonoBehaviour
 		m_Clip = clip; m_ClipTime = 0f; m_Frame = -1; m_Paused = false; m_Playing = clip != null;
 		if (clip == null || clip.frames.Length == 0) return;
 		ShowFrame(0);
-		if (clip.wrapMode == tk2dSpriteAnimationClip.WrapMode.Single) m_Playing = false;
 	}
 	public void Stop() { m_Playing = false; m_Paused = false; }
 	public void Pause() { m_Paused = true; }
@@ -83,7 +78,7 @@ public class tk2dSpriteAnimator : MonoBehaviour
 		m_Frame = frame;
 		tk2dSpriteAnimationFrame f = m_Clip.frames[frame];
 		tk2dBaseSprite sprite = Sprite;
-		if (sprite != null) { if (f.spriteCollection != null) sprite.SetSprite(f.spriteCollection, f.spriteId); else sprite.spriteId = f.spriteId; }
+		if (sprite != null) sprite.spriteId = f.spriteId;
 		if (f.triggerEvent) tk2dHandlers.Get<Action<tk2dSpriteAnimator, tk2dSpriteAnimationClip, int>>(this, nameof(AnimationEventTriggered))?.Invoke(this, m_Clip, frame);
 	}
 
@@ -94,26 +89,7 @@ public class tk2dSpriteAnimator : MonoBehaviour
 		int n = clip.frames.Length;
 		if (n == 0) { Complete(clip); return; }
 		m_ClipTime += Time.deltaTime * clip.fps;
-		int frame = (int)m_ClipTime;
-		switch (clip.wrapMode)
-		{
-			case tk2dSpriteAnimationClip.WrapMode.Once:
-				if (frame >= n) { ShowFrame(n - 1); Complete(clip); return; }
-				break;
-			case tk2dSpriteAnimationClip.WrapMode.LoopSection:
-				int ls = Mathf.Clamp(clip.loopStart, 0, n - 1);
-				if (frame >= n) frame = ls + (frame - ls) % (n - ls);
-				break;
-			case tk2dSpriteAnimationClip.WrapMode.PingPong:
-				int period = Math.Max(1, 2 * n - 2);
-				frame %= period;
-				if (frame >= n) frame = period - frame;
-				break;
-			default:
-				frame %= n;
-				break;
-		}
-		ShowFrame(frame);
+		ShowFrame((int)m_ClipTime % n);
 	}
 
 	void Complete(tk2dSpriteAnimationClip clip)

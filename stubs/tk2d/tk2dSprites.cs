@@ -124,7 +124,6 @@ public class tk2dSlicedSprite : tk2dBaseSprite
 
 public class tk2dClippedSprite : tk2dBaseSprite
 {
-	public Rect ClipRect = new Rect(0f, 0f, 1f, 1f);
 }
 
 public class tk2dSpriteFromTexture : MonoBehaviour

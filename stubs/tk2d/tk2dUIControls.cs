@@ -69,6 +69,12 @@ public class tk2dUIToggleButtonGroup : MonoBehaviour
 	void Join()
 	{
 		if (toggleBtns.Length == 0) toggleBtns = GetComponentsInChildren<tk2dUIToggleButton>(true);
+		// A group on a blank object (its prefab is not in the repo) gets blank tabs, as many as the game's windows have at most.
+		if (toggleBtns.Length == 0 && gameObject.m_Placeholder)
+		{
+			toggleBtns = new tk2dUIToggleButton[4];
+			for (int i = 0; i < toggleBtns.Length; i++) toggleBtns[i] = transform.Find("Tab" + i).GetComponent<tk2dUIToggleButton>();
+		}
 		foreach (tk2dUIToggleButton b in toggleBtns) if (b != null) b.m_Group = this;
 	}
 
@@ -104,6 +110,14 @@ public class tk2dUIScrollableArea : MonoBehaviour
 	public Axes scrollAxes = Axes.YAxis;
 	[SerializeField] float contentLength, visibleAreaLength = 1f;
 	float m_Percent;
+
+	// A scroll area on a blank object (its prefab is not in the repo) gets the empty content container that every scroll area has.
+	void Awake()
+	{
+		if (contentContainer != null || !gameObject.m_Placeholder) return;
+		contentContainer = new GameObject("Content");
+		contentContainer.transform.SetParent(transform, false);
+	}
 
 	public event Action<tk2dUIScrollableArea> OnScroll { add { tk2dHandlers.Add(this, value); } remove { tk2dHandlers.Remove(this, value); } }
 

@@ -12,12 +12,8 @@ public class tk2dUIItem : MonoBehaviour
 	static bool s_Locked;
 	bool m_IgnoreLock;
 
-	public event Action OnDown { add { tk2dHandlers.Add(this, value); } remove { tk2dHandlers.Remove(this, value); } }
-	public event Action OnUp { add { tk2dHandlers.Add(this, value); } remove { tk2dHandlers.Remove(this, value); } }
 	public event Action OnClick { add { tk2dHandlers.Add(this, value); } remove { tk2dHandlers.Remove(this, value); } }
-	public event Action OnRelease { add { tk2dHandlers.Add(this, value); } remove { tk2dHandlers.Remove(this, value); } }
 	public event Action<tk2dUIItem> OnDownUIItem { add { tk2dHandlers.Add(this, value); } remove { tk2dHandlers.Remove(this, value); } }
-	public event Action<tk2dUIItem> OnUpUIItem { add { tk2dHandlers.Add(this, value); } remove { tk2dHandlers.Remove(this, value); } }
 	public event Action<tk2dUIItem> OnClickUIItem { add { tk2dHandlers.Add(this, value); } remove { tk2dHandlers.Remove(this, value); } }
 	public event Action<tk2dUIItem> OnReleaseUIItem { add { tk2dHandlers.Add(this, value); } remove { tk2dHandlers.Remove(this, value); } }
 	public event Action<tk2dUIItem> OnDragUIItem { add { tk2dHandlers.Add(this, value); } remove { tk2dHandlers.Remove(this, value); } }
@@ -39,19 +35,16 @@ public class tk2dUIItem : MonoBehaviour
 		}
 	}
 
-	// A press and release over the item: down, up, click, release, each plain then with the item.
+	// A press and release over the item: down, click (plain, then with the item), release.
 	// Returns false (and raises nothing) if the item cannot be touched.
 	public bool SimulateClick()
 	{
 		if (!IsTouchable) return false;
-		Raise(nameof(OnDown), nameof(OnDownUIItem));
-		Raise(nameof(OnUp), nameof(OnUpUIItem));
+		Raise(null, nameof(OnDownUIItem));
 		Raise(nameof(OnClick), nameof(OnClickUIItem));
-		Raise(nameof(OnRelease), nameof(OnReleaseUIItem));
+		Raise(null, nameof(OnReleaseUIItem));
 		return true;
 	}
-	public bool SimulateDrag() { if (!IsTouchable) return false; Raise(null, nameof(OnDragUIItem)); return true; }
-	public bool SimulateDrop() { if (!IsTouchable) return false; Raise(null, nameof(OnDropUIItem)); return true; }
 	void Raise(string plain, string withItem)
 	{
 		if (plain != null) tk2dHandlers.Get<Action>(this, plain)?.Invoke();

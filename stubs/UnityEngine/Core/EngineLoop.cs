@@ -496,26 +496,56 @@ namespace UnityEngine
 		}
 
 		// A component added to a placeholder gets its empty engine-object fields filled with blank objects on new children, before Awake.
+		// As the engine's serializer does, lists and arrays are never null and [Serializable] classes are made (and filled) too.
 		static void FillPlaceholderFields(Component c)
 		{
 			if (s_FillDepth == 0) s_FillBudget = 2000;
 			if (s_FillDepth >= 3) return;
 			s_FillDepth++;
-			try
-			{
-				for (Type t = c.GetType(); t != null && t.Assembly != typeof(EngineLoop).Assembly; t = t.BaseType)
-					foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-					{
-						Type ft = f.FieldType;
-						if (f.IsNotSerialized || f.IsInitOnly || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false))) continue;
-						if (ft != typeof(GameObject) && !(typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract)) continue;
-						if (Object.IsAlive(f.GetValue(c) as Object) || --s_FillBudget < 0) continue;
-						GameObject child = NewPlaceholderChild(c.transform, f.Name);
-						try { f.SetValue(c, ft == typeof(GameObject) ? (object)child : child.GetComponent(ft)); }
-						catch (Exception e) { Debug.LogWarning("placeholder field " + t.Name + "." + f.Name + ": " + e.Message); }
-					}
-			}
+			try { FillFields(c, c.GetType(), c.transform, 0); }
 			finally { s_FillDepth--; }
+		}
+
+		// A field's blank object sits in a blank panel of its own, as the parts of a prefab sit in panels, so that the
+		// scripts that hide a part's parent hide that part, not the whole window.
+		static GameObject NewFieldObject(Transform parent, string name)
+		{
+			return NewPlaceholderChild(NewPlaceholderChild(parent, name + "Panel").transform, name);
+		}
+
+		static void FillFields(object target, Type type, Transform parent, int nesting)
+		{
+			for (Type t = type; t != null && t.Assembly != typeof(EngineLoop).Assembly && t != typeof(object); t = t.BaseType)
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					Type ft = f.FieldType;
+					if (f.IsNotSerialized || f.IsInitOnly || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false))) continue;
+					if ((ft.IsArray || ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) && f.GetValue(target) == null)
+						f.SetValue(target, ft.IsArray ? Array.CreateInstance(ft.GetElementType(), 0) : Activator.CreateInstance(ft));
+					// An array of engine objects sized by the script gets a blank object in each empty slot.
+					Array items = ft.IsArray ? f.GetValue(target) as Array : null;
+					Type et = ft.IsArray ? ft.GetElementType() : null;
+					if (items != null && (et == typeof(GameObject) || typeof(Component).IsAssignableFrom(et) && !et.IsAbstract))
+						for (int i = 0; i < items.Length; i++)
+						{
+							if (Object.IsAlive(items.GetValue(i) as Object) || --s_FillBudget < 0) continue;
+							GameObject item = NewFieldObject(parent, f.Name + i);
+							items.SetValue(et == typeof(GameObject) ? (object)item : item.GetComponent(et), i);
+						}
+					if (ft.IsClass && ft.IsSerializable && !ft.IsAbstract && !typeof(Object).IsAssignableFrom(ft) && ft != typeof(string) && !ft.IsArray
+						&& !typeof(Delegate).IsAssignableFrom(ft) && !ft.IsGenericType && nesting < 2 && ft.GetConstructor(Type.EmptyTypes) != null)
+					{
+						object inner = f.GetValue(target);
+						if (inner == null) f.SetValue(target, inner = Activator.CreateInstance(ft));
+						FillFields(inner, ft, parent, nesting + 1);
+						continue;
+					}
+					if (ft != typeof(GameObject) && !(typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract)) continue;
+					if (Object.IsAlive(f.GetValue(target) as Object) || --s_FillBudget < 0) continue;
+					GameObject child = NewFieldObject(parent, f.Name);
+					try { f.SetValue(target, ft == typeof(GameObject) ? (object)child : child.GetComponent(ft)); }
+					catch (Exception e) { Debug.LogWarning("placeholder field " + t.Name + "." + f.Name + ": " + e.Message); }
+				}
 		}
 
 		// ---- scenes, pause, quit, reset ----

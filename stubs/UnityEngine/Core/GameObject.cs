@@ -63,7 +63,22 @@ namespace UnityEngine
 		{
 			foreach (Component c in m_Components)
 				if (c.GetType().Name == type && !c.m_Destroyed) return c;
-			return null;
+			return m_Placeholder ? PlaceholderAdd(ComponentType(type)) : null;
+		}
+		static readonly Dictionary<string, Type> s_TypesByName = new Dictionary<string, Type>();
+		static Type ComponentType(string name)
+		{
+			Type found;
+			if (s_TypesByName.TryGetValue(name, out found)) return found;
+			foreach (System.Reflection.Assembly a in AppDomain.CurrentDomain.GetAssemblies())
+			{
+				if (a.IsDynamic) continue;
+				Type[] types;
+				try { types = a.GetTypes(); } catch (System.Reflection.ReflectionTypeLoadException e) { types = e.Types; }
+				foreach (Type t in types)
+					if (t != null && t.Name == name && typeof(Component).IsAssignableFrom(t)) found = t;
+			}
+			return s_TypesByName[name] = found;
 		}
 		internal Component PlaceholderAdd(Type type)
 		{
@@ -71,20 +86,6 @@ namespace UnityEngine
 			return AddComponent(type);
 		}
 		public T[] GetComponents<T>() { return GetComponentsInChildren<T>(true, false); }
-		public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
-		public T GetComponentInChildren<T>(bool includeInactive)
-		{
-			T[] all = GetComponentsInChildren<T>(includeInactive, true);
-			if (all.Length > 0) return all[0];
-			return m_Placeholder && GetComponentsInChildren<T>(true, true).Length == 0 ? (T)(object)PlaceholderAdd(typeof(T)) : default(T);
-		}
-		public T GetComponentInParent<T>()
-		{
-			for (Transform t = m_Transform; t != null; t = t.m_Parent)
-				foreach (Component c in t.gameObject.m_Components)
-					if (c is T && !c.m_Destroyed) return (T)(object)c;
-			return (T)(object)PlaceholderAdd(typeof(T));
-		}
 		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false, true); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return GetComponentsInChildren<T>(includeInactive, true); }
 		T[] GetComponentsInChildren<T>(bool includeInactive, bool deep)

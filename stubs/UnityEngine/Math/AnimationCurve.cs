@@ -7,7 +7,6 @@ namespace UnityEngine
 	public struct Keyframe
 	{
 		public float time, value, inTangent, outTangent;
-		public Keyframe(float time, float value) : this(time, value, 0f, 0f) { }
 		public Keyframe(float time, float value, float inTangent, float outTangent)
 		{
 			this.time = time; this.value = value; this.inTangent = inTangent; this.outTangent = outTangent;
@@ -24,7 +23,6 @@ namespace UnityEngine
 			get { return (Keyframe[])m_Keys.Clone(); }
 			set { m_Keys = (Keyframe[])(value ?? new Keyframe[0]).Clone(); Array.Sort(m_Keys, (a, b) => a.time.CompareTo(b.time)); }
 		}
-		public int length { get { return m_Keys.Length; } }
 
 		// Clamped outside the keys; between two keys a cubic Hermite segment with the keys' out/in tangents.
 		public float Evaluate(float t)

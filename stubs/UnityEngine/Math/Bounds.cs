@@ -20,7 +20,6 @@ namespace UnityEngine
 			Vector3 a = min, b = max;
 			SetMinMax(new Vector3(Math.Min(a.x, p.x), Math.Min(a.y, p.y), Math.Min(a.z, p.z)), new Vector3(Math.Max(b.x, p.x), Math.Max(b.y, p.y), Math.Max(b.z, p.z)));
 		}
-		public void Encapsulate(Bounds o) { Encapsulate(o.min); Encapsulate(o.max); }
 		public bool Contains(Vector3 p)
 		{
 			Vector3 a = min, b = max;

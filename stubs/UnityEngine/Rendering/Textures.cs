@@ -32,34 +32,6 @@ namespace UnityEngine
 					if (destX + x >= 0 && destY + y >= 0 && destX + x < width && destY + y < height) m_Pixels[(destY + y) * width + destX + x] = Color.black;
 		}
 
-		// Reads the size from a PNG or JPEG header; the pixels are not decoded and stay blank.
-		public bool LoadImage(byte[] data)
-		{
-			if (data == null || data.Length < 24) return false;
-			if (data[0] == 0x89 && data[1] == 'P' && data[2] == 'N' && data[3] == 'G')
-			{
-				Resize(BigEndian(data, 16), BigEndian(data, 20));
-				return true;
-			}
-			if (data[0] == 0xFF && data[1] == 0xD8)
-			{
-				for (int i = 2; i + 8 < data.Length;)
-				{
-					if (data[i] != 0xFF) { i++; continue; }
-					byte marker = data[i + 1];
-					int len = (data[i + 2] << 8) | data[i + 3];
-					if (marker >= 0xC0 && marker <= 0xCF && marker != 0xC4 && marker != 0xC8 && marker != 0xCC)
-					{
-						Resize((data[i + 7] << 8) | data[i + 8], (data[i + 5] << 8) | data[i + 6]);
-						return true;
-					}
-					i += 2 + len;
-				}
-			}
-			return false;
-		}
-		static int BigEndian(byte[] d, int o) { return (d[o] << 24) | (d[o + 1] << 16) | (d[o + 2] << 8) | d[o + 3]; }
-
 		public byte[] EncodeToPNG()
 		{
 			MemoryStream raw = new MemoryStream();
