@@ -69,6 +69,7 @@ public class Singleton<T> : cSingleton where T : MonoBehaviour
 		try
 		{
 			T t = obj.AddComponent<T>();
+			// The building menu starts closed: the map's buildings ask whether it is open on their GUID before any has opened it.
 			if (typeof(T) == typeof(GUIBuilding)) obj.SetActive(false);
 			return t;
 		}

@@ -8,6 +8,9 @@ public static class Program
 	{
 		// Frames last 1/30 s of real time, so that the game's timeouts leave the server time to answer.
 		EngineLoop.Paced = true;
+		// No one presses buttons here: the start runs the online build, whose login screen logs in by itself (with a
+		// guest account made on the first run); the develop build's login window waits for its buttons (the tests press them).
+		MitApkConfig.GetHolder().m_GameVersion = ENUM_GameVersion.ENUM_GameVersion_Online;
 		EngineLoop.SceneLoader = () => LoadScene(Application.loadedLevelName);
 		BuildFirstScene();
 		EngineLoop.Run(args.Length > 0 ? int.Parse(args[0]) : int.MaxValue);
@@ -54,9 +57,21 @@ public static class Program
 			camera.AddComponent<tk2dCamera>();
 		}
 		new GameObject("SceneEffect");
+		// The graphics that cover each expansion level, with the decorations that lift away when it opens (and from level 3
+		// the teleport that the level below shows).
 		GameObject expand = new GameObject("MapExpand");
+		MapExpandDeco[] decos = new MapExpandDeco[5];
 		for (int lv = 2; lv <= 6; lv++)
-			new GameObject("MapExpand_lv" + lv).transform.parent = expand.transform;
+		{
+			GameObject graphic = new GameObject("MapExpand_lv" + lv);
+			graphic.transform.parent = expand.transform;
+			if (lv > 2)
+				new GameObject("Teleport_lv" + lv).transform.parent = graphic.transform;
+			GameObject deco = new GameObject("Deco");
+			deco.AddComponent<tk2dSprite>();
+			deco.transform.parent = graphic.transform;
+			decos[lv - 2] = new MapExpandDeco { element = new[] { deco } };
+		}
 		if (mode == ENUM_GameMode.ENUM_GameMode_Manage)
 			Blank(hudType.Name, null).AddComponent(hudType);
 		GameObject map = Blank("Map", null);
@@ -67,6 +82,7 @@ public static class Program
 		MapManager manager = map.AddComponent<MapManager>();
 		manager.m_MainCamera = scene;
 		manager.m_GUICamera = hud;
+		manager.m_MapExpandDeco = decos;
 		manager.m_GameMode = mode;
 		// The fight HUD sizes its masks by the GUI camera that the map's Start sets, so it starts after the map.
 		if (mode == ENUM_GameMode.ENUM_GameMode_Combat)
@@ -109,5 +125,9 @@ public static class Program
 		app.AddComponent<Project2App>();
 		// Sets itself into Project2App.instance in its Awake, so it comes after Project2App.
 		app.AddComponent<TalkingDataManager>();
+		// The broadcast banner that Project2App.m_BroadcastMessage names: saved closed, it wakes when a message opens it.
+		GameObject banner = Blank("BroadcastMessage", app.transform);
+		banner.SetActive(false);
+		app.GetComponent<Project2App>().m_BroadcastMessage = banner.AddComponent<BroadcastMessage>();
 	}
 }

@@ -136,7 +136,8 @@ public class iTween : MonoBehaviour
 			MethodInfo method = behaviour.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
 			if (method == null)
 				continue;
-			object[] parms = method.GetParameters().Length == 0 ? null : new object[] { value };
+			ParameterInfo[] info = method.GetParameters();
+			object[] parms = info.Length == 0 ? null : new object[] { value is IConvertible ? Convert.ChangeType(value, info[0].ParameterType) : value };
 			method.Invoke(behaviour, parms);
 		}
 	}

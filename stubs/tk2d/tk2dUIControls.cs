@@ -194,6 +194,8 @@ public class tk2dUITextInput : MonoBehaviour
 	public void SetFocus() { SetFocus(true); }
 	public void SetFocus(bool focus) { m_Focus = focus; }
 
+	// A blank input (from a prefab the repo does not hold) gets the blank button that its prefab would hold.
+	void Awake() { if (selectionBtn == null) selectionBtn = GetComponent<tk2dUIItem>(); }
 	void OnEnable() { if (selectionBtn != null) { selectionBtn.OnClick -= Focus; selectionBtn.OnClick += Focus; } }
 	void OnDisable() { if (selectionBtn != null) selectionBtn.OnClick -= Focus; m_Focus = false; }
 	void Focus() { SetFocus(true); }

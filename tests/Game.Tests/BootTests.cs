@@ -10,11 +10,10 @@ public class BootTests
 		m_Game = game;
 	}
 
-	// Start and boot: settings, language and tables are loaded and the game waits in the login state.
+	// Start and boot: settings, language and tables are loaded (the fixture itself waits for the login state).
 	[Fact]
-	public void BootsToTheLoginStateWithTablesAndTexts()
+	public void BootLoadsSettingsTablesAndTexts()
 	{
-		Assert.Equal("LoginState", GameFixture.StateName);
 		Assert.True(Project2App.instance.InitializeOK);
 		Assert.Equal(m_Game.Server.GamePort, Project2App.instance.GetServerSetting().ServerPort);
 		Assert.NotNull(GameDataDB.UnitDB.GetData(GameDefine.TMP_UNIT_CASTLE_ID));

@@ -11,17 +11,21 @@ using Xunit;
 // of the "Game" collection: the first scene is built once and the frame loop is stepped by the tests.
 public class GameFixture : IDisposable
 {
-	public readonly StringWriter ServerLog = new StringWriter();
+	public readonly StringWriter ServerLog = new LockedWriter();
 	public readonly GameServer.StandInServer Server;
 
 	public GameFixture()
 	{
+		// A fresh run folder (saves, PlayerPrefs) a test run, so that every run starts as a first-time player.
+		string run = Path.Combine(Path.GetTempPath(), "game-tests-run-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(run);
+		Directory.SetCurrentDirectory(run);
 		EngineLoop.ResourcesRoot = CopyResourcesWithFreePorts();
 		string settings = Path.Combine(EngineLoop.ResourcesRoot, "ConnectSetting.xml");
-		Server = new GameServer.StandInServer(settings, AppContext.BaseDirectory, TextWriter.Synchronized(ServerLog));
+		Server = new GameServer.StandInServer(settings, AppContext.BaseDirectory, ServerLog);
 		Server.Start();
 		EngineLoop.Reset();
-		EngineLoop.SceneLoader = () => { if (Application.loadedLevelName == "Start") Program.BuildFirstScene(); };
+		EngineLoop.SceneLoader = () => Program.LoadScene(Application.loadedLevelName);
 		Program.BuildFirstScene();
 		Assert.True(RunUntil(() => StateName == "LoginState", 3000), "the game did not reach LoginState");
 	}
@@ -75,6 +79,60 @@ public class GameFixture : IDisposable
 			Thread.Sleep(1);
 		}
 		return done();
+	}
+
+	// Brings the game in as a first-time player gets there: the opening battle that the first run plays is skipped
+	// with its own skip button (the story, then the battle), which logs out to the login screen; there the login
+	// window's instant-login button makes a guest account, logs in with it and loads the role, and the game goes
+	// on to the city (MainState). A no-op when already in (in the city or a battle, with the game server connected).
+	public void LogIn()
+	{
+		if ((StateName == "MainState" || StateName == "FightState") && Project2App.instance.serverSevice.IsConnectToGameServer())
+			return;
+		Assert.True(RunUntil(() => StateName != null, 300), "the game did not start");
+		if (!Project2App.GetGameSystemData().IsOpenningBattlePlayed)
+		{
+			for (int step = 0; step < 2; step++)
+			{
+				Assert.True(RunUntil(() => GUIHUDFight.instance != null && GUIHUDFight.instance.m_SkipOpenningBattleButton.gameObject.activeInHierarchy, 3000), "the opening battle shows no skip button");
+				Assert.True(GUIHUDFight.instance.m_SkipOpenningBattleButton.SimulateClick(), "the skip button takes no touch");
+			}
+		}
+		Assert.True(RunUntil(() => StateName == "LoginState" && GUIAccountLogin.instance != null && GUIAccountLogin.instance.gameObject.activeInHierarchy, 3000), "the login window did not open");
+		Assert.True(GUIAccountLogin.instance.m_InstantLoginButton.SimulateClick(), "the instant-login button takes no touch");
+		Assert.True(RunUntil(() => StateName == "MainState", 3000), "the game did not reach MainState; the server saw:\n" + ServerLog);
+	}
+
+	// Runs an action within the next frame, after the game's own Updates, as the engine's input handlers run: a
+	// logout from there restarts the game before the old one handles the connection that it dropped.
+	public void InFrame(Action action)
+	{
+		new GameObject("InFrame").AddComponent<FrameAction>().m_Action = action;
+		RunUntil(() => false, 1);
+	}
+
+	sealed class FrameAction : MonoBehaviour
+	{
+		public Action m_Action;
+
+		void Update()
+		{
+			Action action = m_Action;
+			m_Action = null;
+			Destroy(gameObject);
+			if (action != null)
+				action();
+		}
+	}
+
+	// The server writes its log under a lock on the writer; reading it takes the same lock.
+	sealed class LockedWriter : StringWriter
+	{
+		public override string ToString()
+		{
+			lock (this)
+				return base.ToString();
+		}
 	}
 
 	public void Dispose()

@@ -513,6 +513,17 @@ namespace UnityEngine
 			return NewPlaceholderChild(NewPlaceholderChild(parent, name + "Panel").transform, name);
 		}
 
+		static bool IsSerializableClass(Type t)
+		{
+			return t.IsClass && t.IsSerializable && !t.IsAbstract && !typeof(Object).IsAssignableFrom(t) && t != typeof(string) && !t.IsArray
+				&& !typeof(Delegate).IsAssignableFrom(t) && !t.IsGenericType && t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null;
+		}
+
+		static bool IsSerializableStruct(Type t)
+		{
+			return t.IsValueType && !t.IsPrimitive && !t.IsEnum && t.IsSerializable && t.Assembly != typeof(EngineLoop).Assembly && !t.IsGenericType;
+		}
+
 		static void FillFields(object target, Type type, Transform parent, int nesting)
 		{
 			for (Type t = type; t != null && t.Assembly != typeof(EngineLoop).Assembly && t != typeof(object); t = t.BaseType)
@@ -532,11 +543,17 @@ namespace UnityEngine
 							GameObject item = NewFieldObject(parent, f.Name + i);
 							items.SetValue(et == typeof(GameObject) ? (object)item : item.GetComponent(et), i);
 						}
-					if (ft.IsClass && ft.IsSerializable && !ft.IsAbstract && !typeof(Object).IsAssignableFrom(ft) && ft != typeof(string) && !ft.IsArray
-						&& !typeof(Delegate).IsAssignableFrom(ft) && !ft.IsGenericType && nesting < 2 && ft.GetConstructor(Type.EmptyTypes) != null)
+					if (items != null && nesting < 2 && (IsSerializableClass(et) || IsSerializableStruct(et)))
+						for (int i = 0; i < items.Length; i++)
+						{
+							object item = items.GetValue(i) ?? Activator.CreateInstance(et, true);
+							FillFields(item, et, parent, nesting + 1);
+							items.SetValue(item, i);
+						}
+					if (nesting < 2 && IsSerializableClass(ft))
 					{
 						object inner = f.GetValue(target);
-						if (inner == null) f.SetValue(target, inner = Activator.CreateInstance(ft));
+						if (inner == null) f.SetValue(target, inner = Activator.CreateInstance(ft, true));
 						FillFields(inner, ft, parent, nesting + 1);
 						continue;
 					}

@@ -1,0 +1,278 @@
+using System;
+using System.Linq;
+using Robot;
+using UnityEngine;
+using Xunit;
+
+[Collection("Game")]
+public class CityTests
+{
+	readonly GameFixture m_Game;
+
+	public CityTests(GameFixture game)
+	{
+		m_Game = game;
+	}
+
+	static MapManager Map { get { return Project2App.instance.mapManager; } }
+	static C_RoleDataEx Role { get { return Project2App.instance.roleSystem.GetRoleData(); } }
+
+	static bool InCity { get { return GameFixture.StateName == "MainState" && Map != null && Map.IsMapInitialed; } }
+
+	void EnterCity()
+	{
+		m_Game.LogIn();
+		Assert.True(m_Game.RunUntil(() => InCity, 3000), "the city map was not built");
+		// A screen that an earlier test left may still lock the buttons for a moment (a timed guide lock).
+		m_Game.RunUntil(() => GUIHUD.instance.m_BuildButton.IsTouchable, 600);
+		// The first visit's guides lock the other buttons: a tap on each goes on.
+		for (int i = 0; i < 10 && m_Game.RunUntil(() => Singleton<GUIUserGuide>.m_IsAwake && Singleton<GUIUserGuide>.instance.gameObject.activeInHierarchy, 60); i++)
+			Singleton<GUIUserGuide>.instance.m_BaseGUI.SimulateClick();
+	}
+
+	bool ServerGot(string packet)
+	{
+		return m_Game.RunUntil(() => ServerLog().Contains("recv " + packet), 300);
+	}
+
+	// The server thread writes the log while it is read; a read that meets a write is taken again.
+	string ServerLog()
+	{
+		for (;;)
+		{
+			try { return m_Game.ServerLog.ToString(); }
+			catch (ArgumentOutOfRangeException) { }
+		}
+	}
+
+	// The city map: the role's roads and buildings stand on their tiles, citizens, workers and a tourist walk about.
+	[Fact]
+	public void CityMapHoldsTheRoleUnitsAndAgents()
+	{
+		EnterCity();
+		S_BuildingData castle = Role.GetBuildingData_Castle();
+		S_RoadData road = Role.roadData.Values.First();
+		Assert.Equal(ENUM_UnitType.ENUM_UnitType_Castle, Map.GetTile((uint)castle.x, (uint)castle.y).GetTileType());
+		Assert.Equal(ENUM_UnitType.ENUM_UnitType_Road, Map.GetTile((uint)road.x, (uint)road.y).GetTileType());
+		Assert.Equal(1000, Map.FindBuilding(2).m_BuildingTemplete.GUID);
+		AgentManager agents = Map.AgentManager;
+		Assert.True(m_Game.RunUntil(() => agents.m_CitizenContainer.GetComponentsInChildren<Citizen>().Length >= 3 && agents.Tourists.Count > 0, 300));
+		Assert.True(agents.m_WorkerContainer.transform.childCount > 0);
+	}
+
+	// Feeds a packet that the server sends by itself (it keeps no clock) through the game's own dispatch.
+	static void Serve(string json)
+	{
+		SwdServerService.ReceiveServerDataHandler(System.Text.Encoding.UTF8.GetBytes(json));
+	}
+
+	// Places a new building of the template from the build window's slot and confirms it with the editor's OK button.
+	S_BuildingData Build(int tmpID)
+	{
+		GUIHUD.instance.m_BuildButton.SimulateClick();
+		Singleton<GUIBuildNew>.instance.m_BuilingListDynamicListController.SlotButtonClick(tmpID);
+		Assert.True(GUIHUD.instance.m_UnitEditorOKButton.SimulateClick());
+		return Role.buildingData.Values.Single(b => b.tmpID == tmpID);
+	}
+
+	// Frames for a window that has just opened to start, as a player's next tap comes frames later.
+	void Frames(int count)
+	{
+		m_Game.RunUntil(() => false, count);
+	}
+
+	static int FreeWorkers { get { return Project2App.instance.roleSystem.m_PlayerRoleData.tempRoleData.leftWorkerCount; } }
+
+	// Building: the build window's slot starts placing a temple and the editor's OK button builds it: the server is told,
+	// gold is paid and a worker goes to it; the server's completion notice finishes it and frees the worker.
+	[Fact]
+	public void BuildNewTempleAndComplete()
+	{
+		EnterCity();
+		int gold = Role.baseRoleData.gold, workers = FreeWorkers;
+		S_BuildingData temple = Build(1300);
+		Assert.Equal(ENUM_BuildingState.ENUM_BuildingState_Build, temple.state);
+		Assert.Equal(gold - 100, Role.baseRoleData.gold);
+		Assert.Equal(workers - 1, FreeWorkers);
+		Assert.True(ServerGot("{\"PKID\":302,\"emType\":19,\"iGUID\":" + temple.guid + ",\"iTmpID\":1300"));
+		Serve("{\"PKID\":349,\"emType\":3,\"iGUID\":" + temple.guid + "}");
+		Assert.Equal(ENUM_BuildingState.ENUM_BuildingState_Normal, Map.FindBuilding(temple.guid).State);
+		Assert.Equal(workers, FreeWorkers);
+	}
+
+	// Cancel: the building menu's cancel button, confirmed, takes back a building under construction.
+	[Fact]
+	public void CancelBuildingUnderConstruction()
+	{
+		EnterCity();
+		S_BuildingData tower = Build(1400);
+		GUIHUD.instance.OpenBuildingMenu(tower.guid);
+		Assert.True(Singleton<GUIBuilding>.instance.m_BuildUpgradeCancelButton.SimulateClick());
+		Assert.True(Singleton<GUIOKCancelBox>.instance.m_OKButton.SimulateClick());
+		Assert.True(ServerGot("{\"PKID\":304,\"emType\":10,\"iGUID\":" + tower.guid + "}"));
+		Assert.False(Role.buildingData.ContainsKey(tower.guid));
+		Assert.Null(Map.FindBuilding(tower.guid));
+		GUIHUD.instance.CloseBuildingMenu();
+	}
+
+	// Upgrade: the building menu's upgrade button opens the upgrade window, whose button starts the upgrade; the menu's
+	// cancel button, confirmed, stops it again.
+	[Fact]
+	public void UpgradeGoldMineAndCancel()
+	{
+		EnterCity();
+		GUIHUD.instance.OpenBuildingMenu(2);
+		Assert.True(Singleton<GUIBuilding>.instance.m_UpgradeButton.SimulateClick());
+		Frames(2);
+		Assert.True(Singleton<GUIInfoAndUpgrade>.instance.m_UpgradeButton.SimulateClick());
+		Assert.True(ServerGot("{\"PKID\":310,\"iGUID\":2}"));
+		Assert.Equal(ENUM_BuildingState.ENUM_BuildingState_Upgrade, Role.buildingData[2].state);
+		GUIHUD.instance.OpenBuildingMenu(2);
+		Assert.True(Singleton<GUIBuilding>.instance.m_BuildUpgradeCancelButton.SimulateClick());
+		Assert.True(Singleton<GUIOKCancelBox>.instance.m_OKButton.SimulateClick());
+		Assert.True(ServerGot("{\"PKID\":312,\"iGUID\":2}"));
+		Assert.Equal(ENUM_BuildingState.ENUM_BuildingState_Normal, Role.buildingData[2].state);
+		GUIHUD.instance.CloseBuildingMenu();
+	}
+
+	// Assign: the gold mine's worker dropped on the soul well's job slot leaves the mine and is sent to the well (the server
+	// is asked to move it and to lock it as staff).
+	[Fact]
+	public void AssignCitizenToSoulWell()
+	{
+		EnterCity();
+		GUIHUD.instance.OpenBuildingMenu(3);
+		Frames(2);
+		Singleton<GUIBuilding>.instance.assignCitizen(1, 0);
+		Assert.True(ServerGot("{\"PKID\":350,\"iBuildingGUID\":2,\"iPos\":0,\"iCitizenGUID\":-1}"));
+		Assert.True(ServerGot("{\"PKID\":350,\"iBuildingGUID\":3,\"iPos\":0,\"iCitizenGUID\":1}"));
+		Assert.True(ServerGot("{\"PKID\":358,\"iGUID\":1,\"iLock\":1}"));
+		GUIHUD.instance.CloseBuildingMenu();
+	}
+
+	// Intensify: with a citizen chosen as the offering, the intensify button and the cost box's OK send the request;
+	// the server's success leaves the offering's walker off the map.
+	[Fact]
+	public void IntensifyCitizenWithAnOffering()
+	{
+		EnterCity();
+		Singleton<GUICitizenIntensify>.instance.SetCitizneGUID(1);
+		Singleton<GUICitizenIntensify>.instance.Open();
+		Frames(2);
+		// What the list's toggle for citizen 3 does when it is switched on.
+		Singleton<GUICitizenList_Min>.instance.AddSelectCitizenData(3);
+		Singleton<GUICitizenList_Min>.instance.m_CitizenListDynamicListController.RefreshSelectToggle();
+		Assert.True(Singleton<GUICitizenIntensify>.instance.m_IntensifyButton.SimulateClick());
+		Frames(2);
+		Assert.True(Singleton<GUIItemMallConfirmBox>.instance.m_OKButton.SimulateClick());
+		Assert.True(ServerGot("{\"PKID\":354,\"iGUID\":1,\"SourceGUIDList\":[3]}"));
+		Assert.True(m_Game.RunUntil(() => !Map.AgentManager.m_CitizenContainer.GetComponentsInChildren<Citizen>().Any(c => c.GUID == 3), 300));
+		Singleton<GUICitizenIntensify>.instance.CloseEX();
+	}
+
+	// Barrack: the assign button puts a citizen in the chosen slot at once; closing the barrack sends the change (with the
+	// citizen's staff lock) to the server.
+	[Fact]
+	public void DeployCitizenInBarrack()
+	{
+		EnterCity();
+		Singleton<GUIBarrack>.instance.OpenEXWithRoleData(null);
+		Frames(2);
+		Singleton<GUIBarrack>.instance.AssignByAssignButton(2);
+		Assert.Equal(2, Role.barrackData.citizenGUID[0]);
+		Assert.True(Role.citizenData[2].optionFlag.StuffLock);
+		Assert.True(Singleton<GUIBarrack>.instance.m_CloseButton.SimulateClick());
+		Assert.True(ServerGot("{\"PKID\":360,\"emType\":1,\"iPos\":0,\"iCitizenGUID\":2}"));
+		Assert.True(ServerGot("{\"PKID\":358,\"iGUID\":2,\"iLock\":1}"));
+	}
+
+	// Summon: the soul summon button buys the soul offer from the mall (the server is asked) and the summon show opens.
+	[Fact]
+	public void SummonWithSouls()
+	{
+		EnterCity();
+		Singleton<GUISummon>.instance.OpenEX();
+		Frames(2);
+		Assert.True(Singleton<GUISummon>.instance.m_SummonButton[0].m_SummonButton.SimulateClick());
+		Assert.True(ServerGot("{\"PKID\":420,\"iItemDBFID\":100,\"iCount\":1"));
+		Assert.True(Singleton<GUISummonAni>.instance.gameObject.activeInHierarchy);
+		Singleton<GUISummonAni>.instance.Close();
+		Singleton<GUISummon>.instance.CloseEX();
+	}
+
+	// Evolve: a citizen at its star's top level takes the gold evolution after the cost box's OK (the server is asked).
+	[Fact]
+	public void EvolveCitizenAtTopLevel()
+	{
+		EnterCity();
+		Singleton<GUICitizenEvolution>.instance.SetCitizneGUID(4);
+		Singleton<GUICitizenEvolution>.instance.Open();
+		Frames(2);
+		Assert.True(Singleton<GUICitizenEvolution>.instance.m_EvolutionData[0].m_Button.SimulateClick());
+		Frames(2);
+		Assert.True(Singleton<GUIItemMallConfirmBox>.instance.m_OKButton.SimulateClick());
+		Assert.True(ServerGot("{\"PKID\":356,\"iType\":0,\"iGUID\":4}"));
+		Singleton<GUICitizenEvolution>.instance.CloseEX();
+	}
+
+	// Citizen list and info: the full list shows every citizen of the role with the first one chosen; its info button opens
+	// the info window on that citizen.
+	[Fact]
+	public void CitizenListAndInfo()
+	{
+		EnterCity();
+		Singleton<GUICitizenListNew_Full>.instance.OpenEX();
+		Frames(2);
+		GUICitizenListNew_Full.CitizenListNewDynamicListController list = Singleton<GUICitizenListNew_Full>.instance.m_CitizenListDynamicListController;
+		Assert.Equal(Role.citizenData.Keys.OrderBy(k => k), list.m_DisplayData.Select(c => c.guid).OrderBy(k => k));
+		Assert.True(Singleton<GUICitizenListNew_Full>.instance.m_InfoButton.SimulateClick());
+		Assert.True(Singleton<GUIInfoCitizen>.instance.gameObject.activeInHierarchy);
+		Assert.Equal(GUICitizenListNew_Full.GetCitizenName(Role.citizenData[list.m_NowClickCitizenGUID].nameID), Singleton<GUIInfoCitizen>.instance.m_NameText.text);
+		Singleton<GUIInfoCitizen>.instance.CloseEX();
+		Singleton<GUICitizenListNew_Full>.instance.CloseEX();
+	}
+
+	// Building list: the list window shows the role's placed buildings.
+	[Fact]
+	public void BuildingListShowsTheCity()
+	{
+		EnterCity();
+		Singleton<GUIBuildingList>.instance.OpenEX();
+		Frames(2);
+		Assert.Contains(Singleton<GUIBuildingList>.instance.m_BuilingListDynamicListController.m_DisplayData, b => b.guid == 2 && b.tmpID == 1000);
+		Singleton<GUIBuildingList>.instance.CloseEX();
+	}
+
+	// Mercenary: a wandering visitor that came a minute ago (the save data says so) is on the map; its hire window (what a
+	// tap on it opens after its words) hires it for its price in gems after the confirm box's OK (the server is asked).
+	[Fact]
+	public void HireVisitingMercenary()
+	{
+		EnterCity();
+		DateTime now = DateTime.UtcNow;
+		Project2App.GetGameSystemData().LastRoninSpawnTime = (now.Day * 24 + now.Hour) * 60 + now.Minute - 1;
+		Map.AgentManager.InitRonin();
+		Assert.True(m_Game.RunUntil(() => Map.AgentManager.m_Ronin != null, 300));
+		Map.AgentManager.m_Ronin.ShowGuestMercenary();
+		Frames(2);
+		Assert.True(Singleton<GUIGuestMercenary>.instance.m_HireButton.SimulateClick());
+		Assert.True(Singleton<GUIOKCancelBox>.instance.m_OKButton.SimulateClick());
+		Assert.True(ServerGot("{\"PKID\":362,\"iTmpID\":1,\"iPrice\":100}"));
+		Singleton<GUIGuestMercenary>.instance.CloseEX();
+	}
+
+	// Map expansion: the server's new expansion level lifts the next level's decorations, moves every building and road up
+	// two rows and rebuilds the city at its new size.
+	[Fact]
+	public void MapExpansionRebuildsTheCity()
+	{
+		EnterCity();
+		int level = Role.baseRoleData.mapExpandLv, castleY = Role.GetBuildingData_Castle().y;
+		MapManager before = Map;
+		Serve("{\"PKID\":270,\"iRoleDBID\":" + Role.roleDBID + ",\"emType\":44,\"iValue\":" + (level + 1) + "}");
+		Assert.True(m_Game.RunUntil(() => Map != before && InCity, 3000), "the city was not rebuilt");
+		Assert.Equal(level + 1, Role.baseRoleData.mapExpandLv);
+		Assert.Equal(castleY + 2, Role.GetBuildingData_Castle().y);
+		Assert.Equal(ENUM_UnitType.ENUM_UnitType_Castle, Map.GetTile(30, (uint)castleY + 2).GetTileType());
+	}
+}

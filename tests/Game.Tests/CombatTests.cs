@@ -1,0 +1,195 @@
+using System.Collections.Generic;
+using System.Text;
+using Robot;
+using UnityEngine;
+using Xunit;
+
+[Collection("Game")]
+public class CombatTests
+{
+	readonly GameFixture m_Game;
+
+	public CombatTests(GameFixture game)
+	{
+		m_Game = game;
+	}
+
+	static CombatManager Combat
+	{
+		get { return Project2App.instance.combatManager; }
+	}
+
+	// PVE: entering stage 1 (as the PVE window's attack button does) loads the stage's city and barrack from the server
+	// into the fight scene; a troop of that barrack is dispatched, and leaving brings the player back to the city.
+	[Fact]
+	public void PveStageIsEnteredAndATroopOfItsBarrackDispatched()
+	{
+		m_Game.LogIn();
+		JsonSlot_Pve.StartPveGame(1, 1, 0);
+		Assert.True(m_Game.RunUntil(() => GameFixture.StateName == "FightState" && Combat.GetCombatData().state == ENUM_CombatState.ENUM_CombatState_BattleConfirm, 600));
+		Assert.Equal(1, Combat.m_PVETemplete.GUID);
+		Assert.False(Combat.GetCombatData().isPreview);
+		Assert.Equal(3, Combat.DefenseSideRoleData.buildingData.Count);
+		Assert.Equal(2, Combat.GetCombatData().buildingCounter);
+		Assert.True(Combat.UsePveBarrackFlag);
+		int energy = Combat.EnergyPoint;
+		Combat.BeginCombat();
+		Combat.AddTroopsToWaitLine(Combat.DefenseSideRoleData.barrackData.citizenGUID[0], true);
+		Assert.Equal(ENUM_CombatState.ENUM_CombatState_Battling, Combat.GetCombatData().state);
+		Assert.Equal(energy - 3, Combat.EnergyPoint);
+		Assert.Equal(1, Combat.SentTroopsCount);
+		BackToCity();
+	}
+
+	// Troop AI's targeting: on the map CombatManager builds, the nearest building is searched over the roads only, and
+	// a type filter skips the buildings of other types that stand in the way.
+	[Fact]
+	public void TheNearestBuildingOfATypeIsFoundOverTheRoads()
+	{
+		m_Game.LogIn();
+		JsonSlot_Pve.StartPveGame(1, 1, 0);
+		Assert.True(m_Game.RunUntil(() => GameFixture.StateName == "FightState" && Combat.GetCombatData().state == ENUM_CombatState.ENUM_CombatState_BattleConfirm, 600));
+		int x = Combat.GetCombatTileX(29), y = Combat.GetCombatTileY(32), distance = 0;
+		Assert.Equal(2, Combat.FindNearestBuilding_BFS(x, y, ENUM_UnitType.ENUM_UnitType_NULL, ENUM_UnitType.ENUM_UnitType_NULL, ref distance));
+		Assert.Equal(2, distance);
+		Assert.Equal(0, Combat.FindNearestBuilding_BFS(x, y, ENUM_UnitType.ENUM_UnitType_Castle, ENUM_UnitType.ENUM_UnitType_NULL, ref distance));
+		Assert.Equal(3, distance);
+		Assert.Equal(-1, Combat.FindNearestBuilding_BFS(x, y, ENUM_UnitType.ENUM_UnitType_Gold, ENUM_UnitType.ENUM_UnitType_NULL, ref distance));
+		BackToCity();
+	}
+
+	// PVP: previewing the first rival of the list shows that rival's city with the loot the server gives its buildings;
+	// the fight button enters the combat, a troop is dispatched, and ending the combat reports the troops and the result
+	// to the server, whose combat number the recorded replay is then sent under.
+	[Fact]
+	public void PvpRivalIsPreviewedFoughtAndFinished()
+	{
+		string log = EnterPvpCombat();
+		Combat.BeginCombat();
+		Combat.AddTroopsToWaitLine(Combat.OffenseSideRoleData.barrackData.citizenGUID[0], true);
+		Assert.Equal(1, Combat.SentTroopsCount);
+		EndCombat();
+		Assert.True(m_Game.RunUntil(() => NewServerLog(log).Contains("\"PKID\":2030,\"uiCombatDBID\":\"601\""), 600));
+		Assert.Contains("\"PKID\":2002,\"emCombatSysType\":0,\"CitizenGUIDs\":[2]", NewServerLog(log));
+		Assert.Contains("\"iTroopCost\":1", NewServerLog(log));
+		Assert.Equal(ENUM_CombatState.ENUM_CombatState_End, Combat.GetCombatData().state);
+		Assert.Equal(601UL, Combat.GetCombatData().combatDBID);
+		Assert.True(GUIHUDFight.instance.m_CombatSummaryMenu.activeInHierarchy);
+		BackToCity();
+	}
+
+	// Ending a PVP combat before any troop is sent quits it on the server instead of finishing it.
+	[Fact]
+	public void EndingAPvpCombatWithoutTroopsQuitsIt()
+	{
+		string log = EnterPvpCombat();
+		EndCombat();
+		Assert.True(m_Game.RunUntil(() => NewServerLog(log).Contains("\"PKID\":2011"), 300));
+		Assert.Null(Combat.GetCombatData());
+		Assert.DoesNotContain("\"PKID\":2106", NewServerLog(log));
+		BackToCity();
+	}
+
+	// Logs in, previews the first rival and presses the fight button; gives the server log so far.
+	string EnterPvpCombat()
+	{
+		m_Game.LogIn();
+		string log = m_Game.ServerLog.ToString();
+		S_PvpRivalData rival = Project2App.instance.roleSystem.GetRoleData().GetPvpRivalData_ByPos(0);
+		Assert.True(JsonSlot_Combat.PrepareCombat(0, ENUM_PrepareCombatMode.ENUM_PrepareCombatMode_Normal, 0, rival.rivalRoleDBID, 0, 0));
+		Assert.True(m_Game.RunUntil(() => GameFixture.StateName == "FightState" && Combat.GetCombatData().state == ENUM_CombatState.ENUM_CombatState_BattlePreview, 600));
+		Assert.Equal(ENUM_CombatSysType.ENUM_CombatSys_Pvp, Combat.GetCombatData().combatMode);
+		Assert.Equal(rival.rivalRoleDBID, Combat.GetCombatData().defRoleDBID);
+		Assert.Equal(300, Combat.GetCombatData().resGold);
+		Assert.Equal(3, Combat.DefenseSideRoleData.buildingData.Count);
+		Assert.True(GUIHUDFight.instance.m_FightButton.SimulateClick());
+		Assert.True(m_Game.RunUntil(() => Combat.GetCombatData().state == ENUM_CombatState.ENUM_CombatState_BattleConfirm, 300));
+		Assert.False(Combat.GetCombatData().isPreview);
+		Assert.Equal(100, Combat.GetBuildingCombatData(2).resGold);
+		Assert.Equal(GameDataDB.UnitDB.GetData(1400).Attr.MaxHP, Combat.GetBuildingCombatData(2).hp);
+		return log;
+	}
+
+	// The end-battle button and the OK of its confirmation box.
+	void EndCombat()
+	{
+		Assert.True(GUIHUDFight.instance.m_EndBattleButton.SimulateClick());
+		Assert.True(Singleton<GUIOKCancelBox>.instance.m_OKButton.SimulateClick());
+	}
+
+	void BackToCity()
+	{
+		GUIHUDFight.instance.BackToMainState();
+		Assert.True(m_Game.RunUntil(() => GameFixture.StateName == "MainState", 600));
+	}
+
+	string NewServerLog(string before)
+	{
+		return m_Game.ServerLog.ToString().Substring(before.Length);
+	}
+
+	// Combat history: a defence record sent by the server is listed for the account and counted as unread; when the
+	// server answers a revenge with "revenge failed", the record is marked revenged and another revenge is refused.
+	[Fact]
+	public void DefenceHistoryIsListedAndAFailedRevengeCannotBeRepeated()
+	{
+		m_Game.LogIn();
+		C_RoleDataEx role = Project2App.instance.roleSystem.GetRoleData();
+		Feed("{\"PKID\":161,\"iRoleDBID\":" + role.roleDBID + ",\"iType\":2,\"iIndex\":0,\"uiCombatDBID\":\"501\",\"CreateTime\":\"2026/01/02 00:00:00\",\"iRivalRoleDBID\":9002,\"strRivalRoleName\":\"Rival\",\"strCountry\":\"\",\"strRivalOpenID\":\"\",\"strRivalGuildName\":\"\",\"strRivalCountry\":\"\"}");
+		S_CombatHistory history = Project2App.instance.m_CombatHistoryManager.GetDefHistoryByDBID(501);
+		Assert.Equal("Rival", history.rivalRoleName);
+		Assert.Same(history, role.GetCombatHistoryDef_ByCombatDBID(501));
+		Assert.Contains(501UL, Project2App.GetGameSystemData().NewDefenseHistoryList[role.accountData.accountName]);
+		Feed("{\"PKID\":2105,\"emResult\":110,\"iType\":0,\"uiCombatDBID\":\"501\",\"emMode\":3,\"CreateTime\":\"\",\"strDefGName\":\"\"}");
+		Assert.True(history.flag.Revenge);
+		GUIMessageBox box = Singleton<GUIMessageBox>.instance;
+		Assert.True(box.gameObject.activeInHierarchy);
+		// Each message waiting behind the shown one comes up when it is closed.
+		Assert.True(m_Game.RunUntil(() => !box.gameObject.activeInHierarchy || (box.m_OKButton.SimulateClick() && false), 20));
+		Assert.False(JsonSlot_Combat.PrepareCombat(0, ENUM_PrepareCombatMode.ENUM_PrepareCombatMode_Revenge, 0, 9002, 501, 0));
+		Assert.DoesNotContain("\"emMode\":3", m_Game.ServerLog.ToString());
+	}
+
+	// Replays: the recorded keys travel as JSON cut in pieces, the last piece first; the client joins them in order
+	// when piece 0 comes and parses the target lists back.
+	[Fact]
+	public void ReplayKeysSentInPiecesAreJoinedBack()
+	{
+		List<ReplayKeyData> keys = new List<ReplayKeyData>();
+		for (int i = 0; i < 400; i++)
+		{
+			ReplayKeyData key = new ReplayKeyData();
+			key.time = i * 0.5f;
+			key.type = (ENUM_ReplayKeyType)(i % 3);
+			key.guid = i;
+			key.spot = new Vector2(i, -i);
+			key.direction = new Vector2(0, 1);
+			key.targets = i % 2 == 0 ? new List<int> { i, i + 17, 42 } : null;
+			keys.Add(key);
+		}
+		string text = new SwdJsonCovertor().serializeObject(JsonSlot_Combat.keyDataToJSON(keys));
+		Assert.True(text.Length > 21800);
+		Feed("{\"PKID\":2042,\"uiCombatDBID\":\"77\",\"CreateTime\":\"\",\"iGotGold\":120,\"iScore\":2,\"strRoleName_Atk\":\"A\",\"strRoleName_Def\":\"D\"}");
+		Assert.Equal(77UL, Combat.m_ReplayCombatDBID);
+		FeedKeys(1, text.Substring(21800));
+		Assert.Empty(Combat.ReplayData.replayKeyData);
+		FeedKeys(0, text.Substring(0, 21800));
+		List<ReplayKeyData> got = Combat.ReplayData.replayKeyData;
+		Assert.Equal(400, got.Count);
+		Assert.Equal(120, Combat.ReplayData.completeGold);
+		Assert.Equal(new List<int> { 398, 415, 42 }, got[398].targets);
+		Assert.Null(got[399].targets);
+		Assert.Equal(new Vector2(399, -399), got[399].spot);
+		Assert.Equal(199.5f, got[399].time);
+	}
+
+	static void FeedKeys(int pos, string piece)
+	{
+		Feed(new SwdJsonCovertor().serializeObject(new JSONPG_StoC_ReplayKeyData { iPos = pos, dataStr = piece }));
+	}
+
+	static void Feed(string json)
+	{
+		SwdServerService.ReceiveServerDataHandler(Encoding.UTF8.GetBytes(json));
+	}
+}

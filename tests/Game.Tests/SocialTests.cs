@@ -1,0 +1,225 @@
+using System;
+using System.Linq;
+using System.Text;
+using UnityEngine;
+using Xunit;
+
+// Guild, chat, mail, Facebook, rankings, events, quests, login reward and slot bonus, each from the lobby
+// through the screen's own code, with the stand-in server answering (stubs/GameServer replies.json, role.json).
+[Collection("Game")]
+public class SocialTests
+{
+	readonly GameFixture m_Game;
+
+	public SocialTests(GameFixture game)
+	{
+		m_Game = game;
+	}
+
+	static C_RoleDataEx Role { get { return Project2App.instance.roleSystem.GetRoleData(); } }
+
+	bool Popped(string amount)
+	{
+		return m_Game.RunUntil(() => UnityEngine.Object.FindObjectsOfType(typeof(PopRewardMessage)).Cast<PopRewardMessage>().Any(p => p.m_Amount.text == amount), 600);
+	}
+
+	int Requests(string line)
+	{
+		return m_Game.ServerLog.ToString().Split(line).Length - 1;
+	}
+
+	static void Receive(string json)
+	{
+		SwdServerService.ReceiveServerDataHandler(Encoding.UTF8.GetBytes(json + "\n\0"));
+	}
+
+	// Guild: opening the menu fetches the guild list (rows 3100, then result 3003); a search by the
+	// listed guild's public ID finds it; a search that is not 8 hex digits is refused without a request;
+	// the guild's detail fetches its members (rows 3101, then result 3005).
+	[Fact]
+	public void GuildMenuListsGuildsAndSearchFindsTheListedOne()
+	{
+		m_Game.LogIn();
+		GuildSystem guilds = Project2App.instance.m_GuildSystem;
+		GUIGuildMenu menu = Singleton<GUIGuildMenu>.instance;
+		menu.OpenEX();
+		Assert.True(m_Game.RunUntil(() => guilds.GetDefaultGuildListCount() == 1, 2000), "no guild list");
+		Assert.Equal("Stand-in Guild", guilds.m_DefaultGuildList[0].guildName);
+
+		SearchGuildList search = menu.m_SearchGuildList;
+		search.m_TextInput.Text = "DEAD BEEF";
+		search.m_SearchButton.SimulateClick();
+		Assert.Equal(7, guilds.m_SearchGuildResult.Single().guildDBID);
+
+		search.m_TextInput.Text = "12345";
+		search.m_SearchButton.SimulateClick();
+		Assert.DoesNotContain("\"PKID\":3000", m_Game.ServerLog.ToString());
+
+		menu.ShowGuildDetail(guilds.m_DefaultGuildList[0]);
+		Assert.True(m_Game.RunUntil(() => guilds.GetMemberList(7).Count == 1, 2000), "no guild members");
+		Assert.Equal(Enum_MemberTitle.Enum_MemberTitle_Chief, guilds.GetMemberList(7)[0].title);
+		menu.CloseEX();
+	}
+
+	// Chat: a zone message typed in the channel window goes to the server (366); the server's echo (26)
+	// lands in the zone channel and the result (367) clears the input. A guild message pushed by the
+	// server (3102) is kept by the channel system.
+	[Fact]
+	public void ZoneMessageIsSentAndItsEchoReachesTheChannel()
+	{
+		m_Game.LogIn();
+		GUIHUD.instance.m_ChannelButton.SimulateClick();
+		GUIGuildChannel channel = Singleton<GUIGuildChannel>.instance;
+		Assert.True(m_Game.RunUntil(() => channel.m_CreatedSlot[0], 200), "zone channel not built");
+		channel.m_ZoneTextInput.Text = "hello zone";
+		channel.m_ZoneFreeEnterButton.SimulateClick();
+		ChannelSystem system = Project2App.instance.m_ChannelSystem;
+		Assert.True(m_Game.RunUntil(() => system.m_ZoneMessageList.Any(m => m.content == "hello zone"), 2000), "no zone echo");
+		Assert.True(m_Game.RunUntil(() => channel.m_ZoneTextInput.Text == "", 200));
+
+		Receive("{\"PKID\":3102,\"iIndex\":1,\"iRoleDBID\":90,\"CreateTime\":\"\",\"strContent\":\"guild hi\"}");
+		Assert.Equal("guild hi", system.m_GuildMessageList.Last().content);
+	}
+
+	// Mail: the role's mail (169) is listed in the message window's mail tab; its get button asks
+	// for the attachment (800) and the answer (801) pops the 100 gold.
+	[Fact]
+	public void MailAttachmentIsClaimedFromTheMailList()
+	{
+		m_Game.LogIn();
+		GUIMessage window = Singleton<GUIMessage>.instance;
+		window.JumpToMessage();
+		Assert.Single(window.m_MailDynamicListController.m_DisplayData);
+		window.m_MailDynamicListController.m_SlotList[0].m_GetButton.SimulateClick();
+		Assert.True(Popped("X100"), "no mail reward shown");
+		Assert.Contains("recv {\"PKID\":800,\"iPos\":0}", m_Game.ServerLog.ToString());
+		window.CloseEX();
+	}
+
+	// Facebook: the login runs init, login and profile over the SDK; the success callback gets the
+	// stand-in user. Without a user the login is cancelled and the fail callback runs.
+	[Fact]
+	public void FacebookLoginGivesTheUserAndACancelledOneFails()
+	{
+		FacebookSystem fb = Project2App.instance.FacebookSys;
+		string id = null;
+		bool failed = false;
+		Environment.SetEnvironmentVariable("FB_STANDIN_USER_ID", null);
+		fb.FBLoginFacebook((i, n) => id = i, () => failed = true);
+		Assert.True(m_Game.RunUntil(() => { fb.Update(); return failed; }, 100), "cancelled login did not fail");
+		Assert.False(fb.IsLoggedIn());
+
+		Environment.SetEnvironmentVariable("FB_STANDIN_USER_ID", "1000123");
+		try
+		{
+			fb.FBLoginFacebook((i, n) => id = i, () => failed = true);
+			Assert.True(m_Game.RunUntil(() => { fb.Update(); return id != null; }, 100), "no Facebook user");
+			Assert.Equal("1000123", id);
+			Assert.True(fb.IsLoggedIn());
+			Assert.Equal("1000123", fb.GetPlayerProfile().Id);
+		}
+		finally
+		{
+			fb.FBLogoutFacebook();
+			Environment.SetEnvironmentVariable("FB_STANDIN_USER_ID", null);
+		}
+	}
+
+	// Rankings: the rank download (700) brings the rows (709) and the result (701), which opens the
+	// rank menu with the top list. A later batch without top rows keeps that top list, puts its normal
+	// rows after a rank -1 divider and gives the player's rank; within the cooldown the menu opens
+	// from the lists held, without a request.
+	[Fact]
+	public void RankDownloadOpensTheRankMenuWithTheRows()
+	{
+		m_Game.LogIn();
+		RankSystem ranks = Project2App.instance.m_RankSystem;
+		ranks.DownLoadRankData();
+		Assert.True(m_Game.RunUntil(() => Singleton<GUIRankMenu>.m_IsAwake && Singleton<GUIRankMenu>.instance.gameObject.activeInHierarchy, 2000), "rank menu not opened");
+		S_PVPChart top = ranks.m_RankList.Single();
+		Assert.Equal("Rival", top.roleName);
+		Assert.Equal(1, top.rank);
+		Singleton<GUIRankMenu>.instance.CloseEX();
+
+		Receive("{\"PKID\":709,\"iType\":0,\"iRank\":57,\"iPvpExp\":0,\"iRoleDBID\":" + Role.roleDBID + ",\"strRoleName\":\"\",\"strOpenID\":\"\",\"strGuildName\":\"\",\"iIcon1\":0,\"iIcon2\":0,\"iIcon3\":0,\"iGameLv\":1,\"strCountry\":\"\"}");
+		Receive("{\"PKID\":701,\"emResult\":1}");
+		Assert.Equal(new[] { 1, -1, 57 }, ranks.m_RankList.Select(r => r.rank));
+		Assert.Equal(57, ranks.m_MyRank);
+		Singleton<GUIRankMenu>.instance.CloseEX();
+
+		int requests = Requests("recv {\"PKID\":700}");
+		Assert.True(requests > 0);
+		ranks.DownLoadRankData();
+		Assert.True(Singleton<GUIRankMenu>.instance.gameObject.activeInHierarchy);
+		m_Game.RunUntil(() => false, 20);
+		Assert.Equal(requests, Requests("recv {\"PKID\":700}"));
+		Singleton<GUIRankMenu>.instance.CloseEX();
+	}
+
+	// Events: the role's only event (141) is a challenge, so the event menu opens on the challenge tab
+	// with it listed.
+	[Fact]
+	public void EventMenuShowsTheChallengeOfTheRole()
+	{
+		m_Game.LogIn();
+		GUIEventMenu menu = Singleton<GUIEventMenu>.instance;
+		// The window's prefab is not in the repo: the new-count badge of each tab that it holds is given here.
+		while (menu.m_EventCountFrame.Count < 3)
+		{
+			menu.m_EventCountFrame.Add(new GameObject("CountFrame").AddComponent<tk2dSlicedSprite>());
+			menu.m_EventCountText.Add(new GameObject("CountText").AddComponent<TMPro.TextMeshPro>());
+		}
+		menu.OpenEX();
+		Assert.Equal((int)ENUM_EVENT_TAG_TYPE.CHALLENGE, menu.m_ToggleButtonGroupTag.SelectedIndex);
+		Assert.Equal(1, menu.m_EventList[(int)ENUM_EVENT_TAG_TYPE.CHALLENGE].m_EventShowDataList.Single().m_SlotData.m_TmpID);
+		menu.CloseEX();
+	}
+
+	// Quests: the finished quest of the role (162) is listed in the mission menu; its button claims the
+	// reward (550) and the answer (551) pops the reward box's gold.
+	[Fact]
+	public void FinishedQuestRewardIsClaimedFromTheMissionList()
+	{
+		m_Game.LogIn();
+		GUIMissionListMenu menu = Singleton<GUIMissionListMenu>.instance;
+		menu.OpenEX();
+		m_Game.RunUntil(() => false, 5);
+		var list = menu.m_MissionDynamicListController;
+		Assert.Equal(1000, list.m_ShowData.Single().GUID);
+		list.m_ScrollableArea.GetComponentsInChildren<cUI_MissionListMenuSlot>()[0].m_Button.SimulateClick();
+		Assert.True(Popped("X500"), "no quest reward shown");
+		Assert.Contains("recv {\"iPos\":0,\"PKID\":550}", m_Game.ServerLog.ToString());
+		menu.CloseEX();
+	}
+
+	// Login reward: the first day's gift is claimed (600); the answer (601) marks it taken, and a
+	// second claim of that day is refused without a request.
+	[Fact]
+	public void LoginRewardOfTheDayIsClaimedOnce()
+	{
+		m_Game.LogIn();
+		GUILoginReward window = Singleton<GUILoginReward>.instance;
+		window.OpenEX();
+		m_Game.RunUntil(() => false, 5);
+		window.m_itemContent.transform.Find(window.m_rewardItemRef.name + "0").GetComponent<tk2dUIItem>().SimulateClick();
+		Assert.True(m_Game.RunUntil(() => Role.loginBonusData.state[0] == 1, 2000), "login reward not marked");
+		Assert.False(JsonSlot_LoginBonus.GetLoginBonus(1));
+		window.CloseEX();
+	}
+
+	// Slot bonus: a free spin asks the server (650); the answer (651) marks the won cell taken.
+	[Fact]
+	public void SlotBonusSpinMarksTheWonCell()
+	{
+		m_Game.LogIn();
+		GUISlotReward window = Singleton<GUISlotReward>.instance;
+		// The window's prefab is not in the repo: its first cell, the template of the ring, is named by its index as there.
+		window.itemRef.name = "0";
+		window.OpenEX();
+		window.RefreshSlotDataAll();
+		Assert.True(window.spinButton.GetComponent<BoxCollider>().enabled, "no cell to win");
+		window.spinButton.SimulateClick();
+		Assert.True(m_Game.RunUntil(() => Role.slotBonusData.state[2] == 1, 2000), "slot cell not marked");
+		Assert.Equal(0, Role.slotBonusData.state[0]);
+	}
+}

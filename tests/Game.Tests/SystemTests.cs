@@ -1,0 +1,302 @@
+using System.Linq;
+using DG.Tweening;
+using Robot;
+using UnityEngine;
+using Xunit;
+
+[Collection("Game")]
+public class SystemTests
+{
+	readonly GameFixture m_Game;
+
+	public SystemTests(GameFixture game)
+	{
+		m_Game = game;
+	}
+
+	// Effect scripts on the frame loop: the slide effect's DOTween move, SpriteHelper's HOTween fade and a
+	// CFX auto-destruct reach their ends and run their callbacks.
+	[Fact]
+	public void EffectScriptsReachTheirEndsOnTheFrameLoop()
+	{
+		m_Game.LogIn();
+		GameObject root = new GameObject("SlideRoot");
+		Object.DontDestroyOnLoad(root);
+		GameObject panel = new GameObject("Panel");
+		panel.transform.parent = root.transform;
+		panel.transform.localPosition = new Vector3(10f, 20f, 0f);
+		int finished = -1;
+		GUISlideEffect slide = new GUISlideEffect();
+		Assert.True(slide.AddMoveIn(1, root, "Panel", ENUM_MoveType.UtoD, 100f, 0.3f, 0f, false, Ease.Linear, "", id => finished = id));
+		slide.RunSlideEffect(1, false);
+		m_Game.RunUntil(() => false, 2);
+		Assert.InRange(panel.transform.localPosition.y, 20.5f, 119.5f);
+		Assert.True(m_Game.RunUntil(() => finished == 1, 100), "slide did not finish");
+		Assert.Equal(new Vector3(10f, 20f, 0f), panel.transform.localPosition);
+
+		GameObject faded = new GameObject("Faded");
+		Object.DontDestroyOnLoad(faded);
+		tk2dSprite sprite = new GameObject("Sprite").AddComponent<tk2dSprite>();
+		sprite.transform.parent = faded.transform;
+		SpriteHelper.Init(faded).FadeOutAll(0.3f);
+		Assert.True(m_Game.RunUntil(() => !faded.activeSelf, 100), "fade did not close its object");
+		Assert.Equal(0f, sprite.color.a);
+
+		GameObject fx = new GameObject("Fx");
+		Object.DontDestroyOnLoad(fx);
+		ParticleSystem particles = fx.AddComponent<ParticleSystem>();
+		fx.AddComponent<CFX_AutoDestructShuriken>();
+		particles.Stop(true);
+		Assert.True(m_Game.RunUntil(() => fx == null, 250), "finished effect was not destroyed");
+		Object.Destroy(root);
+		Object.Destroy(faded);
+	}
+
+	// Language: switching to Simplified Chinese reloads the texts converted; switching back restores them.
+	[Fact]
+	public void LanguageSwitchReloadsTheTexts()
+	{
+		ENUM_LanguageType was = Project2App.GetGameSystemData().languageType;
+		Assert.Equal("連線中斷", GameDataDB.StrID(52));
+		try
+		{
+			Project2App.GetGameSystemData().languageType = ENUM_LanguageType.ENUM_LanguageType_ZHCN;
+			GameDataDB.LoadLanguage();
+			Assert.Equal("连线中断", GameDataDB.StrID(52));
+		}
+		finally
+		{
+			Project2App.GetGameSystemData().languageType = was;
+			GameDataDB.LoadLanguage();
+		}
+		Assert.Equal("連線中斷", GameDataDB.StrID(52));
+	}
+
+	// Local save data: the project's MessagePack converter round-trips its packed objects.
+	[Fact]
+	public void MessagePackConverterRoundTripsAProjectObject()
+	{
+		MessagePackCovertor covertor = new MessagePackCovertor();
+		string packed = covertor.serializeObjectToString<TouristTemplete>(new TouristTemplete { TempleteID = 7, ResourceID = "Npc_07" });
+		TouristTemplete back = covertor.deserializeObject<TouristTemplete>(packed);
+		Assert.Equal(7, back.TempleteID);
+		Assert.Equal("Npc_07", back.ResourceID);
+	}
+
+	// Sound: the background music of the lobby is looked up in the sound table and set on the music source.
+	[Fact]
+	public void BackgroundMusicIsPlayedByTableID()
+	{
+		m_Game.LogIn();
+		Project2App.instance.PlayBGMusicByGUID(SoundClipGenerator.MUSIC_MAIN_ID);
+		AudioSource music = Project2App.instance.GetAudioSource_BackMusic();
+		Assert.NotNull(music.clip);
+		Assert.Equal("BGMusic_Main01", music.clip.name);
+		Assert.True(music.isPlaying);
+	}
+
+	// In-app purchase: the store stand-in answers unpaid, so the order is dropped, the wait screen closes
+	// and analytics saw the charge request but no charge.
+	[Fact]
+	public void InAppPurchaseComesBackUnpaid()
+	{
+		m_Game.LogIn();
+		Project2App.instance.m_TalkingDataManager.StartTalkingData();
+		TalkingDataGA.Recorded.Clear();
+		ItemmallSystem mall = Project2App.instance.itemmallSystem;
+		Assert.True(mall.IsIAPInit());
+		mall.DoPayment(ENUM_PaymentType.Normal, 1);
+		Assert.True(mall.CheckIfMakingOrder());
+		Assert.True(m_Game.RunUntil(() => !mall.CheckIfMakingOrder(), 100), "the purchase never came back");
+		Assert.False(Singleton<GUIWaitServerResponse>.instance.gameObject.activeSelf);
+		Assert.Contains(TalkingDataGA.Recorded, e => e.StartsWith("OnChargeRequest") && e.Contains("gems_500"));
+		Assert.DoesNotContain(TalkingDataGA.Recorded, e => e.StartsWith("OnChargeSuccess"));
+	}
+
+	// Item mall: the goods picked in the mall window are bought through the confirm box; the request
+	// reaches the server and its answer closes the wait screen.
+	[Fact]
+	public void ItemMallBuysGoodsThroughTheConfirmBox()
+	{
+		m_Game.LogIn();
+		Project2App.instance.m_TalkingDataManager.StartTalkingData();
+		TalkingDataGA.Recorded.Clear();
+		GUIItemMall mall = Singleton<GUIItemMall>.instance;
+		mall.m_TagToggleButtonGroup.ToggleBtns = Enumerable.Range(0, 4).Select(i => TabButton(mall.m_TagToggleButtonGroup.transform)).ToArray();
+		Assert.True(GUIHUD.instance.m_ItemMallButton.SimulateClick());
+		Assert.Contains(TalkingDataGA.Recorded, e => e.StartsWith("OnEvent EnterStore"));
+		mall.GoToItem(GameDataDB.ItemMallDB.GetData(13001));
+		m_Game.RunUntil(() => false, 5);
+		Assert.True(mall.m_GoodsBuyButton.SimulateClick());
+		Assert.True(Singleton<GUIOKCancelBox>.instance.gameObject.activeSelf, "no confirm box");
+		Assert.True(Singleton<GUIOKCancelBox>.instance.m_OKButton.SimulateClick());
+		Assert.True(m_Game.RunUntil(() => m_Game.ServerLog.ToString().Contains("\"PKID\":421,\"emResult\":1,\"iItemDBFID\":13001"), 200), "no purchase answered");
+		Assert.True(m_Game.RunUntil(() => !Singleton<GUIWaitServerResponse>.instance.gameObject.activeSelf, 50));
+		mall.CloseEX();
+	}
+
+	// The mall prefab's four tab buttons, each with its label, which the art-less placeholder lacks.
+	static tk2dUIToggleButton TabButton(Transform group)
+	{
+		GameObject tab = new GameObject("Tab");
+		tab.transform.parent = group;
+		new GameObject("Text").AddComponent<TextMesh>().transform.parent = tab.transform;
+		return tab.AddComponent<tk2dUIToggleButton>();
+	}
+
+	// GM console: a client command runs locally and is not sent; another slash command goes to the server.
+	[Fact]
+	public void GMConsoleRunsClientCommandsAndSendsTheRest()
+	{
+		m_Game.LogIn();
+		GUIGMCommand console = Singleton<GUIGMCommand>.instance;
+		console.Open();
+		console.m_TextInput.Text = "/getstr 52";
+		Assert.True(console.m_ButtonSend.SimulateClick());
+		console.m_TextInput.Text = "/addgold 100";
+		Assert.True(console.m_ButtonSend.SimulateClick());
+		Assert.Equal("", console.m_TextInput.Text);
+		Assert.True(m_Game.RunUntil(() => m_Game.ServerLog.ToString().Contains("\"CMCommand\":\"/addgold 100\""), 200), "GM command not sent");
+		Assert.DoesNotContain("/getstr", m_Game.ServerLog.ToString());
+		console.m_ButtonClose.SimulateClick();
+	}
+
+	// Tutorials and dialogue: a guide shows, a tap on it marks it played (role flag, server, analytics) and
+	// opens its dialogue, whose head image fades in; the next button closes the dialogue.
+	[Fact]
+	public void UserGuideLeadsIntoItsDialogue()
+	{
+		m_Game.LogIn();
+		Project2App.instance.m_TalkingDataManager.StartTalkingData();
+		TalkingDataGA.Recorded.Clear();
+		GUIUserGuide guide = Singleton<GUIUserGuide>.instance;
+		guide.PlayByName("Intro");
+		Assert.Equal(2, guide.GetNowGuideID());
+		Assert.True(guide.m_BaseGUI.SimulateClick());
+		Assert.True(Project2App.instance.roleSystem.GetRoleData().GetUserGuideFlag(2));
+		Assert.Contains("UserGuide2", string.Join(";", TalkingDataGA.Recorded));
+		GUIDialogue dialogue = Singleton<GUIDialogue>.instance;
+		bool closed = false;
+		dialogue.SetCallBack(() => closed = true);
+		Assert.True(dialogue.gameObject.activeSelf, "the guide did not open its dialogue");
+		Assert.True(m_Game.RunUntil(() => dialogue.m_ImageIconLeft.GetComponent<tk2dBaseSprite>().color.a == 1f && dialogue.m_dialogText.text.Length > 0, 200), "dialogue did not fade in");
+		Assert.True(dialogue.m_NextBtn.SimulateClick());
+		Assert.True(closed);
+		Assert.True(m_Game.RunUntil(() => m_Game.ServerLog.ToString().Contains("\"iFlagID\":2,\"iValue\":1"), 200), "guide flag not sent");
+	}
+
+	// Options: the music toggle of the options window mutes the music and the setting is saved on close.
+	[Fact]
+	public void OptionsWindowMutesAndSavesTheMusic()
+	{
+		m_Game.LogIn();
+		GameSystemData saved = Project2App.instance.m_GameDataManager.m_GameSystemData;
+		saved.bMusicMute = false;
+		GUIOption option = Singleton<GUIOption>.instance;
+		option.OpenEX();
+		m_Game.RunUntil(() => false, 5);
+		Assert.True(option.m_MusicToggleControl.IsOn);
+		Assert.True(option.m_MusicToggleControl.uiItem.SimulateClick());
+		Assert.True(Project2App.instance.GetAudioSource_BackMusic().mute);
+		Assert.True(option.m_CloseButton.SimulateClick());
+		Assert.True(m_Game.RunUntil(() => saved.bMusicMute && !option.gameObject.activeSelf, 100), "mute not saved");
+		option.m_MusicToggleControl.IsOn = true;
+		saved.bMusicMute = false;
+		Project2App.instance.m_GameDataManager.SaveData();
+	}
+
+	// Name and country: the name window sends the typed name and the server's answer renames the role; a
+	// country picked in the country menu is sent when the menu closes and stored from the answer.
+	[Fact]
+	public void NameAndCountryAreSetThroughTheServer()
+	{
+		m_Game.LogIn();
+		S_BaseRoleData role = Project2App.instance.roleSystem.GetRoleData().baseRoleData;
+		string name = role.roleName, country = role.country;
+		NameInput input = Singleton<NameInput>.instance;
+		input.OpenEX();
+		m_Game.RunUntil(() => false, 3);
+		Assert.Equal("林小美", input.m_textInput.Text);
+		Assert.True(input.m_OKButton.SimulateClick());
+		Assert.True(m_Game.RunUntil(() => role.roleName == "林小美", 200), "name not set");
+
+		GameObject holder = (GameObject)Object.Instantiate(Resources.Load("Prefabs/HUD/Menu/CountryChooseMenu"));
+		CountryChooseMenu menu = holder.AddComponent<CountryChooseMenu>();
+		m_Game.RunUntil(() => false, 2);
+		menu.ChooseTheCountry("JP");
+		Assert.Equal("日本", menu.m_CountryText.text);
+		holder.SetActive(false);
+		Assert.True(m_Game.RunUntil(() => role.country == "JP", 200), "country not set");
+		Object.Destroy(holder);
+		JsonSlot_RoleSync.RoleSetString(ENUM_RoleSyncType.ENUM_RoleSyncType_RoleName, name);
+		JsonSlot_RoleSync.RoleSetString(ENUM_RoleSyncType.ENUM_RoleSyncType_Country, country);
+		Assert.True(m_Game.RunUntil(() => role.roleName == name && role.country == country, 200));
+	}
+
+	// Ping: the server's ping is answered with its code, and a ping check answered in time cancels the
+	// pending disconnect.
+	[Fact]
+	public void PingIsAnsweredAndAPingCheckKeepsTheConnection()
+	{
+		m_Game.LogIn();
+		SwdServerService.ReceiveServerDataHandler(System.Text.Encoding.UTF8.GetBytes("{\"PKID\":30,\"AuthCode\":\"abc123\"}\n\0"));
+		Assert.True(m_Game.RunUntil(() => m_Game.ServerLog.ToString().Contains("\"PKID\":31,\"AuthCode\":\"abc123\""), 200), "ping not answered");
+		GameObject holder = (GameObject)Object.Instantiate(Resources.Load("Prefabs/HUD/PingCheck"));
+		Object.DontDestroyOnLoad(holder);
+		GUIPingCheck ping = holder.AddComponent<GUIPingCheck>();
+		Assert.True(m_Game.RunUntil(() => m_Game.ServerLog.ToString().Contains("\"PKID\":33,"), 1000), "ping check not answered");
+		Assert.True(m_Game.RunUntil(() => !ping.IsInvoking("DisConnect"), 100));
+		m_Game.RunUntil(() => false, 700);
+		Assert.True(Project2App.instance.serverSevice.IsConnectToGameServer());
+		Object.Destroy(holder);
+	}
+
+	// Patch: the resource list is read from the patch server that the settings name and gives each
+	// file's download path.
+	[Fact]
+	public void PatchListIsReadFromThePatchServer()
+	{
+		System.Net.Sockets.TcpListener probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+		probe.Start();
+		int port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
+		probe.Stop();
+		using (System.Net.HttpListener web = new System.Net.HttpListener())
+		{
+			web.Prefixes.Add("http://127.0.0.1:" + port + "/");
+			web.Start();
+			web.BeginGetContext(r =>
+			{
+				System.Net.HttpListenerContext c = web.EndGetContext(r);
+				byte[] body = System.Text.Encoding.UTF8.GetBytes("<UpdateList><DBF><F Name=\"ItemMall.txt\" Dir=\"3\" Time=\"20260101\"/></DBF></UpdateList>");
+				c.Response.OutputStream.Write(body, 0, body.Length);
+				c.Response.Close();
+			}, null);
+			Project2ConfigReader reader = new Project2ConfigReader();
+			System.Xml.Linq.XDocument settings = System.Xml.Linq.XDocument.Load(System.IO.Path.Combine(EngineLoop.ResourcesRoot, "ConnectSetting.xml"));
+			settings.Root.Element("PatchServer").Element("URL").Value = "127.0.0.1:" + port + "/";
+			reader.ReadSetting(settings.ToString());
+			Assert.Equal("127.0.0.1:" + port + "/", reader.GetPatchServerConfig().ServerURL);
+			Project2App.instance.StartCoroutine(ResourceWebPathMgr.LoadAllResourcePath(reader));
+			Assert.True(m_Game.RunUntil(() => ResourceWebPathMgr.GetResourcePath("DBF") != null, 500), "no resource list");
+		}
+		Assert.Equal("http://127.0.0.1:" + port + "/android/DBF/3/ItemMall.txt", ResourceWebPathMgr.GetPath("DBF", "ItemMall.txt"));
+	}
+
+	// Ads: the ad box shows the ads given to it page by page; closing the last page closes the box.
+	[Fact]
+	public void AdBoxShowsItsPagesAndCloses()
+	{
+		m_Game.LogIn();
+		GUIAdBox box = Singleton<GUIAdBox>.instance;
+		box.AddShowData(GameDataDB.AdDB.GetData(1));
+		box.AddShowData(GameDataDB.AdDB.GetData(1));
+		box.OpenEX();
+		m_Game.RunUntil(() => false, 5);
+		Assert.True(box.gameObject.activeSelf);
+		Assert.Equal("1 / 2", box.m_PageText.text);
+		Assert.True(box.m_CloseButton.SimulateClick());
+		Assert.Equal("2 / 2", box.m_PageText.text);
+		Assert.True(box.m_CloseButton.SimulateClick());
+		Assert.True(m_Game.RunUntil(() => !box.gameObject.activeSelf, 100), "ad box stayed open");
+	}
+}
