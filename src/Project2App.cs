@@ -237,9 +237,6 @@ public class Project2App : NetGameApplication
 
 
     public Mit2DSystem mit2DSystem { get; private set; }
-    // Second spellings of mit2DSystem that some files use.
-    public Mit2DSystem minoLinSystem { get { return mit2DSystem; } }
-    public Mit2DSystem dalvitix2DSystem { get { return mit2DSystem; } }
 
     /// <summary>
     /// 管理地圖的建築區域

@@ -299,4 +299,18 @@ public class SystemTests
 		Assert.True(box.m_CloseButton.SimulateClick());
 		Assert.True(m_Game.RunUntil(() => !box.gameObject.activeSelf, 100), "ad box stayed open");
 	}
+
+	// Local notifications: going to the background hands the reminders to the Android plugin, coming back
+	// cancels them.
+	[Fact]
+	public void PauseSchedulesRemindersAndResumeCancelsThem()
+	{
+		m_Game.LogIn();
+		AndroidJavaObject.Calls.Clear();
+		EngineLoop.Pause(true);
+		Assert.Contains(AndroidJavaObject.Calls, call => call.EndsWith(".sendNotification"));
+		AndroidJavaObject.Calls.Clear();
+		EngineLoop.Pause(false);
+		Assert.Contains(AndroidJavaObject.Calls, call => call.EndsWith(".cancelNotification"));
+	}
 }

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine): SystemInfo (an id kept in a file of the run folder), QualitySettings, and the Android bridge (no Java here: calls do nothing and answer default values).
+// Stand-in for the Unity engine (UnityEngine): SystemInfo (an id kept in a file of the run folder), QualitySettings, and the Android bridge (no Java here: calls are recorded and answer default values).
 using System;
 using System.IO;
 
@@ -36,8 +36,11 @@ namespace UnityEngine
 
 	public class AndroidJavaObject
 	{
-		public AndroidJavaObject(string className, params object[] args) { }
-		public void CallStatic(string methodName, params object[] args) { }
+		// The calls made, "class.method", so that what the game hands to its Android plugins can be read back.
+		public static readonly System.Collections.Generic.List<string> Calls = new System.Collections.Generic.List<string>();
+		readonly string m_ClassName;
+		public AndroidJavaObject(string className, params object[] args) { m_ClassName = className; }
+		public void CallStatic(string methodName, params object[] args) { Calls.Add(m_ClassName + "." + methodName); }
 		public T GetStatic<T>(string fieldName) { return default(T); }
 	}
 
