@@ -133,7 +133,11 @@ public class iTween : MonoBehaviour
 		string name = (string)m_Args[key];
 		foreach (MonoBehaviour behaviour in target.GetComponents<MonoBehaviour>())
 		{
-			MethodInfo method = behaviour.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+			// Like a message sent by name: the overload that takes one value, else the one that takes none.
+			MethodInfo method = null;
+			foreach (MethodInfo m in behaviour.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+				if (m.Name == name && m.GetParameters().Length <= 1 && (method == null || m.GetParameters().Length == 1))
+					method = m;
 			if (method == null)
 				continue;
 			ParameterInfo[] info = method.GetParameters();
