@@ -183,9 +183,9 @@ public class AIDefenseTower : MonoBehaviour
     private bool IsTargetInAttackRange(AITroops target)
     {
         if (target == null) return false;
-        // The loop tests 20 sample points around the target's own range collider. A target is in
+        // The loop tests the outline points of the target's own range collider. A target is in
         // range if any one of them lies inside the attack range.
-        for (int i = 0; i < 20; i++)
+        for (int i = 0; i < target.m_SelfRangeColliderPoints.Length; i++)
         {
             Vector2 vec = new Vector2(target.m_SelfRangeCollider.transform.position.x + target.m_SelfRangeColliderPoints[i].x, target.m_SelfRangeCollider.transform.position.y + target.m_SelfRangeColliderPoints[i].y);
             if (m_AttackRangeCollider.GetComponent<Collider2D>().OverlapPoint(vec))

@@ -2001,7 +2001,7 @@ public class AIOffenseTroops : AITroops
                         else
                         {
                             //塔 建築的碰撞器是多邊形...
-                            for (int j = 0; j < 20; j++)
+                            for (int j = 0; j < tmp.m_SelfRangeColliderPoints.Length; j++)
                             {
                                 var vec3 = new Vector3(tmp.m_SelfRangeCollider.transform.position.x + tmp.m_SelfRangeColliderPoints[j].x,
                                     tmp.m_SelfRangeCollider.transform.position.y + tmp.m_SelfRangeColliderPoints[j].y,
@@ -2122,9 +2122,9 @@ public class AIOffenseTroops : AITroops
     protected bool IsBuildingInAttackRange(Building building)
     {
 
-        // A building counts as in range when any of its 20 outline points lies inside this unit's
-        // attack collider. This depends on m_SelfRangeColliderPoints holding at least 20 entries.
-        for (int i = 0; i < 20; ++i)
+        // A building counts as in range when any of its outline points lies inside this unit's
+        // attack collider.
+        for (int i = 0; i < building.m_SelfRangeColliderPoints.Length; ++i)
         {
             var vec2 = new Vector2(building.m_SelfRangeCollider.transform.position.x + building.m_SelfRangeColliderPoints[i].x,
                 building.m_SelfRangeCollider.transform.position.y + building.m_SelfRangeColliderPoints[i].y);

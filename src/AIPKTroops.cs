@@ -42,6 +42,8 @@ public class AIPKTroops : AITroops
 		}
 		GetComponent<tk2dSpriteAnimator>().AnimationEventTriggered += AnimationEventHandler;
         Init(guid, troopsID);
+        m_UIIFFGraphic = Singleton<PrefabManager>.instance.Instantiate("Prefabs/Agent/TroopsIFF");
+        m_UIIFFGraphic.transform.parent = transform;
         if (m_AIType != ENUM_AIType.ENUM_AIType_Assist)
         {
             m_AIType = ENUM_AIType.ENUM_AIType_Troop;

@@ -496,10 +496,9 @@ public class AITroops : MonoBehaviour
     /*目標是否在自己的射程內*/
     protected bool IsTargetInAttackRange()
     {
-        // Tests up to 20 outline points of the target's shrunken self collider against this unit's
-        // range collider. Any one point inside counts as in range. The target's collider must have
-        // at least 20 points.
-        for (int i = 0; i < 20; i++)
+        // Tests the outline points of the target's shrunken self collider against this unit's
+        // range collider. Any one point inside counts as in range.
+        for (int i = 0; i < m_TargetTroops.m_SelfRangeColliderPoints.Length; i++)
         {
             Vector2 point = new Vector2(m_TargetTroops.m_SelfRangeCollider.transform.position.x + m_TargetTroops.m_SelfRangeColliderPoints[i].x, m_TargetTroops.m_SelfRangeCollider.transform.position.y + m_TargetTroops.m_SelfRangeColliderPoints[i].y);
             if (m_AttackRangeCollider.GetComponent<Collider2D>().OverlapPoint(point))
@@ -513,7 +512,7 @@ public class AITroops : MonoBehaviour
     /*目標是否在自己的射程內*/
     protected bool IsTargetInAttackRange(AITroops target)
     {
-        for (int i = 0; i < 20; i++)
+        for (int i = 0; i < target.m_SelfRangeColliderPoints.Length; i++)
         {
             Vector2 point = new Vector2(target.m_SelfRangeCollider.transform.position.x + target.m_SelfRangeColliderPoints[i].x, target.m_SelfRangeCollider.transform.position.y + target.m_SelfRangeColliderPoints[i].y);
             if (m_AttackRangeCollider.GetComponent<Collider2D>().OverlapPoint(point))
@@ -526,7 +525,7 @@ public class AITroops : MonoBehaviour
 
     protected bool IsTargetInSeekRange(AITroops target)
     {
-        for (int i = 0; i < 20; i++)
+        for (int i = 0; i < target.m_SelfRangeColliderPoints.Length; i++)
         {
             Vector2 point = new Vector2(target.m_SelfRangeCollider.transform.position.x + target.m_SelfRangeColliderPoints[i].x, target.m_SelfRangeCollider.transform.position.y + target.m_SelfRangeColliderPoints[i].y);
             if (m_SeekRangeCollider.GetComponent<Collider2D>().OverlapPoint(point))

@@ -16,8 +16,8 @@ public class GUIBuildingStorage : Singleton<GUIBuildingStorage>
 	public tk2dUIToggleButtonGroup m_TagToggleButtonGroup;
 
 	public BuilingListDynamicListController m_BuilingListDynamicListController;
-	public tk2dSlicedSprite[] m_countContent = new tk2dSlicedSprite[1];
-	public TextMeshPro[] m_countText = new TextMeshPro[1];
+	public tk2dSlicedSprite[] m_countContent = new tk2dSlicedSprite[6];
+	public TextMeshPro[] m_countText = new TextMeshPro[6];
 
 	private S_BuildNewTypeFilter m_TypeFilter = new S_BuildNewTypeFilter();
 
@@ -509,8 +509,7 @@ public class GUIBuildingStorage : Singleton<GUIBuildingStorage>
 	{
 		int count = 0;
 
-		// Covers types 0 through 5, so m_countContent and m_countText need at least six entries,
-		// although the fields default to arrays of one.
+		// Covers types 0 through 5, one badge each in m_countContent and m_countText.
 		for (int i = 0; i <= 5; ++i)
 		{
 			count = GetNotSetCount((ENUM_BuildNewType)i);

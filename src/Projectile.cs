@@ -721,7 +721,7 @@ public class Projectile : MonoBehaviour
     {
         GameObject rangeCollider = transform.Find("AttackRangeCollider").gameObject;
 
-        for (int i = 0; i < 20; i++)
+        for (int i = 0; i < target.m_SelfRangeColliderPoints.Length; i++)
         {
             Vector2 p = new Vector2(target.m_SelfRangeCollider.transform.position.x + target.m_SelfRangeColliderPoints[i].x,
                 target.m_SelfRangeCollider.transform.position.y + target.m_SelfRangeColliderPoints[i].y);
@@ -740,7 +740,7 @@ public class Projectile : MonoBehaviour
     /// </summary>
     private bool IsTargetInStraightLineCollider(AITroops target)
     {
-        for (int i = 0; i < 20; i++)
+        for (int i = 0; i < target.m_SelfRangeColliderPoints.Length; i++)
         {
             Vector2 p = new Vector2(target.m_SelfRangeCollider.transform.position.x + target.m_SelfRangeColliderPoints[i].x,
                 target.m_SelfRangeCollider.transform.position.y + target.m_SelfRangeColliderPoints[i].y);
@@ -756,7 +756,7 @@ public class Projectile : MonoBehaviour
 
     private bool IsTargetInStraightLineCollider(Building building)
     {
-        for (int i = 0; i < 20; i++)
+        for (int i = 0; i < building.m_SelfRangeColliderPoints.Length; i++)
         {
             Vector2 p = new Vector2(building.m_SelfRangeCollider.transform.position.x + building.m_SelfRangeColliderPoints[i].x,
                 building.m_SelfRangeCollider.transform.position.y + building.m_SelfRangeColliderPoints[i].y);

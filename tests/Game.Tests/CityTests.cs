@@ -275,4 +275,46 @@ public class CityTests
 		Assert.Equal(castleY + 2, Role.GetBuildingData_Castle().y);
 		Assert.Equal(ENUM_UnitType.ENUM_UnitType_Castle, Map.GetTile(30, (uint)castleY + 2).GetTileType());
 	}
+
+	// Move: a building picked up on the map (what a press on the selected building does) and dropped on a free tile (what
+	// the release there does) stands on the new tile, and the server is told.
+	[Fact]
+	public void MoveBuildingToAFreeTile()
+	{
+		EnterCity();
+		S_BuildingData well = Role.buildingData[3];
+		Tile tile = Map.GetTile((uint)well.x, (uint)well.y);
+		tile.OnSelect();
+		Assert.True(tile.BeginMove());
+		uint x = 0, y = (uint)well.y;
+		for (x = (uint)well.x + 1; !Map.CanPlacement(Map.TileIndex(x, y), false); x++) { }
+		JsonSlot_Farm.UnitMove(GameDataDB.UnitDB.GetData(well.tmpID).Type, 3, (int)x, (int)y);
+		Map.PlaceUnit(3, well.tmpID, x, y);
+		Assert.True(ServerGot("{\"PKID\":308,\"emType\":" + (int)GameDataDB.UnitDB.GetData(well.tmpID).Type + ",\"iGUID\":3,\"iNewX\":" + x));
+		Assert.Equal((int)x, Role.buildingData[3].x);
+		Assert.Equal(3, Map.GetTile(x, y).GetUnitGUID());
+		Map.GetTile(x, y).DeSelect();
+	}
+
+	// Storage: in road edit mode the storage button puts the selected building away; the storage list's slot takes it out
+	// again, the editor's OK places it and the edit's confirm (with the box's OK) sends its new place to the server.
+	[Fact]
+	public void StoreBuildingAndPlaceItBack()
+	{
+		EnterCity();
+		S_BuildingData tower = Role.buildingData[5];
+		int x = tower.x, y = tower.y;
+		Assert.True(GUIHUD.instance.m_RoadEditModeButton.SimulateClick());
+		Map.GetTile((uint)x, (uint)y).OnSelect();
+		Assert.True(GUIHUD.instance.m_RCStorageButton.SimulateClick());
+		Assert.False(Role.buildingData.ContainsKey(5));
+		Map.PlaceStorageUnit(5);
+		Assert.True(GUIHUD.instance.m_UnitEditorOKButton.SimulateClick());
+		S_BuildingData placed = Role.buildingData[5];
+		Assert.True(placed.x != x || placed.y != y);
+		Assert.True(GUIHUD.instance.m_RCConfirmButton.SimulateClick());
+		Assert.True(Singleton<GUIOKCancelBox>.instance.m_OKButton.SimulateClick());
+		Assert.True(ServerGot("{\"PKID\":300,\"GUIDs_R\":[],\"TmpIDs_R\":[],\"Xs_R\":[],\"Ys_R\":[],\"GUIDs_B\":[5],\"Xs_B\":[" + placed.x + "],\"Ys_B\":[" + placed.y + "]"));
+		Assert.False(Map.RoadEditMode);
+	}
 }

@@ -41,6 +41,24 @@ public class CombatTests
 		BackToCity();
 	}
 
+	// A dispatched troop gets its AI from the combat (the character prefab holds none) and walks from the portal over the
+	// roads towards the nearest building, the castle.
+	[Fact]
+	public void DispatchedTroopWalksTowardsTheNearestBuilding()
+	{
+		m_Game.LogIn();
+		JsonSlot_Pve.StartPveGame(1, 1, 0);
+		Assert.True(m_Game.RunUntil(() => GameFixture.StateName == "FightState" && Combat.GetCombatData().state == ENUM_CombatState.ENUM_CombatState_BattleConfirm, 600));
+		Combat.BeginCombat();
+		Combat.AddTroopsToWaitLine(Combat.DefenseSideRoleData.barrackData.citizenGUID[0], true);
+		Assert.True(m_Game.RunUntil(() => Combat.GetOffenseTroops().Count == 1, 300));
+		AIOffenseTroops ai = Combat.GetOffenseTroops()[0].ai;
+		Vector3 start = ai.transform.position;
+		bool walked = m_Game.RunUntil(() => ai.m_TargetBuilding == 0 && ai.transform.position != start, 300);
+		BackToCity();
+		Assert.True(walked);
+	}
+
 	// Troop AI's targeting: on the map CombatManager builds, the nearest building is searched over the roads only, and
 	// a type filter skips the buildings of other types that stand in the way.
 	[Fact]

@@ -83,7 +83,53 @@ namespace UnityEngine
 		internal Component PlaceholderAdd(Type type)
 		{
 			if (!m_Placeholder || m_Destroyed || !typeof(Component).IsAssignableFrom(type) || type.IsAbstract || type.IsInterface) return null;
-			return AddComponent(type);
+			return AddedByCode(type) ? null : AddComponent(type);
+		}
+		// A prefab holds no component that its game's own code adds itself (AddComponent<T>() or AddComponent(typeof(T))).
+		static readonly Dictionary<System.Reflection.Assembly, HashSet<Type>> s_AddedByCode = new Dictionary<System.Reflection.Assembly, HashSet<Type>>();
+		static bool AddedByCode(Type type)
+		{
+			System.Reflection.Assembly a = type.Assembly;
+			if (a == typeof(GameObject).Assembly) return false;
+			HashSet<Type> added;
+			if (!s_AddedByCode.TryGetValue(a, out added)) s_AddedByCode[a] = added = ScanAddComponent(a);
+			return added.Contains(type);
+		}
+		static HashSet<Type> ScanAddComponent(System.Reflection.Assembly a)
+		{
+			const System.Reflection.BindingFlags all = System.Reflection.BindingFlags.DeclaredOnly | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
+			HashSet<Type> added = new HashSet<Type>();
+			Type[] types;
+			try { types = a.GetTypes(); } catch (System.Reflection.ReflectionTypeLoadException e) { types = e.Types; }
+			foreach (Type t in types)
+			{
+				if (t == null) continue;
+				List<System.Reflection.MethodBase> methods = new List<System.Reflection.MethodBase>(t.GetMethods(all));
+				methods.AddRange(t.GetConstructors(all));
+				foreach (System.Reflection.MethodBase m in methods)
+				{
+					byte[] il;
+					try { il = m.GetMethodBody()?.GetILAsByteArray(); } catch (Exception) { continue; }
+					if (il == null) continue;
+					Type typeOf = null;
+					for (int i = 0; i + 4 < il.Length; i++)
+					{
+						if (il[i] != 0x28 && il[i] != 0x6F && il[i] != 0xD0) continue;
+						int token = BitConverter.ToInt32(il, i + 1);
+						try
+						{
+							if (il[i] == 0xD0) { typeOf = (token >> 24) == 0x01 || (token >> 24) == 0x02 ? a.ManifestModule.ResolveType(token, t.IsGenericType ? t.GetGenericArguments() : null, m.IsGenericMethod ? m.GetGenericArguments() : null) : typeOf; continue; }
+							if ((token >> 24) != 0x2B && (token >> 24) != 0x0A) continue;
+							System.Reflection.MethodBase call = a.ManifestModule.ResolveMethod(token, t.IsGenericType ? t.GetGenericArguments() : null, m.IsGenericMethod ? m.GetGenericArguments() : null);
+							if (call.Name != "AddComponent" || call.DeclaringType != typeof(GameObject)) continue;
+							Type added1 = call.IsGenericMethod ? call.GetGenericArguments()[0] : typeOf;
+							if (added1 != null && !added1.IsGenericParameter) added.Add(added1);
+						}
+						catch (Exception) { }
+					}
+				}
+			}
+			return added;
 		}
 		public T[] GetComponents<T>() { return GetComponentsInChildren<T>(true, false); }
 		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false, true); }
