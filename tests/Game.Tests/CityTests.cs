@@ -32,7 +32,10 @@ public class CityTests
 
 	bool ServerGot(string packet)
 	{
-		return m_Game.RunUntil(() => ServerLog().Contains("recv " + packet), 300);
+		bool got = m_Game.RunUntil(() => ServerLog().Contains("recv " + packet), 300);
+		// A few frames more, so that the server's answer has come back and been applied.
+		Frames(10);
+		return got;
 	}
 
 	// The server thread writes the log while it is read; a read that meets a write is taken again.
@@ -194,8 +197,9 @@ public class CityTests
 		Singleton<GUISummon>.instance.OpenEX();
 		Frames(2);
 		Assert.True(Singleton<GUISummon>.instance.m_SummonButton[0].m_SummonButton.SimulateClick());
-		Assert.True(ServerGot("{\"PKID\":420,\"iItemDBFID\":100,\"iCount\":1"));
+		// The animation window opens with the request.
 		Assert.True(Singleton<GUISummonAni>.instance.gameObject.activeInHierarchy);
+		Assert.True(ServerGot("{\"PKID\":420,\"iItemDBFID\":100,\"iCount\":1"));
 		Singleton<GUISummonAni>.instance.Close();
 		Singleton<GUISummon>.instance.CloseEX();
 	}
