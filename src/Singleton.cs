@@ -69,8 +69,9 @@ public class Singleton<T> : cSingleton where T : MonoBehaviour
 		try
 		{
 			T t = obj.AddComponent<T>();
-			// The building menu starts closed: the map's buildings ask whether it is open on their GUID before any has opened it.
-			if (typeof(T) == typeof(GUIBuilding)) obj.SetActive(false);
+			// A window is saved closed until opened; but the root (its Update routes taps to the open windows) and the
+			// loading screen (filled from the boot's first step, closed at its end) are saved open: no code opens them.
+			if (typeof(T) != typeof(GUIRoot) && typeof(T) != typeof(GUILoading)) obj.SetActive(false);
 			return t;
 		}
 		finally

@@ -102,11 +102,8 @@ public class LoginTests
 		Assert.True(m_Game.RunUntil(() => GameFixture.StateName == "DisconnectState", 300));
 		Assert.Equal(ENUM_DisconnectType.ENUM_DisconnectType_Normal, Project2App.instance.m_DisconnectType);
 		// Boxes that other tests left open come first; the disconnect box's OK restarts the game.
-		for (int i = 0; i < 5 && GameFixture.StateName == "DisconnectState"; i++)
-		{
-			m_Game.RunUntil(() => false, 2);
+		for (int i = 0; i < 5 && !m_Game.RunUntil(() => GameFixture.StateName != "DisconnectState", 2); i++)
 			Assert.True(Singleton<GUIMessageBox>.instance.m_OKButton.SimulateClick());
-		}
 		m_Game.LogIn();
 		Assert.Equal(account, Project2App.GetGameSystemData().AccountName);
 		Assert.Equal(account, Project2App.instance.roleSystem.GetRoleData().accountData.accountName);

@@ -68,8 +68,11 @@ public class SocialTests
 	public void ZoneMessageIsSentAndItsEchoReachesTheChannel()
 	{
 		m_Game.LogIn();
-		GUIHUD.instance.m_ChannelButton.SimulateClick();
 		GUIGuildChannel channel = Singleton<GUIGuildChannel>.instance;
+		// The window's prefab is not in the repo: its two tabs' new-message badges are made as there.
+		for (int i = channel.m_TagNewIcon.Count; i < 2; i++)
+			channel.m_TagNewIcon.Add(new GameObject("TagNew" + i).AddComponent<tk2dSprite>());
+		GUIHUD.instance.m_ChannelButton.SimulateClick();
 		Assert.True(m_Game.RunUntil(() => channel.m_CreatedSlot[0], 200), "zone channel not built");
 		channel.m_ZoneTextInput.Text = "hello zone";
 		channel.m_ZoneFreeEnterButton.SimulateClick();
@@ -216,6 +219,7 @@ public class SocialTests
 		// The window's prefab is not in the repo: its first cell, the template of the ring, is named by its index as there.
 		window.itemRef.name = "0";
 		window.OpenEX();
+		m_Game.RunUntil(() => false, 2);
 		window.RefreshSlotDataAll();
 		Assert.True(window.spinButton.GetComponent<BoxCollider>().enabled, "no cell to win");
 		window.spinButton.SimulateClick();
