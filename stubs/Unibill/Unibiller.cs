@@ -1,7 +1,6 @@
 // Stand-in for Unibill (Unibiller, PurchasableItem, UnibillState, UnibillError, Unibill.*): no store is
 // reached and nothing is paid. The products given to Initialise are listed without a price, and a purchase
-// fails on the next frame. Only a test's call to Unibiller.StandIn_LetNextPurchaseSucceed(receipt) lets
-// the next purchase succeed with that receipt.
+// fails on the next frame (billing unavailable): no purchase is ever paid.
 using System;
 using System.Collections.Generic;
 using Unibill;
@@ -67,7 +66,6 @@ public static class Unibiller
 	static readonly List<UnibillError> s_Errors = new List<UnibillError>();
 	static readonly Queue<Action> s_Pending = new Queue<Action>();
 	static bool s_Ready;
-	static string s_PaidReceipt;
 
 	public static event Action<UnibillState> onBillerReady;
 	public static event Action<PurchaseEvent> onPurchaseCompleteEvent;
@@ -79,9 +77,6 @@ public static class Unibiller
 
 	public static PurchasableItem[] AllPurchasableItems => s_Items.ToArray();
 	public static UnibillError[] Errors => s_Errors.ToArray();
-
-	// Test hook: the next purchase succeeds with this receipt; without this call every purchase fails.
-	public static void StandIn_LetNextPurchaseSucceed(string receipt) { s_PaidReceipt = receipt ?? ""; }
 
 	public static void Initialise(List<ProductDefinition> products)
 	{
@@ -110,12 +105,7 @@ public static class Unibiller
 			Debug.LogError("Unibiller: cannot purchase " + purchasableId);
 			return;
 		}
-		string receipt = s_PaidReceipt;
-		s_PaidReceipt = null;
-		if (receipt != null)
-			s_Pending.Enqueue(() => onPurchaseCompleteEvent?.Invoke(new PurchaseEvent(item, receipt)));
-		else
-			s_Pending.Enqueue(() => onPurchaseFailed?.Invoke(new PurchaseFailedEvent(item, PurchaseFailureReason.BillingUnavailable)));
+		s_Pending.Enqueue(() => onPurchaseFailed?.Invoke(new PurchaseFailedEvent(item, PurchaseFailureReason.BillingUnavailable)));
 	}
 
 	internal static void DeliverPending()
