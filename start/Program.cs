@@ -115,6 +115,7 @@ public static class Program
 	// register themselves with it.
 	public static void BuildFirstScene()
 	{
+		EngineLoop.PrefabParts = Prefabs.Fill;
 		GameObject camera = new GameObject("tk2dCamera");
 		camera.AddComponent<Camera>();
 		camera.AddComponent<tk2dCamera>();

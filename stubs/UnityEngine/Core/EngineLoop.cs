@@ -16,6 +16,9 @@ namespace UnityEngine
 		// Sleep so that a frame lasts 1/30 s of wall time (for the start program; tests leave it off).
 		public static bool Paced;
 		public static bool HasQuit { get; private set; }
+		// Puts in what a prefab holds beyond blank fields (names, the parts of its lists), for a component added to a
+		// placeholder, after its empty fields are filled and before its Awake; the start sets it (start/Prefabs.cs).
+		public static Action<Component> PrefabParts;
 		static string s_ResourcesRoot;
 		public static string ResourcesRoot
 		{
@@ -259,7 +262,11 @@ namespace UnityEngine
 			Component c = (Component)Activator.CreateInstance(type, true);
 			c.m_GameObject = go;
 			go.m_Components.Add(c);
-			if (go.m_Placeholder) FillPlaceholderFields(c);
+			if (go.m_Placeholder)
+			{
+				FillPlaceholderFields(c);
+				if (PrefabParts != null) PrefabParts(c);
+			}
 			MonoBehaviour mb = c as MonoBehaviour;
 			if (mb != null)
 			{
