@@ -79,8 +79,8 @@ public class JsonSlot_SystemCmd : BaseHandler
 
             case ENUM_FixSystemMsgType.ENUM_FixSysMsg_ServerShutdown:
                 {
-                    // The formatted text is built but never broadcast.
                     String strText = String.Format(GameDataDB.StrID(182), stocData.iArgu1);                    
+                    Project2App.instance.m_BroadcastMessage.AddMessage(strText, stocData.emType);
                 }
                 break;
 

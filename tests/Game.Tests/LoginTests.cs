@@ -109,7 +109,8 @@ public class LoginTests
 		Assert.Equal(account, Project2App.instance.roleSystem.GetRoleData().accountData.accountName);
 	}
 
-	// A bulletin that the server sends on its own is shown on the broadcast banner.
+	// A bulletin that the server sends on its own is shown on the broadcast banner, and so is its notice that it
+	// shuts down in so many minutes.
 	[Fact]
 	public void ServerBulletinIsShownOnTheBanner()
 	{
@@ -117,5 +118,9 @@ public class LoginTests
 		m_Game.Server.SendToGameClients(new JsonObject { ["PKID"] = 24, ["SystemMsg"] = "Maintenance at noon", ["emType"] = (int)ENUM_SystemMsgType.ENUM_SystemMsg_Bulletin });
 		BroadcastMessage banner = Project2App.instance.m_BroadcastMessage;
 		Assert.True(m_Game.RunUntil(() => banner.gameObject.activeInHierarchy && banner.m_MessageText1.text == "Maintenance at noon", 100));
+		m_Game.Server.SendToGameClients(new JsonObject { ["PKID"] = 25, ["emType"] = (int)ENUM_FixSystemMsgType.ENUM_FixSysMsg_ServerShutdown, ["iArgu1"] = 5 });
+		string notice = string.Format(GameDataDB.StrID(182), 5);
+		Assert.Contains("5", notice);
+		Assert.True(m_Game.RunUntil(() => banner.m_MessageText1.text == notice || banner.m_MessageText2.text == notice, 400));
 	}
 }
