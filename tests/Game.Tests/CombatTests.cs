@@ -168,6 +168,28 @@ public class CombatTests
 		Assert.DoesNotContain("\"emMode\":3", m_Game.ServerLog.ToString());
 	}
 
+	// Defence history: a defence that the server reports while the player is in (161, with the replay flag) is listed
+	// in the message window opened from the HUD; the row's replay button asks for that combat's replay once (2040).
+	[Fact]
+	public void DefenceHistoryReplayButtonAsksForTheRowsReplay()
+	{
+		m_Game.LogIn();
+		m_Game.Server.SendToGameClients(new System.Text.Json.Nodes.JsonObject { ["PKID"] = 161, ["iRoleDBID"] = Project2App.instance.roleSystem.GetRoleData().roleDBID, ["iType"] = 2, ["iIndex"] = 1, ["uiCombatDBID"] = "701", ["CreateTime"] = System.DateTime.UtcNow.ToString("yyyy/MM/dd HH:mm:ss"), ["iScore"] = 1, ["iValue"] = 2, ["iBonusTmpID"] = -1, ["iRivalRoleDBID"] = 9002, ["strRivalRoleName"] = "Rival", ["strCountry"] = "", ["strRivalOpenID"] = "", ["strRivalGuildName"] = "", ["strRivalCountry"] = "" });
+		Assert.True(m_Game.RunUntil(() => Project2App.instance.m_CombatHistoryManager.GetDefHistoryByDBID(701) != null, 300));
+		string log = m_Game.ServerLog.ToString();
+		GUIMessage window = Singleton<GUIMessage>.instance;
+		Assert.True(GUIHUD.instance.m_MessageButton.SimulateClick());
+		m_Game.RunUntil(() => false, 5);
+		cUI_MessageBattleSlot row = window.m_DefenseDynamicListController.m_SlotList.Find(s => s.m_Base.gameObject.activeInHierarchy && s.m_CombatHistory.combatDBID == 701);
+		Assert.True(row.m_ReplayButton.SimulateClick());
+		Assert.True(m_Game.RunUntil(() => NewServerLog(log).Contains("send {\"PKID\":2041"), 300));
+		Assert.Equal(2, NewServerLog(log).Split("recv {\"PKID\":2040,\"uiCombatDBID\":\"701\"").Length);
+		// The game now waits for the replay's data, which the stand-in does not send: start it again.
+		m_Game.InFrame(() => Project2App.instance.GameLogOut(true));
+		Assert.True(m_Game.RunUntil(() => GameFixture.StateName != "MainState", 300));
+		m_Game.LogIn();
+	}
+
 	// Replays: the recorded keys travel as JSON cut in pieces, the last piece first; the client joins them in order
 	// when piece 0 comes and parses the target lists back.
 	[Fact]
