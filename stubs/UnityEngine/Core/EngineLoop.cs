@@ -58,7 +58,8 @@ namespace UnityEngine
 
 		// ---- the frame ----
 
-		public static void Run(int frames) { for (int i = 0; i < frames && !StopOnQuit(); i++) Step(); }
+		// Runs the frames, then quits as the engine does at its end (OnApplicationQuit on every live behaviour).
+		public static void Run(int frames) { for (int i = 0; i < frames && !StopOnQuit(); i++) Step(); Quit(); }
 		public static bool RunUntil(Func<bool> done, int maxFrames)
 		{
 			for (int i = 0; i < maxFrames; i++)
