@@ -1,6 +1,7 @@
 // Stand-in for Unibill (Unibiller, PurchasableItem, UnibillState, UnibillError, Unibill.*): no store is
-// reached and nothing is paid. The products given to Initialise are listed without a price, and a purchase
-// fails on the next frame (billing unavailable): no purchase is ever paid.
+// reached and nothing is paid. The products given to Initialise (an id and a type each, no price) are listed
+// with the price that the stand-in asks, 0, as their label ("0.00"), and a purchase fails on the next frame
+// (billing unavailable): no purchase is ever paid.
 using System;
 using System.Collections.Generic;
 using Unibill;
@@ -55,7 +56,7 @@ public class PurchasableItem
 	public string Id { get; }
 	public string LocalId => Id;
 	public string name => Id;
-	public string localizedPriceString => "";
+	public string localizedPriceString => priceInLocalCurrency.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture);
 	public float priceInLocalCurrency => 0f;
 	public string isoCurrencySymbol => "";
 }

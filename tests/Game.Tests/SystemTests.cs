@@ -95,8 +95,9 @@ public class SystemTests
 		Assert.True(music.isPlaying);
 	}
 
-	// In-app purchase: the store stand-in answers unpaid, so the order is dropped, the wait screen closes
-	// and analytics saw the charge request but no charge.
+	// In-app purchase: the HUD's gem button opens the item mall's in-app tab, which lists the store's product with
+	// its price; its buy button starts the purchase. The store stand-in answers unpaid, so the order is dropped, the
+	// wait screen closes and analytics saw the charge request but no charge.
 	[Fact]
 	public void InAppPurchaseComesBackUnpaid()
 	{
@@ -105,12 +106,20 @@ public class SystemTests
 		TalkingDataGA.Recorded.Clear();
 		ItemmallSystem mall = Project2App.instance.itemmallSystem;
 		Assert.True(mall.IsIAPInit());
-		mall.DoPayment(ENUM_PaymentType.Normal, 1);
+		GUIItemMall window = Singleton<GUIItemMall>.instance;
+		Assert.True(GUIHUD.instance.m_PropertyContent.GetComponent<GUIPropertyContent>().m_DiamondAddBtn.SimulateClick());
+		m_Game.RunUntil(() => false, 5);
+		Transform row = window.m_IAPListItemRefObj_Big.transform.parent.Find(window.m_IAPListItemRefObj_Big.name + "0");
+		Assert.True(row.gameObject.activeInHierarchy);
+		Assert.Equal("0", row.Find("ButtonGraphic/MoneyBGSprite/MoneyIcon/PriceTextMesh").GetComponent<TextMesh>().text);
+		Assert.True(row.GetComponent<tk2dUIItem>().SimulateClick());
+		Assert.True(window.m_IAPBuyButton.SimulateClick());
 		Assert.True(mall.CheckIfMakingOrder());
 		Assert.True(m_Game.RunUntil(() => !mall.CheckIfMakingOrder(), 100), "the purchase never came back");
 		Assert.False(Singleton<GUIWaitServerResponse>.instance.gameObject.activeSelf);
 		Assert.Contains(TalkingDataGA.Recorded, e => e.StartsWith("OnChargeRequest") && e.Contains("gems_500"));
 		Assert.DoesNotContain(TalkingDataGA.Recorded, e => e.StartsWith("OnChargeSuccess"));
+		window.CloseEX();
 	}
 
 	// Item mall: the goods picked in the mall window are bought through the confirm box; the request
