@@ -33,6 +33,12 @@ public class GUIOKCancelBox : Singleton<GUIOKCancelBox>
         InitDefaultUIData();
 
         InitPos();
+
+        // The box's own handlers come first, also on its first opening (Start runs only then): an OK handler
+        // that opens the box again with a new handler must not have it cleared by the box's own OK.
+        m_ExitButton.OnClickUIItem += OnExitButtonClick;
+        m_OKButton.OnClickUIItem += OnOKButtonClick;
+        m_CancelButton.OnClickUIItem += OnCancelButtonClick;
     }
 
     // Use this for initialization
@@ -46,10 +52,6 @@ public class GUIOKCancelBox : Singleton<GUIOKCancelBox>
         m_InputItemCollider.GetComponent<BoxCollider>().size = new Vector3(SpriteHelper.GetScreenWidthForUI(), SpriteHelper.GetScreenHeightForUI(), 10.0f);
 
         m_InputMaskCollider.GetComponent<tk2dSlicedSprite>().dimensions = new Vector2(SpriteHelper.GetScreenWidthForUI(), SpriteHelper.GetScreenHeightForUI());
-
-        m_ExitButton.OnClickUIItem += OnExitButtonClick;
-        m_OKButton.OnClickUIItem += OnOKButtonClick;
-        m_CancelButton.OnClickUIItem += OnCancelButtonClick;
     }
 
     // Update is called once per frame

@@ -1,7 +1,9 @@
 // Stand-in for the Facebook SDK for Unity (Facebook.Unity): no sign-in service is reached. Init succeeds;
 // a login answers with the user id and token set in the environment variables FB_STANDIN_USER_ID and
 // FB_STANDIN_TOKEN (FB_STANDIN_NAME: the name that /me gives), and is cancelled where no user id is set;
-// the graph answers /me with that user and every other query, app request and app link with an empty result.
+// the graph answers /me with that user and /me/friends with the friends of FB_STANDIN_FRIENDS ("id:name,id:name",
+// none of whom has the game), an app request goes to the friends it names or else to all of them, and every
+// other query and app link gets an empty result.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -112,15 +114,44 @@ namespace Facebook.Unity
 			else if (path == "/me" || path == "me")
 				result.RawResult = "{\"id\":" + Quote(AccessToken.CurrentAccessToken.UserId) + ",\"name\":" + Quote(Environment.GetEnvironmentVariable("FB_STANDIN_NAME") ?? "") + "}";
 			else if (path.EndsWith("/friends"))
-				result.RawResult = "{\"data\":[]}";
+			{
+				List<string> friends = new List<string>();
+				foreach (KeyValuePair<string, string> f in Friends())
+					friends.Add("{\"id\":" + Quote(f.Key) + ",\"name\":" + Quote(f.Value) + "}");
+				result.RawResult = "{\"data\":[" + string.Join(",", friends) + "]}";
+			}
 			callback?.Invoke(result);
+		}
+
+		// The signed-in user's friends, from FB_STANDIN_FRIENDS ("id:name,id:name").
+		static List<KeyValuePair<string, string>> Friends()
+		{
+			var friends = new List<KeyValuePair<string, string>>();
+			foreach (string entry in (Environment.GetEnvironmentVariable("FB_STANDIN_FRIENDS") ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries))
+			{
+				string[] idName = entry.Split(':', 2);
+				friends.Add(new KeyValuePair<string, string>(idName[0].Trim(), idName.Length > 1 ? idName[1].Trim() : ""));
+			}
+			return friends;
 		}
 
 		public static void AppRequest(string message, IEnumerable<string> to = null, IEnumerable<object> filters = null, IEnumerable<string> excludeIds = null,
 			int? maxRecipients = null, string data = "", string title = "", FacebookDelegate<IAppRequestResult> callback = null)
 		{
-			callback?.Invoke(new StandInResult());
+			var result = new StandInResult();
+			var recipients = new List<string>();
+			if (!IsLoggedIn)
+				result.Error = "not logged in";
+			else if (to != null)
+				recipients.AddRange(to);
+			else
+				foreach (KeyValuePair<string, string> f in Friends())
+					if (excludeIds == null || !new List<string>(excludeIds).Contains(f.Key)) recipients.Add(f.Key);
+			if (recipients.Count > 0)
+				result.RawResult = "{\"request\":" + Quote((++s_Requests).ToString()) + ",\"to\":[" + string.Join(",", recipients.ConvertAll(Quote)) + "]}";
+			callback?.Invoke(result);
 		}
+		static int s_Requests;
 
 		public static void GetAppLink(FacebookDelegate<IAppLinkResult> callback) => callback?.Invoke(new StandInResult());
 

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Text.Json.Nodes;
 using Robot;
 using Xunit;
@@ -63,6 +64,43 @@ public class LoginTests
 		m_Game.LogIn();
 		Assert.Equal(first, Project2App.GetGameSystemData().AccountName);
 		Assert.Equal(first, Project2App.instance.roleSystem.GetRoleData().accountData.accountName);
+	}
+
+	// The login reward window's invite button, on an account that is not bound: its box's OK asks to bind Facebook
+	// first, and the bind box's OK signs in with the stand-in user and binds it (110). The sign-in lists the user's
+	// friends (FB_STANDIN_FRIENDS), whom the game asks the server to add (900); once bound, the invite goes to them.
+	[Fact]
+	public void LoginRewardInviteBindsFacebookAndInvitesTheFriends()
+	{
+		NewDevice();
+		Environment.SetEnvironmentVariable("FB_STANDIN_USER_ID", "1_6161");
+		Environment.SetEnvironmentVariable("FB_STANDIN_FRIENDS", "7001:Ann,7002:Bob");
+		try
+		{
+			GUILoginReward window = Singleton<GUILoginReward>.instance;
+			window.OpenEX();
+			m_Game.RunUntil(() => false, 2);
+			Assert.True(window.m_InviteButton.SimulateClick());
+			m_Game.RunUntil(() => false, 2);
+			Assert.True(Singleton<GUIOKCancelBox>.instance.m_OKButton.SimulateClick());
+			m_Game.RunUntil(() => false, 2);
+			Assert.True(Singleton<GUIOKCancelBox>.instance.m_OKButton.SimulateClick());
+			Assert.True(m_Game.RunUntil(() => m_Game.ServerLog.ToString().Contains("[game] recv {\"PKID\":110,\"emOpenIDType\":1,\"strOpenID\":\"1_6161\""), 300), "no bind");
+			Assert.True(m_Game.RunUntil(() => m_Game.ServerLog.ToString().Contains("[game] recv {\"OpenIDs\":[\"7001\",\"7002\"],\"PKID\":900}"), 300), "no friends added");
+			Assert.Equal(new[] { "Ann", "Bob" }, Project2App.instance.FacebookSys.GetFriendProfile().Values.Select(f => f.Name));
+			// The bound account's invite box comes up again; its OK sends the invitation to the friends.
+			Project2App.instance.m_TalkingDataManager.StartTalkingData();
+			TalkingDataGA.Recorded.Clear();
+			m_Game.RunUntil(() => false, 2);
+			Assert.True(Singleton<GUIOKCancelBox>.instance.m_OKButton.SimulateClick());
+			Assert.Contains(TalkingDataGA.Recorded, e => e.StartsWith("OnEvent SendInvitation"));
+			window.CloseEX();
+		}
+		finally
+		{
+			Project2App.instance.FacebookSys.FBLogoutFacebook();
+			Environment.SetEnvironmentVariable("FB_STANDIN_FRIENDS", null);
+		}
 	}
 
 	// The game on another device (no saved data, not signed in to Facebook), logged in as a first-time player.
