@@ -46,7 +46,8 @@ public static class Program
 	}
 
 	// The city: the scene and HUD cameras that GUIHUD looks up, the roots that MapManager looks up ("MapExpand"
-	// with a graphic a level, "SceneEffect"), the HUD, and the map with its unit and agent managers and its tourist pool.
+	// with a graphic a level, "SceneEffect"), the HUD, the ping check, and the map with its unit and agent managers and
+	// its tourist pool.
 	// "Fight" holds the same with the fight HUD and the map in combat mode.
 	static void BuildCity(System.Type hudType, ENUM_GameMode mode)
 	{
@@ -74,6 +75,8 @@ public static class Program
 		}
 		if (mode == ENUM_GameMode.ENUM_GameMode_Manage)
 			Blank(hudType.Name, null).AddComponent(hudType);
+		// The ping check that pings the game server every 20 s (not during the opening battle) and takes its answer.
+		Blank("GUIPingCheck", null).AddComponent<GUIPingCheck>();
 		GameObject map = Blank("Map", null);
 		map.AddComponent<UnitManager>();
 		map.AddComponent<AgentManager>();

@@ -233,22 +233,19 @@ public class SystemTests
 		Assert.True(m_Game.RunUntil(() => role.roleName == name && role.country == country, 200));
 	}
 
-	// Ping: the server's ping is answered with its code, and a ping check answered in time cancels the
-	// pending disconnect.
+	// Ping: the server's ping is answered with its code, and the city's ping check goes out on its own; answered in
+	// time, it cancels the pending disconnect.
 	[Fact]
 	public void PingIsAnsweredAndAPingCheckKeepsTheConnection()
 	{
 		m_Game.LogIn();
 		SwdServerService.ReceiveServerDataHandler(System.Text.Encoding.UTF8.GetBytes("{\"PKID\":30,\"AuthCode\":\"abc123\"}\n\0"));
 		Assert.True(m_Game.RunUntil(() => m_Game.ServerLog.ToString().Contains("\"PKID\":31,\"AuthCode\":\"abc123\""), 200), "ping not answered");
-		GameObject holder = (GameObject)Object.Instantiate(Resources.Load("Prefabs/HUD/PingCheck"));
-		Object.DontDestroyOnLoad(holder);
-		GUIPingCheck ping = holder.AddComponent<GUIPingCheck>();
-		Assert.True(m_Game.RunUntil(() => m_Game.ServerLog.ToString().Contains("\"PKID\":33,"), 1000), "ping check not answered");
-		Assert.True(m_Game.RunUntil(() => !ping.IsInvoking("DisConnect"), 100));
+		string log = m_Game.ServerLog.ToString();
+		Assert.True(m_Game.RunUntil(() => m_Game.ServerLog.ToString().Substring(log.Length).Contains("\"PKID\":33,"), 700), "ping check not answered");
+		Assert.True(m_Game.RunUntil(() => !GUIPingCheck.instance.IsInvoking("DisConnect"), 100));
 		m_Game.RunUntil(() => false, 700);
 		Assert.True(Project2App.instance.serverSevice.IsConnectToGameServer());
-		Object.Destroy(holder);
 	}
 
 	// Patch: the resource list is read from the patch server that the settings name and gives each
