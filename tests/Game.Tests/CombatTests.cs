@@ -19,13 +19,21 @@ public class CombatTests
 		get { return Project2App.instance.combatManager; }
 	}
 
-	// PVE: entering stage 1 (as the PVE window's attack button does) loads the stage's city and barrack from the server
-	// into the fight scene; a troop of that barrack is dispatched, and leaving brings the player back to the city.
+	// PVE: the HUD's academy button opens the PVE window, which lists chapter 1's stages; the attack button of stage
+	// 01-02 loads the stage's city and barrack from the server into the fight scene; a troop of that barrack is
+	// dispatched, and leaving brings the player back to the city.
 	[Fact]
 	public void PveStageIsEnteredAndATroopOfItsBarrackDispatched()
 	{
 		m_Game.LogIn();
-		JsonSlot_Pve.StartPveGame(1, 1, 0);
+		Assert.True(GUIHUD.instance.m_AcademyButton.SimulateClick());
+		// A window wires its buttons in its Start, on its first frame.
+		m_Game.RunUntil(() => false, 1);
+		GUIPVE pve = Singleton<GUIPVE>.instance;
+		Dictionary<string, tk2dUIItem> stages = Slots(pve.m_SlotRefObj);
+		Assert.Equal(new[] { "0", "1", "2", "3", "4", "5", "6", "7" }, stages.Keys);
+		Assert.True(stages["1"].SimulateClick());
+		Assert.True(pve.m_BoxOKButton.SimulateClick());
 		Assert.True(m_Game.RunUntil(() => GameFixture.StateName == "FightState" && Combat.GetCombatData().state == ENUM_CombatState.ENUM_CombatState_BattleConfirm, 600));
 		Assert.Equal(1, Combat.m_PVETemplete.GUID);
 		Assert.False(Combat.GetCombatData().isPreview);
@@ -108,13 +116,20 @@ public class CombatTests
 		BackToCity();
 	}
 
-	// Logs in, previews the first rival and presses the fight button; gives the server log so far.
+	// Logs in, opens the PVP window with the HUD's attack button, previews the rival that it lists and presses the
+	// fight button; gives the server log so far.
 	string EnterPvpCombat()
 	{
 		m_Game.LogIn();
 		string log = m_Game.ServerLog.ToString();
 		S_PvpRivalData rival = Project2App.instance.roleSystem.GetRoleData().GetPvpRivalData_ByPos(0);
-		Assert.True(JsonSlot_Combat.PrepareCombat(0, ENUM_PrepareCombatMode.ENUM_PrepareCombatMode_Normal, 0, rival.rivalRoleDBID, 0, 0));
+		Assert.True(GUIHUD.instance.m_AttackButton.SimulateClick());
+		m_Game.RunUntil(() => false, 1);
+		GUIPVP pvp = Singleton<GUIPVP>.instance;
+		Dictionary<string, tk2dUIItem> rivals = Slots(pvp.m_SlotRefObj);
+		Assert.Equal(new[] { rival.rivalRoleDBID.ToString() }, rivals.Keys);
+		Assert.True(rivals[rival.rivalRoleDBID.ToString()].SimulateClick());
+		Assert.True(pvp.m_BoxPreviewButton.SimulateClick());
 		Assert.True(m_Game.RunUntil(() => GameFixture.StateName == "FightState" && Combat.GetCombatData().state == ENUM_CombatState.ENUM_CombatState_BattlePreview, 600));
 		Assert.Equal(ENUM_CombatSysType.ENUM_CombatSys_Pvp, Combat.GetCombatData().combatMode);
 		Assert.Equal(rival.rivalRoleDBID, Combat.GetCombatData().defRoleDBID);
@@ -135,10 +150,29 @@ public class CombatTests
 		Assert.True(Singleton<GUIOKCancelBox>.instance.m_OKButton.SimulateClick());
 	}
 
+	// Leaves as a player does: a fight still on is ended with the end-battle button; a fought one shows its summary,
+	// whose back button (as the quit of an unfought one) opens the PVE or PVP window, whose close button goes back to
+	// the city.
 	void BackToCity()
 	{
-		GUIHUDFight.instance.BackToMainState();
+		if (Combat.GetCombatData() != null && !GUIHUDFight.instance.m_CombatSummaryMenu.activeInHierarchy)
+			EndCombat();
+		Assert.True(m_Game.RunUntil(() => Combat.GetCombatData() == null || GUIHUDFight.instance.m_CSMBackToMapMenuButton.SimulateClick(), 600));
+		m_Game.RunUntil(() => false, 1);
+		GUIPVE pve = Singleton<GUIPVE>.instance;
+		Assert.True((pve.gameObject.activeInHierarchy ? pve.m_CloseButton : Singleton<GUIPVP>.instance.m_CloseButton).SimulateClick());
 		Assert.True(m_Game.RunUntil(() => GameFixture.StateName == "MainState", 600));
+	}
+
+	// The slots that a window made from its template slot, by the name that follows the template's (a stage's GUID, a
+	// rival's role number).
+	static Dictionary<string, tk2dUIItem> Slots(tk2dUIItem template)
+	{
+		Dictionary<string, tk2dUIItem> slots = new Dictionary<string, tk2dUIItem>();
+		foreach (Transform slot in template.transform.parent)
+			if (slot != template.transform && slot.name.StartsWith(template.name))
+				slots.Add(slot.name.Substring(template.name.Length), slot.GetComponent<tk2dUIItem>());
+		return slots;
 	}
 
 	string NewServerLog(string before)
