@@ -1,11 +1,37 @@
 // The parts that the game's prefabs hold and that their blank placeholders lack (a part's name, the parts of a list):
 // the engine stand-in fills a placeholder component's empty fields with blank objects, then hands the component here,
 // before its Awake. Only what the windows' own code counts on is put in.
+using System.Collections.Generic;
 using UnityEngine;
 
 public static class Prefabs
 {
 	public static void Fill(Component c)
 	{
+		switch (c)
+		{
+		// The slot bonus ring: its template cell is the first cell, named by its index as every cell is (GUISlotItem.init).
+		case GUISlotReward slot:
+			slot.itemRef.name = "0";
+			break;
+		// The chat window: a new-message badge on each of its two channel tabs (zone, guild), as Awake counts them.
+		case GUIGuildChannel channel:
+			channel.m_TagNewIcon.AddRange(Parts<tk2dSprite>(channel, "TagNew", 2));
+			break;
+		// The event menu: a new-count badge (frame and number) on each of its event lists' tabs.
+		case GUIEventMenu events:
+			events.m_EventCountFrame.AddRange(Parts<tk2dSlicedSprite>(events, "CountFrame", events.m_EventList.Length));
+			events.m_EventCountText.AddRange(Parts<TMPro.TextMeshPro>(events, "CountText", events.m_EventList.Length));
+			break;
+		}
+	}
+
+	// Blank parts of type T on the owner's child objects name0 .. name(count-1).
+	static List<T> Parts<T>(Component owner, string name, int count) where T : Component
+	{
+		List<T> parts = new List<T>();
+		for (int i = 0; i < count; i++)
+			parts.Add(owner.transform.Find(name + i).GetComponent<T>());
+		return parts;
 	}
 }

@@ -69,9 +69,6 @@ public class SocialTests
 	{
 		m_Game.LogIn();
 		GUIGuildChannel channel = Singleton<GUIGuildChannel>.instance;
-		// The window's prefab is not in the repo: its two tabs' new-message badges are made as there.
-		for (int i = channel.m_TagNewIcon.Count; i < 2; i++)
-			channel.m_TagNewIcon.Add(new GameObject("TagNew" + i).AddComponent<tk2dSprite>());
 		GUIHUD.instance.m_ChannelButton.SimulateClick();
 		Assert.True(m_Game.RunUntil(() => channel.m_CreatedSlot[0], 200), "zone channel not built");
 		channel.m_ZoneTextInput.Text = "hello zone";
@@ -166,12 +163,6 @@ public class SocialTests
 	{
 		m_Game.LogIn();
 		GUIEventMenu menu = Singleton<GUIEventMenu>.instance;
-		// The window's prefab is not in the repo: the new-count badge of each tab that it holds is given here.
-		while (menu.m_EventCountFrame.Count < 3)
-		{
-			menu.m_EventCountFrame.Add(new GameObject("CountFrame").AddComponent<tk2dSlicedSprite>());
-			menu.m_EventCountText.Add(new GameObject("CountText").AddComponent<TMPro.TextMeshPro>());
-		}
 		menu.OpenEX();
 		Assert.Equal((int)ENUM_EVENT_TAG_TYPE.CHALLENGE, menu.m_ToggleButtonGroupTag.SelectedIndex);
 		Assert.Equal(1, menu.m_EventList[(int)ENUM_EVENT_TAG_TYPE.CHALLENGE].m_EventShowDataList.Single().m_SlotData.m_TmpID);
@@ -216,8 +207,6 @@ public class SocialTests
 	{
 		m_Game.LogIn();
 		GUISlotReward window = Singleton<GUISlotReward>.instance;
-		// The window's prefab is not in the repo: its first cell, the template of the ring, is named by its index as there.
-		window.itemRef.name = "0";
 		window.OpenEX();
 		m_Game.RunUntil(() => false, 2);
 		window.RefreshSlotDataAll();
