@@ -23,6 +23,10 @@ public static class Prefabs
 			events.m_EventCountFrame.AddRange(Parts<tk2dSlicedSprite>(events, "CountFrame", events.m_EventList.Length));
 			events.m_EventCountText.AddRange(Parts<TMPro.TextMeshPro>(events, "CountText", events.m_EventList.Length));
 			break;
+		// The build window: a tab for each building type, the road tab (with the expansion cards) last.
+		case GUIBuildNew build:
+			build.m_TagToggleButtonGroup.ToggleBtns = Parts<tk2dUIToggleButton>(build.m_TagToggleButtonGroup, "Tab", (int)ENUM_BuildNewType.Max).ToArray();
+			break;
 		}
 	}
 

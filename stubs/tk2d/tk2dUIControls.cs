@@ -69,7 +69,8 @@ public class tk2dUIToggleButtonGroup : MonoBehaviour
 	void Join()
 	{
 		if (toggleBtns.Length == 0) toggleBtns = GetComponentsInChildren<tk2dUIToggleButton>(true);
-		// A group on a blank object (its prefab is not in the repo) gets blank tabs, as many as the game's windows have at most.
+		// A group on a blank object (its prefab is not in the repo) gets 4 blank tabs, as many as most windows' code indexes (the
+		// build window's 7 come from start/Prefabs.cs).
 		if (toggleBtns.Length == 0 && gameObject.m_Placeholder)
 		{
 			toggleBtns = new tk2dUIToggleButton[4];

@@ -265,6 +265,22 @@ public class CityTests
 		Singleton<GUIGuestMercenary>.instance.CloseEX();
 	}
 
+	// Build window: each building type has its tab; the last, the road tab (where the expansion cards are listed), is
+	// chosen by its own tab and leaves the gold tab's buildings out.
+	[Fact]
+	public void BuildWindowRoadTabIsChosenByItsTab()
+	{
+		EnterCity();
+		Assert.True(GUIHUD.instance.m_BuildButton.SimulateClick());
+		GUIBuildNew build = Singleton<GUIBuildNew>.instance;
+		tk2dUIToggleButton[] tabs = build.m_TagToggleButtonGroup.ToggleBtns;
+		Assert.True(tabs[(int)ENUM_BuildNewType.Gold].uiItem.SimulateClick());
+		Assert.Contains(build.m_BuilingListDynamicListController.m_DisplayData, u => u.GUID == 1000);
+		Assert.True(tabs[(int)ENUM_BuildNewType.Road].uiItem.SimulateClick());
+		Assert.DoesNotContain(build.m_BuilingListDynamicListController.m_DisplayData, u => u.GUID == 1000);
+		build.CloseEX();
+	}
+
 	// Map expansion: the server's new expansion level lifts the next level's decorations, moves every building and road up
 	// two rows and rebuilds the city at its new size.
 	[Fact]
