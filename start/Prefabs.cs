@@ -27,6 +27,17 @@ public static class Prefabs
 		case GUIBuildNew build:
 			build.m_TagToggleButtonGroup.ToggleBtns = Parts<tk2dUIToggleButton>(build.m_TagToggleButtonGroup, "Tab", (int)ENUM_BuildNewType.Max).ToArray();
 			break;
+		// The options window: its language drop-down shows a row for each of the two languages that Awake lists, and the
+		// player's country menu sits beside it.
+		case GUIOption option:
+			option.m_LanguageScrollDownMenu.m_MaxListAmount = 2;
+			option.transform.Find("CountryChooseMenu").gameObject.AddComponent<CountryChooseMenu>();
+			break;
+		// A drop-down row is its own button: a tap on it is traced to the row that lies under the button
+		// (ScrollListDynamicListController.OnClickSlot).
+		case cUI_ScrollDownMenuSlot row:
+			row.m_BG_Button = row.GetComponent<tk2dUIItem>();
+			break;
 		}
 	}
 

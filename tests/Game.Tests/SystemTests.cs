@@ -122,7 +122,6 @@ public class SystemTests
 		Project2App.instance.m_TalkingDataManager.StartTalkingData();
 		TalkingDataGA.Recorded.Clear();
 		GUIItemMall mall = Singleton<GUIItemMall>.instance;
-		mall.m_TagToggleButtonGroup.ToggleBtns = Enumerable.Range(0, 4).Select(i => TabButton(mall.m_TagToggleButtonGroup.transform)).ToArray();
 		Assert.True(GUIHUD.instance.m_ItemMallButton.SimulateClick());
 		Assert.Contains(TalkingDataGA.Recorded, e => e.StartsWith("OnEvent EnterStore"));
 		mall.GoToItem(GameDataDB.ItemMallDB.GetData(13001));
@@ -133,15 +132,6 @@ public class SystemTests
 		Assert.True(m_Game.RunUntil(() => m_Game.ServerLog.ToString().Contains("\"PKID\":421,\"emResult\":1,\"iItemDBFID\":13001"), 200), "no purchase answered");
 		Assert.True(m_Game.RunUntil(() => !Singleton<GUIWaitServerResponse>.instance.gameObject.activeSelf, 50));
 		mall.CloseEX();
-	}
-
-	// The mall prefab's four tab buttons, each with its label, which the art-less placeholder lacks.
-	static tk2dUIToggleButton TabButton(Transform group)
-	{
-		GameObject tab = new GameObject("Tab");
-		tab.transform.parent = group;
-		new GameObject("Text").AddComponent<TextMesh>().transform.parent = tab.transform;
-		return tab.AddComponent<tk2dUIToggleButton>();
 	}
 
 	// GM console: a client command runs locally and is not sent; another slash command goes to the server.
@@ -205,8 +195,31 @@ public class SystemTests
 		Project2App.instance.m_GameDataManager.SaveData();
 	}
 
+	// Language: the options window's language list holds a row a language; a tap on the second row picks Simplified
+	// Chinese for the window to save, a tap on the first picks the saved language again.
+	[Fact]
+	public void LanguageRowOfTheOptionsWindowPicksTheLanguage()
+	{
+		m_Game.LogIn();
+		GUIOption option = Singleton<GUIOption>.instance;
+		Assert.True(GUIHUD.instance.m_OptionButton.SimulateClick());
+		m_Game.RunUntil(() => false, 3);
+		ScrollDownMenu list = option.m_LanguageScrollDownMenu;
+		for (int row = 1; row >= 0; row--)
+		{
+			Assert.True(list.m_ShowListButton.SimulateClick());
+			cUI_ScrollDownMenuSlot[] rows = list.m_ScrollListDynamicListController.m_ScrollableArea.contentContainer.GetComponentsInChildren<cUI_ScrollDownMenuSlot>();
+			Assert.Equal(2, rows.Length);
+			Assert.True(rows[row].m_BG_Button.SimulateClick());
+			Assert.Equal((ENUM_LanguageType)row, option.LanguageType);
+		}
+		Assert.True(option.m_CloseButton.SimulateClick());
+		Assert.True(m_Game.RunUntil(() => !option.gameObject.activeSelf, 100), "options window stayed open");
+	}
+
 	// Name and country: the name window sends the typed name and the server's answer renames the role; a
-	// country picked in the country menu is sent when the menu closes and stored from the answer.
+	// country picked from the list of the options window's country menu is sent when the window closes and
+	// stored from the answer.
 	[Fact]
 	public void NameAndCountryAreSetThroughTheServer()
 	{
@@ -220,14 +233,17 @@ public class SystemTests
 		Assert.True(input.m_OKButton.SimulateClick());
 		Assert.True(m_Game.RunUntil(() => role.roleName == "林小美", 200), "name not set");
 
-		GameObject holder = (GameObject)Object.Instantiate(Resources.Load("Prefabs/HUD/Menu/CountryChooseMenu"));
-		CountryChooseMenu menu = holder.AddComponent<CountryChooseMenu>();
-		m_Game.RunUntil(() => false, 2);
-		menu.ChooseTheCountry("JP");
-		Assert.Equal("日本", menu.m_CountryText.text);
-		holder.SetActive(false);
-		Assert.True(m_Game.RunUntil(() => role.country == "JP", 200), "country not set");
-		Object.Destroy(holder);
+		GUIOption option = Singleton<GUIOption>.instance;
+		Assert.True(GUIHUD.instance.m_OptionButton.SimulateClick());
+		m_Game.RunUntil(() => false, 3);
+		CountryChooseMenu menu = option.GetComponentsInChildren<CountryChooseMenu>()[0];
+		Assert.True(menu.m_ShowListButton.SimulateClick());
+		CountryInfoSlot row = menu.m_CountryListController.m_ScrollableArea.contentContainer.GetComponentsInChildren<CountryInfoSlot>().Single(r => r.m_CountryText.text == "美國");
+		Assert.True(row.m_ChooseCountryButton.SimulateClick());
+		Assert.Equal("美國", menu.m_CountryText.text);
+		Assert.True(option.m_CloseButton.SimulateClick());
+		Assert.True(m_Game.RunUntil(() => role.country == "US", 200), "country not set");
+		menu.ChooseTheCountry(country);
 		JsonSlot_RoleSync.RoleSetString(ENUM_RoleSyncType.ENUM_RoleSyncType_RoleName, name);
 		JsonSlot_RoleSync.RoleSetString(ENUM_RoleSyncType.ENUM_RoleSyncType_Country, country);
 		Assert.True(m_Game.RunUntil(() => role.roleName == name && role.country == country, 200));
