@@ -8,17 +8,54 @@ public static class Prefabs
 {
 	public static void Fill(Component c)
 	{
-		FillStageAndRivalLists(c);
+		switch (c)
+		{
+		// The slot bonus ring: its template cell is the first cell, named by its index as every cell is (GUISlotItem.init).
+		case GUISlotReward slot:
+			slot.itemRef.name = "0";
+			break;
+		// The chat window: a new-message badge on each of its two channel tabs (zone, guild), as Awake counts them.
+		case GUIGuildChannel channel:
+			channel.m_TagNewIcon.AddRange(Parts<tk2dSprite>(channel, "TagNew", 2));
+			break;
+		// The event menu: a new-count badge (frame and number) on each of its event lists' tabs.
+		case GUIEventMenu events:
+			events.m_EventCountFrame.AddRange(Parts<tk2dSlicedSprite>(events, "CountFrame", events.m_EventList.Length));
+			events.m_EventCountText.AddRange(Parts<TMPro.TextMeshPro>(events, "CountText", events.m_EventList.Length));
+			break;
+		// The build window: a tab for each building type, the road tab (with the expansion cards) last.
+		case GUIBuildNew build:
+			build.m_TagToggleButtonGroup.ToggleBtns = Parts<tk2dUIToggleButton>(build.m_TagToggleButtonGroup, "Tab", (int)ENUM_BuildNewType.Max).ToArray();
+			break;
+		// The options window: its language drop-down shows a row for each of the two languages that Awake lists, and the
+		// player's country menu sits beside it.
+		case GUIOption option:
+			option.m_LanguageScrollDownMenu.m_MaxListAmount = 2;
+			option.transform.Find("CountryChooseMenu").gameObject.AddComponent<CountryChooseMenu>();
+			break;
+		// A drop-down row is its own button: a tap on it is traced to the row that lies under the button
+		// (ScrollListDynamicListController.OnClickSlot).
+		case cUI_ScrollDownMenuSlot row:
+			row.m_BG_Button = row.GetComponent<tk2dUIItem>();
+			break;
+		// Stage and rival lists: the windows place their slots (a stage of the chapter, a rival) at the positions of a
+		// layout, GUIPVE's up to m_PVE_MAPLEVEL_SHOWMAX stages and GUIPVP's up to ROLE_MAX_PVPRIVALDATA rivals.
+		case GUIPVE pve:
+			pve.m_RefTypeList.Add(new GUIPVE.S_RefPosContent { m_RefPosList = Layout(c.transform, GUIPVE.m_PVE_MAPLEVEL_SHOWMAX) });
+			break;
+		case GUIPVP pvp:
+			pvp.m_RefTypeList.Add(new GUIPVP.S_RefPosContent { m_RefPosList = Layout(c.transform, GameDefine.ROLE_MAX_PVPRIVALDATA) });
+			break;
+		}
 	}
 
-	// Stage and rival lists: the windows place their slots (a stage of the chapter, a rival) at the positions of a layout,
-	// GUIPVE's up to m_PVE_MAPLEVEL_SHOWMAX stages and GUIPVP's up to ROLE_MAX_PVPRIVALDATA rivals.
-	static void FillStageAndRivalLists(Component c)
+	// Blank parts of type T on the owner's child objects name0 .. name(count-1).
+	static List<T> Parts<T>(Component owner, string name, int count) where T : Component
 	{
-		if (c is GUIPVE)
-			((GUIPVE)c).m_RefTypeList.Add(new GUIPVE.S_RefPosContent { m_RefPosList = Layout(c.transform, GUIPVE.m_PVE_MAPLEVEL_SHOWMAX) });
-		if (c is GUIPVP)
-			((GUIPVP)c).m_RefTypeList.Add(new GUIPVP.S_RefPosContent { m_RefPosList = Layout(c.transform, GameDefine.ROLE_MAX_PVPRIVALDATA) });
+		List<T> parts = new List<T>();
+		for (int i = 0; i < count; i++)
+			parts.Add(owner.transform.Find(name + i).GetComponent<T>());
+		return parts;
 	}
 
 	// A layout: hidden reference sprites in a zigzag across the window, left to right.
