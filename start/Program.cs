@@ -119,6 +119,8 @@ public static class Program
 		GameObject camera = new GameObject("tk2dCamera");
 		camera.AddComponent<Camera>();
 		camera.AddComponent<tk2dCamera>();
+		// The patch screen that ResourceMgr shows its downloads on, when the settings load from the patch server.
+		Blank("GUIPatch", camera.transform).AddComponent<GUIPatch>();
 		GameObject app = new GameObject("Application");
 		app.AddComponent<MitTextureManager>();
 		app.AddComponent<CharacterResourceManager>();

@@ -63,7 +63,7 @@ public class CityTests
 		Assert.True(agents.m_WorkerContainer.transform.childCount > 0);
 	}
 
-	// Feeds a packet that the server sends by itself (it keeps no clock) through the game's own dispatch.
+	// Feeds a packet that the real server sends by itself and the stand-in does not, through the game's own dispatch.
 	static void Serve(string json)
 	{
 		SwdServerService.ReceiveServerDataHandler(System.Text.Encoding.UTF8.GetBytes(json));
@@ -87,7 +87,8 @@ public class CityTests
 	static int FreeWorkers { get { return Project2App.instance.roleSystem.m_PlayerRoleData.tempRoleData.leftWorkerCount; } }
 
 	// Building: the build window's slot starts placing a temple and the editor's OK button builds it: the server is told,
-	// gold is paid and a worker goes to it; the server's completion notice finishes it and frees the worker.
+	// gold is paid and a worker goes to it; when the temple's build time has passed, the server's completion notice
+	// finishes it and frees the worker.
 	[Fact]
 	public void BuildNewTempleAndComplete()
 	{
@@ -98,8 +99,10 @@ public class CityTests
 		Assert.Equal(gold - 100, Role.baseRoleData.gold);
 		Assert.Equal(workers - 1, FreeWorkers);
 		Assert.True(ServerGot("{\"PKID\":302,\"emType\":19,\"iGUID\":" + temple.guid + ",\"iTmpID\":1300"));
-		Serve("{\"PKID\":349,\"emType\":3,\"iGUID\":" + temple.guid + "}");
-		Assert.Equal(ENUM_BuildingState.ENUM_BuildingState_Normal, Map.FindBuilding(temple.guid).State);
+		Assert.Equal(ENUM_BuildingState.ENUM_BuildingState_Build, Map.FindBuilding(temple.guid).State);
+		// The server counts the build time by its clock; the game takes its notice in at the next frames.
+		Assert.True(System.Threading.SpinWait.SpinUntil(() => ServerLog().Contains("send {\"PKID\":349,\"emType\":3,\"iGUID\":" + temple.guid + "}"), 20000), "no completion notice");
+		Assert.True(m_Game.RunUntil(() => Map.FindBuilding(temple.guid).State == ENUM_BuildingState.ENUM_BuildingState_Normal, 100), "the temple was not completed");
 		Assert.Equal(workers, FreeWorkers);
 	}
 

@@ -96,6 +96,33 @@ public class CombatTests
 		BackToCity();
 	}
 
+	// Replay: a finished fight comes into the attack history with its replay (the server's 161); the history's replay
+	// button asks for it (2040), and the server sends back the keys that the client sent during the fight (2030) with
+	// the rival's city, which the fight scene plays to its end: the dispatched troop goes out again.
+	[Fact]
+	public void FinishedFightIsReplayedFromTheHistory()
+	{
+		string log = EnterPvpCombat();
+		Combat.BeginCombat();
+		int troop = Combat.OffenseSideRoleData.barrackData.citizenGUID[0];
+		Combat.AddTroopsToWaitLine(troop, true);
+		Assert.True(m_Game.RunUntil(() => Combat.GetOffenseTroops().Count == 1, 300));
+		EndCombat();
+		Assert.True(m_Game.RunUntil(() => NewServerLog(log).Contains("\"PKID\":2030,"), 600));
+		BackToCity();
+		Assert.True(GUIHUD.instance.m_MessageButton.SimulateClick());
+		GUIMessage window = Singleton<GUIMessage>.instance;
+		m_Game.RunUntil(() => false, 2);
+		Assert.True(window.m_TagToggleButtonGroup.ToggleBtns[(int)ENUM_MessageType.Attack].uiItem.SimulateClick());
+		cUI_MessageBattleSlot slot = window.m_AttackDynamicListController.m_SlotList.Find(s => s.m_CombatHistory != null && s.m_CombatHistory.combatDBID == 601);
+		Assert.True(slot.m_ReplayButton.SimulateClick(), "the fight has no replay button");
+		Assert.True(m_Game.RunUntil(() => GameFixture.StateName == "FightState" && Combat.IsReplayMode, 600), "the replay did not start");
+		Assert.Contains(Combat.ReplayData.replayKeyData, k => k.type == ENUM_ReplayKeyType.ENUM_ReplayKeyType_SendTroops && k.guid == troop);
+		Assert.True(m_Game.RunUntil(() => Combat.GetOffenseTroops().Count == 1, 600), "the replay sent no troop");
+		Assert.True(m_Game.RunUntil(() => Combat.GetCombatData().state == ENUM_CombatState.ENUM_CombatState_End, 600), "the replay did not end");
+		BackToCity();
+	}
+
 	// Ending a PVP combat before any troop is sent quits it on the server instead of finishing it.
 	[Fact]
 	public void EndingAPvpCombatWithoutTroopsQuitsIt()

@@ -46,6 +46,7 @@ public class GameFixture : IDisposable
 		xml.Root.Element("PolicyServer").Element("Port").Value = FreePort().ToString();
 		xml.Root.Element("ServerSetting").Element("ServerPort").Value = FreePort().ToString();
 		xml.Root.Element("ChatServer").Element("Port").Value = FreePort().ToString();
+		xml.Root.Element("PatchServer").Element("URL").Value = "127.0.0.1:" + FreePort() + "/";
 		xml.Save(settings);
 		return to;
 	}

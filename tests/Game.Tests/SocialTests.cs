@@ -33,8 +33,8 @@ public class SocialTests
 		SwdServerService.ReceiveServerDataHandler(Encoding.UTF8.GetBytes(json + "\n\0"));
 	}
 
-	// Guild: opening the menu fetches the guild list (rows 3100, then result 3003); a search by the
-	// listed guild's public ID finds it; a search that is not 8 hex digits is refused without a request;
+	// Guild: opening the menu fetches the guild list (rows 3100, then result 3003), which shows both guilds;
+	// a search by the first guild's public ID finds it; a search that is not 8 hex digits is refused without a request;
 	// the guild's detail fetches its members (rows 3101, then result 3005).
 	[Fact]
 	public void GuildMenuListsGuildsAndSearchFindsTheListedOne()
@@ -43,8 +43,9 @@ public class SocialTests
 		GuildSystem guilds = Project2App.instance.m_GuildSystem;
 		GUIGuildMenu menu = Singleton<GUIGuildMenu>.instance;
 		menu.OpenEX();
-		Assert.True(m_Game.RunUntil(() => guilds.GetDefaultGuildListCount() == 1, 2000), "no guild list");
+		Assert.True(m_Game.RunUntil(() => guilds.GetDefaultGuildListCount() == 2, 2000), "no guild list");
 		Assert.Equal("Stand-in Guild", guilds.m_DefaultGuildList[0].guildName);
+		Assert.Equal(2, menu.m_SearchGuildList.m_GuildListController.GetDisplayDataCount());
 
 		SearchGuildList search = menu.m_SearchGuildList;
 		search.m_TextInput.Text = "DEAD BEEF";
@@ -62,8 +63,8 @@ public class SocialTests
 	}
 
 	// Chat: a zone message typed in the channel window goes to the server (366); the server's echo (26)
-	// lands in the zone channel and the result (367) clears the input. A guild message pushed by the
-	// server (3102) is kept by the channel system.
+	// lands in the zone channel and the result (367) clears the input. A guild message (3032) comes back
+	// from the server in the guild channel (3102) as the player's.
 	[Fact]
 	public void ZoneMessageIsSentAndItsEchoReachesTheChannel()
 	{
@@ -80,8 +81,9 @@ public class SocialTests
 		Assert.True(m_Game.RunUntil(() => system.m_ZoneMessageList.Any(m => m.content == "hello zone"), 2000), "no zone echo");
 		Assert.True(m_Game.RunUntil(() => channel.m_ZoneTextInput.Text == "", 200));
 
-		Receive("{\"PKID\":3102,\"iIndex\":1,\"iRoleDBID\":90,\"CreateTime\":\"\",\"strContent\":\"guild hi\"}");
-		Assert.Equal("guild hi", system.m_GuildMessageList.Last().content);
+		Assert.True(JsonSlot_Guild.SendGuildMsg("guild hi"));
+		Assert.True(m_Game.RunUntil(() => system.m_GuildMessageList.Any(m => m.content == "guild hi"), 2000), "no guild echo");
+		Assert.Equal(Role.roleDBID, system.m_GuildMessageList.Last().roleDBID);
 	}
 
 	// Mail: the role's mail (169) is listed in the message window's mail tab; its get button asks
@@ -129,7 +131,7 @@ public class SocialTests
 	}
 
 	// Rankings: the rank download (700) brings the rows (709) and the result (701), which opens the
-	// rank menu with the top list. A later batch without top rows keeps that top list, puts its normal
+	// rank menu with the top list of two. A later batch without top rows keeps that top list, puts its normal
 	// rows after a rank -1 divider and gives the player's rank; within the cooldown the menu opens
 	// from the lists held, without a request.
 	[Fact]
@@ -139,14 +141,14 @@ public class SocialTests
 		RankSystem ranks = Project2App.instance.m_RankSystem;
 		ranks.DownLoadRankData();
 		Assert.True(m_Game.RunUntil(() => Singleton<GUIRankMenu>.m_IsAwake && Singleton<GUIRankMenu>.instance.gameObject.activeInHierarchy, 2000), "rank menu not opened");
-		S_PVPChart top = ranks.m_RankList.Single();
-		Assert.Equal("Rival", top.roleName);
-		Assert.Equal(1, top.rank);
+		Assert.Equal(new[] { "Rival", "Rival 2" }, ranks.m_RankList.Select(r => r.roleName));
+		Assert.Equal(new[] { 1, 2 }, ranks.m_RankList.Select(r => r.rank));
+		Assert.Equal(2, Singleton<GUIRankMenu>.instance.m_ServerRankListController.GetDisplayDataCount());
 		Singleton<GUIRankMenu>.instance.CloseEX();
 
 		Receive("{\"PKID\":709,\"iType\":0,\"iRank\":57,\"iPvpExp\":0,\"iRoleDBID\":" + Role.roleDBID + ",\"strRoleName\":\"\",\"strOpenID\":\"\",\"strGuildName\":\"\",\"iIcon1\":0,\"iIcon2\":0,\"iIcon3\":0,\"iGameLv\":1,\"strCountry\":\"\"}");
 		Receive("{\"PKID\":701,\"emResult\":1}");
-		Assert.Equal(new[] { 1, -1, 57 }, ranks.m_RankList.Select(r => r.rank));
+		Assert.Equal(new[] { 1, 2, -1, 57 }, ranks.m_RankList.Select(r => r.rank));
 		Assert.Equal(57, ranks.m_MyRank);
 		Singleton<GUIRankMenu>.instance.CloseEX();
 

@@ -251,35 +251,23 @@ public class SystemTests
 		Object.Destroy(holder);
 	}
 
-	// Patch: the resource list is read from the patch server that the settings name and gives each
-	// file's download path.
+	// Patch: the resource list is read from the patch server that the settings name (the stand-in's, which lists the files
+	// of assets/Resources/Assetbundles), and a table is downloaded from it as a run set to load from it loads its tables.
 	[Fact]
 	public void PatchListIsReadFromThePatchServer()
 	{
-		System.Net.Sockets.TcpListener probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-		probe.Start();
-		int port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
-		probe.Stop();
-		using (System.Net.HttpListener web = new System.Net.HttpListener())
-		{
-			web.Prefixes.Add("http://127.0.0.1:" + port + "/");
-			web.Start();
-			web.BeginGetContext(r =>
-			{
-				System.Net.HttpListenerContext c = web.EndGetContext(r);
-				byte[] body = System.Text.Encoding.UTF8.GetBytes("<UpdateList><DBF><F Name=\"ItemMall.txt\" Dir=\"3\" Time=\"20260101\"/></DBF></UpdateList>");
-				c.Response.OutputStream.Write(body, 0, body.Length);
-				c.Response.Close();
-			}, null);
-			Project2ConfigReader reader = new Project2ConfigReader();
-			System.Xml.Linq.XDocument settings = System.Xml.Linq.XDocument.Load(System.IO.Path.Combine(EngineLoop.ResourcesRoot, "ConnectSetting.xml"));
-			settings.Root.Element("PatchServer").Element("URL").Value = "127.0.0.1:" + port + "/";
-			reader.ReadSetting(settings.ToString());
-			Assert.Equal("127.0.0.1:" + port + "/", reader.GetPatchServerConfig().ServerURL);
-			Project2App.instance.StartCoroutine(ResourceWebPathMgr.LoadAllResourcePath(reader));
-			Assert.True(m_Game.RunUntil(() => ResourceWebPathMgr.GetResourcePath("DBF") != null, 500), "no resource list");
-		}
-		Assert.Equal("http://127.0.0.1:" + port + "/android/DBF/3/ItemMall.txt", ResourceWebPathMgr.GetPath("DBF", "ItemMall.txt"));
+		m_Game.LogIn();
+		Project2ConfigReader reader = new Project2ConfigReader();
+		reader.ReadSetting(System.IO.File.ReadAllText(System.IO.Path.Combine(EngineLoop.ResourcesRoot, "ConnectSetting.xml")));
+		Project2App.instance.StartCoroutine(ResourceWebPathMgr.LoadAllResourcePath(reader));
+		Assert.True(m_Game.RunUntil(() => ResourceWebPathMgr.GetResourcePath("dbf") != null, 500), "no resource list");
+		string tables = System.IO.Path.Combine(EngineLoop.ResourcesRoot, "Assetbundles", "DBF");
+		Assert.Equal(System.IO.Directory.GetFiles(tables).Length, ResourceWebPathMgr.GetResourceSize("dbf"));
+		Assert.StartsWith("http://" + reader.GetPatchServerConfig().ServerURL + "android/dbf/", ResourceWebPathMgr.GetPath("dbf", "itemmall.assetbundle"));
+		DBFTextAsset_AssetBundle table = new DBFTextAsset_AssetBundle();
+		table.SetName("ItemMall");
+		Assert.True(m_Game.RunUntil(() => table.IsLoaded(), 500), "the table was not downloaded");
+		Assert.Equal(System.IO.File.ReadAllText(System.IO.Path.Combine(tables, "ItemMall.txt")), table.GetGameObjectAsset().text);
 	}
 
 	// Ads: the ad box shows the ads given to it page by page; closing the last page closes the box.

@@ -97,7 +97,7 @@ namespace UnityEngine
 				if (m_Bundle == null)
 				{
 					Uri uri = new Uri(m_Url);
-					m_Bundle = new AssetBundle(uri.IsFile && Directory.Exists(uri.LocalPath) ? uri.LocalPath : null);
+					m_Bundle = new AssetBundle(uri.IsFile && Directory.Exists(uri.LocalPath) ? uri.LocalPath : null, bytes);
 					m_Bundle.name = Path.GetFileName(uri.AbsolutePath);
 				}
 				return m_Bundle;
@@ -106,17 +106,21 @@ namespace UnityEngine
 		public void Dispose() { }
 	}
 
-	// A bundle stands for a folder: its assets load from the folder's files as Resources do, else as placeholders.
+	// A bundle stands for a folder: its assets load from the folder's files as Resources do, else as placeholders. A bundle
+	// fetched as a file holds that file as its one text asset (the patch server's bundles of tables and texts).
 	public sealed class AssetBundle : Object
 	{
 		readonly string m_Root;
+		readonly byte[] m_File;
 		readonly Dictionary<string, Object> m_Cache = new Dictionary<string, Object>();
-		internal AssetBundle(string root) { m_Root = root; }
+		internal AssetBundle(string root, byte[] file) { m_Root = root; m_File = file; }
 
 		public Object mainAsset { get { return Load(name, typeof(Object)); } }
 		Object Load(string assetName, Type type)
 		{
 			if (m_Destroyed) return null;
+			if (m_Root == null && m_File.Length > 0 && (type == typeof(Object) || type == typeof(TextAsset)))
+				return m_Cache.TryGetValue(assetName, out Object o) ? o : m_Cache[assetName] = new TextAsset(m_File) { name = assetName };
 			return m_Root != null ? Resources.LoadFrom(m_Root, assetName, type, m_Cache, "AssetBundle") : Resources.Placeholder(assetName, type);
 		}
 		public void Unload(bool unloadAllLoadedObjects)
