@@ -127,8 +127,9 @@ public class CombatTests
 		Assert.True(m_Game.RunUntil(() => GameFixture.StateName == "FightState" && Combat.IsReplayMode, 600), "the replay did not start");
 		Assert.Contains(Combat.ReplayData.replayKeyData, k => k.type == ENUM_ReplayKeyType.ENUM_ReplayKeyType_SendTroops && k.guid == troop);
 		Assert.True(m_Game.RunUntil(() => Combat.GetOffenseTroops().Count == 1, 600), "the replay sent no troop");
-		Assert.True(m_Game.RunUntil(() => Combat.GetCombatData().state == ENUM_CombatState.ENUM_CombatState_End, 600), "the replay did not end");
-		BackToCity();
+		Assert.True(m_Game.RunUntil(() => GUIHUDFight.instance.m_ReplaySummaryMenu.activeInHierarchy, 900), "the replay did not end");
+		Assert.True(GUIHUDFight.instance.m_RSMBackToMapMenuButton.SimulateClick());
+		Assert.True(m_Game.RunUntil(() => GameFixture.StateName == "MainState", 600));
 	}
 
 	// Ending a PVP combat before any troop is sent quits it on the server instead of finishing it.
@@ -154,7 +155,7 @@ public class CombatTests
 		m_Game.RunUntil(() => false, 1);
 		GUIPVP pvp = Singleton<GUIPVP>.instance;
 		Dictionary<string, tk2dUIItem> rivals = Slots(pvp.m_SlotRefObj);
-		Assert.Equal(new[] { rival.rivalRoleDBID.ToString() }, rivals.Keys);
+		Assert.Equal(new[] { rival.rivalRoleDBID.ToString(), Project2App.instance.roleSystem.GetRoleData().GetPvpRivalData_ByPos(1).rivalRoleDBID.ToString() }, rivals.Keys);
 		Assert.True(rivals[rival.rivalRoleDBID.ToString()].SimulateClick());
 		Assert.True(pvp.m_BoxPreviewButton.SimulateClick());
 		Assert.True(m_Game.RunUntil(() => GameFixture.StateName == "FightState" && Combat.GetCombatData().state == ENUM_CombatState.ENUM_CombatState_BattlePreview, 600));
