@@ -123,7 +123,7 @@ public static class PackingInfoMgr
 		s_PackingInfo.biTuneStore = false;
 		s_PackingInfo.emPaymentType = ENUM_PaymentType.Normal;
 		s_PackingInfo.DistributionChannel = "GooglePlay";
-		s_PackingInfo.TalkingDataID = "";
+		s_PackingInfo.TalkingDataID = "YOUR_TALKINGDATA_APP_ID_DEV";
 		s_PackingInfo.OpeningLogo = "";
 		s_PackingInfo.UseNameRule = false;
 		PackingInfoMgr.m_PackingInfos.Add("TEST", s_PackingInfo);

@@ -101,7 +101,6 @@ public class SystemTests
 	public void InAppPurchaseComesBackUnpaid()
 	{
 		m_Game.LogIn();
-		Project2App.instance.m_TalkingDataManager.StartTalkingData();
 		TalkingDataGA.Recorded.Clear();
 		ItemmallSystem mall = Project2App.instance.itemmallSystem;
 		Assert.True(mall.IsIAPInit());
@@ -119,7 +118,6 @@ public class SystemTests
 	public void ItemMallBuysGoodsThroughTheConfirmBox()
 	{
 		m_Game.LogIn();
-		Project2App.instance.m_TalkingDataManager.StartTalkingData();
 		TalkingDataGA.Recorded.Clear();
 		GUIItemMall mall = Singleton<GUIItemMall>.instance;
 		mall.m_TagToggleButtonGroup.ToggleBtns = Enumerable.Range(0, 4).Select(i => TabButton(mall.m_TagToggleButtonGroup.transform)).ToArray();
@@ -167,7 +165,6 @@ public class SystemTests
 	public void UserGuideLeadsIntoItsDialogue()
 	{
 		m_Game.LogIn();
-		Project2App.instance.m_TalkingDataManager.StartTalkingData();
 		TalkingDataGA.Recorded.Clear();
 		GUIUserGuide guide = Singleton<GUIUserGuide>.instance;
 		guide.PlayByName("Intro");
@@ -183,6 +180,31 @@ public class SystemTests
 		Assert.True(dialogue.m_NextBtn.SimulateClick());
 		Assert.True(closed);
 		Assert.True(m_Game.RunUntil(() => m_Game.ServerLog.ToString().Contains("\"iFlagID\":2,\"iValue\":1"), 200), "guide flag not sent");
+	}
+
+	// First login: on a new device the program starts analytics itself; the new player's first guide (FirstLogin)
+	// is marked played and chains to the name step, whose end action opens the name window. The name guide (0)
+	// stays unplayed until a name is given.
+	[Fact]
+	public void FirstLoginGuideLeadsANewPlayerToTheNameWindow()
+	{
+		m_Game.LogIn();
+		m_Game.InFrame(() =>
+		{
+			Project2App.instance.m_GameDataManager.m_GameSystemData = new GameSystemData();
+			if (Project2App.instance.FacebookSys.IsLoggedIn())
+				Project2App.instance.FacebookSys.FBLogoutFacebook();
+			TalkingDataGA.Recorded.Clear();
+			Project2App.instance.GameLogOut(true);
+		});
+		Assert.True(m_Game.RunUntil(() => GameFixture.StateName != "MainState", 300));
+		m_Game.LogIn();
+		NameInput input = Singleton<NameInput>.instance;
+		Assert.True(m_Game.RunUntil(() => input.gameObject.activeInHierarchy, 100), "the guide did not open the name window");
+		Assert.True(Singleton<GUIUserGuide>.instance.UserGuidePlayedCheckByGUID(1));
+		Assert.False(Singleton<GUIUserGuide>.instance.UserGuidePlayedCheckByGUID(0));
+		Assert.Contains(TalkingDataGA.Recorded, e => e.StartsWith("OnStart YOUR_TALKINGDATA_APP_ID"));
+		Assert.Contains("OnCompleted UserGuide1", TalkingDataGA.Recorded);
 	}
 
 	// Options: the music toggle of the options window mutes the music and the setting is saved on close.
@@ -216,6 +238,7 @@ public class SystemTests
 		NameInput input = Singleton<NameInput>.instance;
 		input.OpenEX();
 		m_Game.RunUntil(() => false, 3);
+		Assert.True(input.m_RandomButton.SimulateClick());
 		Assert.Equal("林小美", input.m_textInput.Text);
 		Assert.True(input.m_OKButton.SimulateClick());
 		Assert.True(m_Game.RunUntil(() => role.roleName == "林小美", 200), "name not set");
