@@ -112,8 +112,8 @@ public class SystemTests
 		Assert.DoesNotContain(TalkingDataGA.Recorded, e => e.StartsWith("OnChargeSuccess"));
 	}
 
-	// Item mall: the goods picked in the mall window are bought through the confirm box; the request
-	// reaches the server and its answer closes the wait screen.
+	// Item mall: the goods picked in the mall window are bought through the confirm box, which names them; the
+	// request reaches the server and its answer closes the wait screen.
 	[Fact]
 	public void ItemMallBuysGoodsThroughTheConfirmBox()
 	{
@@ -127,6 +127,7 @@ public class SystemTests
 		m_Game.RunUntil(() => false, 5);
 		Assert.True(mall.m_GoodsBuyButton.SimulateClick());
 		Assert.True(Singleton<GUIOKCancelBox>.instance.gameObject.activeSelf, "no confirm box");
+		Assert.Contains("PVP練習", Singleton<GUIOKCancelBox>.instance.m_MessageText.UnwrappedText);
 		Assert.True(Singleton<GUIOKCancelBox>.instance.m_OKButton.SimulateClick());
 		Assert.True(m_Game.RunUntil(() => m_Game.ServerLog.ToString().Contains("\"PKID\":421,\"emResult\":1,\"iItemDBFID\":13001"), 200), "no purchase answered");
 		Assert.True(m_Game.RunUntil(() => !Singleton<GUIWaitServerResponse>.instance.gameObject.activeSelf, 50));
@@ -207,7 +208,7 @@ public class SystemTests
 		Assert.Contains("OnCompleted UserGuide1", TalkingDataGA.Recorded);
 	}
 
-	// Options: the music toggle of the options window mutes the music and the setting is saved on close.
+	// Options: the options window shows its labels; its music toggle mutes the music and the setting is saved on close.
 	[Fact]
 	public void OptionsWindowMutesAndSavesTheMusic()
 	{
@@ -217,6 +218,7 @@ public class SystemTests
 		GUIOption option = Singleton<GUIOption>.instance;
 		option.OpenEX();
 		m_Game.RunUntil(() => false, 5);
+		Assert.Equal("音樂", option.m_MusicText.text);
 		Assert.True(option.m_MusicToggleControl.IsOn);
 		Assert.True(option.m_MusicToggleControl.uiItem.SimulateClick());
 		Assert.True(Project2App.instance.GetAudioSource_BackMusic().mute);
