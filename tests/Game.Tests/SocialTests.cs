@@ -33,17 +33,60 @@ public class SocialTests
 		SwdServerService.ReceiveServerDataHandler(Encoding.UTF8.GetBytes(json + "\n\0"));
 	}
 
-	// Guild: opening the menu fetches the guild list (rows 3100, then result 3003); a search by the
-	// listed guild's public ID finds it; a search that is not 8 hex digits is refused without a request;
-	// the guild's detail fetches its members (rows 3101, then result 3005).
-	[Fact]
-	public void GuildMenuListsGuildsAndSearchFindsTheListedOne()
+	// The guild menu as a player opens it: the HUD's shortcut button, then the shortcut panel's guild button, which
+	// the role's guild center enables; the wait screen stays up until the guild list that it asks for has come.
+	GUIGuildMenu OpenGuildMenu()
+	{
+		Assert.True(GUIHUD.instance.m_ShortcutButton.SimulateClick());
+		m_Game.RunUntil(() => false, 2);
+		Assert.True(Singleton<ShortcutPanel>.instance.m_GoGuildButton.SimulateClick());
+		Assert.True(Singleton<GUIGuildMenu>.instance.gameObject.activeInHierarchy, "the guild button did not open the guild menu");
+		Assert.True(m_Game.RunUntil(() => !Singleton<GUIWaitServerResponse>.instance.gameObject.activeSelf, 200), "no guild list");
+		return Singleton<GUIGuildMenu>.instance;
+	}
+
+	// The own-guild panel's resign button, confirmed in its box, leaves the guild (3024, answered by 3025).
+	void LeaveGuild(GUIGuildMenu menu)
+	{
+		Assert.True(menu.m_MyGuildDetail.m_ResignGuildButton.SimulateClick());
+		Assert.True(Singleton<GUIOKCancelBox>.instance.m_OKButton.SimulateClick());
+		Assert.True(m_Game.RunUntil(() => Role.baseRoleData.guildDBID == 0, 200), "the guild was not left");
+		Assert.True(menu.m_GuildList.activeInHierarchy);
+		menu.CloseEX();
+	}
+
+	// Guild create: the guild menu's own-guild tab holds the edit panel; its create button, with the 25000 gold
+	// short of the 30000 bought in the mall's confirm box, asks the server (3020). The answer (the guild 3100, the
+	// role's member row 3101, the result 3021) shows the new guild with the role as its chief.
+	[Fact(Skip = "the stand-in server must fill the role's own values (_role) of the answer and keep the guild")]
+	public void GuildIsCreatedFromTheGuildMenu()
 	{
 		m_Game.LogIn();
+		GUIGuildMenu menu = OpenGuildMenu();
+		Assert.True(menu.m_ToggleButtonGroupTag.ToggleBtns[1].uiItem.SimulateClick());
+		Assert.True(menu.m_EditGuild.gameObject.activeInHierarchy);
+		m_Game.RunUntil(() => false, 2);
+		menu.m_EditGuild.m_GuildNameInput.Text = "Lord Guild";
+		Assert.True(menu.m_EditGuild.m_CreateGuildButton.SimulateClick());
+		Assert.True(Singleton<GUIItemMallConfirmBox>.instance.m_OKButton.SimulateClick());
+		Assert.True(m_Game.RunUntil(() => menu.m_MyGuildDetail.gameObject.activeInHierarchy, 200), "no guild made");
+		Assert.Equal(8, Role.baseRoleData.guildDBID);
+		Assert.Equal("Lord Guild", menu.m_MyGuildDetail.m_GuildName.text);
+		Assert.Equal(Enum_MemberTitle.Enum_MemberTitle_Chief, Project2App.instance.m_GuildSystem.m_MyMemberData.title);
+		LeaveGuild(menu);
+	}
+
+	// Guild: the menu fetches the guild list (rows 3100, then result 3003); a search by the listed guild's public ID
+	// finds it; a search that is not 8 hex digits is refused without a request. The listed guild's detail fetches its
+	// members (rows 3101, then result 3005); its join button asks the server (3022), and the answer's box tells of
+	// the join. Its OK logs out, as the game does after a join, and the game logs in again with the same account.
+	[Fact]
+	public void GuildFromTheListIsJoinedAndTheGameLogsInAgain()
+	{
+		m_Game.LogIn();
+		string account = Project2App.GetGameSystemData().AccountName;
 		GuildSystem guilds = Project2App.instance.m_GuildSystem;
-		GUIGuildMenu menu = Singleton<GUIGuildMenu>.instance;
-		menu.OpenEX();
-		Assert.True(m_Game.RunUntil(() => guilds.GetDefaultGuildListCount() == 1, 2000), "no guild list");
+		GUIGuildMenu menu = OpenGuildMenu();
 		Assert.Equal("Stand-in Guild", guilds.m_DefaultGuildList[0].guildName);
 
 		SearchGuildList search = menu.m_SearchGuildList;
@@ -54,16 +97,27 @@ public class SocialTests
 		search.m_TextInput.Text = "12345";
 		search.m_SearchButton.SimulateClick();
 		Assert.DoesNotContain("\"PKID\":3000", m_Game.ServerLog.ToString());
+		Assert.True(Singleton<GUIMessageBox>.instance.m_OKButton.SimulateClick());
 
-		menu.ShowGuildDetail(guilds.m_DefaultGuildList[0]);
+		m_Game.RunUntil(() => false, 2);
+		Assert.True(search.GetComponentsInChildren<cUI_GuildListSlot>().Single().m_ItemButton.SimulateClick());
 		Assert.True(m_Game.RunUntil(() => guilds.GetMemberList(7).Count == 1, 2000), "no guild members");
 		Assert.Equal(Enum_MemberTitle.Enum_MemberTitle_Chief, guilds.GetMemberList(7)[0].title);
-		menu.CloseEX();
+		Assert.True(menu.m_GuildDetail.m_JoinButton.SimulateClick());
+		Assert.True(m_Game.RunUntil(() => m_Game.ServerLog.ToString().Contains("send {\"PKID\":3023,\"emResult\":1,\"iGuildDBID\":7}"), 200), "join not answered");
+		// The answer's box comes after those that are open; its OK logs out.
+		Assert.True(m_Game.RunUntil(() =>
+		{
+			m_Game.InFrame(() => Singleton<GUIMessageBox>.instance.m_OKButton.SimulateClick());
+			return GameFixture.StateName != "MainState";
+		}, 20), "the join did not log out");
+		m_Game.LogIn();
+		Assert.Equal(account, Project2App.instance.roleSystem.GetRoleData().accountData.accountName);
 	}
 
 	// Chat: a zone message typed in the channel window goes to the server (366); the server's echo (26)
 	// lands in the zone channel and the result (367) clears the input. A guild message pushed by the
-	// server (3102) is kept by the channel system.
+	// server (3102) is kept by the channel system. The close button gives the HUD back.
 	[Fact]
 	public void ZoneMessageIsSentAndItsEchoReachesTheChannel()
 	{
@@ -82,6 +136,8 @@ public class SocialTests
 
 		Receive("{\"PKID\":3102,\"iIndex\":1,\"iRoleDBID\":90,\"CreateTime\":\"\",\"strContent\":\"guild hi\"}");
 		Assert.Equal("guild hi", system.m_GuildMessageList.Last().content);
+		Assert.True(channel.m_CloseButton.SimulateClick());
+		Assert.True(m_Game.RunUntil(() => !channel.gameObject.activeSelf && GUIHUD.instance.m_ShortcutButton.enabled, 100), "the channel did not close");
 	}
 
 	// Mail: the role's mail (169) is listed in the message window's mail tab; its get button asks
