@@ -89,7 +89,6 @@ public class LoginTests
 			Assert.True(m_Game.RunUntil(() => m_Game.ServerLog.ToString().Contains("[game] recv {\"OpenIDs\":[\"7001\",\"7002\"],\"PKID\":900}"), 300), "no friends added");
 			Assert.Equal(new[] { "Ann", "Bob" }, Project2App.instance.FacebookSys.GetFriendProfile().Values.Select(f => f.Name));
 			// The bound account's invite box comes up again; its OK sends the invitation to the friends.
-			Project2App.instance.m_TalkingDataManager.StartTalkingData();
 			TalkingDataGA.Recorded.Clear();
 			m_Game.RunUntil(() => false, 2);
 			Assert.True(Singleton<GUIOKCancelBox>.instance.m_OKButton.SimulateClick());

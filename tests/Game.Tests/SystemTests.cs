@@ -102,7 +102,6 @@ public class SystemTests
 	public void InAppPurchaseComesBackUnpaid()
 	{
 		m_Game.LogIn();
-		Project2App.instance.m_TalkingDataManager.StartTalkingData();
 		TalkingDataGA.Recorded.Clear();
 		ItemmallSystem mall = Project2App.instance.itemmallSystem;
 		Assert.True(mall.IsIAPInit());
@@ -122,13 +121,12 @@ public class SystemTests
 		window.CloseEX();
 	}
 
-	// Item mall: the goods picked in the mall window are bought through the confirm box; the request
-	// reaches the server and its answer closes the wait screen.
+	// Item mall: the goods picked in the mall window are bought through the confirm box, which names them; the
+	// request reaches the server and its answer closes the wait screen.
 	[Fact]
 	public void ItemMallBuysGoodsThroughTheConfirmBox()
 	{
 		m_Game.LogIn();
-		Project2App.instance.m_TalkingDataManager.StartTalkingData();
 		TalkingDataGA.Recorded.Clear();
 		GUIItemMall mall = Singleton<GUIItemMall>.instance;
 		Assert.True(GUIHUD.instance.m_ItemMallButton.SimulateClick());
@@ -137,6 +135,7 @@ public class SystemTests
 		m_Game.RunUntil(() => false, 5);
 		Assert.True(mall.m_GoodsBuyButton.SimulateClick());
 		Assert.True(Singleton<GUIOKCancelBox>.instance.gameObject.activeSelf, "no confirm box");
+		Assert.Contains("PVP練習", Singleton<GUIOKCancelBox>.instance.m_MessageText.UnwrappedText);
 		Assert.True(Singleton<GUIOKCancelBox>.instance.m_OKButton.SimulateClick());
 		Assert.True(m_Game.RunUntil(() => m_Game.ServerLog.ToString().Contains("\"PKID\":421,\"emResult\":1,\"iItemDBFID\":13001"), 200), "no purchase answered");
 		Assert.True(m_Game.RunUntil(() => !Singleton<GUIWaitServerResponse>.instance.gameObject.activeSelf, 50));
@@ -166,7 +165,6 @@ public class SystemTests
 	public void UserGuideLeadsIntoItsDialogue()
 	{
 		m_Game.LogIn();
-		Project2App.instance.m_TalkingDataManager.StartTalkingData();
 		TalkingDataGA.Recorded.Clear();
 		GUIUserGuide guide = Singleton<GUIUserGuide>.instance;
 		guide.PlayByName("Intro");
@@ -184,7 +182,32 @@ public class SystemTests
 		Assert.True(m_Game.RunUntil(() => m_Game.ServerLog.ToString().Contains("\"iFlagID\":2,\"iValue\":1"), 200), "guide flag not sent");
 	}
 
-	// Options: the music toggle of the options window mutes the music and the setting is saved on close.
+	// First login: on a new device the program starts analytics itself; the new player's first guide (FirstLogin)
+	// is marked played and chains to the name step, whose end action opens the name window. The name guide (0)
+	// stays unplayed until a name is given.
+	[Fact]
+	public void FirstLoginGuideLeadsANewPlayerToTheNameWindow()
+	{
+		m_Game.LogIn();
+		m_Game.InFrame(() =>
+		{
+			Project2App.instance.m_GameDataManager.m_GameSystemData = new GameSystemData();
+			if (Project2App.instance.FacebookSys.IsLoggedIn())
+				Project2App.instance.FacebookSys.FBLogoutFacebook();
+			TalkingDataGA.Recorded.Clear();
+			Project2App.instance.GameLogOut(true);
+		});
+		Assert.True(m_Game.RunUntil(() => GameFixture.StateName != "MainState", 300));
+		m_Game.LogIn();
+		NameInput input = Singleton<NameInput>.instance;
+		Assert.True(m_Game.RunUntil(() => input.gameObject.activeInHierarchy, 100), "the guide did not open the name window");
+		Assert.True(Singleton<GUIUserGuide>.instance.UserGuidePlayedCheckByGUID(1));
+		Assert.False(Singleton<GUIUserGuide>.instance.UserGuidePlayedCheckByGUID(0));
+		Assert.Contains(TalkingDataGA.Recorded, e => e.StartsWith("OnStart YOUR_TALKINGDATA_APP_ID"));
+		Assert.Contains("OnCompleted UserGuide1", TalkingDataGA.Recorded);
+	}
+
+	// Options: the options window shows its labels; its music toggle mutes the music and the setting is saved on close.
 	[Fact]
 	public void OptionsWindowMutesAndSavesTheMusic()
 	{
@@ -194,6 +217,7 @@ public class SystemTests
 		GUIOption option = Singleton<GUIOption>.instance;
 		option.OpenEX();
 		m_Game.RunUntil(() => false, 5);
+		Assert.Equal("音樂", option.m_MusicText.text);
 		Assert.True(option.m_MusicToggleControl.IsOn);
 		Assert.True(option.m_MusicToggleControl.uiItem.SimulateClick());
 		Assert.True(Project2App.instance.GetAudioSource_BackMusic().mute);
@@ -238,6 +262,7 @@ public class SystemTests
 		NameInput input = Singleton<NameInput>.instance;
 		input.OpenEX();
 		m_Game.RunUntil(() => false, 3);
+		Assert.True(input.m_RandomButton.SimulateClick());
 		Assert.Equal("林小美", input.m_textInput.Text);
 		Assert.True(input.m_OKButton.SimulateClick());
 		Assert.True(m_Game.RunUntil(() => role.roleName == "林小美", 200), "name not set");
