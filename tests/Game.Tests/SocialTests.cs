@@ -183,16 +183,18 @@ public class SocialTests
 		}
 	}
 
-	// Rankings: the rank download (700) brings the rows (709) and the result (701), which opens the
-	// rank menu with the top list of two. A later batch without top rows keeps that top list, puts its normal
-	// rows after a rank -1 divider and gives the player's rank; within the cooldown the menu opens
-	// from the lists held, without a request.
+	// Rankings: the shortcut panel's ranking button (open once PVE stage 01-06 is cleared) downloads the ranks (700);
+	// the rows (709) and the result (701) open the rank menu with the top list of two. A later batch without top rows
+	// keeps that top list, puts its normal rows after a rank -1 divider and gives the player's rank; within the
+	// cooldown the menu opens from the lists held, without a request.
 	[Fact]
 	public void RankDownloadOpensTheRankMenuWithTheRows()
 	{
 		m_Game.LogIn();
 		RankSystem ranks = Project2App.instance.m_RankSystem;
-		ranks.DownLoadRankData();
+		Assert.True(GUIHUD.instance.m_ShortcutButton.SimulateClick());
+		m_Game.RunUntil(() => false, 2);
+		Assert.True(Singleton<ShortcutPanel>.instance.m_RankingButton.SimulateClick());
 		Assert.True(m_Game.RunUntil(() => Singleton<GUIRankMenu>.m_IsAwake && Singleton<GUIRankMenu>.instance.gameObject.activeInHierarchy, 2000), "rank menu not opened");
 		Assert.Equal(new[] { "Rival", "Rival 2" }, ranks.m_RankList.Select(r => r.roleName));
 		Assert.Equal(new[] { 1, 2 }, ranks.m_RankList.Select(r => r.rank));
