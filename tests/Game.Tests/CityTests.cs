@@ -268,10 +268,10 @@ public class CityTests
 		Singleton<GUIGuestMercenary>.instance.CloseEX();
 	}
 
-	// Build window: each building type has its tab; the last, the road tab (where the expansion cards are listed), is
-	// chosen by its own tab and leaves the gold tab's buildings out.
+	// Build window: each building type has its tab; the last, the road tab, chosen by its own tab, leaves the gold tab's
+	// buildings out and lists the next map expansion, whose card and the confirm box's OK buy it (the server is asked).
 	[Fact]
-	public void BuildWindowRoadTabIsChosenByItsTab()
+	public void BuildWindowRoadTabBuysTheNextMapExpansion()
 	{
 		EnterCity();
 		Assert.True(GUIHUD.instance.m_BuildButton.SimulateClick());
@@ -281,6 +281,13 @@ public class CityTests
 		Assert.Contains(build.m_BuilingListDynamicListController.m_DisplayData, u => u.GUID == 1000);
 		Assert.True(tabs[(int)ENUM_BuildNewType.Road].uiItem.SimulateClick());
 		Assert.DoesNotContain(build.m_BuilingListDynamicListController.m_DisplayData, u => u.GUID == 1000);
+		cUI_BuildNewSlot card = build.m_BuilingListDynamicListController.m_SlotList.Find(s => s.m_Base.gameObject.activeInHierarchy && s.m_UnitTemplete != null && s.m_UnitTemplete.Type == ENUM_UnitType.ENUM_UnitType_MapExpand);
+		Assert.NotNull(card);
+		// The card of level n is item 2348 + n; the next level is one above the role's.
+		Assert.Equal(2349 + Role.baseRoleData.mapExpandLv, card.m_UnitTemplete.GUID);
+		Assert.True(card.m_Base.SimulateClick());
+		Assert.True(Singleton<GUIItemMallConfirmBox>.instance.m_OKButton.SimulateClick());
+		Assert.True(ServerGot("{\"PKID\":420,\"iItemDBFID\":" + card.m_UnitTemplete.GUID + ",\"iCount\":1"));
 		build.CloseEX();
 	}
 
