@@ -57,8 +57,10 @@ public class SocialTests
 
 	// Guild create: the guild menu's own-guild tab holds the edit panel; its create button, with the 25000 gold
 	// short of the 30000 bought in the mall's confirm box, asks the server (3020). The answer (the guild 3100, the
-	// role's member row 3101, the result 3021) shows the new guild with the role as its chief.
-	[Fact(Skip = "the stand-in server must fill the role's own values (_role) of the answer and keep the guild")]
+	// role's member row 3101 with the role's own values, the result 3021) shows the new guild with the role as its
+	// chief. Guild chat: the channel window's guild tab, open to a guild member, sends a message (3032); the server
+	// sends it back in the guild channel (3102) as the player's and the result (3033) clears the input.
+	[Fact]
 	public void GuildIsCreatedFromTheGuildMenu()
 	{
 		m_Game.LogIn();
@@ -70,16 +72,34 @@ public class SocialTests
 		Assert.True(menu.m_EditGuild.m_CreateGuildButton.SimulateClick());
 		Assert.True(Singleton<GUIItemMallConfirmBox>.instance.m_OKButton.SimulateClick());
 		Assert.True(m_Game.RunUntil(() => menu.m_MyGuildDetail.gameObject.activeInHierarchy, 200), "no guild made");
-		Assert.Equal(8, Role.baseRoleData.guildDBID);
+		Assert.Equal(9, Role.baseRoleData.guildDBID);
 		Assert.Equal("Lord Guild", menu.m_MyGuildDetail.m_GuildName.text);
-		Assert.Equal(Enum_MemberTitle.Enum_MemberTitle_Chief, Project2App.instance.m_GuildSystem.m_MyMemberData.title);
-		LeaveGuild(menu);
+		S_GuildMemberData me = Project2App.instance.m_GuildSystem.m_MyMemberData;
+		Assert.Equal(Enum_MemberTitle.Enum_MemberTitle_Chief, me.title);
+		Assert.Equal(Role.baseRoleData.roleName, me.roleName);
+		menu.CloseEX();
+
+		GUIGuildChannel channel = Singleton<GUIGuildChannel>.instance;
+		Assert.True(GUIHUD.instance.m_ChannelButton.SimulateClick());
+		m_Game.RunUntil(() => false, 2);
+		Assert.True(channel.m_ToggleButtonGroupTag.ToggleBtns[1].uiItem.SimulateClick());
+		Assert.True(channel.m_GuildChannel.activeInHierarchy, "the guild tab is not open to a guild member");
+		channel.m_GuildTextInput.Text = "guild hi";
+		Assert.True(channel.m_GuildEnterButton.SimulateClick());
+		ChannelSystem system = Project2App.instance.m_ChannelSystem;
+		Assert.True(m_Game.RunUntil(() => system.m_GuildMessageList.Any(m => m.content == "guild hi") && channel.m_GuildTextInput.Text == "", 2000), "no guild echo");
+		Assert.Equal(Role.roleDBID, system.m_GuildMessageList.Last().roleDBID);
+		Assert.True(channel.m_CloseButton.SimulateClick());
+		Assert.True(m_Game.RunUntil(() => !channel.gameObject.activeSelf, 100), "the channel did not close");
+
+		LeaveGuild(OpenGuildMenu());
 	}
 
 	// Guild: the menu fetches the guild list (rows 3100, then result 3003); a search by the listed guild's public ID
 	// finds it; a search that is not 8 hex digits is refused without a request. The listed guild's detail fetches its
 	// members (rows 3101, then result 3005); its join button asks the server (3022), and the answer's box tells of
-	// the join. Its OK logs out, as the game does after a join, and the game logs in again with the same account.
+	// the join. Its OK logs out, as the game does after a join, and the game logs in again with the same account,
+	// now in the joined guild (kept by the server), whose panel the guild menu opens on; the role leaves it.
 	[Fact]
 	public void GuildFromTheListIsJoinedAndTheGameLogsInAgain()
 	{
@@ -114,11 +134,16 @@ public class SocialTests
 		}, 20), "the join did not log out");
 		m_Game.LogIn();
 		Assert.Equal(account, Project2App.instance.roleSystem.GetRoleData().accountData.accountName);
+		Assert.Equal(7, Role.baseRoleData.guildDBID);
+		menu = OpenGuildMenu();
+		Assert.True(menu.m_MyGuildDetail.gameObject.activeInHierarchy);
+		Assert.Equal("Stand-in Guild", menu.m_MyGuildDetail.m_GuildName.text);
+		LeaveGuild(menu);
 	}
 
 	// Chat: a zone message typed in the channel window goes to the server (366); the server's echo (26)
-	// lands in the zone channel and the result (367) clears the input. A guild message (3032) comes back
-	// from the server in the guild channel (3102) as the player's. The close button gives the HUD back.
+	// lands in the zone channel and the result (367) clears the input. The close button gives the HUD back.
+	// (The guild channel is a guild member's: GuildIsCreatedFromTheGuildMenu sends there.)
 	[Fact]
 	public void ZoneMessageIsSentAndItsEchoReachesTheChannel()
 	{
@@ -131,10 +156,6 @@ public class SocialTests
 		ChannelSystem system = Project2App.instance.m_ChannelSystem;
 		Assert.True(m_Game.RunUntil(() => system.m_ZoneMessageList.Any(m => m.content == "hello zone"), 2000), "no zone echo");
 		Assert.True(m_Game.RunUntil(() => channel.m_ZoneTextInput.Text == "", 200));
-
-		Assert.True(JsonSlot_Guild.SendGuildMsg("guild hi"));
-		Assert.True(m_Game.RunUntil(() => system.m_GuildMessageList.Any(m => m.content == "guild hi"), 2000), "no guild echo");
-		Assert.Equal(Role.roleDBID, system.m_GuildMessageList.Last().roleDBID);
 		Assert.True(channel.m_CloseButton.SimulateClick());
 		Assert.True(m_Game.RunUntil(() => !channel.gameObject.activeSelf && GUIHUD.instance.m_ShortcutButton.enabled, 100), "the channel did not close");
 	}
