@@ -63,12 +63,6 @@ public class CityTests
 		Assert.True(agents.m_WorkerContainer.transform.childCount > 0);
 	}
 
-	// Feeds a packet that the real server sends by itself and the stand-in does not, through the game's own dispatch.
-	static void Serve(string json)
-	{
-		SwdServerService.ReceiveServerDataHandler(System.Text.Encoding.UTF8.GetBytes(json));
-	}
-
 	// Places a new building of the template from the build window's slot and confirms it with the editor's OK button.
 	S_BuildingData Build(int tmpID)
 	{
@@ -268,12 +262,15 @@ public class CityTests
 		Singleton<GUIGuestMercenary>.instance.CloseEX();
 	}
 
-	// Build window: each building type has its tab; the last, the road tab, chosen by its own tab, leaves the gold tab's
-	// buildings out and lists the next map expansion, whose card and the confirm box's OK buy it (the server is asked).
+	// Map expansion: the build window's road tab, chosen by its own tab, leaves the gold tab's buildings out and lists the
+	// next map expansion, whose card and the confirm box's OK buy it; the server's new expansion level lifts the next
+	// level's decorations, moves every building and road up two rows and rebuilds the city at its new size.
 	[Fact]
-	public void BuildWindowRoadTabBuysTheNextMapExpansion()
+	public void MapExpansionIsBoughtFromTheBuildWindowAndRebuildsTheCity()
 	{
 		EnterCity();
+		int level = Role.baseRoleData.mapExpandLv, castleY = Role.GetBuildingData_Castle().y;
+		MapManager before = Map;
 		Assert.True(GUIHUD.instance.m_BuildButton.SimulateClick());
 		GUIBuildNew build = Singleton<GUIBuildNew>.instance;
 		tk2dUIToggleButton[] tabs = build.m_TagToggleButtonGroup.ToggleBtns;
@@ -284,23 +281,11 @@ public class CityTests
 		cUI_BuildNewSlot card = build.m_BuilingListDynamicListController.m_SlotList.Find(s => s.m_Base.gameObject.activeInHierarchy && s.m_UnitTemplete != null && s.m_UnitTemplete.Type == ENUM_UnitType.ENUM_UnitType_MapExpand);
 		Assert.NotNull(card);
 		// The card of level n is item 2348 + n; the next level is one above the role's.
-		Assert.Equal(2349 + Role.baseRoleData.mapExpandLv, card.m_UnitTemplete.GUID);
+		Assert.Equal(2349 + level, card.m_UnitTemplete.GUID);
 		Assert.True(card.m_Base.SimulateClick());
 		Assert.True(Singleton<GUIItemMallConfirmBox>.instance.m_OKButton.SimulateClick());
-		Assert.True(ServerGot("{\"PKID\":420,\"iItemDBFID\":" + card.m_UnitTemplete.GUID + ",\"iCount\":1"));
-		build.CloseEX();
-	}
-
-	// Map expansion: the server's new expansion level lifts the next level's decorations, moves every building and road up
-	// two rows and rebuilds the city at its new size.
-	[Fact]
-	public void MapExpansionRebuildsTheCity()
-	{
-		EnterCity();
-		int level = Role.baseRoleData.mapExpandLv, castleY = Role.GetBuildingData_Castle().y;
-		MapManager before = Map;
-		Serve("{\"PKID\":270,\"iRoleDBID\":" + Role.roleDBID + ",\"emType\":44,\"iValue\":" + (level + 1) + "}");
 		Assert.True(m_Game.RunUntil(() => Map != before && InCity, 3000), "the city was not rebuilt");
+		Assert.Contains("recv {\"PKID\":420,\"iItemDBFID\":" + (2349 + level) + ",\"iCount\":1", ServerLog());
 		Assert.Equal(level + 1, Role.baseRoleData.mapExpandLv);
 		Assert.Equal(castleY + 2, Role.GetBuildingData_Castle().y);
 		Assert.Equal(ENUM_UnitType.ENUM_UnitType_Castle, Map.GetTile(30, (uint)castleY + 2).GetTileType());
