@@ -20,8 +20,9 @@ public class CombatTests
 	}
 
 	// PVE: the HUD's academy button opens the PVE window, which lists chapter 1's stages; the attack button of stage
-	// 01-02 loads the stage's city and barrack from the server into the fight scene; a troop of that barrack is
-	// dispatched, and leaving brings the player back to the city.
+	// 01-02 loads the stage's city and barrack from the server into the fight scene; the fight HUD's citizen button
+	// sends the troop of that barrack once, and the end-battle button, the summary's back button and the PVE window's
+	// close button bring the player back to the city.
 	[Fact]
 	public void PveStageIsEnteredAndATroopOfItsBarrackDispatched()
 	{
@@ -37,15 +38,17 @@ public class CombatTests
 		Assert.True(m_Game.RunUntil(() => GameFixture.StateName == "FightState" && Combat.GetCombatData().state == ENUM_CombatState.ENUM_CombatState_BattleConfirm, 600));
 		Assert.Equal(1, Combat.m_PVETemplete.GUID);
 		Assert.False(Combat.GetCombatData().isPreview);
-		Assert.Equal(3, Combat.DefenseSideRoleData.buildingData.Count);
-		Assert.Equal(2, Combat.GetCombatData().buildingCounter);
+		Assert.Equal(4, Combat.DefenseSideRoleData.buildingData.Count);
+		Assert.Equal(3, Combat.GetCombatData().buildingCounter);
 		Assert.True(Combat.UsePveBarrackFlag);
 		int energy = Combat.EnergyPoint;
-		Combat.BeginCombat();
-		Combat.AddTroopsToWaitLine(Combat.DefenseSideRoleData.barrackData.citizenGUID[0], true);
+		Assert.True(CitizenButton.SimulateClick());
 		Assert.Equal(ENUM_CombatState.ENUM_CombatState_Battling, Combat.GetCombatData().state);
 		Assert.Equal(energy - 3, Combat.EnergyPoint);
 		Assert.Equal(1, Combat.SentTroopsCount);
+		Assert.False(CitizenButton.SimulateClick());
+		EndCombat();
+		Assert.True(m_Game.RunUntil(() => GUIHUDFight.instance.m_CombatSummaryMenu.activeInHierarchy, 600));
 		BackToCity();
 	}
 
@@ -57,14 +60,9 @@ public class CombatTests
 		m_Game.LogIn();
 		JsonSlot_Pve.StartPveGame(1, 1, 0);
 		Assert.True(m_Game.RunUntil(() => GameFixture.StateName == "FightState" && Combat.GetCombatData().state == ENUM_CombatState.ENUM_CombatState_BattleConfirm, 600));
-		Combat.BeginCombat();
-		Combat.AddTroopsToWaitLine(Combat.DefenseSideRoleData.barrackData.citizenGUID[0], true);
-		Assert.True(m_Game.RunUntil(() => Combat.GetOffenseTroops().Count == 1, 300));
-		AIOffenseTroops ai = Combat.GetOffenseTroops()[0].ai;
-		Vector3 start = ai.transform.position;
-		bool walked = m_Game.RunUntil(() => ai.m_TargetBuilding == 0 && ai.transform.position != start, 300);
+		Assert.True(CitizenButton.SimulateClick());
+		TroopWalksFromThePortalToTheCastle();
 		BackToCity();
-		Assert.True(walked);
 	}
 
 	// Troop AI's targeting: on the map CombatManager builds, the nearest building is searched over the roads only, and
@@ -85,15 +83,16 @@ public class CombatTests
 	}
 
 	// PVP: previewing the first rival of the list shows that rival's city with the loot the server gives its buildings;
-	// the fight button enters the combat, a troop is dispatched, and ending the combat reports the troops and the result
-	// to the server, whose combat number the recorded replay is then sent under.
+	// the fight button enters the combat, the citizen button sends a troop, which comes in at the portal and walks over
+	// the rival's roads, and ending the combat reports the troops and the result to the server, whose combat number the
+	// recorded replay is then sent under.
 	[Fact]
 	public void PvpRivalIsPreviewedFoughtAndFinished()
 	{
 		string log = EnterPvpCombat();
-		Combat.BeginCombat();
-		Combat.AddTroopsToWaitLine(Combat.OffenseSideRoleData.barrackData.citizenGUID[0], true);
+		Assert.True(CitizenButton.SimulateClick());
 		Assert.Equal(1, Combat.SentTroopsCount);
+		TroopWalksFromThePortalToTheCastle();
 		EndCombat();
 		Assert.True(m_Game.RunUntil(() => NewServerLog(log).Contains("\"PKID\":2030,\"uiCombatDBID\":\"601\""), 600));
 		Assert.Contains("\"PKID\":2002,\"emCombatSysType\":0,\"CitizenGUIDs\":[2]", NewServerLog(log));
@@ -111,9 +110,8 @@ public class CombatTests
 	public void FinishedFightIsReplayedFromTheHistory()
 	{
 		string log = EnterPvpCombat();
-		Combat.BeginCombat();
+		Assert.True(CitizenButton.SimulateClick());
 		int troop = Combat.OffenseSideRoleData.barrackData.citizenGUID[0];
-		Combat.AddTroopsToWaitLine(troop, true);
 		Assert.True(m_Game.RunUntil(() => Combat.GetOffenseTroops().Count == 1, 300));
 		EndCombat();
 		Assert.True(m_Game.RunUntil(() => NewServerLog(log).Contains("\"PKID\":2030,"), 600));
@@ -169,6 +167,24 @@ public class CombatTests
 		Assert.Equal(100, Combat.GetBuildingCombatData(2).resGold);
 		Assert.Equal(GameDataDB.UnitDB.GetData(1400).Attr.MaxHP, Combat.GetBuildingCombatData(2).hp);
 		return log;
+	}
+
+	// The first citizen button of the fight HUD's barrack menu.
+	static tk2dUIItem CitizenButton
+	{
+		get { return GUIHUDFight.instance.m_BarrackSubMenuRefObj.transform.parent.Find("BarrackRow0/Slot0/CitizenButton").GetComponent<tk2dUIItem>(); }
+	}
+
+	// The troop sent comes in at the portal's combat cell, two tiles before the teleport (31, 32) with a road under it,
+	// takes the nearest building, the castle, as its target and walks towards it.
+	void TroopWalksFromThePortalToTheCastle()
+	{
+		Assert.True(m_Game.RunUntil(() => Combat.GetOffenseTroops().Count == 1, 300));
+		AIOffenseTroops ai = Combat.GetOffenseTroops()[0].ai;
+		Vector3 start = ai.transform.position, portal = Combat.GetCombatTile(Combat.GetCombatTileX(31) - 1, Combat.GetCombatTileY(29)).transform.position;
+		// A troop stands 55 below the middle of its cell.
+		Assert.Equal(new Vector2(portal.x, portal.y - 55), new Vector2(start.x, start.y));
+		Assert.True(m_Game.RunUntil(() => ai.m_TargetBuilding == 0 && ai.transform.position != start, 300));
 	}
 
 	// The end-battle button and the OK of its confirmation box.
