@@ -249,6 +249,7 @@ public class GUISummonResult : Singleton<GUISummonResult>
         switch(type)
         {
             case ENUM_GachaType.ENUM_GachaType_Citizen:
+            case ENUM_GachaType.ENUM_GachaType_Advanced:
             case ENUM_GachaType.ENUM_GachaType_Citizen_GM:
             case ENUM_GachaType.ENUM_GachaType_Citizen_GiftBox:
                 pIsCitizen = true;
@@ -729,6 +730,7 @@ public class GUISummonResult : Singleton<GUISummonResult>
             //
             if (m_DisplayData[m_NowClickID].Type == ENUM_GachaType.ENUM_GachaType_Citizen_GiftBox ||
                 m_DisplayData[m_NowClickID].Type == ENUM_GachaType.ENUM_GachaType_Citizen ||
+                m_DisplayData[m_NowClickID].Type == ENUM_GachaType.ENUM_GachaType_Advanced ||
                 m_DisplayData[m_NowClickID].Type == ENUM_GachaType.ENUM_GachaType_Citizen_GM)
             {
                 S_CitizenData pCitizenData = null;
@@ -797,6 +799,7 @@ public class GUISummonResult : Singleton<GUISummonResult>
 
             if (m_DisplayData[itemId].Type == ENUM_GachaType.ENUM_GachaType_Citizen_GM ||
                 m_DisplayData[itemId].Type == ENUM_GachaType.ENUM_GachaType_Citizen_GiftBox ||
+                m_DisplayData[itemId].Type == ENUM_GachaType.ENUM_GachaType_Advanced ||
                 m_DisplayData[itemId].Type == ENUM_GachaType.ENUM_GachaType_Citizen)
             {
                 S_CitizenData pCitizenData = null;
@@ -944,6 +947,7 @@ public class GUISummonResult : Singleton<GUISummonResult>
             //顯示市民數值、圖
             if (m_DisplayData[m_NowClickID].Type == ENUM_GachaType.ENUM_GachaType_Citizen_GiftBox ||
                 m_DisplayData[m_NowClickID].Type == ENUM_GachaType.ENUM_GachaType_Citizen ||
+                m_DisplayData[m_NowClickID].Type == ENUM_GachaType.ENUM_GachaType_Advanced ||
                 m_DisplayData[m_NowClickID].Type == ENUM_GachaType.ENUM_GachaType_Citizen_GM)
             {
                 S_CitizenData pCitizenData = null;
