@@ -186,19 +186,46 @@ public class CityTests
 		Assert.True(ServerGot("{\"PKID\":358,\"iGUID\":2,\"iLock\":1}"));
 	}
 
-	// Summon: the soul summon button buys the soul offer from the mall (the server is asked) and the summon show opens.
+	// Summon: the HUD's summon button opens the summon window; its soul summon buys the soul offer, and the server's new
+	// citizen walks in the city and shows in the result window once the show is tapped past. The gem tab lists its offer,
+	// whose summon gives a citizen too; after a new login both are still the role's.
 	[Fact]
 	public void SummonWithSouls()
 	{
 		EnterCity();
-		Singleton<GUISummon>.instance.OpenEX();
+		Assert.True(GUIHUD.instance.m_GoSummonTowerButton.SimulateClick());
 		Frames(2);
-		Assert.True(Singleton<GUISummon>.instance.m_SummonButton[0].m_SummonButton.SimulateClick());
-		// The animation window opens with the request.
-		Assert.True(Singleton<GUISummonAni>.instance.gameObject.activeInHierarchy);
-		Assert.True(ServerGot("{\"PKID\":420,\"iItemDBFID\":100,\"iCount\":1"));
-		Singleton<GUISummonAni>.instance.Close();
-		Singleton<GUISummon>.instance.CloseEX();
+		GUISummon summon = Singleton<GUISummon>.instance;
+		int soulCitizen = Summon(summon.m_SummonButton[0].m_SummonButton, 100);
+		Assert.True(summon.m_ReturnButton.SimulateClick());
+		Assert.True(summon.m_TagToggleButtonGroup.ToggleBtns[1].uiItem.SimulateClick());
+		Frames(2);
+		Assert.Equal(200, summon.m_NowItemMallTemplate.GUID);
+		Assert.Equal("300", summon.m_SummonButton[1].m_PriceText.text);
+		int gemCitizen = Summon(summon.m_SummonButton[1].m_SummonButton, 200);
+		Assert.True(summon.m_ReturnButton.SimulateClick());
+		Assert.True(summon.m_CloseButton.SimulateClick());
+		m_Game.InFrame(() => Project2App.instance.GameLogOut(true));
+		Assert.True(m_Game.RunUntil(() => GameFixture.StateName != "MainState", 300));
+		EnterCity();
+		Assert.Equal(10001, Role.citizenData[soulCitizen].tmpID);
+		Assert.Equal(10001, Role.citizenData[gemCitizen].tmpID);
+	}
+
+	// Presses a summon button of the summon window and taps the show past: the offer is bought, and the one new citizen of
+	// the role walks on the map and is the result window's.
+	int Summon(tk2dUIItem button, int offer)
+	{
+		int[] before = Role.citizenData.Keys.ToArray();
+		Assert.True(button.SimulateClick());
+		Assert.True(ServerGot("{\"PKID\":420,\"iItemDBFID\":" + offer + ",\"iCount\":1"));
+		int guid = Role.citizenData.Keys.Except(before).Single();
+		Assert.True(Singleton<GUISummonAni>.instance.m_SkipButton.SimulateClick());
+		Assert.True(m_Game.RunUntil(() => Singleton<GUISummonResult>.instance.gameObject.activeInHierarchy, 300), "no result window");
+		Assert.Equal(guid, Singleton<GUISummonResult>.instance.m_DynamicListController.m_NowClickGUID);
+		Assert.Equal(GUICitizenListNew_Full.GetCitizenName(Role.citizenData[guid].nameID), Singleton<GUISummonResult>.instance.m_NameText.text);
+		Assert.True(m_Game.RunUntil(() => Map.AgentManager.m_CitizenContainer.GetComponentsInChildren<Citizen>().Any(c => c.GUID == guid), 300), "the citizen is not on the map");
+		return guid;
 	}
 
 	// Evolve: a citizen at its star's top level takes the gold evolution after the cost box's OK (the server is asked).
