@@ -237,17 +237,90 @@ public class SocialTests
 		Singleton<GUIRankMenu>.instance.CloseEX();
 	}
 
+	// The event menu as a player opens it: the HUD's attack button, then the PVP window's activity button.
+	GUIEventMenu OpenEventMenu()
+	{
+		Assert.True(GUIHUD.instance.m_AttackButton.SimulateClick());
+		m_Game.RunUntil(() => false, 1);
+		Assert.True(Singleton<GUIPVP>.instance.m_ActivityButton.SimulateClick());
+		Assert.True(Singleton<GUIEventMenu>.instance.gameObject.activeInHierarchy, "the activity button did not open the event menu");
+		m_Game.RunUntil(() => false, 1);
+		return Singleton<GUIEventMenu>.instance;
+	}
+
+	// The open event menu. After an event fight the PVP window opens it again as a window of the fight scene, which
+	// wires its buttons in its Start, on its first frame.
+	GUIEventMenu EventMenuBack()
+	{
+		GUIEventMenu menu = Singleton<GUIEventMenu>.instance;
+		Assert.True(m_Game.RunUntil(() => menu.gameObject.activeInHierarchy, 600), "the event menu is not open");
+		m_Game.RunUntil(() => false, 1);
+		return menu;
+	}
+
+	// Closes the event menu and the PVP window under it with their close buttons, back to the city.
+	void LeaveEventMenu()
+	{
+		GUIEventMenu menu = EventMenuBack();
+		Assert.True(menu.m_CloseButton.SimulateClick());
+		Assert.True(m_Game.RunUntil(() => !menu.gameObject.activeInHierarchy, 100), "the event menu did not close");
+		Assert.True(Singleton<GUIPVP>.instance.m_CloseButton.SimulateClick());
+		Assert.True(m_Game.RunUntil(() => GameFixture.StateName == "MainState" && !Singleton<GUIPVP>.instance.gameObject.activeInHierarchy, 600), "not back in the city");
+	}
+
 	// Events: the role's only event (141) is a challenge, so the event menu opens on the challenge tab
 	// with it listed.
 	[Fact]
 	public void EventMenuShowsTheChallengeOfTheRole()
 	{
 		m_Game.LogIn();
-		GUIEventMenu menu = Singleton<GUIEventMenu>.instance;
-		menu.OpenEX();
+		GUIEventMenu menu = OpenEventMenu();
 		Assert.Equal((int)ENUM_EVENT_TAG_TYPE.CHALLENGE, menu.m_ToggleButtonGroupTag.SelectedIndex);
 		Assert.Equal(1, menu.m_EventList[(int)ENUM_EVENT_TAG_TYPE.CHALLENGE].m_EventShowDataList.Single().m_SlotData.m_TmpID);
-		menu.CloseEX();
+		LeaveEventMenu();
+	}
+
+	// Event challenge fights (2200, answered by 2201 with the challenge's city, ended by 2051, as the client holds
+	// none). The challenge's attack button, with no preview before, opens the event fight on that city: the answer's
+	// logout time differs from the none kept, so the city is loaded anew; ending it before any troop quits it and
+	// goes back to the event menu. There the preview button shows the city, and the fight button attacks it: a
+	// troop is sent with the barrack row's citizen button, the end-battle button finishes the fight (2202), and the
+	// summary's back button goes back to the event menu, whose close buttons go back to the city.
+	[Fact]
+	public void EventChallengeIsFoughtWithAndWithoutPreview()
+	{
+		m_Game.LogIn();
+		string log = m_Game.ServerLog.ToString();
+		CombatManager combat = Project2App.instance.combatManager;
+		EventList challenges = OpenEventMenu().m_EventList[(int)ENUM_EVENT_TAG_TYPE.CHALLENGE];
+		Assert.True(challenges.m_AttackButton.SimulateClick());
+		Assert.True(m_Game.RunUntil(() => GameFixture.StateName == "FightState" && combat.GetCombatData() != null && combat.GetCombatData().state == ENUM_CombatState.ENUM_CombatState_BattleConfirm, 600), "the event fight did not open");
+		Assert.Equal(ENUM_CombatSysType.ENUM_CombatSys_Event, combat.GetCombatData().combatMode);
+		Assert.Equal(9004, combat.GetCombatData().defRoleDBID);
+		Assert.Equal(3, combat.DefenseSideRoleData.buildingData.Count);
+		Assert.True(GUIHUDFight.instance.m_EndBattleButton.SimulateClick());
+		Assert.True(Singleton<GUIOKCancelBox>.instance.m_OKButton.SimulateClick());
+		Assert.Null(combat.GetCombatData());
+
+		challenges = EventMenuBack().m_EventList[(int)ENUM_EVENT_TAG_TYPE.CHALLENGE];
+		Assert.True(challenges.m_PreviewButton.SimulateClick());
+		Assert.True(m_Game.RunUntil(() => combat.GetCombatData() != null && combat.GetCombatData().state == ENUM_CombatState.ENUM_CombatState_BattlePreview, 600), "the challenge's city was not previewed");
+		Assert.Equal(ENUM_CombatSysType.ENUM_CombatSys_Event, combat.GetCombatData().combatMode);
+		Assert.Equal(9004, combat.GetCombatData().defRoleDBID);
+		Assert.Equal(3, combat.DefenseSideRoleData.buildingData.Count);
+		Assert.True(GUIHUDFight.instance.m_FightButton.SimulateClick());
+		Assert.True(m_Game.RunUntil(() => combat.GetCombatData().state == ENUM_CombatState.ENUM_CombatState_BattleConfirm, 300), "the event fight did not open");
+		Assert.False(combat.GetCombatData().isPreview);
+		Assert.Equal(ENUM_CombatSysType.ENUM_CombatSys_Event, combat.GetCombatData().combatMode);
+		UIItemBarrackCitizen citizen = GUIHUDFight.instance.BarrackSubMenus[0].citizenItems.First(c => c.guid >= 0);
+		Assert.True(citizen.citizenButton.SimulateClick());
+		Assert.Equal(ENUM_CombatState.ENUM_CombatState_Battling, combat.GetCombatData().state);
+		Assert.Equal(1, combat.SentTroopsCount);
+		Assert.True(GUIHUDFight.instance.m_EndBattleButton.SimulateClick());
+		Assert.True(Singleton<GUIOKCancelBox>.instance.m_OKButton.SimulateClick());
+		Assert.True(m_Game.RunUntil(() => GUIHUDFight.instance.m_CombatSummaryMenu.activeInHierarchy && GUIHUDFight.instance.m_CSMBackToMapMenuButton.SimulateClick(), 900), "the event fight did not end");
+		Assert.Contains("\"PKID\":2202", m_Game.ServerLog.ToString().Substring(log.Length));
+		LeaveEventMenu();
 	}
 
 	// Quests: the finished quest of the role (162) is listed in the mission menu; its button claims the
