@@ -42,6 +42,8 @@ public class SocialTests
 		Assert.True(Singleton<ShortcutPanel>.instance.m_GoGuildButton.SimulateClick());
 		Assert.True(Singleton<GUIGuildMenu>.instance.gameObject.activeInHierarchy, "the guild button did not open the guild menu");
 		Assert.True(m_Game.RunUntil(() => !Singleton<GUIWaitServerResponse>.instance.gameObject.activeSelf, 200), "no guild list");
+		// A menu made new in this scene (after a visit) wires its buttons in its first frame.
+		m_Game.RunUntil(() => false, 1);
 		return Singleton<GUIGuildMenu>.instance;
 	}
 
@@ -235,6 +237,59 @@ public class SocialTests
 		m_Game.RunUntil(() => false, 20);
 		Assert.Equal(requests, Requests("recv {\"PKID\":700}"));
 		Singleton<GUIRankMenu>.instance.CloseEX();
+	}
+
+	// Visit: another player's row in the rank menu and its command's visit button ask for the visit (364); the server
+	// sends that role's row, roads and buildings under its number, then the result (365), and the visit scene builds
+	// that player's city. The HUD's back button brings the player home, where the rank menu opens again.
+	[Fact]
+	public void RankedPlayerIsVisitedAndLeftFromTheRankMenu()
+	{
+		m_Game.LogIn();
+		Assert.True(GUIHUD.instance.m_ShortcutButton.SimulateClick());
+		m_Game.RunUntil(() => false, 2);
+		Assert.True(Singleton<ShortcutPanel>.instance.m_RankingButton.SimulateClick());
+		GUIRankMenu menu = Singleton<GUIRankMenu>.instance;
+		Assert.True(m_Game.RunUntil(() => menu.gameObject.activeInHierarchy && !Singleton<GUIWaitServerResponse>.instance.gameObject.activeSelf, 2000), "rank menu not opened");
+		m_Game.RunUntil(() => false, 2);
+		cUI_ServerRankListSlot row = menu.m_ServerRankListController.m_ScrollableArea.GetComponentsInChildren<cUI_ServerRankListSlot>().First(s => s.m_RoleDBID == 90);
+		Assert.True(row.m_ItemButton.SimulateClick());
+		Assert.True(menu.m_CommandButton.m_VisitButton.gameObject.activeInHierarchy, "no visit button");
+		Assert.True(menu.m_CommandButton.m_VisitButton.SimulateClick());
+		VisitSystem visit = Project2App.instance.m_VisitSystem;
+		Assert.True(m_Game.RunUntil(() => GameFixture.StateName == "MainState" && Project2App.instance.mapManager.GameMode == ENUM_GameMode.ENUM_GameMode_Visit, 3000), "the visit scene did not open");
+		Assert.Contains("recv {\"PKID\":364,\"iRoleDBID\":90,", m_Game.ServerLog.ToString());
+		Assert.Contains("send {\"PKID\":151,\"iRoleDBID\":90,", m_Game.ServerLog.ToString());
+		Assert.Equal("Rival", GUIHUD.instance.m_VisitHostNameText.text);
+		Assert.Same(visit.HostRoleData.buildingData, Project2App.instance.mapManager.GetBuildingData());
+		Assert.Equal(3, visit.HostRoleData.buildingData.Count);
+		Assert.NotNull(Project2App.instance.mapManager.FindBuilding(0));
+
+		Assert.True(GUIHUD.instance.m_VisitBackButton.SimulateClick());
+		Assert.True(m_Game.RunUntil(() => GameFixture.StateName == "MainState" && Project2App.instance.mapManager.GameMode == ENUM_GameMode.ENUM_GameMode_Manage, 3000), "not back home");
+		Assert.False(visit.Visiting);
+		Assert.Same(Role.buildingData, Project2App.instance.mapManager.GetBuildingData());
+		Assert.True(m_Game.RunUntil(() => Singleton<GUIRankMenu>.instance.gameObject.activeInHierarchy, 100), "the rank menu did not open again");
+		Singleton<GUIRankMenu>.instance.CloseEX();
+	}
+
+	// Practice: the account's practice ticket (item 13001) lets the shortcut panel's practice button ask for a practice
+	// fight (2104); the server's answer opens its preview with the ticket shown, and the preview's back button goes
+	// home to the city.
+	[Fact]
+	public void PracticeButtonOpensThePracticeFightsPreview()
+	{
+		m_Game.LogIn();
+		CombatManager combat = Project2App.instance.combatManager;
+		Assert.True(GUIHUD.instance.m_ShortcutButton.SimulateClick());
+		m_Game.RunUntil(() => false, 2);
+		Assert.True(Singleton<ShortcutPanel>.instance.m_GoPracticeButton.SimulateClick());
+		Assert.True(m_Game.RunUntil(() => GameFixture.StateName == "FightState" && combat.GetCombatData().state == ENUM_CombatState.ENUM_CombatState_BattlePreview, 600), "no practice preview");
+		Assert.Equal(Robot.ENUM_PrepareCombatMode.ENUM_PrepareCombatMode_Practice, combat.GetCombatData().mode);
+		Assert.True(GUIHUDFight.instance.m_PractiseTicketPanel.activeInHierarchy);
+		Assert.True(GUIHUDFight.instance.m_BackToMapMenuButton.SimulateClick());
+		Assert.True(m_Game.RunUntil(() => GameFixture.StateName == "MainState", 600), "not back in the city");
+		Assert.Null(combat.GetCombatData());
 	}
 
 	// Events: the role's only event (141) is a challenge, so the event menu opens on the challenge tab
