@@ -18,6 +18,14 @@ public static class Prefabs
 		case GUIGuildChannel channel:
 			channel.m_TagNewIcon.AddRange(Parts<tk2dSprite>(channel, "TagNew", 2));
 			break;
+		// The guild menu's mercenary tab and the barrack's mercenary row: a slot for a hired mercenary for each of the guild
+		// center's three levels (level n opens slot n - 1, GuildMercenary.InitSlots, GUIBarrack.RefreshMercenarySlots).
+		case GuildMercenary mercenary:
+			mercenary.m_MercenarySlot.AddRange(Parts<cUI_BarrackMercenarySlot>(mercenary, "MercenarySlot", 3));
+			break;
+		case GUIBarrack barrack:
+			barrack.m_MercenarySlot.AddRange(Parts<cUI_BarrackMercenarySlot>(barrack, "MercenarySlot", 3));
+			break;
 		// The event menu: a new-count badge (frame and number) on each of its event lists' tabs.
 		case GUIEventMenu events:
 			events.m_EventCountFrame.AddRange(Parts<tk2dSlicedSprite>(events, "CountFrame", events.m_EventList.Length));

@@ -55,6 +55,15 @@ public class SocialTests
 		menu.CloseEX();
 	}
 
+	// The guild list that the game fetches in a guild leaves that guild out (the client does not list its own guild)
+	// until the next login: after leaving a listed guild the game starts again.
+	void LogInAgain()
+	{
+		m_Game.InFrame(() => Project2App.instance.GameLogOut(true));
+		Assert.True(m_Game.RunUntil(() => GameFixture.StateName != "MainState", 300));
+		m_Game.LogIn();
+	}
+
 	// Guild create: the guild menu's own-guild tab holds the edit panel; its create button, with the 25000 gold
 	// short of the 30000 bought in the mall's confirm box, asks the server (3020). The answer (the guild 3100, the
 	// role's member row 3101 with the role's own values, the result 3021) shows the new guild with the role as its
@@ -99,7 +108,8 @@ public class SocialTests
 	// finds it; a search that is not 8 hex digits is refused without a request. The listed guild's detail fetches its
 	// members (rows 3101, then result 3005); its join button asks the server (3022), and the answer's box tells of
 	// the join. Its OK logs out, as the game does after a join, and the game logs in again with the same account,
-	// now in the joined guild (kept by the server), whose panel the guild menu opens on; the role leaves it.
+	// now in the joined guild (kept by the server), whose panel the guild menu opens on; the role leaves it, and the
+	// game starts again.
 	[Fact]
 	public void GuildFromTheListIsJoinedAndTheGameLogsInAgain()
 	{
@@ -139,6 +149,78 @@ public class SocialTests
 		Assert.True(menu.m_MyGuildDetail.gameObject.activeInHierarchy);
 		Assert.Equal("Stand-in Guild", menu.m_MyGuildDetail.m_GuildName.text);
 		LeaveGuild(menu);
+		LogInAgain();
+	}
+
+	// Guild mercenaries, in guild 7 joined with the join button of its row in the guild list (the game logs in again):
+	// the guild menu's mercenary tab; its own mercenary slot opens the mini citizen list, where citizen 4 is chosen and the
+	// list's assign button sets it out (3050); the server's member row (3101) before the result (3051) shows it in the
+	// slot. The first hire slot opens the mercenary list, which lends the chief's mercenary; chosen there, the list's
+	// add button hires it (3052) and the server's hired mercenary (168) before the result (3053) fills the slot. The
+	// next PVP fight's HUD lists it in its mercenary row; the fight is ended and left, the role leaves the guild and the
+	// game starts again.
+	[Fact]
+	public void GuildMercenaryIsSetOutAndTheChiefsIsHiredForTheNextFight()
+	{
+		m_Game.LogIn();
+		SearchGuildList list = OpenGuildMenu().m_SearchGuildList;
+		m_Game.RunUntil(() => false, 2);
+		Assert.True(list.GetComponentsInChildren<cUI_GuildListSlot>().Single(s => s.m_GuildNameText.text == "Stand-in Guild").m_JoinButton.SimulateClick());
+		Assert.True(m_Game.RunUntil(() =>
+		{
+			m_Game.InFrame(() => Singleton<GUIMessageBox>.instance.m_OKButton.SimulateClick());
+			return GameFixture.StateName != "MainState";
+		}, 200), "the join did not log out");
+		m_Game.LogIn();
+		Assert.Equal(7, Role.baseRoleData.guildDBID);
+		GUIGuildMenu menu = OpenGuildMenu();
+		Assert.True(menu.m_ToggleButtonGroupTag.ToggleBtns[2].uiItem.SimulateClick());
+		GuildMercenary mercenary = menu.m_GuildMercenary;
+		Assert.True(mercenary.gameObject.activeInHierarchy);
+		Assert.False(mercenary.m_MyMercenarySlot.m_MainContent.activeSelf);
+
+		Assert.True(mercenary.m_MyMercenarySlot.m_ItemButton.SimulateClick());
+		GUICitizenListNew_Mini citizens = Singleton<GUICitizenListNew_Mini>.instance;
+		Assert.True(citizens.gameObject.activeInHierarchy, "the own slot opened no citizen list");
+		m_Game.RunUntil(() => false, 2);
+		Assert.True(citizens.m_CitizenListDynamicListController.m_SlotList.Single(s => s.m_GUID == 4).m_Base.SimulateClick());
+		Assert.True(citizens.m_RemoveButton.SimulateClick());
+		Assert.True(m_Game.RunUntil(() => mercenary.m_MyMercenarySlot.m_MainContent.activeSelf, 200), "the set-out citizen is not shown");
+		Assert.Equal(4, Project2App.instance.m_GuildSystem.m_MyMemberData.citizenGUID);
+		Assert.EndsWith("20", mercenary.m_MyMercenarySlot.m_LVText.text);
+
+		Assert.True(mercenary.m_MercenarySlot[0].m_ItemButton.SimulateClick());
+		GUIMercenaryListMenu lent = Singleton<GUIMercenaryListMenu>.instance;
+		Assert.True(lent.gameObject.activeInHierarchy, "the hire slot opened no mercenary list");
+		m_Game.RunUntil(() => false, 2);
+		Assert.True(lent.m_MercenaryListDynamicListController.m_SlotList.Single(s => s.m_roleDBID == 90).m_ItemButton.SimulateClick());
+		Assert.True(m_Game.RunUntil(() => lent.m_AddButton.SimulateClick(), 100), "the add button stays off");
+		Assert.True(m_Game.RunUntil(() => mercenary.m_MercenarySlot[0].m_RoleDBID == 90, 200), "the hired mercenary is not shown");
+		Assert.Equal(10102, Role.mercenaryIn[0].tmpID);
+		Assert.True(menu.m_CloseButton.SimulateClick());
+
+		Assert.True(GUIHUD.instance.m_AttackButton.SimulateClick());
+		m_Game.RunUntil(() => false, 1);
+		GUIPVP pvp = Singleton<GUIPVP>.instance;
+		Assert.True(pvp.m_SlotRefObj.transform.parent.GetComponentsInChildren<tk2dUIItem>().First(s => s != pvp.m_SlotRefObj && s.name.StartsWith(pvp.m_SlotRefObj.name)).SimulateClick());
+		Assert.True(pvp.m_BoxPreviewButton.SimulateClick());
+		CombatManager combat = Project2App.instance.combatManager;
+		Assert.True(m_Game.RunUntil(() => GameFixture.StateName == "FightState" && combat.GetCombatData().state == ENUM_CombatState.ENUM_CombatState_BattlePreview, 600), "no fight preview");
+		Assert.True(GUIHUDFight.instance.m_FightButton.SimulateClick());
+		Assert.True(m_Game.RunUntil(() => combat.GetCombatData().state == ENUM_CombatState.ENUM_CombatState_BattleConfirm, 300), "the fight did not start");
+		UIItemBarrackSubMenu row = GUIHUDFight.instance.BarrackSubMenus.Last();
+		Assert.Equal("MercenaryRow", row.itemObject.name);
+		Assert.Equal(1000, row.citizenItems[0].guid);
+		Assert.EndsWith("10", row.citizenItems[0].levelText.text);
+		Assert.True(GUIHUDFight.instance.m_EndBattleButton.SimulateClick());
+		Assert.True(Singleton<GUIOKCancelBox>.instance.m_OKButton.SimulateClick());
+		Assert.True(m_Game.RunUntil(() => combat.GetCombatData() == null, 600), "the fight did not end");
+		m_Game.RunUntil(() => false, 1);
+		Assert.True(Singleton<GUIPVP>.instance.m_CloseButton.SimulateClick());
+		Assert.True(m_Game.RunUntil(() => GameFixture.StateName == "MainState", 600), "no way back to the city");
+
+		LeaveGuild(OpenGuildMenu());
+		LogInAgain();
 	}
 
 	// Chat: a zone message typed in the channel window goes to the server (366); the server's echo (26)
