@@ -87,8 +87,18 @@ public class CityTests
 	public void BuildNewTempleAndComplete()
 	{
 		EnterCity();
+		S_BuildingData temple = CompletedTemple();
+		Assert.Equal(ENUM_BuildingState.ENUM_BuildingState_Normal, Map.FindBuilding(temple.guid).State);
+	}
+
+	// The role's one temple: built as above and completed by the server, unless the other temple test has built it.
+	S_BuildingData CompletedTemple()
+	{
+		S_BuildingData temple = Role.GetFunctionBuildingData(ENUM_UnitType.ENUM_UnitType_Temple);
+		if (temple != null)
+			return temple;
 		int gold = Role.baseRoleData.gold, workers = FreeWorkers;
-		S_BuildingData temple = Build(1300);
+		temple = Build(1300);
 		Assert.Equal(ENUM_BuildingState.ENUM_BuildingState_Build, temple.state);
 		Assert.Equal(gold - 100, Role.baseRoleData.gold);
 		Assert.Equal(workers - 1, FreeWorkers);
@@ -98,6 +108,71 @@ public class CityTests
 		Assert.True(System.Threading.SpinWait.SpinUntil(() => ServerLog().Contains("send {\"PKID\":349,\"emType\":3,\"iGUID\":" + temple.guid + "}"), 20000), "no completion notice");
 		Assert.True(m_Game.RunUntil(() => Map.FindBuilding(temple.guid).State == ENUM_BuildingState.ENUM_BuildingState_Normal, 100), "the temple was not completed");
 		Assert.Equal(workers, FreeWorkers);
+		return temple;
+	}
+
+	// God powers: the shortcut panel's create-power button opens the temple window, whose action button, pressed twice,
+	// has two powers of the first slot wait (the server is asked, the souls paid); the game makes them one after the
+	// other as their create time passes, and the next PVP fight's HUD gives the slot's button with the two made.
+	[Fact]
+	public void TempleMakesGodPowersForTheFight()
+	{
+		EnterCity();
+		CompletedTemple();
+		S_GodPower power = Role.GetGodPower_ByPos(0);
+		int sp = Role.baseRoleData.sp, made = power.nowCount;
+		string log = ServerLog();
+		Assert.True(GUIHUD.instance.m_ShortcutButton.SimulateClick());
+		Frames(2);
+		Assert.True(Singleton<ShortcutPanel>.instance.m_GoCreatePowerButton.SimulateClick());
+		Frames(2);
+		GUITemple window = Singleton<GUITemple>.instance;
+		Assert.True(window.m_ActionButton.SimulateClick());
+		Assert.True(window.m_ActionButton.SimulateClick());
+		string create = "recv {\"PKID\":320,\"iPos\":0,\"iCount\":1}";
+		Assert.True(m_Game.RunUntil(() => ServerLog().Substring(log.Length).Split(create).Length == 3, 300), "the server was not asked twice");
+		Assert.Equal(2, power.waitCount);
+		Assert.Equal(made, power.nowCount);
+		Assert.Equal(sp - 100, Role.baseRoleData.sp);
+		Assert.True(window.m_CloseButton.SimulateClick());
+		Assert.True(Made(power, made + 1), "the first power was not made");
+		Assert.Equal(1, power.waitCount);
+		Assert.True(Made(power, made + 2), "the second power was not made");
+		Assert.Equal(made + 2, power.nowCount);
+		Assert.Equal(0, power.waitCount);
+
+		// The HUD's attack button, the rival's slot and the preview button, then the fight button.
+		int rival = Role.GetPvpRivalData_ByPos(0).rivalRoleDBID;
+		Assert.True(GUIHUD.instance.m_AttackButton.SimulateClick());
+		Frames(1);
+		GUIPVP pvp = Singleton<GUIPVP>.instance;
+		Assert.True(pvp.m_SlotRefObj.transform.parent.Find(pvp.m_SlotRefObj.name + rival).GetComponent<tk2dUIItem>().SimulateClick());
+		Assert.True(pvp.m_BoxPreviewButton.SimulateClick());
+		CombatManager combat = Project2App.instance.combatManager;
+		Assert.True(m_Game.RunUntil(() => GameFixture.StateName == "FightState" && combat.GetCombatData().state == ENUM_CombatState.ENUM_CombatState_BattlePreview, 600));
+		Assert.True(GUIHUDFight.instance.m_FightButton.SimulateClick());
+		Assert.True(m_Game.RunUntil(() => combat.GetCombatData().state == ENUM_CombatState.ENUM_CombatState_BattleConfirm, 300));
+		Transform button = GUIHUDFight.instance.m_GodPowerButtonRefObj.transform.parent.Find("GodPower1Button");
+		Assert.True(button.gameObject.activeInHierarchy);
+		Assert.Equal((made + 2) + "<sub>/</sub>3", button.Find("SkillButton/ButtonGraphic/TimesBackground/TimesText").GetComponent<TMPro.TextMeshPro>().text);
+
+		// Out through the end-battle button and its OK, then the PVP window's close button.
+		Assert.True(GUIHUDFight.instance.m_EndBattleButton.SimulateClick());
+		Assert.True(Singleton<GUIOKCancelBox>.instance.m_OKButton.SimulateClick());
+		Assert.True(m_Game.RunUntil(() => combat.GetCombatData() == null && Singleton<GUIPVP>.instance.gameObject.activeInHierarchy, 600));
+		Frames(1);
+		Assert.True(Singleton<GUIPVP>.instance.m_CloseButton.SimulateClick());
+		Assert.True(m_Game.RunUntil(() => GameFixture.StateName == "MainState", 600));
+	}
+
+	// The game counts the create time (GodPower.txt) of the power being made by the clock, from its start: the clock is
+	// waited for, then the frames in which the game's timer counts the power in (frames stepped all the while would run
+	// the game's own time, a frame step each, past its ten-minute idle logout).
+	bool Made(S_GodPower power, int count)
+	{
+		DateTime done = power.createTime.AddSeconds(GUITemple.GetGodPowerTemplate(0).CreateTime);
+		System.Threading.SpinWait.SpinUntil(() => DateTime.UtcNow + Project2App.instance.CorrectionTime > done, 60000);
+		return m_Game.RunUntil(() => power.nowCount == count, 1500);
 	}
 
 	// Cancel: the building menu's cancel button, confirmed, takes back a building under construction.
