@@ -387,22 +387,33 @@ public class SocialTests
 	}
 
 	// Practice: the account's practice ticket (item 13001) lets the shortcut panel's practice button ask for a practice
-	// fight (2104); the server's answer opens its preview with the ticket shown, and the preview's back button goes
-	// home to the city.
+	// fight (2104) on the player's own city; the server's answer (the role's own city as the defender's) opens its
+	// preview with the ticket shown, the portal's tile before the teleport on a road; the player's own data is left as
+	// it was, and the preview's back button goes home to the city, the player's own.
 	[Fact]
 	public void PracticeButtonOpensThePracticeFightsPreview()
 	{
 		m_Game.LogIn();
 		CombatManager combat = Project2App.instance.combatManager;
+		// A city as its buildings (GUID, template, place).
+		Func<C_RoleDataEx, string> buildings = role => string.Join(";", role.buildingData.Select(b => b.Key + ":" + b.Value.tmpID + "@" + b.Value.x + "," + b.Value.y));
+		string city = buildings(Role);
 		Assert.True(GUIHUD.instance.m_ShortcutButton.SimulateClick());
 		m_Game.RunUntil(() => false, 2);
 		Assert.True(Singleton<ShortcutPanel>.instance.m_GoPracticeButton.SimulateClick());
 		Assert.True(m_Game.RunUntil(() => GameFixture.StateName == "FightState" && combat.GetCombatData().state == ENUM_CombatState.ENUM_CombatState_BattlePreview, 600), "no practice preview");
 		Assert.Equal(Robot.ENUM_PrepareCombatMode.ENUM_PrepareCombatMode_Practice, combat.GetCombatData().mode);
 		Assert.True(GUIHUDFight.instance.m_PractiseTicketPanel.activeInHierarchy);
+		Assert.Equal(Role.roleDBID, combat.GetCombatData().defRoleDBID);
+		Assert.Equal(city, buildings(combat.DefenseSideRoleData));
+		Assert.Equal(city, buildings(Role));
+		S_BuildingData teleport = combat.DefenseSideRoleData.GetBuildingData_Teleport();
+		Assert.Equal(Robot.ENUM_UnitType.ENUM_UnitType_Road, Project2App.instance.mapManager.GetTile((uint)teleport.x, (uint)teleport.y - 2).GetTileType());
 		Assert.True(GUIHUDFight.instance.m_BackToMapMenuButton.SimulateClick());
 		Assert.True(m_Game.RunUntil(() => GameFixture.StateName == "MainState", 600), "not back in the city");
 		Assert.Null(combat.GetCombatData());
+		Assert.Equal(city, buildings(Role));
+		Assert.All(Role.buildingData.Keys, guid => Assert.NotNull(Project2App.instance.mapManager.FindBuilding(guid)));
 	}
 
 	// Events: the role's only event (141) is a challenge, so the event menu opens on the challenge tab
