@@ -141,28 +141,12 @@ public class CityTests
 		Assert.Equal(made + 2, power.nowCount);
 		Assert.Equal(0, power.waitCount);
 
-		// The HUD's attack button, the rival's slot and the preview button, then the fight button.
-		int rival = Role.GetPvpRivalData_ByPos(0).rivalRoleDBID;
-		Assert.True(GUIHUD.instance.m_AttackButton.SimulateClick());
-		Frames(1);
-		GUIPVP pvp = Singleton<GUIPVP>.instance;
-		Assert.True(pvp.m_SlotRefObj.transform.parent.Find(pvp.m_SlotRefObj.name + rival).GetComponent<tk2dUIItem>().SimulateClick());
-		Assert.True(pvp.m_BoxPreviewButton.SimulateClick());
-		CombatManager combat = Project2App.instance.combatManager;
-		Assert.True(m_Game.RunUntil(() => GameFixture.StateName == "FightState" && combat.GetCombatData().state == ENUM_CombatState.ENUM_CombatState_BattlePreview, 600));
-		Assert.True(GUIHUDFight.instance.m_FightButton.SimulateClick());
-		Assert.True(m_Game.RunUntil(() => combat.GetCombatData().state == ENUM_CombatState.ENUM_CombatState_BattleConfirm, 300));
+		m_Game.EnterPvpFight();
 		Transform button = GUIHUDFight.instance.m_GodPowerButtonRefObj.transform.parent.Find("GodPower1Button");
 		Assert.True(button.gameObject.activeInHierarchy);
 		Assert.Equal((made + 2) + "<sub>/</sub>3", button.Find("SkillButton/ButtonGraphic/TimesBackground/TimesText").GetComponent<TMPro.TextMeshPro>().text);
 
-		// Out through the end-battle button and its OK, then the PVP window's close button.
-		Assert.True(GUIHUDFight.instance.m_EndBattleButton.SimulateClick());
-		Assert.True(Singleton<GUIOKCancelBox>.instance.m_OKButton.SimulateClick());
-		Assert.True(m_Game.RunUntil(() => combat.GetCombatData() == null && Singleton<GUIPVP>.instance.gameObject.activeInHierarchy, 600));
-		Frames(1);
-		Assert.True(Singleton<GUIPVP>.instance.m_CloseButton.SimulateClick());
-		Assert.True(m_Game.RunUntil(() => GameFixture.StateName == "MainState", 600));
+		m_Game.QuitPvpFight();
 	}
 
 	// The game counts the create time (GodPower.txt) of the power being made by the clock, from its start: the clock is

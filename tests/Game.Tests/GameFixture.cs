@@ -104,6 +104,33 @@ public class GameFixture : IDisposable
 		Assert.True(RunUntil(() => StateName == "MainState", 3000), "the game did not reach MainState; the server saw:\n" + ServerLog);
 	}
 
+	// From the city as a player goes into a PVP fight: the HUD's attack button, the first rival's slot of the PVP window,
+	// its preview button, then the fight button; the fight is ready for its first troop.
+	public void EnterPvpFight()
+	{
+		Assert.True(GUIHUD.instance.m_AttackButton.SimulateClick());
+		RunUntil(() => false, 1);
+		GUIPVP pvp = Singleton<GUIPVP>.instance;
+		Transform rival = pvp.m_SlotRefObj.transform.parent.Find(pvp.m_SlotRefObj.name + Project2App.instance.roleSystem.GetRoleData().GetPvpRivalData_ByPos(0).rivalRoleDBID);
+		Assert.True(rival.GetComponent<tk2dUIItem>().SimulateClick());
+		Assert.True(pvp.m_BoxPreviewButton.SimulateClick());
+		CombatManager combat = Project2App.instance.combatManager;
+		Assert.True(RunUntil(() => StateName == "FightState" && combat.GetCombatData().state == ENUM_CombatState.ENUM_CombatState_BattlePreview, 600), "no fight preview");
+		Assert.True(GUIHUDFight.instance.m_FightButton.SimulateClick());
+		Assert.True(RunUntil(() => combat.GetCombatData().state == ENUM_CombatState.ENUM_CombatState_BattleConfirm, 300), "the fight did not start");
+	}
+
+	// Leaves a PVP fight with no troop sent: the end-battle button and its OK, then the PVP window's close button.
+	public void QuitPvpFight()
+	{
+		Assert.True(GUIHUDFight.instance.m_EndBattleButton.SimulateClick());
+		Assert.True(Singleton<GUIOKCancelBox>.instance.m_OKButton.SimulateClick());
+		Assert.True(RunUntil(() => Project2App.instance.combatManager.GetCombatData() == null && Singleton<GUIPVP>.instance.gameObject.activeInHierarchy, 600), "the fight did not end");
+		RunUntil(() => false, 1);
+		Assert.True(Singleton<GUIPVP>.instance.m_CloseButton.SimulateClick());
+		Assert.True(RunUntil(() => StateName == "MainState", 600), "no way back to the city");
+	}
+
 	// Runs an action within the next frame, after the game's own Updates, as the engine's input handlers run: a
 	// logout from there restarts the game before the old one handles the connection that it dropped.
 	public void InFrame(Action action)

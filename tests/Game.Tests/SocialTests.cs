@@ -201,25 +201,12 @@ public class SocialTests
 		Assert.Equal(10102, Role.mercenaryIn[0].tmpID);
 		Assert.True(menu.m_CloseButton.SimulateClick());
 
-		Assert.True(GUIHUD.instance.m_AttackButton.SimulateClick());
-		m_Game.RunUntil(() => false, 1);
-		GUIPVP pvp = Singleton<GUIPVP>.instance;
-		Assert.True(pvp.m_SlotRefObj.transform.parent.GetComponentsInChildren<tk2dUIItem>().First(s => s != pvp.m_SlotRefObj && s.name.StartsWith(pvp.m_SlotRefObj.name)).SimulateClick());
-		Assert.True(pvp.m_BoxPreviewButton.SimulateClick());
-		CombatManager combat = Project2App.instance.combatManager;
-		Assert.True(m_Game.RunUntil(() => GameFixture.StateName == "FightState" && combat.GetCombatData().state == ENUM_CombatState.ENUM_CombatState_BattlePreview, 600), "no fight preview");
-		Assert.True(GUIHUDFight.instance.m_FightButton.SimulateClick());
-		Assert.True(m_Game.RunUntil(() => combat.GetCombatData().state == ENUM_CombatState.ENUM_CombatState_BattleConfirm, 300), "the fight did not start");
+		m_Game.EnterPvpFight();
 		UIItemBarrackSubMenu row = GUIHUDFight.instance.BarrackSubMenus.Last();
 		Assert.Equal("MercenaryRow", row.itemObject.name);
 		Assert.Equal(1000, row.citizenItems[0].guid);
 		Assert.EndsWith("10", row.citizenItems[0].levelText.text);
-		Assert.True(GUIHUDFight.instance.m_EndBattleButton.SimulateClick());
-		Assert.True(Singleton<GUIOKCancelBox>.instance.m_OKButton.SimulateClick());
-		Assert.True(m_Game.RunUntil(() => combat.GetCombatData() == null, 600), "the fight did not end");
-		m_Game.RunUntil(() => false, 1);
-		Assert.True(Singleton<GUIPVP>.instance.m_CloseButton.SimulateClick());
-		Assert.True(m_Game.RunUntil(() => GameFixture.StateName == "MainState", 600), "no way back to the city");
+		m_Game.QuitPvpFight();
 
 		LeaveGuild(OpenGuildMenu());
 		LogInAgain();
