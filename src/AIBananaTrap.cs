@@ -228,7 +228,7 @@ public class AIBananaTrap : AITrap
 		dir.y = (int)(nowTile.GetY () - lastTile.GetY ());
 		
 		// Only the four diagonal isometric directions move the walk; any other direction leaves
-		// moveX and moveY at 0, and the loop never ends.
+		// moveX and moveY at 0, and -1 is returned.
 		eDirection iso_Dir = Project2App.instance.mapManager.Vector2toDirection (dir);
 		
 		int moveX = 0;
@@ -253,6 +253,9 @@ public class AIBananaTrap : AITrap
 				moveY = 0;
 				break;
 		}
+		
+		if (moveX == 0 && moveY == 0)
+			return result;
 		
 		S_PathNode tempPathNode = nowNode;
 		
