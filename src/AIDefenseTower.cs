@@ -785,6 +785,7 @@ public class AIDefenseTower : MonoBehaviour
     public void Pause(float duration)
     {
         m_TargetTroops = null;
+        m_TargetChanged = true;
 
         CancelInvoke("StartSeeking");
         CancelInvoke("Seeking");
