@@ -583,7 +583,10 @@ public class AIDefenseTroops : AITroops
             }
         }
 
-        RangeAttack(skillTemplate);
+        if (m_TargetTroops != null)
+        {
+            RangeAttack(skillTemplate);
+        }
 
         if (skillTemplate.Touch_Target == 3)
         {
@@ -960,10 +963,10 @@ public class AIDefenseTroops : AITroops
 
     public void Pause(float duration)
     {
-        // DOTogglePause here and again in DePause assumes the two calls are always paired. An
-        // extra call would flip the tween state the wrong way.
+        // The tweens are paused here and played again in DePause, so a repeated freeze keeps
+        // them paused.
         m_Pause = true;
-        this.transform.DOTogglePause();
+        this.transform.DOPause();
         m_Animator.Pause();
 
         m_State = ENUM_DefenseTroopsState.ENUM_DefenseTroopsState_Pause;
@@ -972,6 +975,7 @@ public class AIDefenseTroops : AITroops
         CancelInvoke("StartAttackTargetTroops");
         CancelInvoke("DoAttackTargetTroops");
         CancelInvoke("Seeking");
+        CancelInvoke("SeekingPartner");
         CancelInvoke("BeginMove");
         CancelInvoke("RecallSpriteColorAfterHit");
         // Cancelling any earlier DePause and Flash lets a new freeze restart the full duration.
@@ -991,13 +995,20 @@ public class AIDefenseTroops : AITroops
     public void DePause()
     {
         m_Pause = false;
-        this.transform.DOTogglePause();
+        this.transform.DOPlay();
         m_Animator.Resume();
 
         // The state is set to Seeking before StartSeeking, because StartSeeking does nothing while
         // the state is Pause.
         m_State = ENUM_DefenseTroopsState.ENUM_DefenseTroopsState_Seeking;
-        StartSeeking();
+        if (m_AIType != ENUM_AIType.ENUM_AIType_Assist)
+        {
+            StartSeeking();
+        }
+        else
+        {
+            StartSeekingPartner();
+        }
 
         UpdateSpriteColor();
     }
@@ -1122,8 +1133,8 @@ public class AIDefenseTroops : AITroops
             }
 
             Invoke("StartCastSkill", delayRate);
-            m_lastAttackTime = Time.time;
-            m_lastAttackTimeInterval = delayRate;
+            m_lastAttackTime = Time.time - (invokeTime - delayRate);
+            m_lastAttackTimeInterval = invokeTime;
         }
         else
         {

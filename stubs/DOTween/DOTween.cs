@@ -73,11 +73,14 @@ namespace DG.Tweening
 			return n;
 		}
 
-		internal static int TogglePause(object target)
+		internal static int Pause(object target) { return SetPlaying(target, false); }
+		internal static int Play(object target) { return SetPlaying(target, true); }
+
+		static int SetPlaying(object target, bool playing)
 		{
 			int n = 0;
 			foreach (Tween t in s_Tweens)
-				if (t.active && ReferenceEquals(t.target, target)) { t.playing = !t.playing; n++; }
+				if (t.active && ReferenceEquals(t.target, target)) { t.playing = playing; n++; }
 			return n;
 		}
 

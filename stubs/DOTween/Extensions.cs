@@ -150,6 +150,7 @@ namespace DG.Tweening
 		}
 
 		public static int DOKill(this Component target, bool complete = false) { return DOTween.Kill(target, complete); }
-		public static int DOTogglePause(this Component target) { return DOTween.TogglePause(target); }
+		public static int DOPause(this Component target) { return DOTween.Pause(target); }
+		public static int DOPlay(this Component target) { return DOTween.Play(target); }
 	}
 }
