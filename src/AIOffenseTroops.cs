@@ -1219,6 +1219,7 @@ public class AIOffenseTroops : AITroops
                     {
                         m_GoBackToAttackBuilding = false;
                         BeforeAttackBuilding();
+                        return;
                     }
                 }
             }
@@ -1761,7 +1762,10 @@ public class AIOffenseTroops : AITroops
             return;
         }
         
-        RangeAttack(skillTemplete);
+        if (m_TargetTroops != null)
+        {
+            RangeAttack(skillTemplete);
+        }
 
         if (skillTemplete.Touch_Target == 3)
         {
@@ -1909,7 +1913,10 @@ public class AIOffenseTroops : AITroops
             // scans.
             m_AttackRangeCollider.transform.localScale = new Vector3(skillTemplete.Touch_Range / 8, skillTemplete.Touch_Range / 8, 1f);
 
-            List<DefenseTroops> curDefenseTroops = Project2App.instance.combatManager.GetDefenseTroops();
+            // Heal skills (ally or self) sweep the own side's troops, other skills the defenders.
+            IReadOnlyList<Troops> curDefenseTroops = (skillTemplete.Touch_Target == 1 || skillTemplete.Touch_Target == 0)
+                ? (IReadOnlyList<Troops>)Project2App.instance.combatManager.GetOffenseTroops()
+                : Project2App.instance.combatManager.GetDefenseTroops();
 
             for (int i = 0; i < curDefenseTroops.Count; i++)
             {
