@@ -8,6 +8,7 @@ public class AIPKTroops : AITroops
     public ENUM_PKTroopsState m_State{get; protected set;}
     public Troops m_TroopsData{get; private set;}
     private bool m_BeSent;
+    private float m_lastFullAttackInterval;
     public bool IsBeSent { get { return m_BeSent; } }
 
     public void Init(ENUM_SIDE side, int guid, Troops troopsData, int troopsID)
@@ -468,6 +469,7 @@ public class AIPKTroops : AITroops
             // wait is left when a buff lands.
             m_lastAttackTime = Time.time;
             m_lastAttackTimeInterval = duration;
+            m_lastFullAttackInterval = duration;
         }
     }
     public void OnProjectileKillTargetTroops()
@@ -570,15 +572,15 @@ public class AIPKTroops : AITroops
         // put back at the end. IsTargetInAttackRange(aiTroops) reads this resized collider.
         m_AttackRangeCollider.transform.localScale = new Vector3(skillTemplete.Touch_Range / 8f, skillTemplete.Touch_Range / 8f, 1);
         List<Troops> troopsList = null;
-        // Enemy lists are used even for heal skills, so area heals here land on the opposing
-        // side's units.
+        // Heal skills (ally or self) use the own side's list; other skills use the enemy list.
+        bool isHealSkill = skillTemplete.Touch_Target == 1 || skillTemplete.Touch_Target == 0;
         if(m_Side == ENUM_SIDE.ENUM_SIDE_DEFENSE)
         {
-            troopsList = Project2App.instance.pkManager.OffenseTroops;
+            troopsList = isHealSkill ? Project2App.instance.pkManager.DefenseTroops : Project2App.instance.pkManager.OffenseTroops;
         }
         else if(m_Side == ENUM_SIDE.ENUM_SIDE_OFFENSE)
         {
-            troopsList = Project2App.instance.pkManager.DefenseTroops;
+            troopsList = isHealSkill ? Project2App.instance.pkManager.OffenseTroops : Project2App.instance.pkManager.DefenseTroops;
         }
 
         for(int i=0; i<troopsList.Count; i++)
@@ -879,8 +881,9 @@ public class AIPKTroops : AITroops
                 float oldCastTimeInterval = leftTimeInterval;
                 // Scales the remaining wait by the ratio of new to old full interval. Example: old
                 // interval 2.0s, new 1.0s, 1.5s left, so the cast is rescheduled after 0.75s.
-                float percent = invokeTimeInterval / m_lastAttackTimeInterval;
+                float percent = invokeTimeInterval / m_lastFullAttackInterval;
                 newAttackInterval = oldCastTimeInterval * percent;
+                m_lastFullAttackInterval = invokeTimeInterval;
             }
             else
             {
