@@ -26,6 +26,7 @@ public class AIPunctureTrap : AITrap
 			float duration = m_Templete.TriggerInterval / 1000f;
 			// TriggerInterval is in milliseconds; 3000 fires every 3 s, first after 3 s.
 			InvokeRepeating ("Trigger", duration, duration);
+			m_TrigerTime = Time.time;
 		}
 
 		m_State = ENUM_TrapState.ENUM_Trap_Active;
@@ -59,6 +60,7 @@ public class AIPunctureTrap : AITrap
 			float delay = duration - (m_PauseTime - m_TrigerTime);
 			
 			InvokeRepeating ("Trigger", delay, duration);
+			m_TrigerTime = Time.time + delay - duration;
 		}
 
 		m_Animator.Resume ();
