@@ -287,7 +287,7 @@ public class AStar
 	{
 		int value;
 		int cPos = pos;
-		while (cPos * 2 < m_numOfOpenListItems)
+		while (cPos * 2 <= m_numOfOpenListItems)
 		{
 			// compare sub-nodes
 			pos = cPos;
