@@ -88,6 +88,7 @@ public abstract class Agent : MonoBehaviour
     public virtual void Reset()
     {
         Stop();
+        m_Moving = false;
         m_LocatedTile = null;
         m_WorkingBuilding = null;
         m_WorkingPaths = null;
