@@ -266,10 +266,9 @@ public class AgentManager : MonoBehaviour
             //生產者表單
             S_Citizen_Tmp tmpData = GameDataDB.CitizenDB.GetData(item.Value.tmpID);
             if (tmpData == null) {
-                // This stops the whole loop, not just this entry, while GetPreLoadCitizenCount
-                // only skips null templates. When a template is missing the dictionary can stay
-                // short of the expected count.
-                break;
+                // Skips only this entry, as GetPreLoadCitizenCount skips null templates, so the
+                // dictionary can still reach the expected count.
+                continue;
             }
             //customfor平行世界
             if (tmpData.Type == ENUM_CitizenType.ENUM_CitizenType_STUFF)
@@ -965,10 +964,9 @@ public class AgentManager : MonoBehaviour
             default:
                 break;
         }
-        // The guid passed is always 0, not -1, so every avatar gets guid 0 and
-        // GeneratePlayerTouristGUID is never reached through this path. param carries the onMap
-        // flag as 1 or 0.
-        StartCoroutine(Project2App.instance.m_CharacterResourcesManager.PreLoadCharacter(creaturePath, CreatePlayerTouristAfterPreload, 0, i));
+        // The guid is passed through, so -1 makes the callback use GeneratePlayerTouristGUID.
+        // param carries the onMap flag as 1 or 0.
+        StartCoroutine(Project2App.instance.m_CharacterResourcesManager.PreLoadCharacter(creaturePath, CreatePlayerTouristAfterPreload, guid, i));
     }
 
     IEnumerator CreatePlayerTouristAfterPreload(string characterResourceName, GameObject characterResource, int guid, int param)
@@ -1099,14 +1097,14 @@ public class AgentManager : MonoBehaviour
             else
             {
                 // The hour before the daily reset blocks rolling. When the reset hour is 0 this
-                // becomes 23, but that branch then skips the roll for this call altogether.
+                // becomes 23.
                 int specialHour = Project2App.instance.m_GameSysDailyResetHour - 1;
 
                 if (specialHour == -1)
                 {
                     specialHour = 23;
                 }
-                else if (durationB >= 60)
+                if (durationB >= 60)
                 {
                     if (System.DateTime.UtcNow.Hour != specialHour)
                     {
