@@ -134,7 +134,7 @@ public class BroadcastMessage : Singleton<BroadcastMessage>
         if (retMsgData == null)
         {
             //沒有正在移除中的,移除最早出現的
-            curTime = System.DateTime.UtcNow;
+            curTime = System.DateTime.MaxValue;
             for (int i = 0; i < m_MsgDataList.Count; i++)
             {
                 if (m_MsgDataList[i].createTime < curTime)
@@ -245,9 +245,19 @@ public class BroadcastMessage : Singleton<BroadcastMessage>
         
         GetNextDataIndex();
         // With no message to show, the banner hides itself and the loop ends; the next AddMessage
-        // starts it again.
+        // starts it again. While messages are only held back (-2), the texts hide and the loop
+        // tries again after m_ShowTime.
         if(m_DataIndex < 0)
         {
+            if (m_DataIndex == -2)
+            {
+                m_MessageText1.gameObject.SetActive(false);
+                m_MessageText2.gameObject.SetActive(false);
+                m_DataIndex = -1;
+                yield return new WaitForSeconds(m_ShowTime);
+                StartCoroutine(UpdateMessage());
+                yield break;
+            }
             this.gameObject.SetActive(false);
             m_DataIndex = -1;
             yield break;
