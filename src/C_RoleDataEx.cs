@@ -383,7 +383,10 @@ public class C_RoleDataEx : S_RoleData
             S_Unit_Tmp dstTmp = GameDataDB.UnitDB.GetData(guid);
             // 過界, 跳出
             if (null == dstTmp)
+            {
+                guid -= 1;
                 break;
+            }
 
             if (dstTmp.Attr.MaxHP >= targetMaxHP)
                 break;
@@ -667,7 +670,7 @@ public class C_RoleDataEx : S_RoleData
                 // 有給配置的, 要跳過去找目標的星等
                 for (int iStarLv = srcTmp.StarLV + 1; iStarLv < 6; iStarLv++)
                 {
-                    S_Citizen_Tmp stepTmp = GameDataDB.CitizenDB.GetData(srcTmp.GUID + iStarLv - 1);
+                    S_Citizen_Tmp stepTmp = GameDataDB.CitizenDB.GetData(srcTmp.GUID + iStarLv - srcTmp.StarLV);
                     if (null == stepTmp)
                     {
                         break;
@@ -1251,6 +1254,8 @@ public class C_RoleDataEx : S_RoleData
         for (int i = 0; i < amount; ++i)
         {
             int condPos = conditionList[i];
+            if (1 == pveTmp.CondType)
+                isStar = false;
 
             S_PveLevelData pPeveLevelData = GetPveLevelData_ByPos(condPos);
             if (null == pPeveLevelData)
