@@ -904,7 +904,8 @@ public class CombatManager
                 }
             case ENUM_CombatSysType.ENUM_CombatSys_Event:
                 {
-                    JsonSlot_Combat.StartCombat(ENUM_CombatSysType.ENUM_CombatSys_Event);
+                    if (m_IsReplayMode == false)
+                        JsonSlot_Combat.StartCombat(ENUM_CombatSysType.ENUM_CombatSys_Event);
                     break;
                 }
         }
