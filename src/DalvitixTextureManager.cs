@@ -32,6 +32,7 @@ public class DalvitixTextureManager : MonoBehaviour
         if (textureRes == null)
         {
             Debug.LogWarning("資料庫中沒有[" + textureResourceName + "]料件.");
+            if (callback != null) callback (null);
             yield break;
         }
 
@@ -53,6 +54,7 @@ public class DalvitixTextureManager : MonoBehaviour
                 yield break;
             }
             Debug.LogWarning(textureResourceName + www.error);
+            if (callback != null) callback (null);
         }
         else
         {
