@@ -203,6 +203,9 @@ public class DynamicListController {
                 CustomizeListObject( t , i );
                 DoSetActive( t , true );
             }
+            if( m_CachedContentItems.Count == 0 ) {
+                m_FirstCachedItem = -1;
+            }
             return;
         }
         //Populate leading missing items
