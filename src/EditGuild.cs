@@ -353,8 +353,9 @@ public class EditGuild : MonoBehaviour {
 		inputData.slogan = m_GuildDescriptionInput.Text;
 		
 		inputData.guildFlag.JoinOpen = true;
-		// int.Parse throws on an empty or non-numeric limit, before any of the checks below run.
-		inputData.joinLimit_PvpExp = int.Parse( m_LimitationInput.Text );
+		// An empty or non-numeric limit becomes -1, so the range check below rejects it.
+		int joinLimit;
+		inputData.joinLimit_PvpExp = int.TryParse( m_LimitationInput.Text, out joinLimit ) ? joinLimit : -1;
 		
 		System.DateTime dtNow = System.DateTime.UtcNow;
 		// Server-corrected time, so the join cooldown is compared on the same clock that set it.
@@ -509,7 +510,8 @@ public class EditGuild : MonoBehaviour {
 		
 		if(tag)
 		{
-			int needLevel = int.Parse( m_LimitationInput.Text );
+			int needLevel;
+			if( !int.TryParse( m_LimitationInput.Text, out needLevel ) ) needLevel = -1;
 			
 			if(needLevel < 0 || needLevel > 99999)
 			{
