@@ -56,7 +56,7 @@ public class ElectronicAttack : MonoBehaviour {
 
         // Damage is applied once, after the last of the parallel bolts finishes.
         if (m_BoltCounter >= electronicBolts.GetLength(0)) {
-            HitTarget(m_Target.GetComponent<AIOffenseTroops>());
+            HitTarget(m_Target != null ? m_Target.GetComponent<AIOffenseTroops>() : null);
         }
     }
 
@@ -67,7 +67,8 @@ public class ElectronicAttack : MonoBehaviour {
     }
 
     private void HitTarget(AIOffenseTroops target) {
-        // Stops silently if the target is gone, leaving this object alive.
+        // If the target is gone, the hit list so far is saved and this object is destroyed. With
+        // no hit yet the key keeps its recorded first target, which a replay needs.
         if (target != null && target.gameObject != null) {
             target.PlayTouchEffect(m_Skill.GUID);
             target.BeAttack(ENUM_AttackerType.ENUM_AttackerType_Building, m_ParentGUID, m_Skill.GUID);
@@ -84,6 +85,11 @@ public class ElectronicAttack : MonoBehaviour {
                 Project2App.instance.combatManager.AssignTargetsToReplayKeyData(m_FireTime, m_TargetsList, m_ParentGUID);
                 Destroy(gameObject);
             }
+        } else {
+            if (m_TargetsList.Count > 0) {
+                Project2App.instance.combatManager.AssignTargetsToReplayKeyData(m_FireTime, m_TargetsList, m_ParentGUID);
+            }
+            Destroy(gameObject);
         }
     }
 
@@ -146,9 +152,10 @@ public class ElectronicAttack : MonoBehaviour {
                         Destroy(gameObject);
                     }
                 } else {
-                    // A recorded target that no longer exists is skipped, but no further bolt is
-                    // started, so the chain ends here.
+                    // A recorded target that no longer exists is skipped, and the chain moves on
+                    // to the next recorded target.
                     m_ReplayTargetIndex++;
+                    FindChainTarget(transfer);
                 }
             }else {
                 Destroy(gameObject);
