@@ -49,6 +49,10 @@ public class ElectronicBolt : MonoBehaviour {
     }
 
     private void FirstStep() {
+        if (m_Target == null) {
+            Step();
+            return;
+        }
         m_TargetPosition = m_Target.transform.position;
         m_TargetPosition.y += 55;
         m_TargetPosition.x += Random.Range(-targetOffset, targetOffset);
