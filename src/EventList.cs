@@ -288,12 +288,21 @@ public class EventList : MonoBehaviour
                 case ENUM_GiftType.ENUM_GiftType_Item:
                     fragment.SetActive(true);
 
-                    // Rebuilds the gift id from m_TmpID and the bonus index with the same 200000 +
-                    // id * 10 + slot formula, so it can fetch the item's ID and citizen.
-                    int gift_id = 200000 + eventSlotData.m_TmpID * 10 + i;
-                    S_GiftBox_Tmp gift = GameDataDB.GiftBoxDB.GetData(gift_id);
+                    // Rebuilds the gift id with the same 200000 + id * 10 + slot formula as
+                    // GetDataToShow, skipping missing slots, so it can fetch the item's ID and citizen.
+                    S_Event_Tmp eventTmp = GameDataDB.EventDB.GetData(eventSlotData.m_TmpID);
+                    int giftBaseID = eventSlotData.m_IsChallenge == 1 ? eventTmp.GetChallengeGUID() : eventSlotData.m_TmpID;
+                    S_GiftBox_Tmp gift = null;
+                    for (int j = 0, found = -1; found < i && j < 3; ++j)
+                    {
+                        int gift_id = 200000 + giftBaseID * 10 + j;
+                        gift = GameDataDB.GiftBoxDB.GetData(gift_id);
+                        if (gift != null)
+                            ++found;
+                    }
 
-                    SpriteHelper.SetGiftIconSprite(bonusSprite, null, gift.Gifts[0].Type, gift.Gifts[0].ID, gift.CitizenGUID);
+                    if (gift != null)
+                        SpriteHelper.SetGiftIconSprite(bonusSprite, null, gift.Gifts[0].Type, gift.Gifts[0].ID, gift.CitizenGUID);
                     break;
                 case ENUM_GiftType.ENUM_GiftType_EP_STR:
                 case ENUM_GiftType.ENUM_GiftType_EP_AGI:
@@ -337,6 +346,7 @@ public class EventList : MonoBehaviour
             virtualhourGlassCap = 0;
         }
 
+        m_AttackNeedMoney = virtualhourGlassCap;
         m_AttackValue.text = string.Format("{0:N0}", virtualhourGlassCap);
         // Compares the formatted text, so a fee of 0 is displayed as "Free".
         if (m_AttackValue.text == "0")
