@@ -211,11 +211,15 @@ public class FacebookSystem
     void FunctionFinish(ENUM_FaceBookCmd emCmd, bool bResult, object Param)
     {
         ZalleNo.Log(MsgLv.ENUM_FB, "Facebook功能[" + emCmd + "]執行完成,執行結果[" + bResult.ToString() + "]");
-        // Every failure goes to ShowFBError. Picture failures stay silent, and no failure callback
-        // is invoked here, so only the cancelled-login path in Update reaches m_LoginFailCB.
+        // Every failure goes to ShowFBError. Picture failures stay silent, and Init or Login
+        // failures also invoke m_LoginFailCB.
         if (bResult == false)
         {
             ShowFBError(emCmd);
+            if ((emCmd == ENUM_FaceBookCmd.Init || emCmd == ENUM_FaceBookCmd.Login) && m_LoginFailCB != null)
+            {
+                m_LoginFailCB();
+            }
             return;
         }
         switch (emCmd)
