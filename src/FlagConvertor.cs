@@ -21,18 +21,20 @@ public static class FlagConvertor
 	public static void IntToBit<T>(int iValue, ref T sFlag)
 	{
 		int num = 1;
+		object obj = sFlag;
 		FieldInfo[] fields = sFlag.GetType().GetFields();
 		foreach (FieldInfo fieldInfo in fields)
 		{
 			if ((iValue & num) == 1)
 			{
-				fieldInfo.SetValue(sFlag, true);
+				fieldInfo.SetValue(obj, true);
 			}
 			else
 			{
-				fieldInfo.SetValue(sFlag, false);
+				fieldInfo.SetValue(obj, false);
 			}
 			iValue >>= 1;
 		}
+		sFlag = (T)obj;
 	}
 }
