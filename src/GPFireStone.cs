@@ -171,6 +171,7 @@ public class GPFireStone : MonoBehaviour {
         if (Project2App.instance.combatManager.GetCombatData().state == ENUM_CombatState.ENUM_CombatState_End) {
             Project2App.instance.combatManager.CastingGPFireStone = null;
             Destroy(this.gameObject);
+            return;
         }        
 
         if (!Project2App.instance.combatManager.IsReplayMode)
