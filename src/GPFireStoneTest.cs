@@ -33,7 +33,7 @@ public class GPFireStoneTest : MonoBehaviour {
     // Update is called once per frame
     void Update () {
 
-        if (Input.GetMouseButtonDown(0))
+        if (m_ProgressEffect == null && Input.GetMouseButtonDown(0))
         {
             m_TargetPosA = Camera.main.ScreenToWorldPoint(Input.mousePosition);
             // Depth comes from y, with a -0.2 offset for this power. For example, y=0 gives z =
@@ -42,7 +42,7 @@ public class GPFireStoneTest : MonoBehaviour {
 
         }
 
-        if (Input.GetMouseButtonUp(0))
+        if (m_ProgressEffect == null && Input.GetMouseButtonUp(0))
         {
             m_TargetPosB = Camera.main.ScreenToWorldPoint(Input.mousePosition);
             m_TargetPosB.z = (m_TargetPosB.y - 10000.0f) * 0.00001f - 0.2f;
@@ -103,7 +103,7 @@ public class GPFireStoneTest : MonoBehaviour {
 
         iTween.ShakePosition(Camera.main.gameObject, iTween.Hash("amount", new Vector3(15.0f, 15.0f, 15.0f), "time", 1.2f));
         // Each cast creates its own progress effect, which is destroyed 0.5 s after the roll-out
-        // ends. The field keeps only the latest one, and the hit effect is never destroyed here.
+        // ends; no new cast starts before then. The hit effect is never destroyed here.
         iTween.MoveTo(m_ProgressEffect, iTween.Hash("position", m_TargetPosB, "speed", 200, "easetype", iTween.EaseType.easeInOutQuint, "oncomplete", "OnGodPowerEnd", "oncompletetarget", this.gameObject));
     }
 
