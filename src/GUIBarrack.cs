@@ -170,7 +170,7 @@ public class GUIBarrack : Singleton<GUIBarrack>
 
         float _AngleY = 0.0f;
         // Rows are restored to their starting scale and position; the z value is copied from the
-        // original x.
+        // original z.
         for (int i = 0; i < Singleton<GUIBarrack>.instance.m_TeamList.Count; i++)
         {
             S_BarrackTeam _BarrackTeam = Singleton<GUIBarrack>.instance.m_TeamList[i];
@@ -179,7 +179,7 @@ public class GUIBarrack : Singleton<GUIBarrack>
             _BarrackTeam.m_Team.gameObject.transform.localPosition = new UnityEngine.Vector3(
                 _BarrackTeam.m_OriLocalPos.x,
                 _BarrackTeam.m_OriLocalPos.y,
-                _BarrackTeam.m_OriLocalPos.x);
+                _BarrackTeam.m_OriLocalPos.z);
             if (i == 0)
             {
                 _PreY = _BarrackTeam.m_OriLocalPos.y;
