@@ -721,10 +721,11 @@ public class GUIBuildNew : Singleton<GUIBuildNew>
 		m_BuilingListDynamicListController.RefreshSelectContent();
 
 		//屬性欄
-		S_Unit_Tmp addUnitTemplete = m_BuilingListDynamicListController.m_SlotList[m_BuilingListDynamicListController.m_NowClickID].m_UnitTemplete;
+		S_Unit_Tmp addUnitTemplete = m_BuilingListDynamicListController.m_DisplayData.Count > m_BuilingListDynamicListController.m_NowClickID ?
+			m_BuilingListDynamicListController.m_DisplayData[m_BuilingListDynamicListController.m_NowClickID] : null;
 		if (addUnitTemplete != null)
 		{
-			Singleton<GUIInfoAndUpgrade>.instance.SetDataByBuildingGUID(addUnitTemplete.GUID);
+			Singleton<GUIInfoAndUpgrade>.instance.SetDataByUnitTempleteID(addUnitTemplete.GUID);
 		}
 	}
 
