@@ -74,9 +74,10 @@ public class GUIBuildingStorage : Singleton<GUIBuildingStorage>
 	public override void OpenEX()
 	{
 		m_IsDown = true;
-		// The filtered list is cleared before collecting. m_BuildingStorageList is not cleared, so
-		// calling OpenEX again adds the same traps and decorations a second time.
+		// The filtered list is cleared before collecting. Trap and decoration entries are removed
+		// from m_BuildingStorageList so they are collected afresh.
 		m_TempUBuindingStorageList.Clear();
+		m_BuildingStorageList.RemoveAll(x => x.Tmp.Type == ENUM_UnitType.ENUM_UnitType_Trap || x.Tmp.Type == ENUM_UnitType.ENUM_UnitType_Deco);
 		CollectTrapData();
 		CollectDecoData();
 		Open();
