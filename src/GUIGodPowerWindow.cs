@@ -174,6 +174,9 @@ public class cUI_GodPowerPraySlot
 		m_RemainTimeProgressBar.gameObject.SetActive(false);
         m_RemainTimeText.gameObject.SetActive(false);
 
+        if(godPowerData == null)
+            return;
+
         if(godPowerData.createOrder > 0)
         {
             m_PrayNumText.text = string.Format("x{0:N0}", godPowerData.waitCount);
