@@ -1037,6 +1037,7 @@ public class GUIHUD : MonoBehaviour
 		if(playerGameLv == 0)
 		{
 			Debug.LogWarning("總經驗值可能大於建設100級的上限，可能BuildLv建設等級表格有調整過，只能Client打resetAll或Server調整資料庫來處理!");
+			playerGameLv = 100;
 		}
 		int currLevelMinExp = 0;
 		if(playerGameLv > 1)
