@@ -269,8 +269,8 @@ public partial class GUIHUDFight : MonoBehaviour
 
     public void OnFightButtonClick(tk2dUIItem clickedUIItem)
     {
-        // The button is disabled at once to stop a double start. Only the cancel path of the gold
-        // prompt turns m_FightButton back on.
+        // The button is disabled at once to stop a double start. The cancel paths of the prompts,
+        // and the not-enough-points path, turn m_FightButton back on.
         clickedUIItem.enabled = false;
 
         switch (m_CombatData.combatMode)
@@ -314,6 +314,7 @@ public partial class GUIHUDFight : MonoBehaviour
             Singleton<GUIOKCancelBox>.instance.SetTitle(string.Format(GameDataDB.StrID(103), ""));
             Singleton<GUIOKCancelBox>.instance.SetMessage(string.Format(GameDataDB.StrID(4106), Project2App.instance.combatManager.DefenseSideRoleData.baseRoleData.roleName));
             Singleton<GUIOKCancelBox>.instance.SetOKButtonOnClick(IsGoldEnoughDoCombat);
+            Singleton<GUIOKCancelBox>.instance.SetCancelButtonOnClick(OnBuyGoldThenAttackConfirmCancelClick);
             Singleton<GUIOKCancelBox>.instance.OpenEX();
         }
         else
@@ -418,6 +419,7 @@ public partial class GUIHUDFight : MonoBehaviour
                 Singleton<GUIOKCancelBox>.instance.SetCancelButtonOnClick(Singleton<GUIItemMall>.instance.OnGoToIAPCancelClick);
                 Singleton<GUIOKCancelBox>.instance.OpenEX();
 
+                m_FightButton.enabled = true;
                 return;
             }
         }
