@@ -449,6 +449,11 @@ public partial class GUIHUDFight : MonoBehaviour
 	
 	private void OnSendRowButtonClick(tk2dUIItem clickedUIItem)
     {
+        if (Project2App.instance.combatManager.GetCombatData().state == ENUM_CombatState.ENUM_CombatState_OpenningBattle)
+        {
+            return;
+        }
+
         // 戰鬥結算中
         if (Project2App.instance.combatManager.GetCombatData().state == ENUM_CombatState.ENUM_CombatState_End)
         {
