@@ -107,15 +107,14 @@ public partial class GUIHUDFight : MonoBehaviour
 					uIItemGodPower.count = 0;
 				}
 				uIItemGodPower.castingTime = 0f;
-				// god_Power_ByPos is dereferenced here even when it was null above, so the count
-				// of 0 chosen for a null entry never gets this far without an exception.
-				S_GodPower_Tmp data = GameDataDB.GodPowerDB.GetData((i + 1) * 10 + god_Power_ByPos.lv);
+				// A null entry is read as level 1, the same fallback the cast uses.
+				S_GodPower_Tmp data = GameDataDB.GodPowerDB.GetData((i + 1) * 10 + (god_Power_ByPos != null ? god_Power_ByPos.lv : 1));
 				int num2 = data.MaxHeap;
 				if (this.IsEventChallenge())
 				{
 					// In an event challenge the displayed maximum is the current charge count, and
 					// slots with no charges get no button at all.
-					num2 = god_Power_ByPos.nowCount;
+					num2 = uIItemGodPower.count;
 					if (num2 == 0)
 					{
 						continue;
@@ -184,8 +183,8 @@ public partial class GUIHUDFight : MonoBehaviour
 			int num4 = 0;
 			Project2App.instance.roleSystem.GetRoleData().CalPrice_GPFillInstantDone(ref num4);
 			this.m_GodPowerFillUpButton.gameObject.SetActive(true);
-			// Each rebuild that reaches here adds another click handler without removing the old
-			// one, unlike the skill buttons, which unsubscribe first.
+			// Like the skill buttons, the handler is removed before being added again.
+			this.m_GodPowerFillUpButton.OnClickUIItem -= new Action<tk2dUIItem>(this.OnGodPowerFillUpButtonClick);
 			this.m_GodPowerFillUpButton.OnClickUIItem += new Action<tk2dUIItem>(this.OnGodPowerFillUpButtonClick);
 			this.m_GodPowerFillUPText.text = GameDataDB.StrID(5020);
 			this.m_GodPowerFillUPCostText.text = num4.ToString();
@@ -214,17 +213,17 @@ public partial class GUIHUDFight : MonoBehaviour
 		// this lookup.
 		int num = Convert.ToInt32(clickedUIItem.transform.parent.name.Substring(8, 1)) - 1;
 		S_GodPower god_Power_ByPos = Project2App.instance.combatManager.OffenseSideRoleData.GetGodPower_ByPos(num, this.m_EventTemplete);
-		// Same index is used into m_GodPowerButtons, which assumes every slot below this one got a
-		// button; in an event challenge empty slots are skipped, so list position and slot number
-		// can differ.
-		if (this.m_GodPowerButtons[num].count <= 0 && Convert.ToInt32(this.m_GodPowerButtons[num].priceText.text) > this.m_ItemMallPoint)
+		// In an event challenge empty slots are skipped, so list position and slot number can
+		// differ; the button is found by the clicked item instead.
+		int num2 = this.m_GodPowerButtons.FindIndex((UIItemGodPower b) => b.skillButton == clickedUIItem);
+		if (this.m_GodPowerButtons[num2].count <= 0 && Convert.ToInt32(this.m_GodPowerButtons[num2].priceText.text) > this.m_ItemMallPoint)
 		{
 			Singleton<GUIMessageBox>.instance.Show(GameDataDB.StrID(5026), GameDataDB.StrID(5025), ENUM_MessageBoxType.OK);
 			return;
 		}
-		this.m_GodPowerButtons[num].skillButton.enabled = false;
-		this.m_GodPowerButtons[num].highlightMask.SetActive(true);
-		this.m_GodPowerButtons[num].messageObject.SetActive(true);
+		this.m_GodPowerButtons[num2].skillButton.enabled = false;
+		this.m_GodPowerButtons[num2].highlightMask.SetActive(true);
+		this.m_GodPowerButtons[num2].messageObject.SetActive(true);
 		this.ShowBattleMessage(GameDataDB.StrID(5008));
 		if (god_Power_ByPos == null)
 		{
