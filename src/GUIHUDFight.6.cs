@@ -147,20 +147,23 @@ public partial class GUIHUDFight : MonoBehaviour
         }
         // Both counters are parsed back from their label text, so every branch above must leave a
         // plain integer in them ("+5" and "-3" parse, "12,000" does not). In Event mode the panel
-        // is hidden but the parse still runs on whatever text is left.
-        int num = System.Convert.ToInt32(m_CSMPVPPointText.text);
-        // The new total is the current points plus the signed gain, e.g. 1200 + (-15) = 1185.
-        int num2 = num + System.Convert.ToInt32(m_CSMGetPVPPointText.text);
-        m_CSMPVPPointIcon.SetSpriteByExp(num2);
-        int trophyIndex = WelriNia.GetTrophyIndex(num);
-        int trophyIndex2 = WelriNia.GetTrophyIndex(num2);
-        // A rank-up is recorded only when the trophy index rises; a drop or no change leaves
-        // m_NewPvpLv as it was, and OnStarFlyEnd reads it to decide whether to show the rank-up
-        // panel.
-        if (trophyIndex2 > trophyIndex)
+        // is hidden and the parse is skipped.
+        if (m_CombatData.combatMode != ENUM_CombatSysType.ENUM_CombatSys_Event)
         {
-            m_NewPvpLv = trophyIndex2;
-            m_NewPvpPoint = num2;
+            int num = System.Convert.ToInt32(m_CSMPVPPointText.text);
+            // The new total is the current points plus the signed gain, e.g. 1200 + (-15) = 1185.
+            int num2 = num + System.Convert.ToInt32(m_CSMGetPVPPointText.text);
+            m_CSMPVPPointIcon.SetSpriteByExp(num2);
+            int trophyIndex = WelriNia.GetTrophyIndex(num);
+            int trophyIndex2 = WelriNia.GetTrophyIndex(num2);
+            // A rank-up is recorded only when the trophy index rises; a drop or no change leaves
+            // m_NewPvpLv as it was, and OnStarFlyEnd reads it to decide whether to show the rank-up
+            // panel.
+            if (trophyIndex2 > trophyIndex)
+            {
+                m_NewPvpLv = trophyIndex2;
+                m_NewPvpPoint = num2;
+            }
         }
         List<SentTroops> sentTroops = Project2App.instance.combatManager.GetSentTroops();
         List<int> list = new List<int>();
