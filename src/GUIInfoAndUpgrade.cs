@@ -1350,6 +1350,8 @@ public class GUIInfoAndUpgrade : Singleton<GUIInfoAndUpgrade>
 
 																CollectNextLevelUnit();
 
+																CollectNextLevelCitizen();
+
 																RefreshCastleSlotAll();
 
 																// The arrows appear only when the list is longer
@@ -2758,6 +2760,12 @@ public class GUIInfoAndUpgrade : Singleton<GUIInfoAndUpgrade>
 				if (!m_tipScript.GetShow())
 				{
 						cUI_InfoAndUpgradeCastleSlot ui = m_InfoCastleDynamicListController.m_SlotList.Find(r => r.m_Base.Equals(uiItem));
+
+						// A citizen slot has no unit template, so it has no tip.
+						if (null == ui.m_Unit_Tmp)
+						{
+								return;
+						}
 
 						string basicSkillDesc = TextMeshHelper.WarpWord(GameDataDB.TipDB.GetData(ui.m_Unit_Tmp.TipGUID).TipText, 999);
 
