@@ -680,6 +680,7 @@ public partial class GUIItemMall : Singleton<GUIItemMall>
         m_ScrollableAreaIAPList.ContentLength = xChange;
 
         //橫向捲動時同時判斷那個有看到
+        m_ScrollableAreaIAPList.OnScroll -= CheckIfIAPShowNew;
         m_ScrollableAreaIAPList.OnScroll += CheckIfIAPShowNew;
 
 
@@ -1003,6 +1004,7 @@ public partial class GUIItemMall : Singleton<GUIItemMall>
         m_ScrollableAreaGoodsList.ContentLength = xChange;
 
 
+        m_ScrollableAreaGoodsList.OnScroll -= CheckIfGoodsShowNew;
         m_ScrollableAreaGoodsList.OnScroll += CheckIfGoodsShowNew;
 
         m_GoodsListItemRefObj.SetActive(false);
