@@ -276,7 +276,10 @@ public class GUIItemMallConfirmBox : Singleton<GUIItemMallConfirmBox>
 
     private void OnBackSpaceClose()
     {
+        System.Action<tk2dUIItem> exitAction = m_ExitActionStore;
         OnExitButtonClick(null);
+        if (exitAction != null)
+            exitAction(m_ExitButton);
     }
 
     public void SetExitButtonOnClick(System.Action<tk2dUIItem> action)
