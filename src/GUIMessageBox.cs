@@ -15,11 +15,18 @@ public class GUIMessageBox : Singleton<GUIMessageBox>
         public string m_Message;
         public ENUM_MessageBoxType m_Type;
         public System.Action<tk2dUIItem> m_Action;
+        public bool m_NeedDisconnect;
+        public bool m_IsPopUp;
+        public float m_Duration;
     }
 
+    private bool m_PendingDisconnect;
+    private bool m_PendingPopUp;
+    private float m_PendingPopUpDuration;
+
     /// <summary>
-    /// Set after the base Show resets it, so it applies only to the dialog that requested it, and
-    /// is read on Close.
+    /// Set by OpenDlg from the shown dialog's data, so it applies only to the dialog that requested
+    /// it, and is read on Close.
     /// </summary>
     private bool m_DisconnectOnClose;
 
@@ -83,6 +90,9 @@ public class GUIMessageBox : Singleton<GUIMessageBox>
     {
         base.Close();
         m_InputMaskCollider.GetComponent<tk2dSlicedSprite>().color = new Color(1, 1, 1, 1);
+        bool disconnect = m_DisconnectOnClose;
+        m_DisconnectOnClose = false;
+        CancelInvoke("CloseDlg");
         // Runs the pending actions before OpenDlg binds the next dialog's action, so one dialog's
         // callback never fires for the next.
         ClearAllAction();
@@ -92,10 +102,10 @@ public class GUIMessageBox : Singleton<GUIMessageBox>
             Project2App.instance.mapManager.RemoveLockInputMenuList(this.gameObject);
         }
 
-        if( m_DisconnectOnClose )
+        if( disconnect )
         {
-            // Disconnects after the next dialog has been opened; the flag is not reset here, so it
-            // is cleared by the next Show call.
+            // Disconnects after the next dialog has been opened; the flag was taken before OpenDlg
+            // set it for that dialog.
             Project2App.instance.serverSevice.DisconnectGameServer();
         }
     }
@@ -120,7 +130,9 @@ public class GUIMessageBox : Singleton<GUIMessageBox>
             foreach (System.Action<tk2dUIItem> actioninvocation in m_OKActionStore.GetInvocationList())
             {
                 m_OKButton.OnClickUIItem -= actioninvocation;
+                m_CloseButton.OnClickUIItem -= actioninvocation;
                 m_InputItemCollider.OnClickUIItem -= actioninvocation;
+                m_InputItemCollider.OnClickUIItem -= OnOKButtonClick;
                 delegates.Add(actioninvocation);
             }
 
@@ -132,8 +144,8 @@ public class GUIMessageBox : Singleton<GUIMessageBox>
     }
 
     /// <summary>
-    /// Invokes each stored action once per button (OK, then screen) before unsubscribing; after an
-    /// OK click the store is already empty, so nothing runs twice.
+    /// Invokes each stored action once before unsubscribing it from every button; after an OK click
+    /// the store is already empty, so nothing runs twice.
     /// </summary>
     void ClearAllAction()
     {
@@ -144,9 +156,10 @@ public class GUIMessageBox : Singleton<GUIMessageBox>
             {
                 (actioninvocation as System.Action<tk2dUIItem>)(m_OKButton);
                 m_OKButton.OnClickUIItem -= actioninvocation;
+                m_CloseButton.OnClickUIItem -= actioninvocation;
 
-                (actioninvocation as System.Action<tk2dUIItem>)(m_InputItemCollider);
                 m_InputItemCollider.OnClickUIItem -= actioninvocation;
+                m_InputItemCollider.OnClickUIItem -= OnOKButtonClick;
                 delegates.Add(actioninvocation);
             }
 
@@ -173,23 +186,25 @@ public class GUIMessageBox : Singleton<GUIMessageBox>
 
     public void PopUp(string message, string caption, float duration)
     {
-        m_OKButton.gameObject.SetActive(false);
-        // The timer is scheduled even if the popup is only queued behind another dialog, so it can
-        // close whichever dialog is showing then. The OK button is hidden here and not reshown in
-        // the shown code.
-        Invoke("CloseDlg", duration);
+        // The OK button is hidden and the timer scheduled by OpenDlg when this popup is shown.
+        m_PendingPopUp = true;
+        m_PendingPopUpDuration = duration;
         Show(message, caption, ENUM_MessageBoxType.POPUP, null);
     }
 
     public void Show(string message, string caption, ENUM_MessageBoxType type, Action<tk2dUIItem> action)
     {
-        // Reset per call so a disconnect request from an earlier dialog does not carry over.
-        m_DisconnectOnClose = false;
         MessageData messageData = new MessageData();
         messageData.m_Caption = caption;
         messageData.m_Message = message;
         messageData.m_Type = type;
         messageData.m_Action = action;
+        // Takes the options of the calling overload and resets them so they do not carry over.
+        messageData.m_NeedDisconnect = m_PendingDisconnect;
+        messageData.m_IsPopUp = m_PendingPopUp;
+        messageData.m_Duration = m_PendingPopUpDuration;
+        m_PendingDisconnect = false;
+        m_PendingPopUp = false;
         m_MessageDataList.Add(messageData);
         if (!this.gameObject.activeInHierarchy)
         {            
@@ -200,8 +215,8 @@ public class GUIMessageBox : Singleton<GUIMessageBox>
 
     public void Show(string message, string caption, ENUM_MessageBoxType type, Action<tk2dUIItem> action, bool needDisconnect)
     {
+        m_PendingDisconnect = needDisconnect;
         Show( message, caption, type, action );
-        m_DisconnectOnClose = needDisconnect;
     }
 
     public void OpenDlg()
@@ -221,6 +236,12 @@ public class GUIMessageBox : Singleton<GUIMessageBox>
             if( messageData.m_Action != null )
             {
                 SetOKButtonOnClick(messageData.m_Action);
+            }
+            m_DisconnectOnClose = messageData.m_NeedDisconnect;
+            m_OKButton.gameObject.SetActive(!messageData.m_IsPopUp);
+            if (messageData.m_IsPopUp)
+            {
+                Invoke("CloseDlg", messageData.m_Duration);
             }
             OpenEX();
         }
@@ -244,6 +265,7 @@ public class GUIMessageBox : Singleton<GUIMessageBox>
         m_OKButton.OnClickUIItem += action;
         m_CloseButton.OnClickUIItem += action;
         m_InputItemCollider.OnClickUIItem += action;
+        m_InputItemCollider.OnClickUIItem += OnOKButtonClick;
         m_OKActionStore += action;
     }
 
