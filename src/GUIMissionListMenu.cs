@@ -28,6 +28,10 @@ public class GUIMissionListMenu : Singleton<GUIMissionListMenu>
 				{
 					num = 1;
 				}
+				else if (num2 > num3)
+				{
+					num = -1;
+				}
 				else if (num4 < num5)
 				{
 					num = -1;
@@ -415,8 +419,8 @@ public class GUIMissionListMenu : Singleton<GUIMissionListMenu>
 			{
 				S_GiftData s_GiftData = gifts[i];
 				GUIHUD.instance.AddPopMessage(s_GiftData.Type, s_GiftData.ID, s_GiftData.Count, m_ShowData[m_NowClickID].GiftData.CitizenGUID);
-				RemoveQuest();
 			}
+			RemoveQuest();
 		}
 
 		public void RemoveQuest()
