@@ -398,6 +398,10 @@ public class GUIRankMenu : Singleton<GUIRankMenu>
 		GameDataDB.EventDB.ResetByOrder();
 		int dataSize = GameDataDB.EventDB.GetDataSize();
 		int num3 = 0;
+		for (int k = 0; k < this.m_EventRewardText.Length; k++)
+		{
+			this.m_EventRewardText[k].text = "";
+		}
 		for (int j = 0; j < dataSize; j++)
 		{
 			S_Event_Tmp dataByOrder = GameDataDB.EventDB.GetDataByOrder();
@@ -410,7 +414,7 @@ public class GUIRankMenu : Singleton<GUIRankMenu>
 				num3++;
 			}
 			// Stops once every pair of event lines is filled. Lines left over from an earlier tip
-			// are not cleared.
+			// are cleared before the loop.
 			if (num3 >= this.m_EventRewardText.Length / 2)
 			{
 				break;
