@@ -19,6 +19,8 @@ public class GUIRoot : Singleton<GUIRoot>
 
 	private Dictionary<GameObject, GUIRoot.UICloseData> m_UIOpenDic = new Dictionary<GameObject, GUIRoot.UICloseData>();
 
+	private List<GameObject> m_UIOpenOrder = new List<GameObject>();
+
 	private tk2dUIItem m_KeyDownUIItem;
 
 	protected virtual void Awake()
@@ -110,6 +112,7 @@ public class GUIRoot : Singleton<GUIRoot>
 		uICloseData.m_CloseCondition = closeCondition;
 		uICloseData.m_UICloseCB = closeUICB;
 		this.m_UIOpenDic.Add(uiObj, uICloseData);
+		this.m_UIOpenOrder.Add(uiObj);
 	}
 
 	public void RemoveOpenUI(cSingleton gui)
@@ -124,11 +127,12 @@ public class GUIRoot : Singleton<GUIRoot>
 			return;
 		}
 		this.m_UIOpenDic.Remove(uiObj);
+		this.m_UIOpenOrder.Remove(uiObj);
 	}
 
 	/// <summary>
-	/// Closes only the most recently added panel, found as the last key in the dictionary. This
-	/// relies on the dictionary keeping the order entries were added.
+	/// Closes only the most recently added panel, found as the last entry in the order list. That
+	/// list keeps the order entries were added.
 	/// </summary>
 	public void CloseUpperUI(UICloseCondition closeCondition)
 	{
@@ -139,7 +143,7 @@ public class GUIRoot : Singleton<GUIRoot>
 		}
 		int num = 0;
 		GameObject gameObject = null;
-		foreach (GameObject current in this.m_UIOpenDic.Keys)
+		foreach (GameObject current in this.m_UIOpenOrder)
 		{
 			num++;
 			if (num == count)
@@ -184,6 +188,7 @@ public class GUIRoot : Singleton<GUIRoot>
 					gameObject.name
 				});
 				this.m_UIOpenDic.Remove(gameObject);
+				this.m_UIOpenOrder.Remove(gameObject);
 				this.CloseUpperUI(closeCondition);
 				return;
 			}
@@ -191,6 +196,7 @@ public class GUIRoot : Singleton<GUIRoot>
 			// The entry is removed before the callback runs, so a callback that calls RemoveOpenUI
 			// finds nothing left to remove.
 			this.m_UIOpenDic.Remove(gameObject);
+			this.m_UIOpenOrder.Remove(gameObject);
 			if (uICloseCB != null)
 			{
 				uICloseCB();
