@@ -361,6 +361,8 @@ public class GUIShowInfo : Singleton<GUIShowInfo> {
             if ( m_PlaceOrientation == ENUM_ShowInfoPlaceOrientation.Right ||
                  m_PlaceOrientation == ENUM_ShowInfoPlaceOrientation.Left ||
                  m_PlaceOrientation == ENUM_ShowInfoPlaceOrientation.Original ) {
+                m_ScrollableAreaShowInfo.transform.parent = gameObject.transform;
+                localPos = m_ScrollableAreaShowInfo.transform.localPosition;
                 if ( fExtentsBottom < 0 ) {
                     localPos.y = ( m_ButtonShowInfo.transform.localPosition.y );
                     localPos.y -= fExtentsY / 2;
@@ -371,6 +373,7 @@ public class GUIShowInfo : Singleton<GUIShowInfo> {
                     localPos.y -= fScrollableAreaShowInfoY / 2;
                 }
                 m_ScrollableAreaShowInfo.transform.localPosition = localPos;
+                ProcessDragContent();
             }
         }
     }
