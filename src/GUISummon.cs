@@ -306,8 +306,10 @@ public class GUISummon : Singleton<GUISummon>
 			// Float division so partial progress shows; e.g. 150 / 400 gives 0.375.
 			this.m_GachaProgBar.Value = ((float)expValue / (float)data.Value1);
 		}
-		// These handlers are added on every gem-tab refresh without a matching removal.
+		// Each handler is removed before it is added, so it is attached only once.
+		this.m_ScrollableAreaDiamondList.OnScroll -= new Action<tk2dUIScrollableArea>(this.UpdateDiamondOnScroll);
 		this.m_ScrollableAreaDiamondList.OnScroll += new Action<tk2dUIScrollableArea>(this.UpdateDiamondOnScroll);
+		this.m_ScrollableAreaDiamondList.OnScroll -= new Action<tk2dUIScrollableArea>(this.DiamondCheckIfShowNew);
 		this.m_ScrollableAreaDiamondList.OnScroll += new Action<tk2dUIScrollableArea>(this.DiamondCheckIfShowNew);
 	}
 
@@ -431,8 +433,11 @@ public class GUISummon : Singleton<GUISummon>
 				WelriNia.GetItemMallBuyCount(itemMall);
 				slot.SetData(itemMall);
 				slot.m_Base.gameObject.SetActive(true);
-				// Click handlers are added each time a slot is placed, pooled slots included.
+				// Click handlers are removed then added each time a slot is placed, so pooled
+				// slots keep only one of each.
+				slot.m_Base.OnClickUIItem -= new Action<tk2dUIItem>(this.OnDiamondSlotButtonClick);
 				slot.m_Base.OnClickUIItem += new Action<tk2dUIItem>(this.OnDiamondSlotButtonClick);
+				slot.m_UpgradeButton.OnClickUIItem -= new Action<tk2dUIItem>(this.DiamondOnSlotUpgradeButtonClick);
 				slot.m_UpgradeButton.OnClickUIItem += new Action<tk2dUIItem>(this.DiamondOnSlotUpgradeButtonClick);
 				this.m_DiamondListItems.Add(slot);
 				offsetX += slotWidth;
