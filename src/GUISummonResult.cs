@@ -936,7 +936,7 @@ public class GUISummonResult : Singleton<GUISummonResult>
             }
             //
             m_NowClickID = m_FirstCachedItem + pNextClickID;
-            if (m_NowClickID < 0  ||  m_NowClickID > m_DisplayData.Count)
+            if (m_NowClickID < 0  ||  m_NowClickID >= m_DisplayData.Count)
             {
                 return;
             }
