@@ -21,6 +21,7 @@ public class GUIUserGuide : Singleton<GUIUserGuide>
     private bool m_bClickHere = false;
     private bool m_bClickBuilding = false;
     private bool m_bClickButton = false;
+    private tk2dUIItem m_ClickButtonItem = null;
     private int m_userGuideFlag = -1;
 
     private bool m_isShowingGuide = false;
@@ -183,11 +184,23 @@ public class GUIUserGuide : Singleton<GUIUserGuide>
 
     void DelUIGameObject()
     {
+        ReleaseClickButton();
         if (m_GuideUIGameObj != null)
         {
             GameObject.Destroy(m_GuideUIGameObj);
             m_GuideUIGameObj = null;
         }
+    }
+
+    private void ReleaseClickButton()
+    {
+        if (m_ClickButtonItem != null)
+        {
+            m_ClickButtonItem.OnClickUIItem -= OnClickHereForButtonBtn_Click;
+            m_ClickButtonItem.SetIgnoreLock(false);
+            m_ClickButtonItem = null;
+        }
+        m_BaseGUI.gameObject.SetActive(true);
     }
 
     /// <summary>
@@ -678,6 +691,10 @@ public class GUIUserGuide : Singleton<GUIUserGuide>
         {
             DelUIGameObject();
         }
+        if (m_userGuideFlag >= 0)
+        {
+            this.SetUserGuidePlayed(m_userGuideFlag);
+        }
         m_NowGuideID = 0;
         m_NextGuideID = 0;
         m_GuideUIGameObj = null;
@@ -859,6 +876,7 @@ public class GUIUserGuide : Singleton<GUIUserGuide>
         }
 
         m_bClickButton = true;
+        m_ClickButtonItem = clickUIElement;
         clickUIElement.OnClickUIItem += OnClickHereForButtonBtn_Click;
         clickUIElement.SetIgnoreLock(true);
         // The full-screen base panel is hidden so the tap reaches the target button beneath it.
