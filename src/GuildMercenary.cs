@@ -76,8 +76,8 @@ public class GuildMercenary : MonoBehaviour
         m_MercenaryRoleDBID = -1;
         m_SlotIndexForHire = -1;
         gameObject.SetActive(true);
-        // InitSlots runs here and again inside SetSlotsData; each call adds the click, drop and
-        // drag handlers again, so one show already leaves every slot handler attached twice.
+        // InitSlots runs here and again inside SetSlotsData; each call removes and re-adds the
+        // click, drop and drag handlers, so every slot handler stays attached once.
         InitSlots();
         SetSlotsData();
         RefreshRewardInfo();
@@ -203,6 +203,9 @@ public class GuildMercenary : MonoBehaviour
                 slot.SetLockTextLv(i + 1);
             }
 
+            slot.m_ItemButton.OnClickUIItem -= OnMercenarySlotClick;
+            slot.m_ItemButton.OnDropUIItem -= OnMercenarySlotDrop;
+            slot.m_ItemButton.OnDragUIItem -= OnMercenarySlotDrag;
             slot.m_ItemButton.OnClickUIItem += OnMercenarySlotClick;
             slot.m_ItemButton.OnDropUIItem += OnMercenarySlotDrop;
             slot.m_ItemButton.OnDragUIItem += OnMercenarySlotDrag;
