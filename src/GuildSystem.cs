@@ -215,9 +215,10 @@ public class GuildSystem
         List<S_GuildMemberData> dataList = null;
         m_SavedMemberList.TryGetValue(guildDBID.ToString(), out dataList);
 
-        int guildIndex = dataList.FindIndex(delegate(S_GuildMemberData x) { return x.roleDBID.Equals(roleDBID); });
+        int guildIndex = dataList == null ? -1 : dataList.FindIndex(delegate(S_GuildMemberData x) { return x.roleDBID.Equals(roleDBID); });
         
-        dataList.RemoveAt(guildIndex);
+        if (guildIndex != -1)
+            dataList.RemoveAt(guildIndex);
     }
 
     /// <summary>
@@ -230,7 +231,10 @@ public class GuildSystem
         // Members are matched by roleDBID, and the whole entry is replaced.
         int guildIndex = dataList.FindIndex(delegate(S_GuildMemberData x) { return x.roleDBID.Equals(memberData.roleDBID); });
 
-        dataList[guildIndex] = memberData;
+        if (guildIndex == -1)
+            dataList.Add(memberData);
+        else
+            dataList[guildIndex] = memberData;
     }
 
     /// <summary>
