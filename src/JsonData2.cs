@@ -27,6 +27,9 @@ public class JsonData2
                 string key = jReader.Value.ToString();
                 // The token right after a property name is taken as that property's value.
                 jReader.Read();
+                // Objects, arrays and null carry no text value; nested properties are read on later tokens.
+                if (jReader.Value == null)
+                    continue;
                 string value = jReader.Value.ToString();
                 m_JsonKeyValue[key] = value;
             }
