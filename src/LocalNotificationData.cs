@@ -80,8 +80,8 @@ public class LocalNotificationData
     //由於IOS有距制推播數量, 因此我們不通知城改等級, 改通知建築物等級
     void NotificationForBuildingComplete()
     {
-        // Stays 0, so every building uses the BuildingBuildAndUpgrade1 ID and each new one
-        // replaces the last; only one building reminder is left.
+        // Offset from the BuildingBuildAndUpgrade1 ID, one per building reminder, up to
+        // BuildingBuildAndUpgrade5.
         int id_UniqueMagic = 0;
         foreach (var BuildingData in Project2App.instance.roleSystem.GetRoleData().buildingData)
         {
@@ -101,6 +101,11 @@ public class LocalNotificationData
                     string msg = string.Format(GameDataDB.StrID(500), unitTmp.Level, unitTmp.Name_CH);
                     Project2App.instance.LocalNotificationSys.AddNotification(GameDataDB.StrID(0), msg, (int)(restTime.TotalSeconds + 1), (int)ENUM_LocalNotificationType.BuildingBuildAndUpgrade1 + id_UniqueMagic);
                     Debug.Log("設定本地推播, 在" + (int)(restTime.TotalSeconds + 1) + "秒後, 顯示: " + msg);
+                    id_UniqueMagic++;
+                    if (id_UniqueMagic > (int)ENUM_LocalNotificationType.BuildingBuildAndUpgrade5 - (int)ENUM_LocalNotificationType.BuildingBuildAndUpgrade1)
+                    {
+                        break;
+                    }
                 }
             }
         }
