@@ -62,9 +62,11 @@ public class LocalNotificationSystem
 
     public void AddNotification(string title, string message, int hour, int minute, bool isRepeatDay, int unique_id = -1)
     {
-        // Keeps the current second and today's date, so a time that has already passed today is
-        // still sent as today.
+        // Keeps the current second and today's date; a time that has already passed today is
+        // moved to the same time tomorrow.
         DateTime tTarget = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day, hour, minute, DateTime.Now.Second);
+        if (tTarget <= DateTime.Now)
+            tTarget = tTarget.AddDays(1);
         long UtcTicks = tTarget.ToUniversalTime().Ticks;
         SetNotification(title, title, message, UtcTicks, isRepeatDay, unique_id);
     }
