@@ -78,7 +78,7 @@ public class M_Moon2D : MonoBehaviour
         Vector3[] newVertices = new Vector3[VectCount];
         Color[] newColor = new Color[VectCount];
         Vector2[] newUV = new Vector2[VectCount];
-        float total = 1.0f / (VectCount - 1);   //計算垂直UV的長度(0~1之間)
+        float total = 1.0f / (VectCount / 2 - 1);   //計算垂直UV的長度(0~1之間)
         for (int CountIndex = 0; CountIndex < VectCount / 2; CountIndex++)
         {
             newVertices[CountIndex * 2] = new Vector3(Vectors[CountIndex * 2].x, 0, Vectors[CountIndex * 2].y);
