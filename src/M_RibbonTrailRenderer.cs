@@ -27,6 +27,10 @@ public class M_RibbonTrailRenderer : MonoBehaviour
 
     void Start()
     {
+        if (m_Ribbon != null)
+        {
+            return;
+        }
         // The ribbon sits at the world origin with no rotation or scale, so the mesh vertices
         // below can be written directly as world positions.
         m_Ribbon = new GameObject("Trail");
@@ -38,9 +42,14 @@ public class M_RibbonTrailRenderer : MonoBehaviour
         m_Ribbon.AddComponent(typeof(MeshRenderer));
         m_Ribbon.GetComponent<Renderer>().material = m_Material;
     }
+    void OnEnable()
+    {
+        Start();
+    }
     void OnDisable()
     {
         Destroy(m_Ribbon);
+        m_Ribbon = null;
     }
     void Update()
     {
