@@ -431,7 +431,7 @@ public partial class MapManager : MonoBehaviour {
 						break;
 					j++;
 				}
-				if( j < addGUIDs[i] )
+				if( !query && j < addGUIDs[i] )
 				{
 					SetRoadGUID(addGUIDs[i], j);
 					// A delete record for GUID j is dropped because that GUID is now reused by the
@@ -760,6 +760,11 @@ public partial class MapManager : MonoBehaviour {
 			GetTile((uint)(copyInfo.x - 1), (uint)copyInfo.y).SetUnitGUID(newGuid);
 			GetTile((uint)copyInfo.x, (uint)(copyInfo.y - 1)).SetUnitGUID(newGuid);
 			GetTile((uint)(copyInfo.x - 1), (uint)(copyInfo.y - 1)).SetUnitGUID(newGuid);
+			foreach (KeyValuePair<int, S_TrapData> trap in m_TrapData)
+			{
+				if( trap.Value.roadGUID == oldGuid )
+					trap.Value.roadGUID = newGuid;
+			}
 		}
 	}
 
