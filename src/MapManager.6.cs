@@ -975,7 +975,10 @@ public partial class MapManager : MonoBehaviour
 			{
 				for (int nZ = StartY; nZ <= EndY; nZ++)
 				{
-					AStarFindPath(posX, posY, nX, nZ, true);
+					if (AStarFindPath(posX, posY, nX, nZ, true) == false)
+					{
+						continue;
+					}
 					
 					// The path count includes the start cell, so subtracting 1 gives the number of
 					// steps.
