@@ -7,6 +7,10 @@ public partial class MapManager : MonoBehaviour
 {
 	private void OnBackSpaceClose()
     {
+        if (m_btnUnitEditorCancel.enabled == false)
+        {
+            return;
+        }
         UnitEditorCancelButtonPressed(null);
     }
 
