@@ -52,6 +52,9 @@ public class MercenaryListDynamicListController : DynamicListController
         if (m_DisplayData == null || m_DisplayData.Count == 0)
             return;
 
+        if (m_NowClickID < 0)
+            return;
+
         if (m_NowClickID >= m_DisplayData.Count)
             m_NowClickID = 0;
 
@@ -115,9 +118,9 @@ public class MercenaryListDynamicListController : DynamicListController
         cUI_GuildMercenaryListSlot pContentSlot = contentRoot.gameObject.GetComponent<cUI_GuildMercenaryListSlot>();
         pContentSlot.SetData(m_DisplayData[itemId]);
 
-        // Slots are recycled, so every highlight is cleared first and only the slot now holding
+        // Slots are recycled, so this slot's highlight is cleared first and only the slot now holding
         // the clicked index gets it back.
-        UnselectAll();
+        pContentSlot.m_SelectContent.SetActive(false);
         if (m_NowClickID != -1)
         {
             int contentIndex = m_SlotList.FindIndex(r => r.transform.Equals(contentRoot));
