@@ -108,9 +108,12 @@ public class MessageQueueSystem
 	// -- > 代表 MessagBox正常關閉了 , 接下來請求下一個msg顯示 
 	private void closeUIHandler(GameFramework.Message message)
 	{
-		// This assumes a queued message is being shown. Dequeue on an empty queue throws
-		// InvalidOperationException.
-		messageQueue.Dequeue();
+		// The queue may already be empty if removeAll ran while a box was shown. Dequeue on
+		// an empty queue throws InvalidOperationException.
+		if (messageQueue.Count > 0)
+		{
+			messageQueue.Dequeue();
+		}
 		currentMessage = null;
 		nextMessage();
 	}
