@@ -262,6 +262,7 @@ public class Projectile : MonoBehaviour
     {
         // Cleared on arrival, so no tracking step runs after the hit.
         m_NeedUpdate = false;
+        bool chainHandled = false;
 
         // If the battle ended during the flight, the shot just disappears without dealing damage.
         if (Project2App.instance.mapManager.GameMode == ENUM_GameMode.ENUM_GameMode_Combat)
@@ -312,6 +313,7 @@ public class Projectile : MonoBehaviour
 
                 if (m_Skill.Missile_Type == ENUM_MissileType.ENUM_MissileType_Chain)
                 {
+                    chainHandled = true;
                     if (m_ChainCounter < m_ChainCount)
                     {
                         // Building GUIDs are stored with 10000 added before being recorded.
@@ -475,6 +477,7 @@ public class Projectile : MonoBehaviour
                             {
                                 // The target is added to the hit list before the next search, so
                                 // the next jump never picks the unit just struck.
+                                chainHandled = true;
                                 m_BeAttackedTroops.Add(target);
                                 m_TargetsList.Add(target.m_GUID);
                                 // The count is compared before it is increased, so Summon_Count 3
@@ -585,11 +588,11 @@ public class Projectile : MonoBehaviour
             }
         }
 
-        // Chain shots end through FindChainTarget or the count check. Cross and piercing shots end
-        // through their MoveTo callback, so only the remaining types end here.
+        // Chain shots that reached a chain step end through FindChainTarget or the count check.
+        // Cross and piercing shots end through their MoveTo callback, so everything else ends here.
         if (m_Skill.Missile_Type != ENUM_MissileType.ENUM_MissileType_Cross
         && m_Skill.Missile_Type != ENUM_MissileType.ENUM_MissileType_Piercing
-        && m_Skill.Missile_Type != ENUM_MissileType.ENUM_MissileType_Chain)
+        && (m_Skill.Missile_Type != ENUM_MissileType.ENUM_MissileType_Chain || !chainHandled))
         {
             //---十字、穿透、連鎖這三種類型的投射物會在MoveTo中的callback
             CleanUp();
@@ -891,10 +894,10 @@ public class Projectile : MonoBehaviour
                 //---可能剛剛那邊部隊被連鎖noblephantasm打死掉
                 //---但如果該次的攻擊次數沒到達，強制讓清單清空後再次判斷，該次的技能攻擊次數是否還有剩餘
                 //---或是有沒有人可以打到，結果最後只打一個的，來嚐試多人集中攻擊
-                if (nextTarget == null && m_ChainCounter < m_ChainCount && targetCounter > 0)
+                if (nextTarget == null && m_ChainCounter < m_ChainCount && targetCounter > 0 && m_BeAttackedTroops.Count > 0)
                 {
                     m_BeAttackedTroops.Clear();
-                    FindChainTarget(transfer, null);
+                    FindChainTarget(transfer, building);
                 }
                 else
                 {
@@ -928,8 +931,9 @@ public class Projectile : MonoBehaviour
                 else
                 {
                     // A recorded target that no longer resolves is passed over. The index moves on
-                    // without firing.
+                    // and the next recorded target is tried.
                     m_ReplayTargetIndex++;
+                    FindChainTarget(transfer, building);
                 }
             }
             else
