@@ -99,7 +99,11 @@ public class S_CombatData
         gotedPercent = 0;
         combatStartTime = 0;
         combatTimer = 0.0f;
+        battleConfirmStartTime = 0;
+        battleConfirmTimer = 0.0f;
         buildingCounter = 0;
+        bizCounter = 0;
+        defCounter = 0;
         starCounter = 0;
         starChecker = false;
         percentChecker50 = false;
