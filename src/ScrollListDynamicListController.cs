@@ -107,7 +107,7 @@ public class ScrollListDynamicListController : DynamicListController
         }
         // Finds which cached slot holds the clicked button; nowIndex is relative to the visible
         // window, hence the m_FirstCachedItem offset below.
-        int nowIndex = m_CachedContentItems.FindIndex((x) => x.IsChildOf(uiItem.transform));
+        int nowIndex = m_CachedContentItems.FindIndex((x) => uiItem.transform.IsChildOf(x));
         m_CachedContentItems[nowIndex].GetComponent<cUI_ScrollDownMenuSlot>().SetSelected(true);
 
         // Example: with m_FirstCachedItem 3 and the third visible slot clicked (nowIndex 2), the
