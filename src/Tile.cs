@@ -53,7 +53,7 @@ public class Tile : MonoBehaviour
 
 	public bool TrapGUID
 	{
-		get { return TrapGUID; }
+		get { return m_TrapGUID != -1; }
 	}	
 	
 	/// <summary>
@@ -1093,7 +1093,9 @@ public class Tile : MonoBehaviour
 				if(!(unit as Building).DeSelect())
 				{
 					Project2App.instance.mapManager.HoldDeployMode = false;
+					Project2App.instance.mapManager.SetOnSelectUnit(null);
 					(unit as Building).LocatedTile.OnSelect();
+					return;
 				}				
 			}
 			else
