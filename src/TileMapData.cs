@@ -46,9 +46,10 @@ public class TileMapData {
 	{
 		TileMapData mapData = JsonMapper.ToObject<TileMapData> (JsonString); 
 
-		// Only the cleared tiles are kept from the parsed map; buildings and roads keep their
-		// current lists.
+		// The cleared tiles, buildings and roads are all taken from the parsed map.
 		this.clears = mapData.clears;
+		this.buildings = mapData.buildings;
+		this.roads = mapData.roads;
 
 	}
 
