@@ -115,10 +115,10 @@ public class TowerTest : MonoBehaviour
     {
         m_CurrentAngle += m_RotateDir;
 
-        // Going back from 0 gives 16, not 15.
+        // Going back from 0 gives 15.
         if(m_CurrentAngle == -1)
         {
-            m_CurrentAngle = 16;
+            m_CurrentAngle = 15;
         }
         else if(m_CurrentAngle == 16)
         {
