@@ -117,12 +117,12 @@ public class cUI_BarrackSlot
 	}
 
 	/// <summary>
-	/// Leaves m_pCitizenData as it is. A failed template lookup can still leave it non-null, so a
-	/// later click can show stats.
+	/// Clears m_pCitizenData, so a later click on the empty slot shows no stats.
 	/// </summary>
 	public void SetEmpty()
 	{
 		this.m_GUID = -1;
+		this.m_pCitizenData = null;
 		this.m_MainContent.SetActive(false);
 		this.m_SpriteSoldierExist.gameObject.SetActive(false);
 		this.m_SpriteSoldierNull.gameObject.SetActive(false);
