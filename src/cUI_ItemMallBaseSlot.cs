@@ -43,6 +43,8 @@ public class cUI_ItemMallBaseSlot
 
 	public int m_GUID;
 
+	private string m_IconResID;
+
 	public virtual void Init(GameObject GameObjectParent)
 	{
 		m_Base = GameObjectParent.GetComponent<tk2dUIItem>();
@@ -102,7 +104,15 @@ public class cUI_ItemMallBaseSlot
 		if (m_IconSprite != null)
 		{
 			string resId = sData.IconResID;
-			Project2App.instance.m_TextureManager.DoPreLoadTexture(resId, SetTexture);
+			m_IconSprite.gameObject.SetActive(value: false);
+			m_IconResID = resId;
+			Project2App.instance.m_TextureManager.DoPreLoadTexture(resId, texture =>
+			{
+				if (m_IconResID == resId)
+				{
+					SetTexture(texture);
+				}
+			});
 		}
 		// Price widgets are reset first because slots are reused, and each branch below turns on
 		// only what it needs.
