@@ -155,6 +155,7 @@ public class cUI_ItemMallGoodsSlot : cUI_ItemMallBaseSlot
 			}
 			else
 			{
+				m_LimitBuyCount.gameObject.SetActive(value: false);
 				localPosition.y = 0f;
 			}
 			m_LimitBuyText.transform.localPosition = localPosition;
