@@ -142,10 +142,10 @@ public class cUI_ItemMallIAPSlot : cUI_ItemMallBaseSlot
 				break;
 			}
 		}
-		// A zero fractional part is trimmed, so "$4.00" becomes "$4". int.Parse throws if the part
+		// A zero fractional part is trimmed, so "$4.00" becomes "$4". The trim is skipped if the part
 		// after the dot is not purely numeric.
 		string[] array = text.Split('.');
-		if (array.Length >= 2 && int.Parse(array[1]) == 0)
+		if (array.Length >= 2 && int.TryParse(array[1], out int result) && result == 0)
 		{
 			text = text.Replace(".00", "");
 		}
@@ -181,7 +181,7 @@ public class cUI_ItemMallIAPSlot : cUI_ItemMallBaseSlot
 			string text2 = $"{num:N0}";
 			if (array.Length >= 2)
 			{
-				if (int.Parse(array[1]) == 0)
+				if (int.TryParse(array[1], out int result2) && result2 == 0)
 				{
 					text2 = $"{num:N0}";
 				}
