@@ -1102,7 +1102,7 @@ public class Tile : MonoBehaviour
 			{
 				unit = Project2App.instance.mapManager.GetOnSelectUnit() as Trap;
 				if (unit != null)
-	            	unit.DeSelect();
+	            	(unit as Trap).DeSelect();
 			}
 		}
 		
