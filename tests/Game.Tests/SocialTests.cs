@@ -106,6 +106,26 @@ public class SocialTests
 		LeaveGuild(OpenGuildMenu());
 	}
 
+	// Guild create with the join limit field cleared: the create button tells the player to fill in a number from 0 to
+	// 99999 and asks nothing of the server.
+	[Fact]
+	public void GuildCreateWithAnEmptyJoinLimitAsksForANumber()
+	{
+		m_Game.LogIn();
+		GUIGuildMenu menu = OpenGuildMenu();
+		Assert.True(menu.m_ToggleButtonGroupTag.ToggleBtns[1].uiItem.SimulateClick());
+		m_Game.RunUntil(() => false, 2);
+		int creates = Requests("\"PKID\":3020");
+		menu.m_EditGuild.m_GuildNameInput.Text = "Lord Guild";
+		menu.m_EditGuild.m_LimitationInput.Text = "";
+		Assert.True(menu.m_EditGuild.m_CreateGuildButton.SimulateClick());
+		Assert.True(Singleton<GUIMessageBox>.instance.m_OKButton.SimulateClick());
+		m_Game.RunUntil(() => false, 5);
+		Assert.Equal(creates, Requests("\"PKID\":3020"));
+		Assert.Equal(0, Role.baseRoleData.guildDBID);
+		menu.CloseEX();
+	}
+
 	// Guild: the menu fetches the guild list (rows 3100, then result 3003); a search by the listed guild's public ID
 	// finds it; a search that is not 8 hex digits is refused without a request. The listed guild's detail fetches its
 	// members (rows 3101, then result 3005); its join button asks the server (3022), and the answer's box tells of
