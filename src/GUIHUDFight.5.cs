@@ -251,7 +251,7 @@ public partial class GUIHUDFight : MonoBehaviour
 					if (this.m_CombatData.mode != ENUM_PrepareCombatMode.ENUM_PrepareCombatMode_Practice)
 					{
 						this.m_GodPowerButtons[i].skillButton.enabled = true;
-						this.m_GodPowerButtons[i].skillIcon.SetSprite("Icon_PlayerSkill" + (i + 1).ToString() + "_new");
+						this.m_GodPowerButtons[i].skillIcon.SetSprite("Icon_PlayerSkill" + this.m_GodPowerButtons[i].itemObject.name.Substring(8, 1) + "_new");
 						if (this.m_GodPowerButtons[i].count <= 0)
 						{
 							this.m_GodPowerButtons[i].itemMallButton.gameObject.SetActive(true);
@@ -265,7 +265,7 @@ public partial class GUIHUDFight : MonoBehaviour
 					else if (this.m_GodPowerButtons[i].count > 0)
 					{
 						this.m_GodPowerButtons[i].skillButton.enabled = true;
-						this.m_GodPowerButtons[i].skillIcon.SetSprite("Icon_PlayerSkill" + (i + 1).ToString() + "_new");
+						this.m_GodPowerButtons[i].skillIcon.SetSprite("Icon_PlayerSkill" + this.m_GodPowerButtons[i].itemObject.name.Substring(8, 1) + "_new");
 					}
 					this.m_GodPowerButtons[i].colddownProgressBar.gameObject.SetActive(false);
 				}
@@ -280,8 +280,11 @@ public partial class GUIHUDFight : MonoBehaviour
 	{
 		S_GodPower god_Power_ByPos = Project2App.instance.combatManager.OffenseSideRoleData.GetGodPower_ByPos((int)godPowerID, this.m_EventTemplete);
 		S_GodPower_Tmp data = GameDataDB.GodPowerDB.GetData(((int)godPowerID + 1) * 10 + god_Power_ByPos.lv);
-		this.m_GodPowerButtons[(int)godPowerID].castingTime = Time.time;
-		if (this.m_GodPowerButtons[(int)godPowerID].count > 0)
+		// In an event challenge empty slots get no button, so the slot's button is found by its
+		// name rather than by list position.
+		UIItemGodPower uIItemGodPower = this.m_GodPowerButtons.Find((UIItemGodPower b) => b.itemObject.name == "GodPower" + ((int)godPowerID + 1).ToString() + "Button");
+		uIItemGodPower.castingTime = Time.time;
+		if (uIItemGodPower.count > 0)
 		{
 			// Replays update the display but never send requests to the server or animate the
 			// currency.
@@ -298,12 +301,12 @@ public partial class GUIHUDFight : MonoBehaviour
 					JsonSlot_Combat.UseGodPower(this.m_CombatData.combatMode, (int)godPowerID, this.m_CombatData.mode, this.m_EventTemplete);
 				}
 			}
-			this.m_GodPowerButtons[(int)godPowerID].count--;
+			uIItemGodPower.count--;
 			Project2App.instance.combatManager.UsedGodPowerCount = Project2App.instance.combatManager.UsedGodPowerCount + 1;
 		}
 		else if (this.m_CombatData.mode != ENUM_PrepareCombatMode.ENUM_PrepareCombatMode_Practice)
 		{
-			int num = Convert.ToInt32(this.m_GodPowerButtons[(int)godPowerID].priceText.text);
+			int num = Convert.ToInt32(uIItemGodPower.priceText.text);
 			if (!Project2App.instance.combatManager.IsReplayMode)
 			{
 				JsonSlot_ItemMall.ItemMallBuy(2105, 1, (int)godPowerID, 0, 0, 0);
@@ -312,25 +315,25 @@ public partial class GUIHUDFight : MonoBehaviour
 			// The price is taken from the button label, so the label must always hold a plain
 			// integer.
 			this.m_ItemMallPoint -= num;
-			this.m_ItemMallPointUsed += Convert.ToInt32(this.m_GodPowerButtons[(int)godPowerID].priceText.text);
+			this.m_ItemMallPointUsed += Convert.ToInt32(uIItemGodPower.priceText.text);
 			if (!Project2App.instance.combatManager.IsReplayMode)
 			{
 				this.UpdatePlayerItemMallPoint(itemMallPoint, this.m_ItemMallPoint);
 			}
-			this.m_GodPowerButtons[(int)godPowerID].buyedCount++;
+			uIItemGodPower.buyedCount++;
 			// num2 is the number of the next purchase; after 99 buys the 100th is refused and the
 			// button locked, otherwise the price is recomputed for that purchase.
-			int num2 = this.m_GodPowerButtons[(int)godPowerID].buyedCount + 1;
+			int num2 = uIItemGodPower.buyedCount + 1;
 			if (num2 > 100)
 			{
-				this.m_GodPowerButtons[(int)godPowerID].itemMallButton.gameObject.SetActive(false);
-				this.m_GodPowerButtons[(int)godPowerID].skillButton.enabled = false;
+				uIItemGodPower.itemMallButton.gameObject.SetActive(false);
+				uIItemGodPower.skillButton.enabled = false;
 			}
 			else
 			{
 				int num3 = 0;
 				C_RoleDataEx.CalPrice_GPBuySingle(ref num3, data, num2);
-				this.m_GodPowerButtons[(int)godPowerID].priceText.text = num3.ToString();
+				uIItemGodPower.priceText.text = num3.ToString();
 			}
 		}
 		// The counter denominator follows the same rule as at creation: stack maximum, or current
@@ -340,12 +343,12 @@ public partial class GUIHUDFight : MonoBehaviour
 		{
 			num4 = god_Power_ByPos.nowCount;
 		}
-		this.m_GodPowerButtons[(int)godPowerID].timesText.text = this.m_GodPowerButtons[(int)godPowerID].count.ToString() + "<sub>/</sub>" + num4.ToString();
-		this.m_GodPowerButtons[(int)godPowerID].messageObject.SetActive(false);
+		uIItemGodPower.timesText.text = uIItemGodPower.count.ToString() + "<sub>/</sub>" + num4.ToString();
+		uIItemGodPower.messageObject.SetActive(false);
 		this.HideBattleMessage();
-		this.m_GodPowerButtons[(int)godPowerID].colddownProgressBar.gameObject.SetActive(true);
-		this.m_GodPowerButtons[(int)godPowerID].highlightMask.SetActive(false);
-		this.m_GodPowerButtons[(int)godPowerID].skillIcon.SetSprite("Icon_PlayerSkill" + ((int)godPowerID + 1).ToString() + "_Disable_new");
+		uIItemGodPower.colddownProgressBar.gameObject.SetActive(true);
+		uIItemGodPower.highlightMask.SetActive(false);
+		uIItemGodPower.skillIcon.SetSprite("Icon_PlayerSkill" + ((int)godPowerID + 1).ToString() + "_Disable_new");
 		this.m_GodPowerUIEffectLeft[(int)godPowerID].SetActive(false);
 		this.m_GodPowerUIEffectRight[(int)godPowerID].SetActive(false);
 		this.CloseSimplePrompt();
@@ -370,9 +373,10 @@ public partial class GUIHUDFight : MonoBehaviour
 		// In a replay only the effects are cleared; the button state and cast are left alone.
 		if (!Project2App.instance.combatManager.IsReplayMode)
 		{
-			this.m_GodPowerButtons[(int)this.m_CancelGodPowerID].skillButton.enabled = true;
-			this.m_GodPowerButtons[(int)this.m_CancelGodPowerID].highlightMask.SetActive(false);
-			this.m_GodPowerButtons[(int)this.m_CancelGodPowerID].messageObject.SetActive(false);
+			UIItemGodPower uIItemGodPower = this.m_GodPowerButtons.Find((UIItemGodPower b) => b.itemObject.name == "GodPower" + ((int)this.m_CancelGodPowerID + 1).ToString() + "Button");
+			uIItemGodPower.skillButton.enabled = true;
+			uIItemGodPower.highlightMask.SetActive(false);
+			uIItemGodPower.messageObject.SetActive(false);
 			Project2App.instance.combatManager.EndCastGodPower(-1);
 		}
 		this.m_GodPowerUIEffectLeft[(int)this.m_CancelGodPowerID].SetActive(false);
