@@ -279,7 +279,7 @@ public partial class GUIHUDFight : MonoBehaviour
 	public void SetGodPowerCasting(ENUM_GodPowerID godPowerID)
 	{
 		S_GodPower god_Power_ByPos = Project2App.instance.combatManager.OffenseSideRoleData.GetGodPower_ByPos((int)godPowerID, this.m_EventTemplete);
-		S_GodPower_Tmp data = GameDataDB.GodPowerDB.GetData(((int)godPowerID + 1) * 10 + god_Power_ByPos.lv);
+		S_GodPower_Tmp data = GameDataDB.GodPowerDB.GetData(((int)godPowerID + 1) * 10 + (god_Power_ByPos != null ? god_Power_ByPos.lv : 1));
 		// In an event challenge empty slots get no button, so the slot's button is found by its
 		// name rather than by list position.
 		UIItemGodPower uIItemGodPower = this.m_GodPowerButtons.Find((UIItemGodPower b) => b.itemObject.name == "GodPower" + ((int)godPowerID + 1).ToString() + "Button");
@@ -419,9 +419,12 @@ public partial class GUIHUDFight : MonoBehaviour
 		{
 			S_GodPower god_Power_ByPos = Project2App.instance.roleSystem.GetRoleData().GetGodPower_ByPos(i, null);
 			// Uses the button index as the slot, which matches only while every slot has a button.
-			S_GodPower_Tmp data = GameDataDB.GodPowerDB.GetData(((i + 1) * 10 + god_Power_ByPos.lv));
+			S_GodPower_Tmp data = GameDataDB.GodPowerDB.GetData(((i + 1) * 10 + (god_Power_ByPos != null ? god_Power_ByPos.lv : 1)));
 			this.m_GodPowerButtons[i].count = data.MaxHeap;
-			god_Power_ByPos.nowCount = data.MaxHeap;
+			if (god_Power_ByPos != null)
+			{
+				god_Power_ByPos.nowCount = data.MaxHeap;
+			}
 			this.m_GodPowerButtons[i].timesText.text = this.m_GodPowerButtons[i].count.ToString() + "<sub>/</sub>" + data.MaxHeap.ToString();
 			this.m_GodPowerButtons[i].itemMallButton.gameObject.SetActive(false);
 		}
