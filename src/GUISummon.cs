@@ -3133,7 +3133,7 @@ public class GUISummon : Singleton<GUISummon>
 				index++;
 			}
 			this.m_NowClickID = this.m_FirstCachedItem + foundIndex;
-			if (this.m_NowClickID < 0 || this.m_NowClickID > this.m_DisplayData.Count)
+			if (this.m_NowClickID < 0 || this.m_NowClickID >= this.m_DisplayData.Count)
 			{
 				return;
 			}
@@ -3159,7 +3159,7 @@ public class GUISummon : Singleton<GUISummon>
 				index++;
 			}
 			int dataIndex = this.m_FirstCachedItem + foundIndex;
-			if (dataIndex < 0 || dataIndex > this.m_DisplayData.Count)
+			if (dataIndex < 0 || dataIndex >= this.m_DisplayData.Count)
 			{
 				return;
 			}
@@ -3202,7 +3202,7 @@ public class GUISummon : Singleton<GUISummon>
 
 		protected void OnUpgradeOKClick(tk2dUIItem uiItem)
 		{
-			if (this.m_NowUpgradeClickID < 0 || this.m_NowUpgradeClickID > this.m_DisplayData.Count)
+			if (this.m_NowUpgradeClickID < 0 || this.m_NowUpgradeClickID >= this.m_DisplayData.Count)
 			{
 				return;
 			}
@@ -3504,7 +3504,7 @@ public class GUISummon : Singleton<GUISummon>
 				index++;
 			}
 			this.m_NowClickID = this.m_FirstCachedItem + foundIndex;
-			if (this.m_NowClickID < 0 || this.m_NowClickID > this.m_DisplayData.Count)
+			if (this.m_NowClickID < 0 || this.m_NowClickID >= this.m_DisplayData.Count)
 			{
 				return;
 			}
