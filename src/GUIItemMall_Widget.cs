@@ -206,7 +206,7 @@ public partial class GUIItemMall : Singleton<GUIItemMall>
             }
             m_NowClickDataIndex = m_FirstCachedItem + clickID;
 
-            if (m_NowClickDataIndex < 0 || m_NowClickDataIndex > m_DisplayData.Count)
+            if (m_NowClickDataIndex < 0 || m_NowClickDataIndex >= m_DisplayData.Count)
                 return;
 
             S_ItemMall_Tmp pItemMallTemplate = m_DisplayData[m_NowClickDataIndex];
@@ -408,7 +408,7 @@ public partial class GUIItemMall : Singleton<GUIItemMall>
             }
             m_NowClickID = m_FirstCachedItem + clickID;
 
-            if (m_NowClickID < 0 || m_NowClickID > m_DisplayData.Count)
+            if (m_NowClickID < 0 || m_NowClickID >= m_DisplayData.Count)
                 return;
 
             S_ItemMall_Tmp pItemMallTemplate = m_DisplayData[m_NowClickID];
@@ -596,7 +596,7 @@ public partial class GUIItemMall : Singleton<GUIItemMall>
             //實際元素的位置
             m_NowClickID = m_FirstCachedItem + clickID;
 
-            if (m_NowClickID < 0 || m_NowClickID > m_DisplayData.Count)
+            if (m_NowClickID < 0 || m_NowClickID >= m_DisplayData.Count)
                 return;
 
             S_ItemMall_Tmp pItemMallTemplate = m_DisplayData[m_NowClickID];
