@@ -224,7 +224,7 @@ public class GUIMessage : Singleton<GUIMessage>
 				num++;
 			}
 			m_NowClickID = base.m_FirstCachedItem + num2;
-			if (m_NowClickID < 0 || m_NowClickID > m_DisplayData.Count)
+			if (m_NowClickID < 0 || m_NowClickID >= m_DisplayData.Count)
 				return;
 			S_CombatHistory s_CombatHistory = m_DisplayData[m_NowClickID];
 			Singleton<GUIOKCancelBox>.instance.SetTitle(GameDataDB.StrID(138));
@@ -238,7 +238,7 @@ public class GUIMessage : Singleton<GUIMessage>
 
 		protected void OnRevengeOKClick(tk2dUIItem uiItem)
 		{
-			if (m_NowClickID < 0 || m_NowClickID > m_DisplayData.Count)
+			if (m_NowClickID < 0 || m_NowClickID >= m_DisplayData.Count)
 				return;
 			S_CombatHistory s_CombatHistory = m_DisplayData[m_NowClickID];
 			// The rival and the combat ID of the chosen history entry are passed, so the revenge
@@ -267,7 +267,7 @@ public class GUIMessage : Singleton<GUIMessage>
 				num++;
 			}
 			int num3 = base.m_FirstCachedItem + num2;
-			if (num3 < 0 || num3 > m_DisplayData.Count)
+			if (num3 < 0 || num3 >= m_DisplayData.Count)
 				return;
 			m_NowClickID = num3;
 			// Claiming is blocked when any gift would go past the player's limit. The first such
