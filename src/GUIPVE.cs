@@ -1863,9 +1863,7 @@ public class GUIPVE: Singleton<GUIPVE> {
         // 刷新後，更換目標
         public void SetSelectSlotIDByKey(int Key)
         {
-            // Key == Count passes this check and then fails when indexing, because valid keys run
-            // from 0 to Count - 1.
-            if (Key < 0 || Key > m_DisplayData.Count)
+            if (Key < 0 || Key >= m_DisplayData.Count)
                 return;
 
             if (this.m_DisplayData.Count <= 0)
@@ -1901,11 +1899,10 @@ public class GUIPVE: Singleton<GUIPVE> {
             }
 
             // The clicked row's position among the cached items, plus the first cached index,
-            // gives the index into the data. The upper check allows Count, which is one past the
-            // end.
+            // gives the index into the data.
             this.m_NowClickID = m_FirstCachedItem + clickID;
             
-            if (m_NowClickID < 0 || m_NowClickID > m_DisplayData.Count)
+            if (m_NowClickID < 0 || m_NowClickID >= m_DisplayData.Count)
                 return;
 
             S_Pve_Tmp tmpTemplate = m_DisplayData[m_NowClickID];
@@ -1946,7 +1943,7 @@ public class GUIPVE: Singleton<GUIPVE> {
             }
             m_NowClickID = m_FirstCachedItem + clickID;
 
-            if (m_NowClickID < 0 || m_NowClickID > m_DisplayData.Count)
+            if (m_NowClickID < 0 || m_NowClickID >= m_DisplayData.Count)
                 return;
 
             S_Pve_Tmp tmpTemplate = m_DisplayData[m_NowClickID];
