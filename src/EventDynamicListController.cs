@@ -151,7 +151,7 @@ public class EventDynamicListController : DynamicListController
 		// offset gives the data index. With no match findIndex stays -1.
 		m_NowClickID = m_FirstCachedItem + findIndex;
 		//越界檢查
-		if (m_NowClickID < 0 || m_NowClickID > m_DataToShow.Count)
+		if (m_NowClickID < 0 || m_NowClickID >= m_DataToShow.Count)
 		{
 			return;
 		}
