@@ -103,6 +103,38 @@ public class CombatTests
 		BackToCity();
 	}
 
+	// Protection: while the player's own protection runs, the fight button of a PVP preview asks first whether to give it
+	// up; cancelling the question leaves the fight button to be pressed again, and giving the protection up starts the
+	// fight.
+	[Fact]
+	public void CancelledProtectionQuestionLeavesTheFightButtonOn()
+	{
+		m_Game.LogIn();
+		Assert.True(GUIHUD.instance.m_AttackButton.SimulateClick());
+		m_Game.RunUntil(() => false, 1);
+		GUIPVP pvp = Singleton<GUIPVP>.instance;
+		Assert.True(Slots(pvp.m_SlotRefObj)[Project2App.instance.roleSystem.GetRoleData().GetPvpRivalData_ByPos(0).rivalRoleDBID.ToString()].SimulateClick());
+		Assert.True(pvp.m_BoxPreviewButton.SimulateClick());
+		Assert.True(m_Game.RunUntil(() => GameFixture.StateName == "FightState" && Combat.GetCombatData().state == ENUM_CombatState.ENUM_CombatState_BattlePreview, 600));
+		S_BaseRoleData role = Project2App.instance.roleSystem.m_PlayerRoleData.baseRoleData;
+		System.DateTime protectEnd = role.protectEndTime;
+		role.protectEndTime = System.DateTime.UtcNow + Project2App.instance.CorrectionTime + System.TimeSpan.FromHours(1);
+		try
+		{
+			GUIOKCancelBox box = Singleton<GUIOKCancelBox>.instance;
+			Assert.True(GUIHUDFight.instance.m_FightButton.SimulateClick());
+			Assert.True(box.m_CancelButton.SimulateClick());
+			Assert.True(GUIHUDFight.instance.m_FightButton.SimulateClick(), "the fight button stays off");
+			Assert.True(box.m_OKButton.SimulateClick());
+		}
+		finally
+		{
+			role.protectEndTime = protectEnd;
+		}
+		Assert.True(m_Game.RunUntil(() => Combat.GetCombatData().state == ENUM_CombatState.ENUM_CombatState_BattleConfirm, 300), "the fight did not start");
+		BackToCity();
+	}
+
 	// Replay: a finished fight comes into the attack history with its replay (the server's 161); the history's replay
 	// button asks for it (2040), and the server sends back the keys that the client sent during the fight (2030) with
 	// the rival's city, which the fight scene plays to its end: the dispatched troop goes out again.
