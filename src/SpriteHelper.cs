@@ -177,6 +177,8 @@ public class SpriteHelper : MonoBehaviour
         //如果開啟狀態是關閉的，先打開再淡入(會流暢點)
         if (!gameObject.activeInHierarchy) Open();
 
+        CancelInvoke("FadeOutAll");
+
         //如果已經有殺室正在執行的Tween，將前一次執行的殺掉
         if (m_FadeTweener.Count > 0)
         {
