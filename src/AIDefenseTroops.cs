@@ -689,7 +689,10 @@ public class AIDefenseTroops : AITroops
             // scale is put back at the end.
             m_AttackRangeCollider.transform.localScale = new Vector3(skillTemplete.Touch_Range / 8f, skillTemplete.Touch_Range / 8f, 1f);
 
-            var offenseTroopsList = Project2App.instance.combatManager.GetOffenseTroops();
+            // Heal skills (ally or self) sweep the own side's troops, other skills the attackers.
+            IReadOnlyList<Troops> offenseTroopsList = (skillTemplete.Touch_Target == 1 || skillTemplete.Touch_Target == 0)
+                ? (IReadOnlyList<Troops>)Project2App.instance.combatManager.GetDefenseTroops()
+                : Project2App.instance.combatManager.GetOffenseTroops();
             for (int i = 0; i < offenseTroopsList.Count; i++)
             {
                 // Every splash check uses m_TargetTroops.gameObject, so a target has to be set
