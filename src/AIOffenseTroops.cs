@@ -2497,13 +2497,14 @@ public class AIOffenseTroops : AITroops
                 invokeTime = (skillTmp.Buff_EffectTime / 1000.0f) + m_leftTimeInterval; //設計者認為一級減速容許BUFF時間+CD=剩餘時間
 
                 ZalleNo.Log(MsgLv.ENUM_Combat,"invokeTime: "+invokeTime);
+                t = invokeTime;
             }
             Invoke("StartCastSkill", invokeTime);
 
-            // The new interval and start time become the base for the next rescale, so repeated
-            // buffs compound from the latest schedule.
-            m_lastAttackTime = Time.time;
-            m_lastAttackTimeInterval = invokeTime;
+            // The full interval, started as long ago as it has already run, becomes the base for
+            // the next rescale, so a later buff rescales the real remaining wait.
+            m_lastAttackTime = Time.time - (t - invokeTime);
+            m_lastAttackTimeInterval = t;
         }
         else
         {
