@@ -116,10 +116,10 @@ public class GPAngelHeal : MonoBehaviour {
 	//施放神力
 	void CastGodPower() {
 		if(Project2App.instance.combatManager.IsReplayMode==false) {
-			// A cast that arrives after combat has ended destroys this object, though the rest of
-			// the method still runs this frame.
+			// A cast that arrives after combat has ended destroys this object and stops here.
 			if(Project2App.instance.combatManager.GetCombatData().state == ENUM_CombatState.ENUM_CombatState_End) {
 				OnGodPowerEnd();
+				return;
 			}
 			//紀錄回放點
 			m_ReplayKeyData = new ReplayKeyData();

@@ -153,6 +153,7 @@ public class GPFreeze : MonoBehaviour
 			if(Project2App.instance.combatManager.GetCombatData().state == ENUM_CombatState.ENUM_CombatState_End)
 			{
 				OnGodPowerEnd();
+				return;
 			}
 
 			//紀錄施放資料 for replay
