@@ -86,6 +86,7 @@ public class AIBananaTrap : AITrap
 			float delay = m_Templete.TriggerInterval / 1000f - delta;
 			
 			base.Invoke ("Active", delay);
+			m_IdleTime = Time.time - delta;
 		}
 		else
 		{

@@ -75,6 +75,7 @@ public class AIPolymorphTrap : AITrap
 			float delay = m_Templete.TriggerInterval / 1000f - delta;
 			
 			base.Invoke ("Active", delay);
+			m_IdleTime = Time.time - delta;
 		}
 		else
 		{
