@@ -131,7 +131,7 @@ public class ElectronicAttack : MonoBehaviour {
             if (target != null) {
                 CreateChainBolt(transfer, target);
                 m_ChainTarget = target;
-            }else if (target == null && m_ChainCounter < m_ChainCount && troopsCount > 0) {
+            }else if (target == null && m_ChainCounter < m_ChainCount && troopsCount > 0 && m_BeAttackedTroops.Count > 0) {
                 m_BeAttackedTroops.Clear();
                 FindChainTarget(transfer);
             }else {
