@@ -348,6 +348,25 @@ public class CityTests
 		Singleton<GUIGuestMercenary>.instance.CloseEX();
 	}
 
+	// Mercenary: where the day starts at midnight UTC (a server in time zone 0 gives a daily reset hour of 0), a visitor
+	// last rolled for over an hour ago is rolled for again when the city asks (the roll's time is saved), as at any
+	// other reset hour; only the hour before the reset rolls for none.
+	[Fact]
+	public void VisitingMercenaryIsRolledForWhenTheDayStartsAtMidnight()
+	{
+		EnterCity();
+		int resetHour = Project2App.instance.m_GameSysDailyResetHour;
+		DateTime now = DateTime.UtcNow;
+		int minute = (now.Day * 24 + now.Hour) * 60 + now.Minute;
+		Project2App.GetGameSystemData().LastRoninSpawnTime = minute - 120;
+		Project2App.GetGameSystemData().LastRoninRandTime = minute - 61;
+		Project2App.instance.m_GameSysDailyResetHour = 0;
+		Map.AgentManager.InitRonin();
+		Project2App.instance.m_GameSysDailyResetHour = resetHour;
+		if (now.Hour != 23 && DateTime.UtcNow.Hour != 23)
+			Assert.NotEqual(minute - 61, Project2App.GetGameSystemData().LastRoninRandTime);
+	}
+
 	// Map expansion: the build window's road tab, chosen by its own tab, leaves the gold tab's buildings out and lists the
 	// next map expansion, whose card and the confirm box's OK buy it; the server's new expansion level lifts the next
 	// level's decorations, moves every building and road up two rows and rebuilds the city at its new size.
