@@ -872,8 +872,8 @@ public class GUIMissionListMenu : Singleton<GUIMissionListMenu>
 			{
 				S_GiftData s_GiftData = gifts[i];
 				GUIHUD.instance.AddPopMessage(s_GiftData.Type, s_GiftData.ID, s_GiftData.Count, m_ShowData[m_NowClickID].GiftData.CitizenGUID);
-				Project2App.instance.m_GameDataManager.m_GameSystemData.RemoveAchievementShow(m_ShowData[m_NowClickID].GUID);
 			}
+			Project2App.instance.m_GameDataManager.m_GameSystemData.RemoveAchievementShow(m_ShowData[m_NowClickID].GUID);
 		}
 
 		public void SetCallStore(tk2dUIItem uiItem)
