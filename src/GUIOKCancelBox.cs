@@ -334,11 +334,14 @@ public class GUIOKCancelBox : Singleton<GUIOKCancelBox>
     }
 
     /// <summary>
-    /// Backspace acts as cancel; the null item is passed only to the internal cancel handler, not
-    /// to caller handlers.
+    /// Backspace acts as cancel: the caller cancel handlers run with the cancel button, as on a
+    /// click.
     /// </summary>
     void OnBackSpaceClose()
     {
+        System.Action<tk2dUIItem> cancelAction = m_CancelActionStore;
         OnCancelButtonClick(null);
+        if (cancelAction != null)
+            cancelAction(m_CancelButton);
     }
 }
