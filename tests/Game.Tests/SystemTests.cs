@@ -159,6 +159,33 @@ public class SystemTests
 		console.m_ButtonClose.SimulateClick();
 	}
 
+	// Panels: a tap outside any item closes the newest open panel, also after an older one has been closed: the
+	// console and the options window are opened, the console closed, then the item mall opened from the HUD; the tap
+	// closes the mall and leaves the options window open.
+	[Fact]
+	public void TapOutsideClosesTheNewestPanel()
+	{
+		m_Game.LogIn();
+		GUIGMCommand console = Singleton<GUIGMCommand>.instance;
+		GUIOption option = Singleton<GUIOption>.instance;
+		GUIItemMall mall = Singleton<GUIItemMall>.instance;
+		// A mall that an earlier test left open is closed first.
+		if (mall.gameObject.activeSelf)
+			mall.CloseEX();
+		Assert.True(m_Game.RunUntil(() => !mall.gameObject.activeSelf, 100));
+		console.Open();
+		option.OpenEX();
+		m_Game.RunUntil(() => false, 5);
+		Assert.True(console.m_ButtonClose.SimulateClick());
+		Assert.True(GUIHUD.instance.m_ItemMallButton.SimulateClick());
+		m_Game.RunUntil(() => false, 5);
+		Singleton<GUIRoot>.instance.CloseUpperUI(UICloseCondition.MouseUp);
+		Assert.True(m_Game.RunUntil(() => !mall.gameObject.activeSelf, 100), "the item mall stayed open");
+		Assert.True(option.gameObject.activeSelf);
+		Assert.True(option.m_CloseButton.SimulateClick());
+		Assert.True(m_Game.RunUntil(() => !option.gameObject.activeSelf, 100));
+	}
+
 	// Tutorials and dialogue: a guide shows, a tap on it marks it played (role flag, server, analytics) and
 	// opens its dialogue, whose head image fades in; the next button closes the dialogue.
 	[Fact]
@@ -333,6 +360,25 @@ public class SystemTests
 		Assert.Equal("2 / 2", box.m_PageText.text);
 		Assert.True(box.m_CloseButton.SimulateClick());
 		Assert.True(m_Game.RunUntil(() => !box.gameObject.activeSelf, 100), "ad box stayed open");
+	}
+
+	// Message box: a box's callback runs once, on its own OK; the close button of a later box does not run it again.
+	[Fact]
+	public void MessageBoxCallbackRunsOnlyForItsOwnBox()
+	{
+		m_Game.LogIn();
+		GUIMessageBox box = Singleton<GUIMessageBox>.instance;
+		Assert.True(m_Game.RunUntil(() => !box.gameObject.activeInHierarchy || (box.m_OKButton.SimulateClick() && false), 20));
+		int calls = 0;
+		box.Show("First", "", ENUM_MessageBoxType.OK, item => calls++);
+		m_Game.RunUntil(() => false, 5);
+		Assert.True(box.m_OKButton.SimulateClick());
+		Assert.Equal(1, calls);
+		box.Show("Second", "", ENUM_MessageBoxType.OK);
+		m_Game.RunUntil(() => false, 5);
+		Assert.True(box.m_CloseButton.SimulateClick());
+		Assert.Equal(1, calls);
+		Assert.False(box.gameObject.activeInHierarchy);
 	}
 
 	// Local notifications: going to the background hands the reminders to the Android plugin, coming back
