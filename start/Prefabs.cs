@@ -54,11 +54,6 @@ public static class Prefabs
 		case GUIPVP pvp:
 			pvp.m_RefTypeList.Add(new GUIPVP.S_RefPosContent { m_RefPosList = Layout(c.transform, GameDefine.ROLE_MAX_PVPRIVALDATA) });
 			break;
-		// The fight HUD: the summary's point gain holds a number, which the summary reads also after an event fight,
-		// where it sets none (GUIHUDFight.ShowCombatSummaryMenu).
-		case GUIHUDFight fight:
-			fight.m_CSMGetPVPPointText.text = "+0";
-			break;
 		}
 	}
 
