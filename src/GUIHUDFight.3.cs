@@ -277,7 +277,7 @@ public partial class GUIHUDFight : MonoBehaviour
         {
 			case ENUM_CombatSysType.ENUM_CombatSys_Pve:
                 {
-                    IsGoldEnoughDoCombat(null);
+                    CheckGoldThenDoCombat(null);
                     break;
                 }
             case ENUM_CombatSysType.ENUM_CombatSys_Pvp:
@@ -291,13 +291,13 @@ public partial class GUIHUDFight : MonoBehaviour
                     else
                     {
 
-                        IsGiveUpCombatProtect();
+                        ConfirmGiveUpCombatProtect();
                     }
                     break;
                 }
             case ENUM_CombatSysType.ENUM_CombatSys_Event:
                 {
-                    IsGoldEnoughDoCombat(null);
+                    CheckGoldThenDoCombat(null);
                     break;
 
                 }
@@ -305,7 +305,7 @@ public partial class GUIHUDFight : MonoBehaviour
 
     }
 
-    private void IsGiveUpCombatProtect()
+    private void ConfirmGiveUpCombatProtect()
     {
         // While the player's own protection time is still running, attacking asks for confirmation
         // first. Pressing OK moves on to the gold check.
@@ -313,17 +313,17 @@ public partial class GUIHUDFight : MonoBehaviour
         {
             Singleton<GUIOKCancelBox>.instance.SetTitle(string.Format(GameDataDB.StrID(103), ""));
             Singleton<GUIOKCancelBox>.instance.SetMessage(string.Format(GameDataDB.StrID(4106), Project2App.instance.combatManager.DefenseSideRoleData.baseRoleData.roleName));
-            Singleton<GUIOKCancelBox>.instance.SetOKButtonOnClick(IsGoldEnoughDoCombat);
+            Singleton<GUIOKCancelBox>.instance.SetOKButtonOnClick(CheckGoldThenDoCombat);
             Singleton<GUIOKCancelBox>.instance.SetCancelButtonOnClick(OnBuyGoldThenAttackConfirmCancelClick);
             Singleton<GUIOKCancelBox>.instance.OpenEX();
         }
         else
         {
-            IsGoldEnoughDoCombat(null);
+            CheckGoldThenDoCombat(null);
         }
     }
 
-    private void IsGoldEnoughDoCombat(tk2dUIItem uiItem)
+    private void CheckGoldThenDoCombat(tk2dUIItem uiItem)
     {
         // PvE uses the PvE fee; PvP and event fights share the other fee.
         int cost = 0;
