@@ -150,19 +150,19 @@ public partial class GUIHUDFight : MonoBehaviour
         // is hidden and the parse is skipped.
         if (m_CombatData.combatMode != ENUM_CombatSysType.ENUM_CombatSys_Event)
         {
-            int num = System.Convert.ToInt32(m_CSMPVPPointText.text);
+            int oldPvpPoint = System.Convert.ToInt32(m_CSMPVPPointText.text);
             // The new total is the current points plus the signed gain, e.g. 1200 + (-15) = 1185.
-            int num2 = num + System.Convert.ToInt32(m_CSMGetPVPPointText.text);
-            m_CSMPVPPointIcon.SetSpriteByExp(num2);
-            int trophyIndex = WelriNia.GetTrophyIndex(num);
-            int trophyIndex2 = WelriNia.GetTrophyIndex(num2);
+            int newPvpPoint = oldPvpPoint + System.Convert.ToInt32(m_CSMGetPVPPointText.text);
+            m_CSMPVPPointIcon.SetSpriteByExp(newPvpPoint);
+            int oldTrophyIndex = WelriNia.GetTrophyIndex(oldPvpPoint);
+            int newTrophyIndex = WelriNia.GetTrophyIndex(newPvpPoint);
             // A rank-up is recorded only when the trophy index rises; a drop or no change leaves
             // m_NewPvpLv as it was, and OnStarFlyEnd reads it to decide whether to show the rank-up
             // panel.
-            if (trophyIndex2 > trophyIndex)
+            if (newTrophyIndex > oldTrophyIndex)
             {
-                m_NewPvpLv = trophyIndex2;
-                m_NewPvpPoint = num2;
+                m_NewPvpLv = newTrophyIndex;
+                m_NewPvpPoint = newPvpPoint;
             }
         }
         List<SentTroops> sentTroops = Project2App.instance.combatManager.GetSentTroops();
@@ -208,8 +208,8 @@ public partial class GUIHUDFight : MonoBehaviour
         // buildingData must hold at least one entry.
         S_Unit_Tmp data = GameDataDB.UnitDB.GetData(Project2App.instance.combatManager.DefenseSideRoleData.buildingData[0].tmpID);
         int level = data.Level;
-        int[] array = new int[3];
-        int[] array2 = new int[3];
+        int[] bonusBoxIDs = new int[3];
+        int[] bonusBoxCounts = new int[3];
         if (Project2App.instance.combatManager.GotedAttackBonus.type1 > 0)
         {
             switch (m_CombatData.combatMode)
@@ -217,134 +217,134 @@ public partial class GUIHUDFight : MonoBehaviour
             case ENUM_CombatSysType.ENUM_CombatSys_Pve:
                 // Each bonus slot has its own base per mode and the level picks the row within it,
                 // e.g. PVE slot 0 at level 3 gives 50300 + 3 - 1 = 50302.
-                array[0] = 50300 + level - 1;
+                bonusBoxIDs[0] = 50300 + level - 1;
                 break;
             case ENUM_CombatSysType.ENUM_CombatSys_Pvp:
-                array[0] = 50000 + level - 1;
+                bonusBoxIDs[0] = 50000 + level - 1;
                 break;
             case ENUM_CombatSysType.ENUM_CombatSys_Event:
-                array[0] = GetEventGifBoxGuid(m_EventTemplete, 0);
+                bonusBoxIDs[0] = GetEventGifBoxGuid(m_EventTemplete, 0);
                 break;
             }
-            array2[0] = Project2App.instance.combatManager.GotedAttackBonus.type1;
+            bonusBoxCounts[0] = Project2App.instance.combatManager.GotedAttackBonus.type1;
         }
         if (Project2App.instance.combatManager.GotedAttackBonus.type2 > 0)
         {
             switch (m_CombatData.combatMode)
             {
             case ENUM_CombatSysType.ENUM_CombatSys_Pve:
-                array[1] = 50400 + level - 1;
+                bonusBoxIDs[1] = 50400 + level - 1;
                 break;
             case ENUM_CombatSysType.ENUM_CombatSys_Pvp:
-                array[1] = 50100 + level - 1;
+                bonusBoxIDs[1] = 50100 + level - 1;
                 break;
             case ENUM_CombatSysType.ENUM_CombatSys_Event:
-                array[1] = GetEventGifBoxGuid(m_EventTemplete, 1);
+                bonusBoxIDs[1] = GetEventGifBoxGuid(m_EventTemplete, 1);
                 break;
             }
-            array2[1] = Project2App.instance.combatManager.GotedAttackBonus.type2;
+            bonusBoxCounts[1] = Project2App.instance.combatManager.GotedAttackBonus.type2;
         }
         if (Project2App.instance.combatManager.GotedAttackBonus.type3 > 0)
         {
             switch (m_CombatData.combatMode)
             {
             case ENUM_CombatSysType.ENUM_CombatSys_Pve:
-                array[2] = 50500 + level - 1;
+                bonusBoxIDs[2] = 50500 + level - 1;
                 break;
             case ENUM_CombatSysType.ENUM_CombatSys_Pvp:
-                array[2] = 50200 + level - 1;
+                bonusBoxIDs[2] = 50200 + level - 1;
                 break;
             case ENUM_CombatSysType.ENUM_CombatSys_Event:
-                array[2] = GetEventGifBoxGuid(m_EventTemplete, 2);
+                bonusBoxIDs[2] = GetEventGifBoxGuid(m_EventTemplete, 2);
                 break;
             }
-            array2[2] = Project2App.instance.combatManager.GotedAttackBonus.type3;
+            bonusBoxCounts[2] = Project2App.instance.combatManager.GotedAttackBonus.type3;
         }
         // Counts the shown item slots. Gold and SP bonuses take no slot, so item rewards are
         // packed from slot 0 upward even when an earlier bonus type is empty.
-        int num5 = 0;
+        int itemSlot = 0;
         for (int k = 0; k < 3; k++)
         {
             m_CSMFragment[k].gameObject.SetActive(false);
-            if (array2[k] <= 0)
+            if (bonusBoxCounts[k] <= 0)
             {
                 continue;
             }
-            S_GiftBox_Tmp data2 = GameDataDB.GiftBoxDB.GetData(array[k]);
+            S_GiftBox_Tmp giftBox = GameDataDB.GiftBoxDB.GetData(bonusBoxIDs[k]);
             // Only the first gift of a box is read. Gold and SP bonuses are stored as an amount
             // (count times box count) and are not given an icon.
-            if (data2.Gifts[0].Type == ENUM_GiftType.ENUM_GiftType_Gold)
+            if (giftBox.Gifts[0].Type == ENUM_GiftType.ENUM_GiftType_Gold)
             {
                 m_CSMGotGoldNumberText.ForceMeshUpdate();
-                m_GotedBonusGold = array2[k] * data2.Gifts[0].Count;
+                m_GotedBonusGold = bonusBoxCounts[k] * giftBox.Gifts[0].Count;
                 continue;
             }
-            if (data2.Gifts[0].Type == ENUM_GiftType.ENUM_GiftType_SP)
+            if (giftBox.Gifts[0].Type == ENUM_GiftType.ENUM_GiftType_SP)
             {
                 m_CSMGotSPNumberText.ForceMeshUpdate();
-                m_GotedBonusSP = array2[k] * data2.Gifts[0].Count;
+                m_GotedBonusSP = bonusBoxCounts[k] * giftBox.Gifts[0].Count;
                 continue;
             }
             // On a win the bonus icon and count start hidden, to be revealed after the box opens;
             // on a loss they are left as they are.
             if (m_CombatData.starCounter > 0)
             {
-                m_CSMBonusIcon[num5].GetComponent<Renderer>().enabled = false;
-                m_CSMBonusNumberText[num5].gameObject.SetActive(false);
-                m_CSMBonusNumberText[num5].text = "x" + string.Format("{0:N0}", array2[k] * data2.Gifts[0].Count);
+                m_CSMBonusIcon[itemSlot].GetComponent<Renderer>().enabled = false;
+                m_CSMBonusNumberText[itemSlot].gameObject.SetActive(false);
+                m_CSMBonusNumberText[itemSlot].text = "x" + string.Format("{0:N0}", bonusBoxCounts[k] * giftBox.Gifts[0].Count);
             }
-            m_CSMTreasureBoxItemEffect[num5].gameObject.SetActive(true);
-            switch (data2.Gifts[0].Type)
+            m_CSMTreasureBoxItemEffect[itemSlot].gameObject.SetActive(true);
+            switch (giftBox.Gifts[0].Type)
             {
             case ENUM_GiftType.ENUM_GiftType_ItemmallPoint:
-                m_CSMBonusIcon[num5].SetSprite("Icon_ItemMallPoint_new");
-                m_CSMTreasureBoxItemIcon[num5].SetSprite("Icon_ItemMallPoint_new");
+                m_CSMBonusIcon[itemSlot].SetSprite("Icon_ItemMallPoint_new");
+                m_CSMTreasureBoxItemIcon[itemSlot].SetSprite("Icon_ItemMallPoint_new");
                 break;
             case ENUM_GiftType.ENUM_GiftType_GachaTicket:
-                m_CSMBonusIcon[num5].SetSprite("Icon_Ticket_new");
-                m_CSMTreasureBoxItemIcon[num5].SetSprite("Icon_Ticket_new");
+                m_CSMBonusIcon[itemSlot].SetSprite("Icon_Ticket_new");
+                m_CSMTreasureBoxItemIcon[itemSlot].SetSprite("Icon_Ticket_new");
                 break;
             case ENUM_GiftType.ENUM_GiftType_Item:
             {
-                S_ItemMall_Tmp data3 = GameDataDB.ItemMallDB.GetData(data2.Gifts[0].ID);
+                S_ItemMall_Tmp itemMallData = GameDataDB.ItemMallDB.GetData(giftBox.Gifts[0].ID);
                 tk2dSpriteCollectionData tk2dUIItemMallCollection = tk2dSystem.LoadResourceByName<tk2dSpriteCollectionData>("ItemMallUIIconCollection");
                 // A gift with a citizen guid is shown as a fragment icon at full size; other items
                 // use the item-mall icon at half size.
-                if (data2.CitizenGUID > 0)
+                if (giftBox.CitizenGUID > 0)
                 {
-                    SpriteHelper.SetGiftIconSprite(m_CSMBonusIcon[num5], null, data2.Gifts[0].Type, data2.Gifts[0].ID, data2.CitizenGUID);
-                    SpriteHelper.SetGiftIconSprite(m_CSMTreasureBoxItemIcon[num5], null, data2.Gifts[0].Type, data2.Gifts[0].ID, data2.CitizenGUID);
-                    m_CSMFragment[num5].gameObject.SetActive(true);
-                    m_CSMBonusIcon[num5].gameObject.transform.localScale = new Vector3(1f, 1f, 1f);
+                    SpriteHelper.SetGiftIconSprite(m_CSMBonusIcon[itemSlot], null, giftBox.Gifts[0].Type, giftBox.Gifts[0].ID, giftBox.CitizenGUID);
+                    SpriteHelper.SetGiftIconSprite(m_CSMTreasureBoxItemIcon[itemSlot], null, giftBox.Gifts[0].Type, giftBox.Gifts[0].ID, giftBox.CitizenGUID);
+                    m_CSMFragment[itemSlot].gameObject.SetActive(true);
+                    m_CSMBonusIcon[itemSlot].gameObject.transform.localScale = new Vector3(1f, 1f, 1f);
                 }
                 else
                 {
-                    m_CSMBonusIcon[num5].SetSprite(tk2dUIItemMallCollection, data3.IconResID);
-                    m_CSMTreasureBoxItemIcon[num5].SetSprite(tk2dUIItemMallCollection, data3.IconResID);
-                    m_CSMFragment[num5].gameObject.SetActive(false);
-                    m_CSMBonusIcon[num5].scale = new Vector3(0.5f, 0.5f, 1f);
+                    m_CSMBonusIcon[itemSlot].SetSprite(tk2dUIItemMallCollection, itemMallData.IconResID);
+                    m_CSMTreasureBoxItemIcon[itemSlot].SetSprite(tk2dUIItemMallCollection, itemMallData.IconResID);
+                    m_CSMFragment[itemSlot].gameObject.SetActive(false);
+                    m_CSMBonusIcon[itemSlot].scale = new Vector3(0.5f, 0.5f, 1f);
                 }
-                m_CSMTreasureBoxItemIcon[num5].scale = new Vector3(0.5f, 0.5f, 1f);
+                m_CSMTreasureBoxItemIcon[itemSlot].scale = new Vector3(0.5f, 0.5f, 1f);
                 break;
             }
             case ENUM_GiftType.ENUM_GiftType_EP_STR:
-                m_CSMBonusIcon[num5].SetSprite("Icon_StarChip0");
-                m_CSMTreasureBoxItemIcon[num5].SetSprite("Icon_StarChip0");
+                m_CSMBonusIcon[itemSlot].SetSprite("Icon_StarChip0");
+                m_CSMTreasureBoxItemIcon[itemSlot].SetSprite("Icon_StarChip0");
                 break;
             case ENUM_GiftType.ENUM_GiftType_EP_AGI:
-                m_CSMBonusIcon[num5].SetSprite("Icon_StarChip1");
-                m_CSMTreasureBoxItemIcon[num5].SetSprite("Icon_StarChip1");
+                m_CSMBonusIcon[itemSlot].SetSprite("Icon_StarChip1");
+                m_CSMTreasureBoxItemIcon[itemSlot].SetSprite("Icon_StarChip1");
                 break;
             case ENUM_GiftType.ENUM_GiftType_EP_INT:
-                m_CSMBonusIcon[num5].SetSprite("Icon_StarChip2");
-                m_CSMTreasureBoxItemIcon[num5].SetSprite("Icon_StarChip2");
+                m_CSMBonusIcon[itemSlot].SetSprite("Icon_StarChip2");
+                m_CSMTreasureBoxItemIcon[itemSlot].SetSprite("Icon_StarChip2");
                 break;
             case ENUM_GiftType.ENUM_GiftType_EP_ETC:
-                m_CSMBonusIcon[num5].SetSprite("Icon_StarChip3");
-                m_CSMTreasureBoxItemIcon[num5].SetSprite("Icon_StarChip3");
+                m_CSMBonusIcon[itemSlot].SetSprite("Icon_StarChip3");
+                m_CSMTreasureBoxItemIcon[itemSlot].SetSprite("Icon_StarChip3");
                 break;
             }
-            num5++;
+            itemSlot++;
         }
         // With no stars there is no fly-in chain to fade in the result and enable the buttons, so
         // both are done here.
