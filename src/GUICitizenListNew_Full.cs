@@ -269,9 +269,9 @@ public class GUICitizenListNew_Full : Singleton<GUICitizenListNew_Full>
 	{
 		public int Compare(S_CitizenData x, S_CitizenData y)
 		{
-			int num = 0;
-			List<double> list = new List<double>();
-			List<double> list2 = new List<double>();
+			int result = 0;
+			List<double> xKeys = new List<double>();
+			List<double> yKeys = new List<double>();
 			if (x != null && x != null && y != null && y != null)
 			{
 				// If either citizen has no temp data or final attributes, the pair compares as
@@ -281,98 +281,98 @@ public class GUICitizenListNew_Full : Singleton<GUICitizenListNew_Full>
 				{
 					return 0;
 				}
-				S_TempCitizenData s_TempCitizenData = Project2App.instance.roleSystem.GetRoleData().tempCitizenData[x.guid];
-				S_TempCitizenData s_TempCitizenData2 = Project2App.instance.roleSystem.GetRoleData().tempCitizenData[y.guid];
-				if (s_TempCitizenData == null || s_TempCitizenData2 == null)
+				S_TempCitizenData xTempData = Project2App.instance.roleSystem.GetRoleData().tempCitizenData[x.guid];
+				S_TempCitizenData yTempData = Project2App.instance.roleSystem.GetRoleData().tempCitizenData[y.guid];
+				if (xTempData == null || yTempData == null)
 				{
 					return 0;
 				}
-				S_CharAttr_Final final = s_TempCitizenData.citizenAttr.final;
-				S_CharAttr_Final final2 = s_TempCitizenData2.citizenAttr.final;
-				if (final == null || final2 == null)
+				S_CharAttr_Final xFinal = xTempData.citizenAttr.final;
+				S_CharAttr_Final yFinal = yTempData.citizenAttr.final;
+				if (xFinal == null || yFinal == null)
 				{
 					return 0;
 				}
 				// The templates are not null-checked here; a missing template would throw when a
 				// key reads VocSort or StarLV.
-				S_Citizen_Tmp data = GameDataDB.CitizenDB.GetData(x.tmpID);
-				S_Citizen_Tmp data2 = GameDataDB.CitizenDB.GetData(y.tmpID);
+				S_Citizen_Tmp xTmp = GameDataDB.CitizenDB.GetData(x.tmpID);
+				S_Citizen_Tmp yTmp = GameDataDB.CitizenDB.GetData(y.tmpID);
 				switch (Singleton<GUICitizenListNew_Full>.instance.m_AttributeSort.sortType)
 				{
 				case ENUM_CitizenListNewAttributeSortType.Type:
-					list.Add((double)data.VocSort);
-					list.Add((double)x.normalLV);
-					list2.Add((double)data2.VocSort);
-					list2.Add((double)y.normalLV);
+					xKeys.Add((double)xTmp.VocSort);
+					xKeys.Add((double)x.normalLV);
+					yKeys.Add((double)yTmp.VocSort);
+					yKeys.Add((double)y.normalLV);
 					break;
 				case ENUM_CitizenListNewAttributeSortType.StarLv:
-					list.Add((double)data.StarLV);
-					list.Add((double)x.normalLV);
-					list2.Add((double)data2.StarLV);
-					list2.Add((double)y.normalLV);
+					xKeys.Add((double)xTmp.StarLV);
+					xKeys.Add((double)x.normalLV);
+					yKeys.Add((double)yTmp.StarLV);
+					yKeys.Add((double)y.normalLV);
 					break;
 				case ENUM_CitizenListNewAttributeSortType.Level:
-					list.Add((double)x.normalLV);
-					list.Add((double)data.StarLV);
-					list.Add((double)data.VocSort);
-					list2.Add((double)y.normalLV);
-					list2.Add((double)data2.StarLV);
-					list2.Add((double)data2.VocSort);
+					xKeys.Add((double)x.normalLV);
+					xKeys.Add((double)xTmp.StarLV);
+					xKeys.Add((double)xTmp.VocSort);
+					yKeys.Add((double)y.normalLV);
+					yKeys.Add((double)yTmp.StarLV);
+					yKeys.Add((double)yTmp.VocSort);
 					break;
 				case ENUM_CitizenListNewAttributeSortType.HP:
-					list.Add((double)final.maxHP);
-					list.Add((double)data.VocSort);
-					list.Add((double)x.normalLV);
-					list2.Add((double)final2.maxHP);
-					list2.Add((double)data2.VocSort);
-					list2.Add((double)y.normalLV);
+					xKeys.Add((double)xFinal.maxHP);
+					xKeys.Add((double)xTmp.VocSort);
+					xKeys.Add((double)x.normalLV);
+					yKeys.Add((double)yFinal.maxHP);
+					yKeys.Add((double)yTmp.VocSort);
+					yKeys.Add((double)y.normalLV);
 					break;
 				case ENUM_CitizenListNewAttributeSortType.Attack:
-					list.Add((double)GUICitizenListNew_Full.GetCitizenAttackDPS(x.guid));
-					list.Add((double)data.VocSort);
-					list.Add((double)x.normalLV);
-					list2.Add((double)GUICitizenListNew_Full.GetCitizenAttackDPS(y.guid));
-					list2.Add((double)data2.VocSort);
-					list2.Add((double)y.normalLV);
+					xKeys.Add((double)GUICitizenListNew_Full.GetCitizenAttackDPS(x.guid));
+					xKeys.Add((double)xTmp.VocSort);
+					xKeys.Add((double)x.normalLV);
+					yKeys.Add((double)GUICitizenListNew_Full.GetCitizenAttackDPS(y.guid));
+					yKeys.Add((double)yTmp.VocSort);
+					yKeys.Add((double)y.normalLV);
 					break;
 				case ENUM_CitizenListNewAttributeSortType.Defense:
-					list.Add((double)final.defense);
-					list.Add((double)data.VocSort);
-					list.Add((double)x.normalLV);
-					list2.Add((double)final2.defense);
-					list2.Add((double)data2.VocSort);
-					list2.Add((double)y.normalLV);
+					xKeys.Add((double)xFinal.defense);
+					xKeys.Add((double)xTmp.VocSort);
+					xKeys.Add((double)x.normalLV);
+					yKeys.Add((double)yFinal.defense);
+					yKeys.Add((double)yTmp.VocSort);
+					yKeys.Add((double)y.normalLV);
 					break;
 				case ENUM_CitizenListNewAttributeSortType.Gold:
-					list.Add((double)final.gold);
-					list.Add((double)data.VocSort);
-					list2.Add((double)final2.gold);
-					list2.Add((double)data2.VocSort);
+					xKeys.Add((double)xFinal.gold);
+					xKeys.Add((double)xTmp.VocSort);
+					yKeys.Add((double)yFinal.gold);
+					yKeys.Add((double)yTmp.VocSort);
 					break;
 				case ENUM_CitizenListNewAttributeSortType.Soul:
-					list.Add((double)final.sp);
-					list.Add((double)data.VocSort);
-					list2.Add((double)final2.sp);
-					list2.Add((double)data2.VocSort);
+					xKeys.Add((double)xFinal.sp);
+					xKeys.Add((double)xTmp.VocSort);
+					yKeys.Add((double)yFinal.sp);
+					yKeys.Add((double)yTmp.VocSort);
 					break;
 				}
 			}
 			// Keys are compared in list order and the first unequal pair decides. Both lists get
-			// the same number of keys for a given sort type, so indexing list2 by list's count
+			// the same number of keys for a given sort type, so indexing yKeys by xKeys' count
 			// stays in range. Higher values sort first (-1 when x is larger).
-			for (int i = 0; i < list.Count; i++)
+			for (int i = 0; i < xKeys.Count; i++)
 			{
-				double num2 = list[i];
-				double num3 = list2[i];
-				if (num2 != num3)
+				double xKey = xKeys[i];
+				double yKey = yKeys[i];
+				if (xKey != yKey)
 				{
-					if (num2 > num3)
+					if (xKey > yKey)
 					{
-						num = -1;
+						result = -1;
 					}
-					else if (num2 < num3)
+					else if (xKey < yKey)
 					{
-						num = 1;
+						result = 1;
 					}
 					break;
 				}
@@ -381,9 +381,9 @@ public class GUICitizenListNew_Full : Singleton<GUICitizenListNew_Full>
 			// tie-breakers.
 			if (Singleton<GUICitizenListNew_Full>.instance.m_AttributeSort.reverseSort)
 			{
-				num = -num;
+				result = -result;
 			}
-			return num;
+			return result;
 		}
 	}
 

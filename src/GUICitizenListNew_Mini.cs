@@ -988,9 +988,9 @@ public class GUICitizenListNew_Mini : Singleton<GUICitizenListNew_Mini>
 	{
 		public int Compare (S_CitizenData x, S_CitizenData y)
 		{
-			int num = 0;
-			List<double> list = new List<double> ();
-			List<double> list2 = new List<double> ();
+			int result = 0;
+			List<double> xKeys = new List<double> ();
+			List<double> yKeys = new List<double> ();
 			// Any null citizen, or one with no temp entry, attributes or final stats, compares as
 			// equal to everything. Such entries keep their relative place in the stable insertion
 			// sort rather than throwing.
@@ -998,105 +998,105 @@ public class GUICitizenListNew_Mini : Singleton<GUICitizenListNew_Mini>
 				if (!Project2App.instance.roleSystem.GetRoleData ().tempCitizenData.ContainsKey (x.guid) || !Project2App.instance.roleSystem.GetRoleData ().tempCitizenData.ContainsKey (y.guid)) {
 					return 0;
 				}
-				S_TempCitizenData value = Project2App.instance.roleSystem.GetRoleData ().tempCitizenData [x.guid];
-				S_TempCitizenData value2 = Project2App.instance.roleSystem.GetRoleData ().tempCitizenData [y.guid];
-				if (value == null || value2 == null) {
+				S_TempCitizenData xTempData = Project2App.instance.roleSystem.GetRoleData ().tempCitizenData [x.guid];
+				S_TempCitizenData yTempData = Project2App.instance.roleSystem.GetRoleData ().tempCitizenData [y.guid];
+				if (xTempData == null || yTempData == null) {
 					return 0;
 				}
-				S_CharAttr_Final s_CharAttr_Final = value.citizenAttr.final;
-				S_CharAttr_Final s_CharAttr_Final2 = value2.citizenAttr.final;
-				if (s_CharAttr_Final == null || s_CharAttr_Final2 == null) {
+				S_CharAttr_Final xFinal = xTempData.citizenAttr.final;
+				S_CharAttr_Final yFinal = yTempData.citizenAttr.final;
+				if (xFinal == null || yFinal == null) {
 					return 0;
 				}
-				S_Citizen_Tmp data = GameDataDB.CitizenDB.GetData (x.tmpID);
-				S_Citizen_Tmp data2 = GameDataDB.CitizenDB.GetData (y.tmpID);
+				S_Citizen_Tmp xTmp = GameDataDB.CitizenDB.GetData (x.tmpID);
+				S_Citizen_Tmp yTmp = GameDataDB.CitizenDB.GetData (y.tmpID);
 				// The sort type is read from the singleton on every comparison. It must not change
 				// while a sort is running, or the order becomes inconsistent.
 				switch (Singleton<GUICitizenListNew_Mini>.instance.m_AttributeSort.sortType) {
 				case ENUM_CitizenListNewAttributeSortType.HP:
-					list.Add (s_CharAttr_Final.maxHP);
-					list.Add ((double)data.VocSort);
-					list.Add ((double)x.normalLV);
-					list2.Add (s_CharAttr_Final2.maxHP);
-					list2.Add ((double)data2.VocSort);
-					list2.Add ((double)y.normalLV);
+					xKeys.Add (xFinal.maxHP);
+					xKeys.Add ((double)xTmp.VocSort);
+					xKeys.Add ((double)x.normalLV);
+					yKeys.Add (yFinal.maxHP);
+					yKeys.Add ((double)yTmp.VocSort);
+					yKeys.Add ((double)y.normalLV);
 					break;
 				case ENUM_CitizenListNewAttributeSortType.Type:
-					list.Add ((double)data.VocSort);
-					list.Add ((double)x.normalLV);
-					list2.Add ((double)data2.VocSort);
-					list2.Add ((double)y.normalLV);
+					xKeys.Add ((double)xTmp.VocSort);
+					xKeys.Add ((double)x.normalLV);
+					yKeys.Add ((double)yTmp.VocSort);
+					yKeys.Add ((double)y.normalLV);
 					break;
 				case ENUM_CitizenListNewAttributeSortType.Level:
-					list.Add ((double)x.normalLV);
-					list.Add ((double)data.StarLV);
-					list.Add ((double)data.VocSort);
-					list2.Add ((double)y.normalLV);
-					list2.Add ((double)data2.StarLV);
-					list2.Add ((double)data2.VocSort);
+					xKeys.Add ((double)x.normalLV);
+					xKeys.Add ((double)xTmp.StarLV);
+					xKeys.Add ((double)xTmp.VocSort);
+					yKeys.Add ((double)y.normalLV);
+					yKeys.Add ((double)yTmp.StarLV);
+					yKeys.Add ((double)yTmp.VocSort);
 					break;
 				case ENUM_CitizenListNewAttributeSortType.Attack:
-					list.Add ((double)GUICitizenListNew_Full.GetCitizenAttackDPS (x.guid));
-					list.Add ((double)data.VocSort);
-					list.Add ((double)x.normalLV);
-					list2.Add ((double)GUICitizenListNew_Full.GetCitizenAttackDPS (y.guid));
-					list2.Add ((double)data2.VocSort);
-					list2.Add ((double)y.normalLV);
+					xKeys.Add ((double)GUICitizenListNew_Full.GetCitizenAttackDPS (x.guid));
+					xKeys.Add ((double)xTmp.VocSort);
+					xKeys.Add ((double)x.normalLV);
+					yKeys.Add ((double)GUICitizenListNew_Full.GetCitizenAttackDPS (y.guid));
+					yKeys.Add ((double)yTmp.VocSort);
+					yKeys.Add ((double)y.normalLV);
 					break;
 				case ENUM_CitizenListNewAttributeSortType.Defense:
-					list.Add (s_CharAttr_Final.defense);
-					list.Add ((double)data.VocSort);
-					list.Add ((double)x.normalLV);
-					list2.Add (s_CharAttr_Final2.defense);
-					list2.Add ((double)data2.VocSort);
-					list2.Add ((double)y.normalLV);
+					xKeys.Add (xFinal.defense);
+					xKeys.Add ((double)xTmp.VocSort);
+					xKeys.Add ((double)x.normalLV);
+					yKeys.Add (yFinal.defense);
+					yKeys.Add ((double)yTmp.VocSort);
+					yKeys.Add ((double)y.normalLV);
 					break;
 				case ENUM_CitizenListNewAttributeSortType.StarLv:
-					list.Add ((double)data.StarLV);
-					list.Add ((double)x.normalLV);
-					list2.Add ((double)data2.StarLV);
-					list2.Add ((double)y.normalLV);
+					xKeys.Add ((double)xTmp.StarLV);
+					xKeys.Add ((double)x.normalLV);
+					yKeys.Add ((double)yTmp.StarLV);
+					yKeys.Add ((double)y.normalLV);
 					break;
 				case ENUM_CitizenListNewAttributeSortType.Gold:
-					list.Add ((double)s_CharAttr_Final.gold);
-					list.Add ((double)data.VocSort);
-					list2.Add ((double)s_CharAttr_Final2.gold);
-					list2.Add ((double)data2.VocSort);
+					xKeys.Add ((double)xFinal.gold);
+					xKeys.Add ((double)xTmp.VocSort);
+					yKeys.Add ((double)yFinal.gold);
+					yKeys.Add ((double)yTmp.VocSort);
 					break;
 				case ENUM_CitizenListNewAttributeSortType.Soul:
-					list.Add ((double)s_CharAttr_Final.sp);
-					list.Add ((double)data.VocSort);
-					list2.Add ((double)s_CharAttr_Final2.sp);
-					list2.Add ((double)data2.VocSort);
+					xKeys.Add ((double)xFinal.sp);
+					xKeys.Add ((double)xTmp.VocSort);
+					yKeys.Add ((double)yFinal.sp);
+					yKeys.Add ((double)yTmp.VocSort);
 					break;
 				}
 			}
 			// Walks the sort keys in order and stops at the first that differs, so a higher value
 			// sorts first. For example, under HP, maxHP 120 against 95 returns -1 before vocation
 			// or level are looked at. Equal keys, or an empty key list, leave the result at 0.
-			for (int i = 0; i < list.Count; i++) {
-				double num2 = list [i];
-				double num3 = list2 [i];
-				if (num2 != num3) {
-					if (num2 > num3) {
-						num = -1;
+			for (int i = 0; i < xKeys.Count; i++) {
+				double xKey = xKeys [i];
+				double yKey = yKeys [i];
+				if (xKey != yKey) {
+					if (xKey > yKey) {
+						result = -1;
 						break;
 					}
 					// This branch is reached only when one key is NaN, because then neither > nor
 					// < holds. The result stays 0 and the pair counts as equal.
-					if (num2 >= num3) {
+					if (xKey >= yKey) {
 						break;
 					}
-					num = 1;
+					result = 1;
 					break;
 				}
 			}
 			// Reversing negates the whole result after the keys are compared, so ties stay at 0
 			// and ascending order is the exact mirror of descending order.
 			if (Singleton<GUICitizenListNew_Mini>.instance.m_AttributeSort.reverseSort) {
-				num = -num;
+				result = -result;
 			}
-			return num;
+			return result;
 		}
 	}
 }
