@@ -300,60 +300,60 @@ public class GUICitizenListNew_Full : Singleton<GUICitizenListNew_Full>
 				switch (Singleton<GUICitizenListNew_Full>.instance.m_AttributeSort.sortType)
 				{
 				case ENUM_CitizenListNewAttributeSortType.Type:
-					xKeys.Add((double)xTmp.VocSort);
-					xKeys.Add((double)x.normalLV);
-					yKeys.Add((double)yTmp.VocSort);
-					yKeys.Add((double)y.normalLV);
+					xKeys.Add(xTmp.VocSort);
+					xKeys.Add(x.normalLV);
+					yKeys.Add(yTmp.VocSort);
+					yKeys.Add(y.normalLV);
 					break;
 				case ENUM_CitizenListNewAttributeSortType.StarLv:
-					xKeys.Add((double)xTmp.StarLV);
-					xKeys.Add((double)x.normalLV);
-					yKeys.Add((double)yTmp.StarLV);
-					yKeys.Add((double)y.normalLV);
+					xKeys.Add(xTmp.StarLV);
+					xKeys.Add(x.normalLV);
+					yKeys.Add(yTmp.StarLV);
+					yKeys.Add(y.normalLV);
 					break;
 				case ENUM_CitizenListNewAttributeSortType.Level:
-					xKeys.Add((double)x.normalLV);
-					xKeys.Add((double)xTmp.StarLV);
-					xKeys.Add((double)xTmp.VocSort);
-					yKeys.Add((double)y.normalLV);
-					yKeys.Add((double)yTmp.StarLV);
-					yKeys.Add((double)yTmp.VocSort);
+					xKeys.Add(x.normalLV);
+					xKeys.Add(xTmp.StarLV);
+					xKeys.Add(xTmp.VocSort);
+					yKeys.Add(y.normalLV);
+					yKeys.Add(yTmp.StarLV);
+					yKeys.Add(yTmp.VocSort);
 					break;
 				case ENUM_CitizenListNewAttributeSortType.HP:
-					xKeys.Add((double)xFinal.maxHP);
-					xKeys.Add((double)xTmp.VocSort);
-					xKeys.Add((double)x.normalLV);
-					yKeys.Add((double)yFinal.maxHP);
-					yKeys.Add((double)yTmp.VocSort);
-					yKeys.Add((double)y.normalLV);
+					xKeys.Add(xFinal.maxHP);
+					xKeys.Add(xTmp.VocSort);
+					xKeys.Add(x.normalLV);
+					yKeys.Add(yFinal.maxHP);
+					yKeys.Add(yTmp.VocSort);
+					yKeys.Add(y.normalLV);
 					break;
 				case ENUM_CitizenListNewAttributeSortType.Attack:
-					xKeys.Add((double)GUICitizenListNew_Full.GetCitizenAttackDPS(x.guid));
-					xKeys.Add((double)xTmp.VocSort);
-					xKeys.Add((double)x.normalLV);
-					yKeys.Add((double)GUICitizenListNew_Full.GetCitizenAttackDPS(y.guid));
-					yKeys.Add((double)yTmp.VocSort);
-					yKeys.Add((double)y.normalLV);
+					xKeys.Add(GUICitizenListNew_Full.GetCitizenAttackDPS(x.guid));
+					xKeys.Add(xTmp.VocSort);
+					xKeys.Add(x.normalLV);
+					yKeys.Add(GUICitizenListNew_Full.GetCitizenAttackDPS(y.guid));
+					yKeys.Add(yTmp.VocSort);
+					yKeys.Add(y.normalLV);
 					break;
 				case ENUM_CitizenListNewAttributeSortType.Defense:
-					xKeys.Add((double)xFinal.defense);
-					xKeys.Add((double)xTmp.VocSort);
-					xKeys.Add((double)x.normalLV);
-					yKeys.Add((double)yFinal.defense);
-					yKeys.Add((double)yTmp.VocSort);
-					yKeys.Add((double)y.normalLV);
+					xKeys.Add(xFinal.defense);
+					xKeys.Add(xTmp.VocSort);
+					xKeys.Add(x.normalLV);
+					yKeys.Add(yFinal.defense);
+					yKeys.Add(yTmp.VocSort);
+					yKeys.Add(y.normalLV);
 					break;
 				case ENUM_CitizenListNewAttributeSortType.Gold:
-					xKeys.Add((double)xFinal.gold);
-					xKeys.Add((double)xTmp.VocSort);
-					yKeys.Add((double)yFinal.gold);
-					yKeys.Add((double)yTmp.VocSort);
+					xKeys.Add(xFinal.gold);
+					xKeys.Add(xTmp.VocSort);
+					yKeys.Add(yFinal.gold);
+					yKeys.Add(yTmp.VocSort);
 					break;
 				case ENUM_CitizenListNewAttributeSortType.Soul:
-					xKeys.Add((double)xFinal.sp);
-					xKeys.Add((double)xTmp.VocSort);
-					yKeys.Add((double)yFinal.sp);
-					yKeys.Add((double)yTmp.VocSort);
+					xKeys.Add(xFinal.sp);
+					xKeys.Add(xTmp.VocSort);
+					yKeys.Add(yFinal.sp);
+					yKeys.Add(yTmp.VocSort);
 					break;
 				}
 			}
