@@ -505,7 +505,7 @@ public class GUICitizenListNew_Mini : Singleton<GUICitizenListNew_Mini>
 		switch (currentBuildingType) {
 		case ENUM_UnitType.ENUM_UnitType_Barrack:
 		case ENUM_UnitType.ENUM_UnitType_Colosseum:
-			flag = (Project2App.instance.roleSystem.GetRoleData ().GetPosInBarrack ((int)m_CitizenListDynamicListController.m_NowClickCitizenGUID) >= 0);
+			flag = (Project2App.instance.roleSystem.GetRoleData ().GetPosInBarrack (m_CitizenListDynamicListController.m_NowClickCitizenGUID) >= 0);
 			break;
 		case ENUM_UnitType.ENUM_UnitType_Bunker:
 			data = currentBuildingData.bunker.citizenGUID;
@@ -516,7 +516,7 @@ public class GUICitizenListNew_Mini : Singleton<GUICitizenListNew_Mini>
 			break;
 		case ENUM_UnitType.ENUM_UnitType_Guild:
 			S_GuildMemberData myMemberData = Project2App.instance.m_GuildSystem.m_MyMemberData;
-			if (m_CitizenListDynamicListController.m_NowClickCitizenGUID == (int)myMemberData.citizenGUID) {
+			if (m_CitizenListDynamicListController.m_NowClickCitizenGUID == myMemberData.citizenGUID) {
 				flag = true;
 			}
 			break;
@@ -630,7 +630,7 @@ public class GUICitizenListNew_Mini : Singleton<GUICitizenListNew_Mini>
 	private void OnInfoButtonClick (tk2dUIItem uiItem)
 	{
 		Singleton<GUIInfoCitizen>.instance.AddOpenUI (this);
-		Singleton<GUIInfoCitizen>.instance.SetData ((int)m_CitizenListDynamicListController.m_NowClickCitizenGUID);
+		Singleton<GUIInfoCitizen>.instance.SetData (m_CitizenListDynamicListController.m_NowClickCitizenGUID);
 		Singleton<GUIInfoCitizen>.instance.OpenEX ();
 	}
 
@@ -641,25 +641,25 @@ public class GUICitizenListNew_Mini : Singleton<GUICitizenListNew_Mini>
 		}
 		switch (currentBuildingType) {
 		case ENUM_UnitType.ENUM_UnitType_Bunker:
-			Singleton<GUIBuilding>.instance.guardCitizen ((int)m_CitizenListDynamicListController.m_NowClickCitizenGUID, Singleton<GUIBuilding>.instance.currentSelectIndex, true);
+			Singleton<GUIBuilding>.instance.guardCitizen (m_CitizenListDynamicListController.m_NowClickCitizenGUID, Singleton<GUIBuilding>.instance.currentSelectIndex, true);
 			break;
 		case ENUM_UnitType.ENUM_UnitType_Barrack:
-			if (Project2App.instance.roleSystem.GetRoleData ().GetPosInBarrack ((int)m_CitizenListDynamicListController.m_NowClickCitizenGUID) >= 0) {
+			if (Project2App.instance.roleSystem.GetRoleData ().GetPosInBarrack (m_CitizenListDynamicListController.m_NowClickCitizenGUID) >= 0) {
 				Singleton<GUIBarrack>.instance.RemoveCitizenFromSelectSlot ();
 			} else {
-				Singleton<GUIBarrack>.instance.AssignByAssignButton ((int)m_CitizenListDynamicListController.m_NowClickCitizenGUID);
+				Singleton<GUIBarrack>.instance.AssignByAssignButton (m_CitizenListDynamicListController.m_NowClickCitizenGUID);
 			}
 			break;
 		case ENUM_UnitType.ENUM_UnitType_Gold:
 		case ENUM_UnitType.ENUM_UnitType_SP:
-			Singleton<GUIBuilding>.instance.assignCitizen ((int)m_CitizenListDynamicListController.m_NowClickCitizenGUID, Singleton<GUIBuilding>.instance.currentSelectIndex, true);
+			Singleton<GUIBuilding>.instance.assignCitizen (m_CitizenListDynamicListController.m_NowClickCitizenGUID, Singleton<GUIBuilding>.instance.currentSelectIndex, true);
 			break;
 		case ENUM_UnitType.ENUM_UnitType_Guild:
 			S_GuildMemberData myMemberData = Project2App.instance.m_GuildSystem.m_MyMemberData;
-			if (m_CitizenListDynamicListController.m_NowClickCitizenGUID == (int)myMemberData.citizenGUID) {
+			if (m_CitizenListDynamicListController.m_NowClickCitizenGUID == myMemberData.citizenGUID) {
 				Singleton<GUIGuildMenu>.instance.m_GuildMercenary.AssignMercenary (-1);
 			} else {
-				Singleton<GUIGuildMenu>.instance.m_GuildMercenary.AssignMercenary ((int)m_CitizenListDynamicListController.m_NowClickCitizenGUID);
+				Singleton<GUIGuildMenu>.instance.m_GuildMercenary.AssignMercenary (m_CitizenListDynamicListController.m_NowClickCitizenGUID);
 			}
 			break;
 		}
@@ -939,10 +939,10 @@ public class GUICitizenListNew_Mini : Singleton<GUICitizenListNew_Mini>
 				Singleton<GUICitizenListNew_Mini>.instance.ScalemRemoveButton ();
 			}
 			if (Singleton<GUIBarrack>.m_IsAwake && Singleton<GUIBarrack>.instance.gameObject.activeInHierarchy) {
-				Singleton<GUIBarrack>.instance.SetSelectSlotIDByGUID ((int)sCitizenData.guid);
+				Singleton<GUIBarrack>.instance.SetSelectSlotIDByGUID (sCitizenData.guid);
 			}
 			if (Singleton<GUIBuilding>.m_IsAwake && Singleton<GUIBuilding>.instance.gameObject.activeInHierarchy) {
-				Singleton<GUIBuilding>.instance.SetSelectFrameOnAssignJobOrGuardButton ((int)sCitizenData.guid);
+				Singleton<GUIBuilding>.instance.SetSelectFrameOnAssignJobOrGuardButton (sCitizenData.guid);
 			}
 		}
 
