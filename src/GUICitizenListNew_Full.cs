@@ -85,7 +85,7 @@ public class GUICitizenListNew_Full : Singleton<GUICitizenListNew_Full>
 				// The selected row is mapped linearly onto the 0..1 scroll range. For example,
 				// index 3 of 7 items gives 3/6 = 0.5. A single item is pinned to 0 to avoid
 				// dividing by zero.
-				this.m_ScrollableArea.Value = (float)CitizenListNewDynamicListController.m_NowClickID / (float)(this.m_DisplayData.Count - 1);
+				this.m_ScrollableArea.Value = (float)CitizenListNewDynamicListController.m_NowClickID / (this.m_DisplayData.Count - 1);
 			}
 			else
 			{

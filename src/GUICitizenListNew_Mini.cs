@@ -366,7 +366,7 @@ public class GUICitizenListNew_Mini : Singleton<GUICitizenListNew_Mini>
 			// Places the panel's reference point below all the shrunken teams plus the mercenary
 			// row (count + 1 rows), with a 3-unit gap per row. For example, with 4 teams, a row
 			// height of 50 and a reference Y of 0, the result is 0 + 25 - 5 * 53 = -240.
-			vector.y = localPosition.y + barrackSize.y / 2f - ((float)(Singleton<GUIBarrack>.instance.m_TeamList.Count + 1) * (barrackSize.y + 3f));
+			vector.y = localPosition.y + barrackSize.y / 2f - ((Singleton<GUIBarrack>.instance.m_TeamList.Count + 1) * (barrackSize.y + 3f));
 			vector.z = localPosition.z;
 			float num4 = 77f;
 			Vector3 vector2 = default(Vector3);
@@ -375,7 +375,7 @@ public class GUICitizenListNew_Mini : Singleton<GUICitizenListNew_Mini>
 			vector2.z = base.gameObject.transform.localPosition.z;
 			for (i = 0; i < Singleton<GUIBarrack>.instance.m_TeamList.Count; i++) {
 				GUIBarrack.S_BarrackTeam barrackTeam2 = Singleton<GUIBarrack>.instance.m_TeamList [i];
-				float teamY = localPosition.y - (float)i * barrackSize.y;
+				float teamY = localPosition.y - i * barrackSize.y;
 				if (i == 0) {
 					num = teamY;
 				}
@@ -388,7 +388,7 @@ public class GUICitizenListNew_Mini : Singleton<GUICitizenListNew_Mini>
 				iTween.MoveTo (barrackTeam2.m_Team, iTween.Hash ("x", smallTeamRef.transform.localPosition.x, "y", teamY, "islocal", true, "time", 0.15f, "easetype", iTween.EaseType.linear, "oncomplete", "OnBarrackNewMovingComplete", "oncompletetarget", base.gameObject));
 			}
 			// i is now the team count, so the mercenary frame sits one row below the last team.
-			float y = localPosition.y - (float)i * barrackSize.y;
+			float y = localPosition.y - i * barrackSize.y;
 			num2 = num3 + (y - num) * i;
 			iTween.MoveTo (Singleton<GUIBarrack>.instance.m_MercenaryTextContent.gameObject, iTween.Hash ("x", barrackContent.transform.localPosition.x, "y", barrackContent.transform.localPosition.y + num2, "islocal", true, "time", 0.15f, "easetype", iTween.EaseType.linear));
 			iTween.ScaleTo (Singleton<GUIBarrack>.instance.m_MercenaryFrame.gameObject, iTween.Hash ("x", localScale.x, "y", localScale.y, "time", 0.15f, "easetype", iTween.EaseType.linear));
@@ -880,14 +880,14 @@ public class GUICitizenListNew_Mini : Singleton<GUICitizenListNew_Mini>
 			// 1000, the target is 330 - 70 = 260, giving a Value of 0.26.
 			float num3 = m_ScrollableArea.ContentLength * 0.5f;
 			if (m_ScrollableArea.scrollAxes == tk2dUIScrollableArea.Axes.XAxis) {
-				num2 = (size.x + m_SpacingX) * (float)num;
+				num2 = (size.x + m_SpacingX) * num;
 				if (num2 < num3) {
 					num2 -= size.x * 0.7f;
 				} else {
 					num2 += size.x * 0.7f;
 				}
 			} else {
-				num2 = (size.y + m_SpacingY) * (float)num;
+				num2 = (size.y + m_SpacingY) * num;
 				if (num2 < num3) {
 					num2 -= size.y * 0.7f;
 				} else {

@@ -130,7 +130,7 @@ public partial class GUIHUDFight : MonoBehaviour
 				uIItemGodPower.itemObject.transform.localPosition = this.m_GodPowerButtonRefObj.transform.localPosition;
 				// Subtracting i * -86 moves each button 86 world units up per slot, so slot 0 sits
 				// at the template position and slot 4 is 344 units above it.
-				uIItemGodPower.itemObject.transform.position = new Vector3(uIItemGodPower.itemObject.transform.position.x, uIItemGodPower.itemObject.transform.position.y - (float)i * -86f, uIItemGodPower.itemObject.transform.position.z);
+				uIItemGodPower.itemObject.transform.position = new Vector3(uIItemGodPower.itemObject.transform.position.x, uIItemGodPower.itemObject.transform.position.y - i * -86f, uIItemGodPower.itemObject.transform.position.z);
 				uIItemGodPower.itemObject.SetActive(true);
 				uIItemGodPower.skillButton = uIItemGodPower.itemObject.transform.Find("SkillButton").GetComponent<tk2dUIItem>();
 				uIItemGodPower.skillButton.OnClickUIItem -= new Action<tk2dUIItem>(this.OnGodPowerButtonClick);
@@ -709,7 +709,7 @@ public partial class GUIHUDFight : MonoBehaviour
 			return;
 		}
 		this.m_OpponentGoldNumberText.text = string.Format("{0:N0}", Value);
-		this.m_OpponentGoldProgressBar.Value = (float)Value / (float)this.m_CombatData.resGold;
+		this.m_OpponentGoldProgressBar.Value = (float)Value / this.m_CombatData.resGold;
 	}
 	public void UpdateOpponentSPNumber(int OldNumber, int NewNumber)
 	{

@@ -197,13 +197,13 @@ public partial class GUIHUDFight : MonoBehaviour
         DOTween.To(() => m_CSMGotGoldProgressBar.Value, delegate(float x)
         {
             m_CSMGotGoldProgressBar.Value = x;
-        }, (float)m_CombatData.gotedGold / (float)m_CombatData.resGold, 1f).SetEase(Ease.Linear);
+        }, (float)m_CombatData.gotedGold / m_CombatData.resGold, 1f).SetEase(Ease.Linear);
         m_CSMGotSPNumberText.text = "x" + string.Format("{0:N0}", m_CombatData.gotedSP);
         m_CSMGotSPProgressBar.Value = 0f;
         DOTween.To(() => m_CSMGotSPProgressBar.Value, delegate(float x)
         {
             m_CSMGotSPProgressBar.Value = x;
-        }, (float)m_CombatData.gotedSP / (float)m_CombatData.resSP, 1f).SetEase(Ease.Linear);
+        }, (float)m_CombatData.gotedSP / m_CombatData.resSP, 1f).SetEase(Ease.Linear);
         // The bonus box guids depend on the level of the defender's first building, so
         // buildingData must hold at least one entry.
         S_Unit_Tmp data = GameDataDB.UnitDB.GetData(Project2App.instance.combatManager.DefenseSideRoleData.buildingData[0].tmpID);
