@@ -406,8 +406,7 @@ public partial class GUIHUDFight : MonoBehaviour
 			return;
 		}
 		// The request passes the total remaining creation time for all powers.
-		int num = Project2App.instance.roleSystem.GetRoleData().CalTotalGPCreateRemainTime(1);
-		JsonSlot_ItemMall.ItemMallBuy(2104, 1, 0, num, 0, 0);
+		JsonSlot_ItemMall.ItemMallBuy(2104, 1, 0, Project2App.instance.roleSystem.GetRoleData().CalTotalGPCreateRemainTime(1), 0, 0);
 	}
 	/// <summary>
 	/// Server confirmation of refill: every power goes to its full stack, in the UI and in role

@@ -113,8 +113,7 @@ public partial class GUIHUDFight : MonoBehaviour
             }
             else
             {
-                int num4 = 1;
-                m_CSMGetPVPPointText.text = "+" + num4;
+                m_CSMGetPVPPointText.text = "+1";
             }
             break;
         case ENUM_CombatSysType.ENUM_CombatSys_Pvp:
@@ -175,8 +174,7 @@ public partial class GUIHUDFight : MonoBehaviour
         }
         for (int j = 0; j < sentTroops.Count; j++)
         {
-            int num3 = sentTroops[j].guid;
-            list.Add(num3);
+            list.Add(sentTroops[j].guid);
         }
         m_CSMSandTroopsList.m_DisplayData = list;
         m_CSMSandTroopsList.UpdateListGraphics();
