@@ -309,7 +309,7 @@ public partial class GUIHUDFight : MonoBehaviour
 			int num = Convert.ToInt32(uIItemGodPower.priceText.text);
 			if (!Project2App.instance.combatManager.IsReplayMode)
 			{
-				JsonSlot_ItemMall.ItemMallBuy(2105, 1, (int)godPowerID, 0, 0, 0);
+				JsonSlot_ItemMall.ItemMallBuy(GameDefine.ITEMMALL_INSTANTLY_GODPOWER_BUYONBATTLE, 1, (int)godPowerID, 0, 0, 0);
 			}
 			int itemMallPoint = this.m_ItemMallPoint;
 			// The price is taken from the button label, so the label must always hold a plain
@@ -406,7 +406,7 @@ public partial class GUIHUDFight : MonoBehaviour
 			return;
 		}
 		// The request passes the total remaining creation time for all powers.
-		JsonSlot_ItemMall.ItemMallBuy(2104, 1, 0, Project2App.instance.roleSystem.GetRoleData().CalTotalGPCreateRemainTime(1), 0, 0);
+		JsonSlot_ItemMall.ItemMallBuy(GameDefine.ITEMMALL_INSTANTLY_GODPOWER_FILL, 1, 0, Project2App.instance.roleSystem.GetRoleData().CalTotalGPCreateRemainTime(1), 0, 0);
 	}
 	/// <summary>
 	/// Server confirmation of refill: every power goes to its full stack, in the UI and in role
