@@ -215,10 +215,10 @@ public partial class GUIHUDFight : MonoBehaviour
             case ENUM_CombatSysType.ENUM_CombatSys_Pve:
                 // Each bonus slot has its own base per mode and the level picks the row within it,
                 // e.g. PVE slot 0 at level 3 gives 50300 + 3 - 1 = 50302.
-                bonusBoxIDs[0] = 50300 + level - 1;
+                bonusBoxIDs[0] = GameDefine.TMP_GIFTBOX_PVETYPE1_STARTID + level - 1;
                 break;
             case ENUM_CombatSysType.ENUM_CombatSys_Pvp:
-                bonusBoxIDs[0] = 50000 + level - 1;
+                bonusBoxIDs[0] = GameDefine.TMP_GIFTBOX_PVPTYPE1_STARTID + level - 1;
                 break;
             case ENUM_CombatSysType.ENUM_CombatSys_Event:
                 bonusBoxIDs[0] = GetEventGifBoxGuid(m_EventTemplete, 0);
@@ -231,10 +231,10 @@ public partial class GUIHUDFight : MonoBehaviour
             switch (m_CombatData.combatMode)
             {
             case ENUM_CombatSysType.ENUM_CombatSys_Pve:
-                bonusBoxIDs[1] = 50400 + level - 1;
+                bonusBoxIDs[1] = GameDefine.TMP_GIFTBOX_PVETYPE2_STARTID + level - 1;
                 break;
             case ENUM_CombatSysType.ENUM_CombatSys_Pvp:
-                bonusBoxIDs[1] = 50100 + level - 1;
+                bonusBoxIDs[1] = GameDefine.TMP_GIFTBOX_PVPTYPE2_STARTID + level - 1;
                 break;
             case ENUM_CombatSysType.ENUM_CombatSys_Event:
                 bonusBoxIDs[1] = GetEventGifBoxGuid(m_EventTemplete, 1);
@@ -247,10 +247,10 @@ public partial class GUIHUDFight : MonoBehaviour
             switch (m_CombatData.combatMode)
             {
             case ENUM_CombatSysType.ENUM_CombatSys_Pve:
-                bonusBoxIDs[2] = 50500 + level - 1;
+                bonusBoxIDs[2] = GameDefine.TMP_GIFTBOX_PVETYPE3_STARTID + level - 1;
                 break;
             case ENUM_CombatSysType.ENUM_CombatSys_Pvp:
-                bonusBoxIDs[2] = 50200 + level - 1;
+                bonusBoxIDs[2] = GameDefine.TMP_GIFTBOX_PVPTYPE3_STARTID + level - 1;
                 break;
             case ENUM_CombatSysType.ENUM_CombatSys_Event:
                 bonusBoxIDs[2] = GetEventGifBoxGuid(m_EventTemplete, 2);
@@ -358,7 +358,7 @@ public partial class GUIHUDFight : MonoBehaviour
         // Event boxes use ten guids per event, offset by the slot order (0 to 2); challenge events
         // key on their challenge guid instead of the template guid. The guid is read from
         // m_EventTemplete, not from the eventTmp argument, which only decides the branch.
-        int result = ((eventTmp.IsChallenge != 1) ? (200000 + m_EventTemplete.GUID * 10 + order) : (200000 + m_EventTemplete.GetChallengeGUID() * 10 + order));
+        int result = ((eventTmp.IsChallenge != 1) ? (GameDefine.TMP_GIFTBOX_EVENT_STARTID + m_EventTemplete.GUID * 10 + order) : (GameDefine.TMP_GIFTBOX_EVENT_STARTID + m_EventTemplete.GetChallengeGUID() * 10 + order));
 
         return result;
     }
