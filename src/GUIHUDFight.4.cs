@@ -31,14 +31,14 @@ public partial class GUIHUDFight : MonoBehaviour
 		// Rows after the first exist only if a slot past index 7 holds a unit that still has
 		// citizen data. The last such slot sets the count; for example, an occupied slot 17 gives
 		// 17/8+1 = 3 rows. The first row is always built, even when it is empty.
-		for (int i = 8; i < MaxSize; i++)
+		for (int i = BARRACK_COL_SIZE; i < MaxSize; i++)
 		{
 			if (!Project2App.instance.combatManager.UsePveBarrackFlag)
 			{
 				int guid = Project2App.instance.combatManager.OffenseSideRoleData.barrackData.citizenGUID[i];
 				if (guid >= 0 && Project2App.instance.combatManager.OffenseSideRoleData.citizenData.ContainsKey(guid))
 				{
-					m_BarrackRowSize = (i / 8) + 1;
+					m_BarrackRowSize = (i / BARRACK_COL_SIZE) + 1;
 				}
 			}
 			else
@@ -46,7 +46,7 @@ public partial class GUIHUDFight : MonoBehaviour
 				int guid = Project2App.instance.combatManager.DefenseSideRoleData.barrackData.citizenGUID[i];
 				if (guid >= 0 && Project2App.instance.combatManager.DefenseSideRoleData.citizenData.ContainsKey(guid))
 				{
-					m_BarrackRowSize = (i / 8) + 1;
+					m_BarrackRowSize = (i / BARRACK_COL_SIZE) + 1;
 				}
 			}
 		}
@@ -91,7 +91,7 @@ public partial class GUIHUDFight : MonoBehaviour
 
             menu.citizenItems = new List<UIItemBarrackCitizen>();
             GameObject refObj = menu.itemObject.transform.Find("CitizenItem").gameObject;
-            for (int j = 0; j < 8; j++)
+            for (int j = 0; j < BARRACK_COL_SIZE; j++)
             {
                 // The last row can be partial. For MaxSize 12, row 1 builds only slots 8 to 11,
                 // but index still counts up to 16 so the names stay aligned with the row.
@@ -436,8 +436,8 @@ public partial class GUIHUDFight : MonoBehaviour
             }
             Project2App.instance.combatManager.AddTroopsToWaitLine(guid, true);
             // Reverses the global slot numbering; for example, Slot13 is row 1, column 5.
-            int row = idx / 8;
-            int col = idx % 8;
+            int row = idx / BARRACK_COL_SIZE;
+            int col = idx % BARRACK_COL_SIZE;
 
             clickedUIItem.enabled = false;
             m_BarrackSubMenus[row].citizenItems[col].disableMask.gameObject.SetActive(true);
@@ -490,13 +490,13 @@ public partial class GUIHUDFight : MonoBehaviour
             int count = 0;
             int oldPoint = Project2App.instance.combatManager.EnergyPoint;
             int idx = Convert.ToInt32(clickedUIItem.gameObject.transform.parent.name.Substring("BarrackRow".Length));
-            for (int i = 0; i < 8; i++)
+            for (int i = 0; i < BARRACK_COL_SIZE; i++)
             {
                 //無效的guid明確賦值,不要用C#預設值
                 int guid;
                 if (!Project2App.instance.combatManager.UsePveBarrackFlag)
                 {
-                    guid = Project2App.instance.combatManager.OffenseSideRoleData.barrackData.citizenGUID[idx * 8 + i];
+                    guid = Project2App.instance.combatManager.OffenseSideRoleData.barrackData.citizenGUID[idx * BARRACK_COL_SIZE + i];
                     //居民資料不見了
                     if (!Project2App.instance.combatManager.OffenseSideRoleData.citizenData.ContainsKey(guid))
                     {
@@ -505,7 +505,7 @@ public partial class GUIHUDFight : MonoBehaviour
                 }
                 else
                 {
-                    guid = Project2App.instance.combatManager.DefenseSideRoleData.barrackData.citizenGUID[idx * 8 + i];
+                    guid = Project2App.instance.combatManager.DefenseSideRoleData.barrackData.citizenGUID[idx * BARRACK_COL_SIZE + i];
                     //居民資料不見了
                     if (!Project2App.instance.combatManager.DefenseSideRoleData.citizenData.ContainsKey(guid))
                     {
