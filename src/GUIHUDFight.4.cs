@@ -12,7 +12,7 @@ public partial class GUIHUDFight : MonoBehaviour
         if (Project2App.instance.combatManager.IsReplayMode)
         {
 			// A replay always shows 16 slots, which is two rows of 8.
-			MaxSize = 16;
+			MaxSize = GameDefine.ROLE_MAX_BARRACK_CITIZEN;
 		}
 
         //其它情形,顯示配置的兵營格數
