@@ -115,7 +115,7 @@ public partial class GUIHUDFight : MonoBehaviour
 		//控制演練取消門票數量顯示
 		if (m_CombatData.isPreview && m_CombatData.mode == ENUM_PrepareCombatMode.ENUM_PrepareCombatMode_Practice) {
 			m_PractiseTicketPanel.SetActive (true);
-			S_ItemData TicketObj = Project2App.instance.roleSystem.GetRoleData ().GetItemData_ByItemDBFID (13001);
+			S_ItemData TicketObj = Project2App.instance.roleSystem.GetRoleData ().GetItemData_ByItemDBFID (GameDefine.TMP_IM_PVPPRACTICE_ID);
 			m_PractiseTicketNumberText.text = "x" + TicketObj.count.ToString ();
 		} else {
 			m_PractiseTicketPanel.SetActive (false);
