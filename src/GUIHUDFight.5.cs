@@ -89,7 +89,7 @@ public partial class GUIHUDFight : MonoBehaviour
 			}
 		}
 		bool flag = false;
-		for (int i = 0; i < 5; i++)
+		for (int i = 0; i < (int)ENUM_GodPowerID.MAX_GOD_POWER_NUM; i++)
 		{
 			// Template IDs encode slot and level as (slot + 1) * 10 + level; level 1 of slot 0 is
 			// 11, level 3 of slot 2 is 33. Level must stay below 10 for this to hold.
