@@ -241,8 +241,8 @@ public partial class GUIHUDFight : MonoBehaviour
 		{
 			if (!this.m_GodPowerButtons[i].skillButton.enabled && this.m_GodPowerButtons[i].castingTime > 0f)
 			{
-				// The divisor of 1 gives a one-second cooldown; the tactical buttons use 10.
-				this.m_GodPowerButtons[i].colddownProgressBar.Value = (Time.time - this.m_GodPowerButtons[i].castingTime) / 1f;
+				// The divisor, GODPOWER_CD, gives a one-second cooldown; the tactical buttons use 10.
+				this.m_GodPowerButtons[i].colddownProgressBar.Value = (Time.time - this.m_GodPowerButtons[i].castingTime) / GameDefine.GODPOWER_CD;
 				if (this.m_GodPowerButtons[i].colddownProgressBar.Value >= 1f)
 				{
 					this.m_GodPowerButtons[i].castingTime = 0f;
