@@ -510,7 +510,7 @@ public partial class GUIHUDFight : MonoBehaviour
 		{
 			// Tactical cooldown is 10 seconds; the bar reaches 1 when 10 seconds have passed since
 			// casting.
-			this.m_TargetingTacticalButton.colddownProgressBar.Value = (Time.time - this.m_TargetingTacticalButton.castingTime) / 10f;
+			this.m_TargetingTacticalButton.colddownProgressBar.Value = (Time.time - this.m_TargetingTacticalButton.castingTime) / GameDefine.COMBAT_TACTICAL_TARGETING_CD;
 			if (this.m_TargetingTacticalButton.colddownProgressBar.Value >= 1f)
 			{
 				this.m_TargetingTacticalButton.castingTime = 0f;
@@ -536,7 +536,7 @@ public partial class GUIHUDFight : MonoBehaviour
 	{
 		if (!this.m_AdvanceTacticalButton.button.enabled && this.m_AdvanceTacticalButton.castingTime > 0f)
 		{
-			this.m_AdvanceTacticalButton.colddownProgressBar.Value = (Time.time - this.m_AdvanceTacticalButton.castingTime) / 10f;
+			this.m_AdvanceTacticalButton.colddownProgressBar.Value = (Time.time - this.m_AdvanceTacticalButton.castingTime) / GameDefine.COMBAT_TACTICAL_ADVANCE_CD;
 			if (this.m_AdvanceTacticalButton.colddownProgressBar.Value >= 1f)
 			{
 				this.m_AdvanceTacticalButton.castingTime = 0f;
