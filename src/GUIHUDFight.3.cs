@@ -133,7 +133,7 @@ public partial class GUIHUDFight : MonoBehaviour
         // recording. The server notification runs every 3 s in both modes.
         if (Project2App.instance.combatManager.IsReplayMode == false)
         {
-            InvokeRepeating("SendTroops", 0.375f, 0.375f);
+            InvokeRepeating("SendTroops", GameDefine.COMBAT_SEND_INTERVAL, GameDefine.COMBAT_SEND_INTERVAL);
         }
         InvokeRepeating("NotifyServerSendTroops", 0.0001f, 3.0f);
 
