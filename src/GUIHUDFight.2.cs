@@ -380,8 +380,8 @@ public partial class GUIHUDFight : MonoBehaviour
 			m_EnergyBar.gameObject.SetActive (true);
 			// Every 3 energy is one charge. The count is the number of full charges and the bar
 			// shows the remainder, so 7 energy reads "x2" with the bar one third full.
-			m_EnergyBar.Value = (TotalInitialEnergy % 3) / 3.0f;
-			m_EnergyText.text = "<sub>x</sub>" + (TotalInitialEnergy / 3).ToString ();
+			m_EnergyBar.Value = (TotalInitialEnergy % GameDefine.COMBAT_ENERGY_COST) / (float)GameDefine.COMBAT_ENERGY_COST;
+			m_EnergyText.text = "<sub>x</sub>" + (TotalInitialEnergy / GameDefine.COMBAT_ENERGY_COST).ToString ();
 		}
 		
 		//制控戰場訊息

@@ -419,7 +419,7 @@ public partial class GUIHUDFight : MonoBehaviour
         else
         {
             //只剩3點以下,不再執行
-            if(Project2App.instance.combatManager.EnergyPoint < 3)
+            if(Project2App.instance.combatManager.EnergyPoint < GameDefine.COMBAT_ENERGY_COST)
             {
                 return;
             }
@@ -516,7 +516,7 @@ public partial class GUIHUDFight : MonoBehaviour
                 if (guid > -1 && m_BarrackSubMenus[idx].citizenItems[i].citizenButton.enabled == true)
                 {
                     //只剩3點以下,不再執行
-                    if (Project2App.instance.combatManager.EnergyPoint < 3)
+                    if (Project2App.instance.combatManager.EnergyPoint < GameDefine.COMBAT_ENERGY_COST)
                     {
                         // The row stops sending once energy falls below 3. The units already
                         // queued stay queued, and the remaining slots stay enabled.
@@ -536,7 +536,7 @@ public partial class GUIHUDFight : MonoBehaviour
             {
                 // The counter is only animated when something was sent. Both ends are whole units;
                 // for example, 10 points falling to 4 animates from 3 to 1.
-                instance.UpdateEnergyPoint( oldPoint / 3 , Project2App.instance.combatManager.EnergyPoint / 3 );
+                instance.UpdateEnergyPoint( oldPoint / GameDefine.COMBAT_ENERGY_COST , Project2App.instance.combatManager.EnergyPoint / GameDefine.COMBAT_ENERGY_COST );
             }
         }
         // Restores normal game speed in case it was slowed while the prompt was open.
@@ -603,7 +603,7 @@ public partial class GUIHUDFight : MonoBehaviour
         }
 
         // Ends only when less than 3 energy remains, that is, not even one unit can still be sent.
-        if (Project2App.instance.combatManager.EnergyPoint / 3 != 0)
+        if (Project2App.instance.combatManager.EnergyPoint / GameDefine.COMBAT_ENERGY_COST != 0)
         {
             return;
         }
@@ -754,7 +754,7 @@ public partial class GUIHUDFight : MonoBehaviour
     {
         // The bar shows progress toward the next whole unit; for example, 7 points gives 7%3 = 1,
         // which is 1/3 full.
-        float barPercentage = (Project2App.instance.combatManager.EnergyPoint % 3) / (float)3;
+        float barPercentage = (Project2App.instance.combatManager.EnergyPoint % GameDefine.COMBAT_ENERGY_COST) / (float)GameDefine.COMBAT_ENERGY_COST;
         GUIHUDFight.instance.m_EnergyBar.Value = barPercentage;
 	}
 	

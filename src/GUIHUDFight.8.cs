@@ -113,7 +113,7 @@ public partial class GUIHUDFight : MonoBehaviour {
     public void CheckShowSimplePrompt()
     {
         // Three or more energy points means no simple prompt is shown.
-        if (Project2App.instance.combatManager.EnergyPoint >= 3) {
+        if (Project2App.instance.combatManager.EnergyPoint >= GameDefine.COMBAT_ENERGY_COST) {
             return;
         }
 
