@@ -71,30 +71,30 @@ public partial class GUIHUDFight : MonoBehaviour
 		{
 			this.m_PlayerItemMallIcon.transform.parent.gameObject.SetActive(false);
 		}
-		int num = 0;
+		int templeLevel = 0;
 		if (this.IsEventChallenge())
 		{
 			// Event challenges ignore the temple and treat it as level 20, which unlocks every
 			// slot whose EnableLv is 20 or less.
-			num = 20;
+			templeLevel = 20;
 		}
 		else
 		{
-			num = GameDataDB.UnitDB.GetData(functionBuildingData.tmpID).Level;
+			templeLevel = GameDataDB.UnitDB.GetData(functionBuildingData.tmpID).Level;
 			if (functionBuildingData.state == ENUM_BuildingState.ENUM_BuildingState_Creating || functionBuildingData.state == ENUM_BuildingState.ENUM_BuildingState_Upgrade)
 			{
 				// A temple still being built or upgraded counts at the level below, so powers
 				// unlocked by the pending level stay hidden.
-				num--;
+				templeLevel--;
 			}
 		}
-		bool flag = false;
+		bool hasUnfilledPower = false;
 		for (int i = 0; i < (int)ENUM_GodPowerID.MAX_GOD_POWER_NUM; i++)
 		{
 			// Template IDs encode slot and level as (slot + 1) * 10 + level; level 1 of slot 0 is
 			// 11, level 3 of slot 2 is 33. Level must stay below 10 for this to hold.
 			S_GodPower_Tmp firstLevelData = GameDataDB.GodPowerDB.GetData((i + 1) * 10 + 1);
-			if (num >= firstLevelData.EnableLv)
+			if (templeLevel >= firstLevelData.EnableLv)
 			{
 				UIItemGodPower uIItemGodPower = new UIItemGodPower();
 				S_GodPower god_Power_ByPos = Project2App.instance.combatManager.OffenseSideRoleData.GetGodPower_ByPos(i, this.m_EventTemplete);
@@ -109,20 +109,20 @@ public partial class GUIHUDFight : MonoBehaviour
 				uIItemGodPower.castingTime = 0f;
 				// A null entry is read as level 1, the same fallback the cast uses.
 				S_GodPower_Tmp data = GameDataDB.GodPowerDB.GetData((i + 1) * 10 + (god_Power_ByPos != null ? god_Power_ByPos.lv : 1));
-				int num2 = data.MaxHeap;
+				int maxCount = data.MaxHeap;
 				if (this.IsEventChallenge())
 				{
 					// In an event challenge the displayed maximum is the current charge count, and
 					// slots with no charges get no button at all.
-					num2 = uIItemGodPower.count;
-					if (num2 == 0)
+					maxCount = uIItemGodPower.count;
+					if (maxCount == 0)
 					{
 						continue;
 					}
 				}
 				if (this.m_CombatData.mode == ENUM_PrepareCombatMode.ENUM_PrepareCombatMode_Practice)
 				{
-					uIItemGodPower.count = num2;
+					uIItemGodPower.count = maxCount;
 				}
 				uIItemGodPower.itemObject = UnityEngine.Object.Instantiate<GameObject>(this.m_GodPowerButtonRefObj);
 				uIItemGodPower.itemObject.name = "GodPower" + (i + 1).ToString() + "Button";
@@ -138,26 +138,26 @@ public partial class GUIHUDFight : MonoBehaviour
 				uIItemGodPower.skillIcon = uIItemGodPower.itemObject.transform.Find("SkillButton/ButtonGraphic/IconGraphic").GetComponent<tk2dSprite>();
 				uIItemGodPower.skillIcon.SetSprite("Icon_PlayerSkill" + (i + 1).ToString() + "_new");
 				uIItemGodPower.timesText = uIItemGodPower.itemObject.transform.Find("SkillButton/ButtonGraphic/TimesBackground/TimesText").GetComponent<TextMeshPro>();
-				uIItemGodPower.timesText.text = uIItemGodPower.count.ToString() + "<sub>/</sub>" + num2.ToString();
+				uIItemGodPower.timesText.text = uIItemGodPower.count.ToString() + "<sub>/</sub>" + maxCount.ToString();
 				uIItemGodPower.colddownProgressBar = uIItemGodPower.itemObject.transform.Find("ColddownProgressBar").GetComponent<tk2dUIProgressBar>();
 				uIItemGodPower.colddownProgressBar.Value = 1f;
 				uIItemGodPower.colddownProgressBar.gameObject.SetActive(false);
 				uIItemGodPower.itemMallButton = uIItemGodPower.itemObject.transform.Find("ItemMallButton").GetComponent<tk2dUIItem>();
 				uIItemGodPower.itemMallButton.enabled = false;
 				uIItemGodPower.itemMallButton.gameObject.SetActive(false);
-				int num3 = 0;
-				C_RoleDataEx.CalPrice_GPBuySingle(ref num3, data, 1);
+				int price = 0;
+				C_RoleDataEx.CalPrice_GPBuySingle(ref price, data, 1);
 				uIItemGodPower.priceText = uIItemGodPower.itemObject.transform.Find("ItemMallButton/PriceText").GetComponent<TextMeshPro>();
-				uIItemGodPower.priceText.text = num3.ToString();
+				uIItemGodPower.priceText.text = price.ToString();
 				uIItemGodPower.messageObject = uIItemGodPower.itemObject.transform.Find("MessagePanel").gameObject;
 				uIItemGodPower.messageObject.SetActive(false);
 				uIItemGodPower.message = uIItemGodPower.itemObject.transform.Find("MessagePanel/Message").GetComponent<TextMesh>();
 				uIItemGodPower.message.text = GameDataDB.StrID(5005);
-				// flag records that at least one unlocked power is below its full stack; only then
-				// is the refill-all button worth offering.
+				// hasUnfilledPower records that at least one unlocked power is below its full stack;
+				// only then is the refill-all button worth offering.
 				if (uIItemGodPower.count < data.MaxHeap)
 				{
-					flag = true;
+					hasUnfilledPower = true;
 				}
 				uIItemGodPower.highlightMask = uIItemGodPower.itemObject.transform.Find("HightLightMask").gameObject;
 				uIItemGodPower.highlightMask.SetActive(false);
@@ -167,27 +167,27 @@ public partial class GUIHUDFight : MonoBehaviour
 				this.m_EatInputColliders.Add(uIItemGodPower.skillButton.GetComponent<BoxCollider>());
 			}
 		}
-		bool flag2 = false;
+		bool showFillUpButton = false;
 		// The refill button appears only in preview, never in an event challenge, and its price
 		// comes from the role data rather than from these buttons.
-		if (flag && this.m_CombatData.isPreview)
+		if (hasUnfilledPower && this.m_CombatData.isPreview)
 		{
-			flag2 = true;
+			showFillUpButton = true;
 		}
 		if (this.IsEventChallenge())
 		{
-			flag2 = false;
+			showFillUpButton = false;
 		}
-		if (flag2)
+		if (showFillUpButton)
 		{
-			int num4 = 0;
-			Project2App.instance.roleSystem.GetRoleData().CalPrice_GPFillInstantDone(ref num4);
+			int fillUpCost = 0;
+			Project2App.instance.roleSystem.GetRoleData().CalPrice_GPFillInstantDone(ref fillUpCost);
 			this.m_GodPowerFillUpButton.gameObject.SetActive(true);
 			// Like the skill buttons, the handler is removed before being added again.
 			this.m_GodPowerFillUpButton.OnClickUIItem -= new Action<tk2dUIItem>(this.OnGodPowerFillUpButtonClick);
 			this.m_GodPowerFillUpButton.OnClickUIItem += new Action<tk2dUIItem>(this.OnGodPowerFillUpButtonClick);
 			this.m_GodPowerFillUPText.text = GameDataDB.StrID(5020);
-			this.m_GodPowerFillUPCostText.text = num4.ToString();
+			this.m_GodPowerFillUPCostText.text = fillUpCost.ToString();
 			this.m_EatInputColliders.Add(this.m_GodPowerFillUpButton.GetComponent<BoxCollider>());
 		}
 		else
@@ -211,28 +211,28 @@ public partial class GUIHUDFight : MonoBehaviour
 		// name set in CreateGodPowerButton; character 8 is the one-digit slot number, made
 		// zero-based here. Renaming the prefab instances or allowing more than nine slots breaks
 		// this lookup.
-		int num = Convert.ToInt32(clickedUIItem.transform.parent.name.Substring(8, 1)) - 1;
-		S_GodPower god_Power_ByPos = Project2App.instance.combatManager.OffenseSideRoleData.GetGodPower_ByPos(num, this.m_EventTemplete);
+		int slot = Convert.ToInt32(clickedUIItem.transform.parent.name.Substring(8, 1)) - 1;
+		S_GodPower god_Power_ByPos = Project2App.instance.combatManager.OffenseSideRoleData.GetGodPower_ByPos(slot, this.m_EventTemplete);
 		// In an event challenge empty slots are skipped, so list position and slot number can
 		// differ; the button is found by the clicked item instead.
-		int num2 = this.m_GodPowerButtons.FindIndex((UIItemGodPower b) => b.skillButton == clickedUIItem);
-		if (this.m_GodPowerButtons[num2].count <= 0 && Convert.ToInt32(this.m_GodPowerButtons[num2].priceText.text) > this.m_ItemMallPoint)
+		int buttonIndex = this.m_GodPowerButtons.FindIndex((UIItemGodPower b) => b.skillButton == clickedUIItem);
+		if (this.m_GodPowerButtons[buttonIndex].count <= 0 && Convert.ToInt32(this.m_GodPowerButtons[buttonIndex].priceText.text) > this.m_ItemMallPoint)
 		{
 			Singleton<GUIMessageBox>.instance.Show(GameDataDB.StrID(5026), GameDataDB.StrID(5025), ENUM_MessageBoxType.OK);
 			return;
 		}
-		this.m_GodPowerButtons[num2].skillButton.enabled = false;
-		this.m_GodPowerButtons[num2].highlightMask.SetActive(true);
-		this.m_GodPowerButtons[num2].messageObject.SetActive(true);
+		this.m_GodPowerButtons[buttonIndex].skillButton.enabled = false;
+		this.m_GodPowerButtons[buttonIndex].highlightMask.SetActive(true);
+		this.m_GodPowerButtons[buttonIndex].messageObject.SetActive(true);
 		this.ShowBattleMessage(GameDataDB.StrID(5008));
 		if (god_Power_ByPos == null)
 		{
 			// With no stored power data the cast falls back to level 1.
-			Project2App.instance.combatManager.StartCastGodPower(num, 1, null);
+			Project2App.instance.combatManager.StartCastGodPower(slot, 1, null);
 		}
 		else
 		{
-			Project2App.instance.combatManager.StartCastGodPower(num, god_Power_ByPos.lv, null);
+			Project2App.instance.combatManager.StartCastGodPower(slot, god_Power_ByPos.lv, null);
 		}
 	}
 	private void UpdateGodPowerProgressBar()
@@ -306,7 +306,7 @@ public partial class GUIHUDFight : MonoBehaviour
 		}
 		else if (this.m_CombatData.mode != ENUM_PrepareCombatMode.ENUM_PrepareCombatMode_Practice)
 		{
-			int num = Convert.ToInt32(uIItemGodPower.priceText.text);
+			int price = Convert.ToInt32(uIItemGodPower.priceText.text);
 			if (!Project2App.instance.combatManager.IsReplayMode)
 			{
 				JsonSlot_ItemMall.ItemMallBuy(GameDefine.ITEMMALL_INSTANTLY_GODPOWER_BUYONBATTLE, 1, (int)godPowerID, 0, 0, 0);
@@ -314,36 +314,36 @@ public partial class GUIHUDFight : MonoBehaviour
 			int itemMallPoint = this.m_ItemMallPoint;
 			// The price is taken from the button label, so the label must always hold a plain
 			// integer.
-			this.m_ItemMallPoint -= num;
+			this.m_ItemMallPoint -= price;
 			this.m_ItemMallPointUsed += Convert.ToInt32(uIItemGodPower.priceText.text);
 			if (!Project2App.instance.combatManager.IsReplayMode)
 			{
 				this.UpdatePlayerItemMallPoint(itemMallPoint, this.m_ItemMallPoint);
 			}
 			uIItemGodPower.buyedCount++;
-			// num2 is the number of the next purchase; after 99 buys the 100th is refused and the
-			// button locked, otherwise the price is recomputed for that purchase.
-			int num2 = uIItemGodPower.buyedCount + 1;
-			if (num2 > 100)
+			// nextPurchase is the number of the next purchase; after 99 buys the 100th is refused
+			// and the button locked, otherwise the price is recomputed for that purchase.
+			int nextPurchase = uIItemGodPower.buyedCount + 1;
+			if (nextPurchase > 100)
 			{
 				uIItemGodPower.itemMallButton.gameObject.SetActive(false);
 				uIItemGodPower.skillButton.enabled = false;
 			}
 			else
 			{
-				int num3 = 0;
-				C_RoleDataEx.CalPrice_GPBuySingle(ref num3, data, num2);
-				uIItemGodPower.priceText.text = num3.ToString();
+				int nextPrice = 0;
+				C_RoleDataEx.CalPrice_GPBuySingle(ref nextPrice, data, nextPurchase);
+				uIItemGodPower.priceText.text = nextPrice.ToString();
 			}
 		}
 		// The counter denominator follows the same rule as at creation: stack maximum, or current
 		// charges in an event challenge.
-		int num4 = data.MaxHeap;
+		int maxCount = data.MaxHeap;
 		if (this.IsEventChallenge())
 		{
-			num4 = god_Power_ByPos.nowCount;
+			maxCount = god_Power_ByPos.nowCount;
 		}
-		uIItemGodPower.timesText.text = uIItemGodPower.count.ToString() + "<sub>/</sub>" + num4.ToString();
+		uIItemGodPower.timesText.text = uIItemGodPower.count.ToString() + "<sub>/</sub>" + maxCount.ToString();
 		uIItemGodPower.messageObject.SetActive(false);
 		this.HideBattleMessage();
 		uIItemGodPower.colddownProgressBar.gameObject.SetActive(true);
