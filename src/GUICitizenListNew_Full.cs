@@ -128,19 +128,19 @@ public class GUICitizenListNew_Full : Singleton<GUICitizenListNew_Full>
 			base.CustomizeListObject(contentRoot, itemId);
 			// List items are recycled, so the slot is found by its root transform rather than by
 			// itemId.
-			int num = this.m_SlotList.FindIndex((cUI_CitizenListNew_FullSlot r) => r.m_Base.transform.Equals(contentRoot));
-			if (num < 0)
+			int slotIndex = this.m_SlotList.FindIndex((cUI_CitizenListNew_FullSlot r) => r.m_Base.transform.Equals(contentRoot));
+			if (slotIndex < 0)
 			{
 				return;
 			}
 			// Every citizen drawn on screen is recorded, and Close clears their new-summon mark.
 			Singleton<GUICitizenListNew_Full>.instance.AddViewedCitizen(this.m_DisplayData[itemId].guid);
-			this.m_SlotList[num].SetData(this.m_DisplayData[itemId]);
-			this.m_SlotList[num].m_NameText.color = WelriNia.ConvertRGBToColor(185, 207, 223);
-			this.m_SlotList[num].m_SelectContent.SetActive(false);
+			this.m_SlotList[slotIndex].SetData(this.m_DisplayData[itemId]);
+			this.m_SlotList[slotIndex].m_NameText.color = WelriNia.ConvertRGBToColor(185, 207, 223);
+			this.m_SlotList[slotIndex].m_SelectContent.SetActive(false);
 			if (CitizenListNewDynamicListController.m_NowClickID != -1 && itemId == CitizenListNewDynamicListController.m_NowClickID)
 			{
-				this.SetSlotSelected(num);
+				this.SetSlotSelected(slotIndex);
 			}
 		}
 
@@ -171,12 +171,12 @@ public class GUICitizenListNew_Full : Singleton<GUICitizenListNew_Full>
 		protected override void ClearListObject(Transform contentRoot)
 		{
 			base.ClearListObject(contentRoot);
-			int num = this.m_SlotList.FindIndex((cUI_CitizenListNew_FullSlot r) => r.m_Base.transform.Equals(contentRoot));
-			if (num < 0)
+			int slotIndex = this.m_SlotList.FindIndex((cUI_CitizenListNew_FullSlot r) => r.m_Base.transform.Equals(contentRoot));
+			if (slotIndex < 0)
 			{
 				return;
 			}
-			this.m_SlotList[num].SetEmpty();
+			this.m_SlotList[slotIndex].SetEmpty();
 		}
 
 		private void RefreshSelectContent()
@@ -200,8 +200,8 @@ public class GUICitizenListNew_Full : Singleton<GUICitizenListNew_Full>
 			}
 			// The highlight is only redrawn if the selected citizen currently occupies a visible
 			// slot. When it does not, all slots keep their current colors.
-			int num = this.m_SlotList.FindIndex((cUI_CitizenListNew_FullSlot r) => r.m_GUID.Equals(pCitizenData.guid));
-			if (num < 0 || num >= this.m_SlotList.Count)
+			int slotIndex = this.m_SlotList.FindIndex((cUI_CitizenListNew_FullSlot r) => r.m_GUID.Equals(pCitizenData.guid));
+			if (slotIndex < 0 || slotIndex >= this.m_SlotList.Count)
 			{
 				return;
 			}
@@ -215,7 +215,7 @@ public class GUICitizenListNew_Full : Singleton<GUICitizenListNew_Full>
 					current.SetStatusTextOribinalColor();
 				}
 			}
-			this.SetSlotSelected(num);
+			this.SetSlotSelected(slotIndex);
 		}
 
 		private void SetSlotSelected(int index)
@@ -231,8 +231,8 @@ public class GUICitizenListNew_Full : Singleton<GUICitizenListNew_Full>
 
 		private void OnSlotButtonClick(tk2dUIItem uiItem)
 		{
-			int num = 0;
-			int num2 = -1;
+			int offset = 0;
+			int clickedOffset = -1;
 			using (List<Transform>.Enumerator enumerator = this.m_CachedContentItems.GetEnumerator())
 			{
 				while (enumerator.MoveNext())
@@ -240,16 +240,16 @@ public class GUICitizenListNew_Full : Singleton<GUICitizenListNew_Full>
 					Transform current = enumerator.Current;
 					if (uiItem.transform.IsChildOf(current))
 					{
-						num2 = num;
+						clickedOffset = offset;
 						break;
 					}
-					num++;
+					offset++;
 				}
 			}
 			// The clicked item's offset in the cached window, added to the first cached index,
-			// gives the data index. If no cached item contains the click, the offset stays -1 and
-			// the bounds check rejects the result.
-			CitizenListNewDynamicListController.m_NowClickID = this.m_FirstCachedItem + num2;
+			// gives the data index. If no cached item contains the click, clickedOffset stays -1
+			// and the bounds check rejects the result.
+			CitizenListNewDynamicListController.m_NowClickID = this.m_FirstCachedItem + clickedOffset;
 			if (CitizenListNewDynamicListController.m_NowClickID < 0 || CitizenListNewDynamicListController.m_NowClickID >= this.m_DisplayData.Count)
 			{
 				return;
@@ -502,17 +502,17 @@ public class GUICitizenListNew_Full : Singleton<GUICitizenListNew_Full>
 			Camera component = Project2App.instance.mit2DSystem.GetGUICamera().GetComponent<Camera>();
 			Ray ray = component.ScreenPointToRay(Input.mousePosition);
 			RaycastHit raycastHit;
-			bool flag = true;
+			bool clickedOutside = true;
 			// Clicking outside both the sort popup and its toggle button closes the popup.
 			if (this.m_AttributeSortContent.GetComponent<BoxCollider>().Raycast(ray, out raycastHit, float.PositiveInfinity))
 			{
-				flag = false;
+				clickedOutside = false;
 			}
 			if (this.m_MoreSortButton.GetComponent<BoxCollider>().Raycast(ray, out raycastHit, float.PositiveInfinity))
 			{
-				flag = false;
+				clickedOutside = false;
 			}
-			if (flag)
+			if (clickedOutside)
 			{
 				this.m_AttributeSortContent.SetActive(false);
 			}
@@ -554,14 +554,14 @@ public class GUICitizenListNew_Full : Singleton<GUICitizenListNew_Full>
 		this.m_DoEvolution = false;
 		this.UpdatePropertyValue();
 		this.RefreshCitizenListAll();
-		int num = Project2App.instance.roleSystem.GetRoleData().GetCitizenIntensifyLvLimitation();
+		int lvLimitation = Project2App.instance.roleSystem.GetRoleData().GetCitizenIntensifyLvLimitation();
 		// The displayed cap is clamped to two digits. The real limit is still used in the upgrade
 		// checks.
-		if (num > 99)
+		if (lvLimitation > 99)
 		{
-			num = 99;
+			lvLimitation = 99;
 		}
-		this.m_LvLimitation.text = string.Format("{0}{1}", GameDataDB.StrID(3614), num);
+		this.m_LvLimitation.text = string.Format("{0}{1}", GameDataDB.StrID(3614), lvLimitation);
 		base.Open();
 	}
 
@@ -662,18 +662,18 @@ public class GUICitizenListNew_Full : Singleton<GUICitizenListNew_Full>
 	{
 		if (Project2App.instance.roleSystem.GetRoleData().roleDBID == roleDBID)
 		{
-			int num = this.m_CollectCitizenData.FindIndex((S_CitizenData r) => r.guid.Equals(citizenData.guid));
-			if (num >= 0)
+			int index = this.m_CollectCitizenData.FindIndex((S_CitizenData r) => r.guid.Equals(citizenData.guid));
+			if (index >= 0)
 			{
 				// A tmpID of -1 marks a removed citizen. An unknown GUID is appended instead of
 				// updated.
 				if (citizenData.tmpID == -1)
 				{
-					this.m_CollectCitizenData.RemoveAt(num);
+					this.m_CollectCitizenData.RemoveAt(index);
 				}
 				else
 				{
-					this.m_CollectCitizenData[num] = citizenData;
+					this.m_CollectCitizenData[index] = citizenData;
 				}
 			}
 			else
@@ -886,8 +886,8 @@ public class GUICitizenListNew_Full : Singleton<GUICitizenListNew_Full>
 		{
 			return 0;
 		}
-		S_Citizen_Tmp data = GameDataDB.CitizenDB.GetData(s_CitizenData.tmpID);
-		if (data == null)
+		S_Citizen_Tmp citizenTmp = GameDataDB.CitizenDB.GetData(s_CitizenData.tmpID);
+		if (citizenTmp == null)
 		{
 			Debug.Log(string.Format("S_Citizen_Tmp not Find!, GUID: {0}, TmpID: {1}", citizenGUID, s_CitizenData.tmpID));
 			return 0;
@@ -900,22 +900,22 @@ public class GUICitizenListNew_Full : Singleton<GUICitizenListNew_Full>
 			return 0;
 		}
 		int result = 0;
-		S_Skill_Tmp data2 = GameDataDB.SkillDB.GetData(data.SkillID_N);
-		if (data2 == null)
+		S_Skill_Tmp skillTmp = GameDataDB.SkillDB.GetData(citizenTmp.SkillID_N);
+		if (skillTmp == null)
 		{
 			Debug.LogWarning(string.Concat(new object[]
 			{
 				"S_Skill_Tmp can't find! CitizenTempleteID: ",
-				data.GUID,
+				citizenTmp.GUID,
 				", SkillID_N: ",
-				data.SkillID_N
+				citizenTmp.SkillID_N
 			}));
 		}
 		else
 		{
 			// A zero-power skill returns 0 without dividing, so GetCitizenAttackDPSString shows
 			// "--" for it. A missing template, temp data or skill also yields 0.
-			if (data2.Effect_Power == 0)
+			if (skillTmp.Effect_Power == 0)
 			{
 				return result;
 			}
@@ -924,14 +924,14 @@ public class GUICitizenListNew_Full : Singleton<GUICitizenListNew_Full>
 				// Worked example: attack 200, Effect_Power 150, Touch_AttackDelay 1000 gives 200 *
 				// 150 * 0.01 * 1000 / 1000 = 300 per second. The 0.00999... constant is 0.01f
 				// widened to double, so the result matches the float branch below up to rounding.
-				result = Mathf.RoundToInt((float)((double)s_TempCitizenData.citizenAttr.final.attack * (double)data2.Effect_Power * 0.009999999776482582 * 1000.0 / (double)data2.Touch_AttackDelay));
+				result = Mathf.RoundToInt((float)((double)s_TempCitizenData.citizenAttr.final.attack * (double)skillTmp.Effect_Power * 0.009999999776482582 * 1000.0 / (double)skillTmp.Touch_AttackDelay));
 			}
 			else
 			{
 				// This branch runs in float arithmetic with a caller-supplied attack; -1 is the
 				// sentinel that selects the citizen's own final attack instead, so a real attack
 				// of -1 can never be passed here.
-				result = Mathf.RoundToInt(CustomAttack * data2.Effect_Power * 0.01f * 1000f / data2.Touch_AttackDelay);
+				result = Mathf.RoundToInt(CustomAttack * skillTmp.Effect_Power * 0.01f * 1000f / skillTmp.Touch_AttackDelay);
 			}
 		}
 		return result;
@@ -1047,7 +1047,7 @@ public class GUICitizenListNew_Full : Singleton<GUICitizenListNew_Full>
 
 	public static void GetCitizenDataByIdleFilter(List<S_CitizenData> InData)
 	{
-		List<S_CitizenData> list = new List<S_CitizenData>();
+		List<S_CitizenData> toRemove = new List<S_CitizenData>();
 		using (List<S_CitizenData>.Enumerator enumerator = InData.GetEnumerator())
 		{
 			while (enumerator.MoveNext())
@@ -1059,11 +1059,11 @@ public class GUICitizenListNew_Full : Singleton<GUICitizenListNew_Full>
 				// list is not changed while it is being enumerated.
 				if (current.bizGUID != -1 || current.bunkerGUID != -1 || posInBarrack != -1)
 				{
-					list.Add(current);
+					toRemove.Add(current);
 				}
 			}
 		}
-		using (List<S_CitizenData>.Enumerator enumerator2 = list.GetEnumerator())
+		using (List<S_CitizenData>.Enumerator enumerator2 = toRemove.GetEnumerator())
 		{
 			while (enumerator2.MoveNext())
 			{
@@ -1075,7 +1075,7 @@ public class GUICitizenListNew_Full : Singleton<GUICitizenListNew_Full>
 
 	public static void GetCitizenDataByStuffFilter(List<S_CitizenData> InData)
 	{
-		List<S_CitizenData> list = new List<S_CitizenData>();
+		List<S_CitizenData> toRemove = new List<S_CitizenData>();
 		foreach (S_CitizenData current in InData)
 		{
 			S_Citizen_Tmp data = GameDataDB.CitizenDB.GetData(current.tmpID);
@@ -1083,10 +1083,10 @@ public class GUICitizenListNew_Full : Singleton<GUICitizenListNew_Full>
 			// stay in the list.
 			if (data != null && data.Type == ENUM_CitizenType.ENUM_CitizenType_STUFF)
 			{
-				list.Add(current);
+				toRemove.Add(current);
 			}
 		}
-		foreach (S_CitizenData item in list)
+		foreach (S_CitizenData item in toRemove)
 		{
 			InData.Remove(item);
 		}

@@ -139,14 +139,14 @@ public class GUICitizenListNew_Mini : Singleton<GUICitizenListNew_Mini>
 		if (m_AttributeSortContent.activeInHierarchy && Input.GetKeyDown (KeyCode.Mouse0)) {
 			Ray ray = Project2App.instance.mit2DSystem.GetGUICamera ().GetComponent<Camera> ().ScreenPointToRay (Input.mousePosition);
 			RaycastHit hitInfo;
-			bool flag = true;
+			bool clickedOutside = true;
 			if (m_AttributeSortContent.GetComponent<BoxCollider> ().Raycast (ray, out hitInfo, float.PositiveInfinity)) {
-				flag = false;
+				clickedOutside = false;
 			}
 			if (m_MoreSortButton.GetComponent<BoxCollider> ().Raycast (ray, out hitInfo, float.PositiveInfinity)) {
-				flag = false;
+				clickedOutside = false;
 			}
-			if (flag) {
+			if (clickedOutside) {
 				m_AttributeSortContent.SetActive (false);
 			}
 		}
@@ -500,35 +500,35 @@ public class GUICitizenListNew_Mini : Singleton<GUICitizenListNew_Mini>
 		// The remove icon shows "resign" when the selected citizen already fills the current
 		// building, barrack or mercenary slot, and "assign" otherwise. The default empty array
 		// means the loop below finds nothing.
-		bool flag = false;
-		int[] data = new int[0];
+		bool isAssigned = false;
+		int[] assignedGUIDs = new int[0];
 		switch (currentBuildingType) {
 		case ENUM_UnitType.ENUM_UnitType_Barrack:
 		case ENUM_UnitType.ENUM_UnitType_Colosseum:
-			flag = (Project2App.instance.roleSystem.GetRoleData ().GetPosInBarrack (m_CitizenListDynamicListController.m_NowClickCitizenGUID) >= 0);
+			isAssigned = (Project2App.instance.roleSystem.GetRoleData ().GetPosInBarrack (m_CitizenListDynamicListController.m_NowClickCitizenGUID) >= 0);
 			break;
 		case ENUM_UnitType.ENUM_UnitType_Bunker:
-			data = currentBuildingData.bunker.citizenGUID;
+			assignedGUIDs = currentBuildingData.bunker.citizenGUID;
 			break;
 		case ENUM_UnitType.ENUM_UnitType_Gold:
 		case ENUM_UnitType.ENUM_UnitType_SP:
-			data = currentBuildingData.business.citizenGUID;
+			assignedGUIDs = currentBuildingData.business.citizenGUID;
 			break;
 		case ENUM_UnitType.ENUM_UnitType_Guild:
 			S_GuildMemberData myMemberData = Project2App.instance.m_GuildSystem.m_MyMemberData;
 			if (m_CitizenListDynamicListController.m_NowClickCitizenGUID == myMemberData.citizenGUID) {
-				flag = true;
+				isAssigned = true;
 			}
 			break;
 		}
-		for (int i = 0; i < data.Length; i++) {
+		for (int i = 0; i < assignedGUIDs.Length; i++) {
 			// A GUID of -1 marks an empty building slot, so it never counts as a match for the
 			// selected citizen.
-			if (m_CitizenListDynamicListController.m_NowClickCitizenGUID == data [i] && m_CitizenListDynamicListController.m_NowClickCitizenGUID != -1) {
-				flag = true;
+			if (m_CitizenListDynamicListController.m_NowClickCitizenGUID == assignedGUIDs [i] && m_CitizenListDynamicListController.m_NowClickCitizenGUID != -1) {
+				isAssigned = true;
 			}
 		}
-		if (flag) {
+		if (isAssigned) {
 			m_RemoveIcon.SetSprite ("Icon_Resign");
 		} else {
 			m_RemoveIcon.SetSprite ("Icon_Assign");
@@ -780,36 +780,36 @@ public class GUICitizenListNew_Mini : Singleton<GUICitizenListNew_Mini>
 		protected override void CustomizeListObject (Transform contentRoot, int itemId)
 		{
 			base.CustomizeListObject (contentRoot, itemId);
-			int num = m_SlotList.FindIndex ((cUI_CitizenListNew_MiniSlot r) =>
+			int slotIndex = m_SlotList.FindIndex ((cUI_CitizenListNew_MiniSlot r) =>
 			{
 				return r.m_Base.transform.Equals (contentRoot);
 			});
-			if (num < 0) {
+			if (slotIndex < 0) {
 				return;
 			}
-			m_SlotList [num].SetData (m_DisplayData [itemId]);
-			m_SlotList [num].m_NameText.color = WelriNia.ConvertRGBToColor (185, 207, 223);
+			m_SlotList [slotIndex].SetData (m_DisplayData [itemId]);
+			m_SlotList [slotIndex].m_NameText.color = WelriNia.ConvertRGBToColor (185, 207, 223);
 			for (int i = 0; i < 3; i++) {
-				m_SlotList [num].m_SelectContent [i].SetActive (false);
+				m_SlotList [slotIndex].m_SelectContent [i].SetActive (false);
 			}
 			// Slot graphics are reused while scrolling, so the selection highlight is cleared and
 			// set again for each item.
 			if (m_NowClickID != -1 && itemId == m_NowClickID) {
-				SetSlotSelected (num);
+				SetSlotSelected (slotIndex);
 			}
 		}
 
 		protected override void ClearListObject (Transform contentRoot)
 		{
 			base.ClearListObject (contentRoot);
-			int num = m_SlotList.FindIndex ((cUI_CitizenListNew_MiniSlot r) =>
+			int slotIndex = m_SlotList.FindIndex ((cUI_CitizenListNew_MiniSlot r) =>
 			{
 				return r.m_Base.transform.Equals (contentRoot);
 			});
-			if (num < 0) {
+			if (slotIndex < 0) {
 				return;
 			}
-			m_SlotList [num].SetEmpty ();
+			m_SlotList [slotIndex].SetEmpty ();
 		}
 
 		public void UnselectAll ()
@@ -835,15 +835,15 @@ public class GUICitizenListNew_Mini : Singleton<GUICitizenListNew_Mini>
 			if (pCitizenData == null) {
 				return;
 			}
-			int num = m_SlotList.FindIndex ((cUI_CitizenListNew_MiniSlot r) =>
+			int slotIndex = m_SlotList.FindIndex ((cUI_CitizenListNew_MiniSlot r) =>
 			{
 				return r.m_GUID.Equals (pCitizenData.guid);
 			});
-			if (num < 0 || num >= m_SlotList.Count) {
+			if (slotIndex < 0 || slotIndex >= m_SlotList.Count) {
 				return;
 			}
 			this.UnselectAll ();
-			SetSlotSelected (num);
+			SetSlotSelected (slotIndex);
 		}
 
 		private void SetSlotSelected (int index)
@@ -859,11 +859,11 @@ public class GUICitizenListNew_Mini : Singleton<GUICitizenListNew_Mini>
 
 		public void SetSelectSlotIDByGUID (int GUID)
 		{
-			int num = m_DisplayData.FindIndex ((S_CitizenData r) =>
+			int dataIndex = m_DisplayData.FindIndex ((S_CitizenData r) =>
 			{
 				return r.guid.Equals (GUID);
 			});
-			if (num < 0) {
+			if (dataIndex < 0) {
 				// If the citizen is not in the displayed list, only the remove button is
 				// refreshed, and the selection stays as it was.
 				Singleton<GUICitizenListNew_Mini>.instance.ScalemRemoveButton ();
@@ -871,33 +871,33 @@ public class GUICitizenListNew_Mini : Singleton<GUICitizenListNew_Mini>
 			}
 			this.UpdateListGraphics ();
 			this.RefreshAllListObject ();
-			m_NowClickID = num;
+			m_NowClickID = dataIndex;
 			Vector3 size = m_SlotList [0].m_Base.GetComponent<BoxCollider> ().size;
-			float num2 = 0f;
+			float scrollTarget = 0f;
 			// Scrolls so the selected item lands near view. In the first half of the content the
 			// target is pulled back by 0.7 of a slot, and in the second half it is pushed forward.
 			// For example, with a slot of 100, a spacing of 10, item 3 and a content length of
 			// 1000, the target is 330 - 70 = 260, giving a Value of 0.26.
-			float num3 = m_ScrollableArea.ContentLength * 0.5f;
+			float halfContentLength = m_ScrollableArea.ContentLength * 0.5f;
 			if (m_ScrollableArea.scrollAxes == tk2dUIScrollableArea.Axes.XAxis) {
-				num2 = (size.x + m_SpacingX) * num;
-				if (num2 < num3) {
-					num2 -= size.x * 0.7f;
+				scrollTarget = (size.x + m_SpacingX) * dataIndex;
+				if (scrollTarget < halfContentLength) {
+					scrollTarget -= size.x * 0.7f;
 				} else {
-					num2 += size.x * 0.7f;
+					scrollTarget += size.x * 0.7f;
 				}
 			} else {
-				num2 = (size.y + m_SpacingY) * num;
-				if (num2 < num3) {
-					num2 -= size.y * 0.7f;
+				scrollTarget = (size.y + m_SpacingY) * dataIndex;
+				if (scrollTarget < halfContentLength) {
+					scrollTarget -= size.y * 0.7f;
 				} else {
-					num2 += size.y * 0.7f;
+					scrollTarget += size.y * 0.7f;
 				}
 			}
-			if (num2 < 0f) {
+			if (scrollTarget < 0f) {
 				m_ScrollableArea.Value = 0f;
 			} else {
-				m_ScrollableArea.Value = num2 / m_ScrollableArea.ContentLength;
+				m_ScrollableArea.Value = scrollTarget / m_ScrollableArea.ContentLength;
 			}
 			this.RefreshSelectContent ();
 			S_CitizenData sCitizenData = m_DisplayData [m_NowClickID];
@@ -913,18 +913,18 @@ public class GUICitizenListNew_Mini : Singleton<GUICitizenListNew_Mini>
 
 		private void OnSlotButtonClick (tk2dUIItem uiItem)
 		{
-			int num = 0;
-			int num2 = -1;
+			int offset = 0;
+			int clickedOffset = -1;
 			foreach (Transform current in this.m_CachedContentItems) {
 				if (uiItem.transform.IsChildOf (current)) {
-					num2 = num;
+					clickedOffset = offset;
 					break;
 				}
-				num++;
+				offset++;
 			}
-			// num2 stays -1 when the item belongs to no cached row. The index then falls before
-			// the first cached item and may be rejected by the range check below.
-			m_NowClickID = this.m_FirstCachedItem + num2;
+			// clickedOffset stays -1 when the item belongs to no cached row. The index then falls
+			// before the first cached item and may be rejected by the range check below.
+			m_NowClickID = this.m_FirstCachedItem + clickedOffset;
 			if (m_NowClickID < 0 || m_NowClickID >= m_DisplayData.Count) {
 				return;
 			}
@@ -948,27 +948,27 @@ public class GUICitizenListNew_Mini : Singleton<GUICitizenListNew_Mini>
 
 		private void OnSlotButtonDrag (tk2dUIItem uiItem)
 		{
-			int num = 0;
-			int num2 = -1;
+			int offset = 0;
+			int clickedOffset = -1;
 			foreach (Transform current in this.m_CachedContentItems) {
 				if (uiItem.transform.IsChildOf (current)) {
-					num2 = num;
+					clickedOffset = offset;
 					break;
 				}
-				num++;
+				offset++;
 			}
-			int num3 = this.m_FirstCachedItem + num2;
-			if (num3 < 0 || num3 >= m_DisplayData.Count) {
+			int dataIndex = this.m_FirstCachedItem + clickedOffset;
+			if (dataIndex < 0 || dataIndex >= m_DisplayData.Count) {
 				return;
 			}
-			S_CitizenData sCitizenData = m_DisplayData [num3];
+			S_CitizenData sCitizenData = m_DisplayData [dataIndex];
 			if (sCitizenData == null) {
 				return;
 			}
 			S_ExchangeData sExchangeData = new S_ExchangeData ();
 			sExchangeData.m_From_type = ENUM_EXCHANGE_TYPE.CITIZENLIST_MINI;
 			sExchangeData.m_GUID = sCitizenData.guid;
-			sExchangeData.m_SlotID = num3;
+			sExchangeData.m_SlotID = dataIndex;
 			if (Singleton<GUIExchangeInfo>.instance != null) {
 				Singleton<GUIExchangeInfo>.instance.Drag (sExchangeData);
 			}
