@@ -490,7 +490,7 @@ public partial class GUIHUDFight : MonoBehaviour {
         if (slotData.deadTime > 0) {
           // Cooldown lasts 10 s of game time. Example: 4 s after death the bar shows 0.4.
           // Time.time follows timeScale, so at 4x speed the cooldown passes in 2.5 real seconds.
-          slotData.colddownProgressBar.Value = (Time.time - slotData.deadTime) / 10f;
+          slotData.colddownProgressBar.Value = (Time.time - slotData.deadTime) / GameDefine.COMBAT_MERCENARY_CD;
           if (slotData.colddownProgressBar.Value >= 1f) {
             slotData.deadTime = 0;
             slotData.colddownProgressBar.gameObject.SetActive(false);
@@ -507,7 +507,7 @@ public partial class GUIHUDFight : MonoBehaviour {
       for (int i = 0; i < m_BarrackSubMenus[m_BarrackSubMenus.Count - 1].citizenItems.Count; ++i) {
         UIItemBarrackCitizen item = m_BarrackSubMenus[m_BarrackSubMenus.Count - 1].citizenItems[i];
         if (item.guid != -1 && item.citizenButton.enabled == false && item.deadTime > 0) {
-          item.colddownProgressBar.Value = (Time.time - item.deadTime) / 10f;
+          item.colddownProgressBar.Value = (Time.time - item.deadTime) / GameDefine.COMBAT_MERCENARY_CD;
           if (item.colddownProgressBar.Value >= 1f) {
             item.deadTime = 0;
             item.colddownProgressBar.gameObject.SetActive(false);
