@@ -1456,7 +1456,7 @@ public class GUIBuilding : Singleton<GUIBuilding>
 		// mall points.
 		if ((int)this.m_Building.BuildLeftTime.TotalSeconds <= freeSwitch.Value1)
 		{
-			JsonSlot_ItemMall.ItemMallBuy(2100, 1, this.m_UnitGUID, (int)this.m_Building.BuildLeftTime.TotalSeconds, 0, 0);
+			JsonSlot_ItemMall.ItemMallBuy(GameDefine.ITEMMALL_INSTANTLY_BUILDING_COMPLETE, 1, this.m_UnitGUID, (int)this.m_Building.BuildLeftTime.TotalSeconds, 0, 0);
 			return;
 		}
 		int price = 0;
@@ -1476,7 +1476,7 @@ public class GUIBuilding : Singleton<GUIBuilding>
 				return;
 			}
 			_ = Project2App.instance.roleSystem.GetRoleData().buildingData[this.m_UnitGUID];
-			JsonSlot_ItemMall.ItemMallBuy(2100, 1, this.m_UnitGUID, (int)this.m_Building.BuildLeftTime.TotalSeconds, 0, 0);
+			JsonSlot_ItemMall.ItemMallBuy(GameDefine.ITEMMALL_INSTANTLY_BUILDING_COMPLETE, 1, this.m_UnitGUID, (int)this.m_Building.BuildLeftTime.TotalSeconds, 0, 0);
 			return;
 		}
 		else

@@ -2163,7 +2163,7 @@ public class GUIInfoAndUpgrade : Singleton<GUIInfoAndUpgrade>
 						else
 						{
 								// 台城完成升級
-								JsonSlot_ItemMall.ItemMallBuy(2107, 1, m_BuildingData.guid, 0, 0, 0);
+								JsonSlot_ItemMall.ItemMallBuy(GameDefine.ITEMMALL_INSTANTLY_BUILDING_LIGHTNINGUPGRADE, 1, m_BuildingData.guid, 0, 0, 0);
 
 								// 關閉介面
 								CloseEX();
@@ -2450,7 +2450,7 @@ public class GUIInfoAndUpgrade : Singleton<GUIInfoAndUpgrade>
 								// Finishes the other building for premium currency. The use type
 								// asks the item mall to run this building's upgrade afterwards.
 								Project2App.instance.m_ItemMallManager.AddUseDataAndItemMallBuy(
-										2100,
+										GameDefine.ITEMMALL_INSTANTLY_BUILDING_COMPLETE,
 										1,
 										m_UpgradeingBuildingGUID,
 										(int)time.TotalSeconds,

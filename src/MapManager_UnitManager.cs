@@ -291,7 +291,7 @@ public partial class MapManager : MonoBehaviour
             }
             else
             {
-                Project2App.instance.m_ItemMallManager.AddUseDataAndItemMallBuy(2100, 1, m_UpgradeingBuildingGUID, (int)upgradeingTime.TotalSeconds, ENUM_ItemMallUseType.BuildingCompleteThenBulidNewConfirm);
+                Project2App.instance.m_ItemMallManager.AddUseDataAndItemMallBuy(GameDefine.ITEMMALL_INSTANTLY_BUILDING_COMPLETE, 1, m_UpgradeingBuildingGUID, (int)upgradeingTime.TotalSeconds, ENUM_ItemMallUseType.BuildingCompleteThenBulidNewConfirm);
             }
         }
     }
