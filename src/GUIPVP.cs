@@ -465,7 +465,7 @@ public class GUIPVP : Singleton<GUIPVP>
 			}
 			m_FreeRefreshButton.gameObject.SetActive(value: false);
 			m_GemRefreshContent.SetActive(value: true);
-			S_ItemMall_Tmp data = GameDataDB.ItemMallDB.GetData(2106);
+			S_ItemMall_Tmp data = GameDataDB.ItemMallDB.GetData(GameDefine.ITEMMALL_INSTANTLY_PVP_REFRESHLIST);
 			// If the item mall entry is missing, the method returns before the auto-refresh check
 			// at the end.
 			if (data == null)
@@ -1097,7 +1097,7 @@ public class GUIPVP : Singleton<GUIPVP>
 
 	private void OnGemRefreshButtonClick(tk2dUIItem uiItem)
 	{
-		S_ItemMall_Tmp data = GameDataDB.ItemMallDB.GetData(2106);
+		S_ItemMall_Tmp data = GameDataDB.ItemMallDB.GetData(GameDefine.ITEMMALL_INSTANTLY_PVP_REFRESHLIST);
 		if (data != null)
 		{
 			int num = Project2App.instance.roleSystem.GetRoleData().CalIMPrice_RefreshPvpRivalList(data);
@@ -1121,11 +1121,11 @@ public class GUIPVP : Singleton<GUIPVP>
 
 	protected void OnGemRefreshOKClick(tk2dUIItem uiItem)
 	{
-		S_ItemMall_Tmp data = GameDataDB.ItemMallDB.GetData(2106);
+		S_ItemMall_Tmp data = GameDataDB.ItemMallDB.GetData(GameDefine.ITEMMALL_INSTANTLY_PVP_REFRESHLIST);
 		if (data != null)
 		{
 			m_RefershingRivalList = true;
-			JsonSlot_ItemMall.ItemMallBuy(2106, 1, 0, 0, 0, 0);
+			JsonSlot_ItemMall.ItemMallBuy(GameDefine.ITEMMALL_INSTANTLY_PVP_REFRESHLIST, 1, 0, 0, 0, 0);
 			if (!IsInvoking("UpdateRefreshButton"))
 			{
 				Invoke("UpdateRefreshButton", 1f);
