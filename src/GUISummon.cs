@@ -735,7 +735,7 @@ public class GUISummon : Singleton<GUISummon>
 			return;
 		}
 		this.m_DiamondNowUpgradeClickID = foundIndex;
-		S_ItemMall_Tmp data = GameDataDB.ItemMallDB.GetData(2109);
+		S_ItemMall_Tmp data = GameDataDB.ItemMallDB.GetData(GameDefine.ITEMMALL_INSTANTLY_SUMMON_UPGRADE_ITEMMALL);
 		if (data == null)
 		{
 			return;
@@ -773,7 +773,7 @@ public class GUISummon : Singleton<GUISummon>
 			return;
 		}
 		S_ItemMall_Tmp upgradeItem = null;
-		upgradeItem = GameDataDB.ItemMallDB.GetData(2109);
+		upgradeItem = GameDataDB.ItemMallDB.GetData(GameDefine.ITEMMALL_INSTANTLY_SUMMON_UPGRADE_ITEMMALL);
 		if (upgradeItem == null)
 		{
 			return;
@@ -799,7 +799,7 @@ public class GUISummon : Singleton<GUISummon>
 				return;
 			}
 		}
-		JsonSlot_ItemMall.ItemMallBuy(2109, 1, 0, 0, 0, 0);
+		JsonSlot_ItemMall.ItemMallBuy(GameDefine.ITEMMALL_INSTANTLY_SUMMON_UPGRADE_ITEMMALL, 1, 0, 0, 0, 0);
 	}
 
 	/// <summary>
@@ -3173,10 +3173,10 @@ public class GUISummon : Singleton<GUISummon>
 			switch (itemMall.MoneyType)
 			{
 			case ENUM_MoneyType.ENUM_MoneyType_SP:
-				upgradeItem = GameDataDB.ItemMallDB.GetData(2108);
+				upgradeItem = GameDataDB.ItemMallDB.GetData(GameDefine.ITEMMALL_INSTANTLY_SUMMON_UPGRADE_SOUL);
 				break;
 			case ENUM_MoneyType.ENUM_MoneyType_ItemMallPoint:
-				upgradeItem = GameDataDB.ItemMallDB.GetData(2109);
+				upgradeItem = GameDataDB.ItemMallDB.GetData(GameDefine.ITEMMALL_INSTANTLY_SUMMON_UPGRADE_ITEMMALL);
 				break;
 			}
 			if (upgradeItem == null)
@@ -3215,10 +3215,10 @@ public class GUISummon : Singleton<GUISummon>
 			switch (itemMall.MoneyType)
 			{
 			case ENUM_MoneyType.ENUM_MoneyType_SP:
-				upgradeItem = GameDataDB.ItemMallDB.GetData(2108);
+				upgradeItem = GameDataDB.ItemMallDB.GetData(GameDefine.ITEMMALL_INSTANTLY_SUMMON_UPGRADE_SOUL);
 				break;
 			case ENUM_MoneyType.ENUM_MoneyType_ItemMallPoint:
-				upgradeItem = GameDataDB.ItemMallDB.GetData(2109);
+				upgradeItem = GameDataDB.ItemMallDB.GetData(GameDefine.ITEMMALL_INSTANTLY_SUMMON_UPGRADE_ITEMMALL);
 				break;
 			}
 			if (upgradeItem == null)
@@ -3245,10 +3245,10 @@ public class GUISummon : Singleton<GUISummon>
 				switch (itemMall.MoneyType)
 				{
 				case ENUM_MoneyType.ENUM_MoneyType_SP:
-					JsonSlot_ItemMall.ItemMallBuy(2108, 1, 0, 0, 0, 0);
+					JsonSlot_ItemMall.ItemMallBuy(GameDefine.ITEMMALL_INSTANTLY_SUMMON_UPGRADE_SOUL, 1, 0, 0, 0, 0);
 					break;
 				case ENUM_MoneyType.ENUM_MoneyType_ItemMallPoint:
-					JsonSlot_ItemMall.ItemMallBuy(2109, 1, 0, 0, 0, 0);
+					JsonSlot_ItemMall.ItemMallBuy(GameDefine.ITEMMALL_INSTANTLY_SUMMON_UPGRADE_ITEMMALL, 1, 0, 0, 0, 0);
 					break;
 				}
 			}
