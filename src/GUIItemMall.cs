@@ -2108,7 +2108,7 @@ public partial class GUIItemMall : Singleton<GUIItemMall>
             }
 
             Project2App.instance.m_ItemMallManager.AddUseDataAndItemMallBuy(
-                2400,
+                GameDefine.ITEMMALL_INSTANTLY_BUYGOLD,
                 1,
                 itemGUID,
                 iNeedConsume,
@@ -2193,7 +2193,7 @@ public partial class GUIItemMall : Singleton<GUIItemMall>
             }
 
             Project2App.instance.m_ItemMallManager.AddUseDataAndItemMallBuy(
-                2401,
+                GameDefine.ITEMMALL_INSTANTLY_BUYSOUL,
                 1,
                 itemGUID,
                 iNeedConsume,
