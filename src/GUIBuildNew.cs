@@ -251,32 +251,32 @@ public class GUIBuildNew : Singleton<GUIBuildNew>
 		case (ENUM_ResourceMaxType.ENUM_ResourceMax_Worker):
 			{
 				expandTotolCount = castleData.castle.spaceExpand_Worker;
-				expandGUIDStart = 1000;
-				expandGUIDEnd = 1002;
+				expandGUIDStart = GameDefine.ITEMMALL_CASTLE_EXPAND_WORKER_STARTID;
+				expandGUIDEnd = GameDefine.ITEMMALL_CASTLE_EXPAND_WORKER_ENDID;
 			}
 			break;
 
 		case (ENUM_ResourceMaxType.ENUM_ResourceMax_Citizen):
 			{
 				expandTotolCount = castleData.castle.spaceExpand_Citizen;
-				expandGUIDStart = 1100;
-				expandGUIDEnd = 1109;
+				expandGUIDStart = GameDefine.ITEMMALL_CASTLE_EXPAND_CITIZEN_STARTID;
+				expandGUIDEnd = GameDefine.ITEMMALL_CASTLE_EXPAND_CITIZEN_ENDID;
 			}
 			break;
 
 		case (ENUM_ResourceMaxType.ENUM_ResourceMax_Road):
 			{
 				expandTotolCount = castleData.castle.spaceExpand_Road;
-				expandGUIDStart = 2300;
-				expandGUIDEnd = 2318;
+				expandGUIDStart = GameDefine.ITEMMALL_ROAD_EXPAND_STARTID;
+				expandGUIDEnd = GameDefine.ITEMMALL_ROAD_EXPAND_ENDID;
 			}
 			break;
 
 		case (ENUM_ResourceMaxType.ENUM_ResourceMax_BarrackStarLv):
 			{
 				expandTotolCount = castleData.castle.spaceExpand_BarrackStarLv;
-				expandGUIDStart = 1200;
-				expandGUIDEnd = 1217;
+				expandGUIDStart = GameDefine.ITEMMALL_CASTLE_EXPAND_BARRACKSTARLV_STARTID;
+				expandGUIDEnd = GameDefine.ITEMMALL_CASTLE_EXPAND_BARRACKSTARLV_ENDID;
 			}
 			break;
 
@@ -315,8 +315,8 @@ public class GUIBuildNew : Singleton<GUIBuildNew>
 		}
 
 		int expandTotolCount = castleData.castle.spaceExpand_Road;
-		int expandGUIDStart = 2300;
-		int expandGUIDEnd = 2318;
+		int expandGUIDStart = GameDefine.ITEMMALL_ROAD_EXPAND_STARTID;
+		int expandGUIDEnd = GameDefine.ITEMMALL_ROAD_EXPAND_ENDID;
 
 		for (int expandGUID = expandGUIDStart; expandGUID <= expandGUIDEnd; expandGUID++)
 		{
@@ -538,8 +538,8 @@ public class GUIBuildNew : Singleton<GUIBuildNew>
 
 			#region __RoadExpand__
 
-			int expandGUIDStart = 2300;
-			int expandGUIDEnd = 2318;
+			int expandGUIDStart = GameDefine.ITEMMALL_ROAD_EXPAND_STARTID;
+			int expandGUIDEnd = GameDefine.ITEMMALL_ROAD_EXPAND_ENDID;
 			// The level of each GUID is 2 plus its offset from 2300, so 2318 is level 20. The
 			// first entry above the current bought level is shown. When the cap is reached, the
 			// level-20 entry is shown so the card stays visible and CheckCanBuyExpand can refuse
@@ -586,8 +586,8 @@ public class GUIBuildNew : Singleton<GUIBuildNew>
 
 			#region __MapExpand__
 
-			expandGUIDStart = 2350;
-			expandGUIDEnd = 2354;
+			expandGUIDStart = GameDefine.ITEMMALL_MAP_UNLOCK_STARTID;
+			expandGUIDEnd = GameDefine.ITEMMALL_MAP_UNLOCK_ENDID;
 			// GUIDs 2350 to 2354 are levels 2 to 6, compared against mapExpandLv. Level 6 is shown
 			// once the cap is reached.
 			for (int expandGUID = expandGUIDStart; expandGUID <= expandGUIDEnd; expandGUID++)
