@@ -963,7 +963,7 @@ public class GUIBuilding : Singleton<GUIBuilding>
 					Singleton<GUIMessageBox>.instance.Show(GameDataDB.StrID(1049), GameDataDB.StrID(1048), ENUM_MessageBoxType.OK);
 					return;
 				}
-				if (Project2App.instance.roleSystem.GetRoleData().CheckItemEnough(13001, 1))
+				if (Project2App.instance.roleSystem.GetRoleData().CheckItemEnough(GameDefine.TMP_IM_PVPPRACTICE_ID, 1))
 				{
 					JsonSlot_Combat.PrepareCombat(0, ENUM_PrepareCombatMode.ENUM_PrepareCombatMode_Practice, -1, Project2App.instance.roleSystem.GetRoleData().roleDBID, 0UL, 0U, false);
 					return;

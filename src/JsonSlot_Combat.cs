@@ -1192,7 +1192,7 @@ public class JsonSlot_Combat : BaseHandler
 			case ENUM_PrepareCombatMode.ENUM_PrepareCombatMode_Practice:
 			{
 				// Practice requires one of item 13001.
-				if(!Project2App.instance.roleSystem.GetRoleData().CheckItemEnough(13001, 1))
+				if(!Project2App.instance.roleSystem.GetRoleData().CheckItemEnough(GameDefine.TMP_IM_PVPPRACTICE_ID, 1))
 				{
 					Singleton<GUIMessageBox>.instance.DebugShow("道具不足", "JSONPG_CtoS_PrepareCombat Failed!", ENUM_MessageBoxType.OK);
 					return false;

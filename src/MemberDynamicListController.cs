@@ -270,7 +270,7 @@ public class MemberDynamicListController : DynamicListController
 	public void OnPracticeButtonClick(tk2dUIItem uiItem)
 	{
 		// A practice challenge needs at least one of item 13001.
-		if (!Project2App.instance.roleSystem.GetRoleData().CheckItemEnough(13001, 1))
+		if (!Project2App.instance.roleSystem.GetRoleData().CheckItemEnough(GameDefine.TMP_IM_PVPPRACTICE_ID, 1))
 		{
 			Singleton<GUIMessageBox>.instance.Show(GameDataDB.StrID(1901), GameDataDB.StrID(1902), ENUM_MessageBoxType.OK);
 			return;
