@@ -186,11 +186,11 @@ public class EventList : MonoBehaviour
                             // Gift box id is 200000 + id * 10 + slot. For example, id 12 with slot
                             // 2 gives 200122. Ids stay distinct only while the slot stays below
                             // 10.
-                            gift_id = 200000 + challengeGUID * 10 + j;
+                            gift_id = GameDefine.TMP_GIFTBOX_EVENT_STARTID + challengeGUID * 10 + j;
                         }
                         else
                         {
-                            gift_id = 200000 + d.tmpID[i] * 10 + j;
+                            gift_id = GameDefine.TMP_GIFTBOX_EVENT_STARTID + d.tmpID[i] * 10 + j;
                         }
                         S_GiftBox_Tmp gift = GameDataDB.GiftBoxDB.GetData(gift_id);
 
@@ -295,7 +295,7 @@ public class EventList : MonoBehaviour
                     S_GiftBox_Tmp gift = null;
                     for (int j = 0, found = -1; found < i && j < 3; ++j)
                     {
-                        int gift_id = 200000 + giftBaseID * 10 + j;
+                        int gift_id = GameDefine.TMP_GIFTBOX_EVENT_STARTID + giftBaseID * 10 + j;
                         gift = GameDataDB.GiftBoxDB.GetData(gift_id);
                         if (gift != null)
                             ++found;
