@@ -2157,8 +2157,8 @@ public class C_RoleDataEx : S_RoleData
         loginBonusData.progress = 0;
 
         // 取得禮包開始ID
-        int id = 70000 + (loginBonusData.pvpLv - 1) * 100;
-        for (int i = 0; i < 6; ++i)
+        int id = GameDefine.TMP_GIFTBOX_LOGINBONUS_STARTID + (loginBonusData.pvpLv - 1) * 100;
+        for (int i = 0; i < GameDefine.ROLE_MAX_LOGINBONUS; ++i)
             loginBonusData.giftBoxTmpID[i] = id + i;
     }
 

@@ -384,8 +384,8 @@ public class GUIRankMenu : Singleton<GUIRankMenu>
 		num = this.m_TrophyTipButton.FindIndex((tk2dUIItem x) => x.Equals(uiItem));
 		// Gift box IDs are grouped by tier in blocks of 100, with six entries per tier. Tier 2
 		// reads 70200 to 70205.
-		int num2 = 70000 + num * 100;
-		for (int i = 0; i < 6; i++)
+		int num2 = GameDefine.TMP_GIFTBOX_LOGINBONUS_STARTID + num * 100;
+		for (int i = 0; i < GameDefine.ROLE_MAX_LOGINBONUS; i++)
 		{
 			S_GiftBox_Tmp data = GameDataDB.GiftBoxDB.GetData(num2 + i);
 			if (data == null)
