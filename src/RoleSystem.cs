@@ -1695,7 +1695,7 @@ public class RoleSystem
     {
         int iLv = m_PlayerRoleData.baseRoleData.gameLv + value;
 
-        iLv = Math.Min(iLv, 100);
+        iLv = Math.Min(iLv, GameDefine.ROLE_MAX_GAMELV);
 
         UpdateRoleGameLv(m_PlayerRoleData.roleDBID, iLv);
         return true;
@@ -1705,7 +1705,7 @@ public class RoleSystem
     {
         int iExp = m_PlayerRoleData.baseRoleData.gameExp + value;
 
-        iExp = Math.Min(iExp, 1000000000);
+        iExp = Math.Min(iExp, GameDefine.ROLE_MAX_GAMEEXP);
 
         UpdateRoleGameExp(m_PlayerRoleData.roleDBID, iExp);
         return true;
