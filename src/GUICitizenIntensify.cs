@@ -406,7 +406,7 @@ public class GUICitizenIntensify : Singleton<GUICitizenIntensify>
         }
         // The added experience is clamped to 1,000,000,000. This is the same experience ceiling
         // that CheckCanIntensify refuses to go past.
-        AddExp = Mathf.Min(AddExp, 1000000000);
+        AddExp = Mathf.Min(AddExp, GameDefine.ROLE_MAX_CITIZEN_EXP);
 
         int LevelNumber = GetCitizenIntensifyLv(citizenGUID, AddExp);
         if (LevelNumber == RoleCitizenDataSingle.normalLV)
@@ -769,7 +769,7 @@ public class GUICitizenIntensify : Singleton<GUICitizenIntensify>
         }
 
         //判斷是否已經到注滿經驗值，無法再強化
-        if (TempData.exp >= 1000000000)
+        if (TempData.exp >= GameDefine.ROLE_MAX_CITIZEN_EXP)
         {
             Singleton<GUIMessageBox>.instance.Show(GameDataDB.StrID(3610), GameDataDB.StrID(3607), ENUM_MessageBoxType.OK);
 

@@ -1728,7 +1728,7 @@ public class JsonSlot_Farm : BaseHandler
         }
 
         if(_CitizenData.normalLV >= Project2App.instance.roleSystem.GetRoleData().GetCitizenMaxNormalLV(_CitizenData.tmpID) ||
-            _CitizenData.exp >= 1000000000)
+            _CitizenData.exp >= GameDefine.ROLE_MAX_CITIZEN_EXP)
         {
             Singleton<GUIMessageBox>.instance.DebugShow("已到最高等級,或經驗值已達上限", "JSONPG_CtoS_CitizenIntensify Failed!", ENUM_MessageBoxType.OK);
             return false;
