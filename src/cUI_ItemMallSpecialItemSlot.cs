@@ -38,7 +38,7 @@ public class cUI_ItemMallSpecialItemSlot : MonoBehaviour
             itemCount = Project2App.instance.roleSystem.GetRoleData().baseRoleData.evolutionPoint[itemData.GetGUID() - 13990];
 
             // Evolution points use a fixed cap of 100000 rather than MaxHeap.
-            if (itemCount >= 100000)
+            if (itemCount >= GameDefine.ROLE_MAX_EVOLUTIONPOINT)
                 m_MaxContent.gameObject.SetActive(true);
             else
                 m_MaxContent.gameObject.SetActive(false);
