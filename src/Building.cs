@@ -1635,7 +1635,7 @@ public class Building : Unit
 			return false;
 		}
 		// The level cap is the template's MaxLevel but never above 20.
-		int num = Math.Min(data.MaxLevel, 20);
+		int num = Math.Min(data.MaxLevel, GameDefine.TMP_UNIT_MAX_LEVEL);
 		if (Project2App.instance.roleSystem.GetRoleData().GetBuildingLv(s_BuildingData) >= num)
 		{
 			if (showMessage)
