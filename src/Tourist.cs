@@ -211,26 +211,26 @@ public class Tourist : Agent
 			}
 			// Reject a partner whose path index has run past its node list, since its path data
 			// can no longer be used.
-			if ((UnityEngine.Object)m_TalkingTarget != (UnityEngine.Object)null && m_TalkingTarget.m_PathNodeIndex > m_TalkingTarget.m_PathNodes.Count)
+			if (m_TalkingTarget != null && m_TalkingTarget.m_PathNodeIndex > m_TalkingTarget.m_PathNodes.Count)
 			{
 				m_TalkingTarget = null;
 			}
 			// Reject a partner standing on the first or last node of its path, so nobody is
 			// stopped while leaving the teleport or reaching a door.
-			if ((UnityEngine.Object)m_TalkingTarget != (UnityEngine.Object)null && (m_TalkingTarget.m_PathNodeIndex == 0 || m_TalkingTarget.m_PathNodeIndex == m_TalkingTarget.m_PathNodes.Count - 1))
+			if (m_TalkingTarget != null && (m_TalkingTarget.m_PathNodeIndex == 0 || m_TalkingTarget.m_PathNodeIndex == m_TalkingTarget.m_PathNodes.Count - 1))
 			{
 				m_TalkingTarget = null;
 			}
 			// Reject a partner more than 30 units from its last path node, so both stand close
 			// enough on screen for the talk to look right.
-			if ((UnityEngine.Object)m_TalkingTarget != (UnityEngine.Object)null && UnityEngine.Vector2.Distance(new UnityEngine.Vector2(m_TalkingTarget.transform.position.x, m_TalkingTarget.transform.position.y), m_TalkingTarget.m_LastNodePos) > 30f)
+			if (m_TalkingTarget != null && UnityEngine.Vector2.Distance(new UnityEngine.Vector2(m_TalkingTarget.transform.position.x, m_TalkingTarget.transform.position.y), m_TalkingTarget.m_LastNodePos) > 30f)
 			{
 				m_TalkingTarget = null;
 			}
 			// Both sides are set up in the same frame: this tourist starts talking, the partner
 			// points back at it and plays the passive role. Returning skips base.Step, so this
 			// tourist stops moving.
-			if ((UnityEngine.Object)m_TalkingTarget != (UnityEngine.Object)null)
+			if (m_TalkingTarget != null)
 			{
 				PlayTalking(false);
 				m_TalkingTarget.SetTalkingTarget(this);
@@ -261,7 +261,7 @@ public class Tourist : Agent
 			m_ShoppingFlag = true;
 			// ShoppingFlag stays true for 5 s after each arrival.
 			Invoke("DisableShoppingFlag", 5f);
-			if ((UnityEngine.Object)m_NewShoppingTarget != (UnityEngine.Object)null)
+			if (m_NewShoppingTarget != null)
 			{
 				m_ShoppingTime++;
 				m_LastShoppingTarget = m_NewShoppingTarget;
@@ -324,9 +324,9 @@ public class Tourist : Agent
 		for (; j < 10; j++)
 		{
 			m_NewShoppingTarget = m_AgentManager.FindBuildingByProfit();
-			if (!((UnityEngine.Object)m_NewShoppingTarget == (UnityEngine.Object)m_LastShoppingTarget))
+			if (!(m_NewShoppingTarget == m_LastShoppingTarget))
 			{
-				if ((UnityEngine.Object)m_NewShoppingTarget == (UnityEngine.Object)null)
+				if (m_NewShoppingTarget == null)
 				{
 					j = 10;
 				}
@@ -470,7 +470,7 @@ public class Tourist : Agent
 				m_AdsRewardText.gameObject.SetActive(false);
 			}
 		}
-		if ((UnityEngine.Object)m_NewShoppingTarget == (UnityEngine.Object)null)
+		if (m_NewShoppingTarget == null)
 		{
 			Goto(m_LocatedTile, m_MapManager.Teleport);
 		}
@@ -496,7 +496,7 @@ public class Tourist : Agent
 				return;
 			}
 			iTween.Stop(base.gameObject);
-			if ((UnityEngine.Object)m_NewShoppingTarget == (UnityEngine.Object)null)
+			if (m_NewShoppingTarget == null)
 			{
 				Goto(m_MapManager.Teleport, 0f);
 			}
@@ -534,7 +534,7 @@ public class Tourist : Agent
 
 	public void EndTalking()
 	{
-		if ((UnityEngine.Object)m_NewShoppingTarget == (UnityEngine.Object)null)
+		if (m_NewShoppingTarget == null)
 		{
 			Goto(m_MapManager.Teleport, 0f);
 		}
