@@ -225,7 +225,7 @@ public class GUIMissionListMenu : Singleton<GUIMissionListMenu>
 				MissionShowData missionShowData = m_ShowData[num + m_FirstCachedItem];
 				if (Project2App.instance.m_GameDataManager.m_GameSystemData.CheckIfNewQuest(missionShowData.GUID))
 				{
-					Transform transform = ((Component)item.Find("Background")).transform;
+					Transform transform = item.Find("Background").transform;
 					// The point takes the collider's own z, so Contains tests only x and y.
 					// Without this, a depth mismatch would hide slots that are actually on screen.
 					Vector3 vector = new Vector3(transform.position.x, transform.position.y, bounds.center.z);
@@ -259,22 +259,22 @@ public class GUIMissionListMenu : Singleton<GUIMissionListMenu>
 		public override void UpdateListGraphics()
 		{
 			base.UpdateListGraphics();
-			((Component)m_ArrowTop).gameObject.SetActive(true);
-			((Component)m_ArrowBottom).gameObject.SetActive(true);
+			m_ArrowTop.gameObject.SetActive(true);
+			m_ArrowBottom.gameObject.SetActive(true);
 			// Both arrows are hidden when everything fits on screen. Otherwise, the top arrow is
 			// hidden at the top end and the bottom arrow at the bottom end.
 			if (m_ScrollableArea.ContentLength <= m_ScrollableArea.VisibleAreaLength)
 			{
-				((Component)m_ArrowTop).gameObject.SetActive(false);
-				((Component)m_ArrowBottom).gameObject.SetActive(false);
+				m_ArrowTop.gameObject.SetActive(false);
+				m_ArrowBottom.gameObject.SetActive(false);
 			}
 			else if (m_ScrollableArea.Value <= 0f)
 			{
-				((Component)m_ArrowTop).gameObject.SetActive(false);
+				m_ArrowTop.gameObject.SetActive(false);
 			}
 			else if (m_ScrollableArea.Value >= 1f)
 			{
-				((Component)m_ArrowBottom).gameObject.SetActive(false);
+				m_ArrowBottom.gameObject.SetActive(false);
 			}
 		}
 
@@ -297,7 +297,7 @@ public class GUIMissionListMenu : Singleton<GUIMissionListMenu>
 			bool flag = false;
 			foreach (Transform item in m_CachedContentItems)
 			{
-				if (((Component)buttonItem).transform.IsChildOf(item))
+				if (buttonItem.transform.IsChildOf(item))
 				{
 					num2 = num;
 					// The refresh flag is read from the slot component, not from m_ShowData.
@@ -448,7 +448,7 @@ public class GUIMissionListMenu : Singleton<GUIMissionListMenu>
 			// Every slot below the removed one moves up by one stride.
 			foreach (Transform item in m_CachedContentItems)
 			{
-				if ((UnityEngine.Object)item != (UnityEngine.Object)tempTrans && item.localPosition.y < tempTrans.localPosition.y)
+				if (item != tempTrans && item.localPosition.y < tempTrans.localPosition.y)
 				{
 					if (!flag)
 					{
@@ -521,7 +521,7 @@ public class GUIMissionListMenu : Singleton<GUIMissionListMenu>
 		public void RemoveSlotWithTransform(Transform tempTransform)
 		{
 			int index = -1;
-			index = m_CachedContentItems.FindIndex((Transform r) => (UnityEngine.Object)r == (UnityEngine.Object)tempTransform);
+			index = m_CachedContentItems.FindIndex((Transform r) => r == tempTransform);
 			m_ShowData.RemoveAt(index);
 			UpdateListGraphics();
 			RefreshAllListObject();
@@ -718,20 +718,20 @@ public class GUIMissionListMenu : Singleton<GUIMissionListMenu>
 		public override void UpdateListGraphics()
 		{
 			base.UpdateListGraphics();
-			((Component)m_ArrowTop).gameObject.SetActive(true);
-			((Component)m_ArrowBottom).gameObject.SetActive(true);
+			m_ArrowTop.gameObject.SetActive(true);
+			m_ArrowBottom.gameObject.SetActive(true);
 			if (m_ScrollableArea.ContentLength <= m_ScrollableArea.VisibleAreaLength)
 			{
-				((Component)m_ArrowTop).gameObject.SetActive(false);
-				((Component)m_ArrowBottom).gameObject.SetActive(false);
+				m_ArrowTop.gameObject.SetActive(false);
+				m_ArrowBottom.gameObject.SetActive(false);
 			}
 			else if (m_ScrollableArea.Value <= 0f)
 			{
-				((Component)m_ArrowTop).gameObject.SetActive(false);
+				m_ArrowTop.gameObject.SetActive(false);
 			}
 			else if (m_ScrollableArea.Value >= 1f)
 			{
-				((Component)m_ArrowBottom).gameObject.SetActive(false);
+				m_ArrowBottom.gameObject.SetActive(false);
 			}
 		}
 
@@ -749,7 +749,7 @@ public class GUIMissionListMenu : Singleton<GUIMissionListMenu>
 			int num2 = -1;
 			foreach (Transform item in m_CachedContentItems)
 			{
-				if (((Component)buttonItem).transform.IsChildOf(item))
+				if (buttonItem.transform.IsChildOf(item))
 				{
 					num2 = num;
 					break;
@@ -891,7 +891,7 @@ public class GUIMissionListMenu : Singleton<GUIMissionListMenu>
 		public void RemoveSlotWithTransform(Transform tempTransform)
 		{
 			int index = -1;
-			index = m_CachedContentItems.FindIndex((Transform r) => (UnityEngine.Object)r == (UnityEngine.Object)tempTransform);
+			index = m_CachedContentItems.FindIndex((Transform r) => r == tempTransform);
 			// Removes the entry at the transform's position among the cached slots.
 			m_ShowData.RemoveAt(index);
 			UpdateListGraphics();
@@ -970,7 +970,7 @@ public class GUIMissionListMenu : Singleton<GUIMissionListMenu>
 		m_ToggleButtonGroupTag.OnChange += OnPressTagBtn;
 		for (int i = 0; i < 4; i++)
 		{
-			((Component)((Component)m_ToggleButtonGroupTag.ToggleBtns[i]).transform.Find("Text")).GetComponent<TextMesh>().text = GameDataDB.StrID(2212 + i);
+			m_ToggleButtonGroupTag.ToggleBtns[i].transform.Find("Text").GetComponent<TextMesh>().text = GameDataDB.StrID(2212 + i);
 		}
 	}
 
@@ -999,34 +999,34 @@ public class GUIMissionListMenu : Singleton<GUIMissionListMenu>
 		{
 			if (i != toggleButtonGroup.SelectedIndex)
 			{
-				((Component)((Component)toggleButtonGroup.ToggleBtns[i]).transform.Find("Text")).GetComponent<TextMesh>().color = WelriNia.ConvertRGBToColor(130, 145, 150);
+				toggleButtonGroup.ToggleBtns[i].transform.Find("Text").GetComponent<TextMesh>().color = WelriNia.ConvertRGBToColor(130, 145, 150);
 			}
 			else
 			{
-				((Component)((Component)toggleButtonGroup.ToggleBtns[i]).transform.Find("Text")).GetComponent<TextMesh>().color = WelriNia.ConvertRGBToColor(235, 230, 220);
+				toggleButtonGroup.ToggleBtns[i].transform.Find("Text").GetComponent<TextMesh>().color = WelriNia.ConvertRGBToColor(235, 230, 220);
 			}
 		}
-		((Component)m_MissionDynamicListController.m_ScrollableArea).gameObject.SetActive(false);
-		((Component)m_DailyMissionDynamicListController.m_ScrollableArea).gameObject.SetActive(false);
-		((Component)m_EventMissionDynamicListController.m_ScrollableArea).gameObject.SetActive(false);
-		((Component)m_AchievementDynamicListController.m_ScrollableArea).gameObject.SetActive(false);
+		m_MissionDynamicListController.m_ScrollableArea.gameObject.SetActive(false);
+		m_DailyMissionDynamicListController.m_ScrollableArea.gameObject.SetActive(false);
+		m_EventMissionDynamicListController.m_ScrollableArea.gameObject.SetActive(false);
+		m_AchievementDynamicListController.m_ScrollableArea.gameObject.SetActive(false);
 		// Tab indices: 0 is daily, 1 is regular, 2 is achievements and 3 is event.
 		switch (toggleButtonGroup.SelectedIndex)
 		{
 		case 1:
-			((Component)m_MissionDynamicListController.m_ScrollableArea).gameObject.SetActive(true);
+			m_MissionDynamicListController.m_ScrollableArea.gameObject.SetActive(true);
 			m_MissionDynamicListController.UpdateSlotsDetail();
 			break;
 		case 0:
-			((Component)m_DailyMissionDynamicListController.m_ScrollableArea).gameObject.SetActive(true);
+			m_DailyMissionDynamicListController.m_ScrollableArea.gameObject.SetActive(true);
 			m_DailyMissionDynamicListController.UpdateSlotsDetail();
 			break;
 		case 2:
-			((Component)m_AchievementDynamicListController.m_ScrollableArea).gameObject.SetActive(true);
+			m_AchievementDynamicListController.m_ScrollableArea.gameObject.SetActive(true);
 			m_AchievementDynamicListController.UpdateSlotsDetail();
 			break;
 		case 3:
-			((Component)m_EventMissionDynamicListController.m_ScrollableArea).gameObject.SetActive(true);
+			m_EventMissionDynamicListController.m_ScrollableArea.gameObject.SetActive(true);
 			m_EventMissionDynamicListController.UpdateSlotsDetail();
 			break;
 		}
@@ -1038,12 +1038,12 @@ public class GUIMissionListMenu : Singleton<GUIMissionListMenu>
 		int uncollectedRewardCount = m_MissionDynamicListController.GetUncollectedRewardCount();
 		if (uncollectedRewardCount > 0)
 		{
-			((Component)m_missionRewardCount).gameObject.SetActive(true);
-			((TMP_Text)m_missionRewardCountText).text = Convert.ToString(uncollectedRewardCount);
+			m_missionRewardCount.gameObject.SetActive(true);
+			m_missionRewardCountText.text = Convert.ToString(uncollectedRewardCount);
 		}
 		else
 		{
-			((Component)m_missionRewardCount).gameObject.SetActive(false);
+			m_missionRewardCount.gameObject.SetActive(false);
 		}
 	}
 
@@ -1102,12 +1102,12 @@ public class GUIMissionListMenu : Singleton<GUIMissionListMenu>
 		int uncollectedRewardCount = m_DailyMissionDynamicListController.GetUncollectedRewardCount();
 		if (uncollectedRewardCount > 0)
 		{
-			((Component)m_dailyMissionRewardCount).gameObject.SetActive(true);
-			((TMP_Text)m_dailyMissionRewardCountText).text = Convert.ToString(uncollectedRewardCount);
+			m_dailyMissionRewardCount.gameObject.SetActive(true);
+			m_dailyMissionRewardCountText.text = Convert.ToString(uncollectedRewardCount);
 		}
 		else
 		{
-			((Component)m_dailyMissionRewardCount).gameObject.SetActive(false);
+			m_dailyMissionRewardCount.gameObject.SetActive(false);
 		}
 	}
 
@@ -1137,12 +1137,12 @@ public class GUIMissionListMenu : Singleton<GUIMissionListMenu>
 		int uncollectedRewardCount = m_EventMissionDynamicListController.GetUncollectedRewardCount();
 		if (uncollectedRewardCount > 0)
 		{
-			((Component)m_eventMissionRewardCount).gameObject.SetActive(true);
-			((TMP_Text)m_eventMissionRewardCountText).text = Convert.ToString(uncollectedRewardCount);
+			m_eventMissionRewardCount.gameObject.SetActive(true);
+			m_eventMissionRewardCountText.text = Convert.ToString(uncollectedRewardCount);
 		}
 		else
 		{
-			((Component)m_eventMissionRewardCount).gameObject.SetActive(false);
+			m_eventMissionRewardCount.gameObject.SetActive(false);
 		}
 	}
 
@@ -1151,12 +1151,12 @@ public class GUIMissionListMenu : Singleton<GUIMissionListMenu>
 		int uncollectedRewardCount = m_AchievementDynamicListController.GetUncollectedRewardCount();
 		if (uncollectedRewardCount > 0)
 		{
-			((Component)m_achievementRewardCount).gameObject.SetActive(true);
-			((TMP_Text)m_achievementRewardCountText).text = Convert.ToString(uncollectedRewardCount);
+			m_achievementRewardCount.gameObject.SetActive(true);
+			m_achievementRewardCountText.text = Convert.ToString(uncollectedRewardCount);
 		}
 		else
 		{
-			((Component)m_achievementRewardCount).gameObject.SetActive(false);
+			m_achievementRewardCount.gameObject.SetActive(false);
 		}
 	}
 
