@@ -36,9 +36,9 @@ public class SWDConfigReader
 		TextAsset textAsset = (TextAsset) Resources.Load("Setting", typeof (TextAsset));
 		// A missing asset or an empty text both count as failure, and in that case the settings
 		// keep their previous values.
-		if ((UnityEngine.Object) textAsset == (UnityEngine.Object) null || textAsset.text.Length == 0)
+		if (textAsset == null || textAsset.text.Length == 0)
 		{
-			Debug.LogError((object) "無法載入設定檔 : /Resource/Setting.txt");
+			Debug.LogError("無法載入設定檔 : /Resource/Setting.txt");
 		}
 		else
 		{
@@ -58,7 +58,7 @@ public class SWDConfigReader
 		StreamReader streamReader = new StreamReader(path);
 		string text = streamReader.ReadToEnd();
 		streamReader.Close();
-		Debug.Log((object) ("ReadConfig: " + path));
+		Debug.Log("ReadConfig: " + path);
 		this.m_ServerSetting = this.GetServerSetting(text);
 		this.m_DataSetting = this.GetDataSetting(text);
 		this.m_UserSetting = this.GetUserSetting(text);
@@ -82,7 +82,7 @@ public class SWDConfigReader
 		{
             swdServerSetting.WorldID = 1;
 		}
-		Debug.Log((object) ("ServerURL:" + swdServerSetting.ServerURL + " Port:" + swdServerSetting.ServerPort + " WorldID:" + swdServerSetting.WorldID));
+		Debug.Log("ServerURL:" + swdServerSetting.ServerURL + " Port:" + swdServerSetting.ServerPort + " WorldID:" + swdServerSetting.WorldID);
 		return swdServerSetting;
 	}
 
