@@ -36,7 +36,7 @@ public class JsonSlot_Quest : BaseHandler
     {
       // The error text is a fixed prefix plus the numeric result code, for example code 3 is shown
       // through string 7106 with 3 filled in.
-      string message = GameDataDB.StrID(7181) + string.Format(GameDataDB.StrID(7106), (object) (int) rewardResult.emResult);
+      string message = GameDataDB.StrID(7181) + string.Format(GameDataDB.StrID(7106), (int) rewardResult.emResult);
       Singleton<GUIMessageBox>.instance.Show(message, GameDataDB.StrID(7101), ENUM_MessageBoxType.OK);
     }
     else
@@ -65,7 +65,7 @@ public class JsonSlot_Quest : BaseHandler
     Singleton<GUIWaitServerResponse>.instance.CloseEX();
     if (refreshQuestResult.emResult != ENUM_RefreshDailyRandomQuestResult.ENUM_RefreshDRQuestRs_Success)
     {
-      string message = GameDataDB.StrID(7182) + string.Format(GameDataDB.StrID(7106), (object) (int) refreshQuestResult.emResult);
+      string message = GameDataDB.StrID(7182) + string.Format(GameDataDB.StrID(7106), (int) refreshQuestResult.emResult);
       Singleton<GUIMessageBox>.instance.Show(message, GameDataDB.StrID(7101), ENUM_MessageBoxType.OK);
     }
     else
