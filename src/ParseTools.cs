@@ -35,7 +35,7 @@ public static class ParseTools
             float.TryParse(values[FieldName].ToString(), out fValue);
             return fValue;
         }
-        return (float)0.0f;
+        return 0.0f;
     }
     /// <summary>
     /// 取得Json指定欄位的布林值
