@@ -416,7 +416,7 @@ public class Projectile : MonoBehaviour
                             {
                                 GameObject clone = GameObject.Instantiate(effRes) as GameObject;
                                 clone.transform.position = gameObject.transform.position;       //先計算完毫秒延遲等等，在顯示觸發特效
-                                UnityEngine.Object.Destroy(clone, (float)3.0f);
+                                UnityEngine.Object.Destroy(clone, 3.0f);
 
                                 if (m_Skill.Touch_Sound != null)
                                 {
@@ -549,7 +549,7 @@ public class Projectile : MonoBehaviour
                             {
                                 GameObject clone = GameObject.Instantiate(effRes) as GameObject;
                                 clone.transform.position = gameObject.transform.position;       //先計算完毫秒延遲等等，在顯示觸發特效
-                                UnityEngine.Object.Destroy(clone, (float)3.0f);
+                                UnityEngine.Object.Destroy(clone, 3.0f);
 
                                 if (m_Skill.Touch_Sound != null)
                                 {
