@@ -28,13 +28,13 @@ public class GUIPVE: Singleton<GUIPVE> {
     private List<cUI_PVEBallSlot> m_SlotList = new List<cUI_PVEBallSlot>();
     public List<S_Pve_Tmp> m_CollectPveTemplate = new List<S_Pve_Tmp>();
     public const int m_PVE_MAPLEVEL_SHOWMAX = 8;
-    public static int m_NowCollegeIndex = (int)-1;
+    public static int m_NowCollegeIndex = -1;
     public const int m_PVPENABLE_PVEGUID = 5;
     
 	//最後一關沒評分的ＰＶＥ
-    private static int m_NoScorePveGUID = (int)-1;
-    public static bool m_OpenEventMenu = (bool)false;   
-	private static int m_PreviousScore = (int)0;
+    private static int m_NoScorePveGUID = -1;
+    public static bool m_OpenEventMenu = false;   
+	private static int m_PreviousScore = 0;
 
     private S_Pve_Tmp m_NowPveTemplete;
     private bool m_OpenByPVP;
@@ -346,7 +346,7 @@ public class GUIPVE: Singleton<GUIPVE> {
                 if (this.m_TouchDirection.x < 0)
                 {
                     int nowIndex = this.m_DynamicListController.m_NowClickCollegeIndex;
-                    int maxIndex = (int)(GetMaxPVEClearGUID() / 10);
+                    int maxIndex = GetMaxPVEClearGUID() / 10;
                     if (nowIndex < maxIndex)
                     {
                         ++nowIndex;
@@ -893,7 +893,7 @@ public class GUIPVE: Singleton<GUIPVE> {
         foreach (KeyValuePair<int, S_PveLevelData> pPveLevelData in Project2App.instance.roleSystem.GetRoleData().pveLevelData)
         {
             int pveChapter = pPveLevelData.Key / 10;
-            int hardLvMax = (int)Project2App.instance.roleSystem.GetRoleData().pveData.hardLv[pveChapter];
+            int hardLvMax = Project2App.instance.roleSystem.GetRoleData().pveData.hardLv[pveChapter];
 
             if (pPveLevelData.Value.score > 0 || pveChapter > 0)
             {
@@ -1667,7 +1667,7 @@ public class GUIPVE: Singleton<GUIPVE> {
         int totalCostSP = GUITemple.GetGodPowerCreateAllCost();
         int totalCostTime = GUITemple.GetGodPowerCreateAllTime();
         Singleton<GUIOKCancelBox>.instance.SetTitle(GameDataDB.StrID(1050/*總動員*/));
-        Singleton<GUIOKCancelBox>.instance.SetMessage(string.Format(GameDataDB.StrID(1051), totalCostSP, WelriNia.GetMoneyStringByType(ENUM_MoneyType.ENUM_MoneyType_SP), WelriNia.TimeSpanToString((long)(totalCostTime))));
+        Singleton<GUIOKCancelBox>.instance.SetMessage(string.Format(GameDataDB.StrID(1051), totalCostSP, WelriNia.GetMoneyStringByType(ENUM_MoneyType.ENUM_MoneyType_SP), WelriNia.TimeSpanToString(totalCostTime)));
         Singleton<GUIOKCancelBox>.instance.SetOKButtonOnClick(Singleton<GUITemple>.instance.OnPrayAllButtonClick);
         Singleton<GUIOKCancelBox>.instance.OpenEX();
 
@@ -1717,7 +1717,7 @@ public class GUIPVE: Singleton<GUIPVE> {
             // A stale click index past the end of the list is reset to the first chapter.
             if (m_NowClickID >= m_DisplayData.Count)
             {
-                m_NowClickID = (int)0;
+                m_NowClickID = 0;
             }
 
             S_Pve_Tmp tmpTemplate = m_DisplayData[m_NowClickID];
@@ -1802,7 +1802,7 @@ public class GUIPVE: Singleton<GUIPVE> {
 
             if (m_NowClickID >= m_DisplayData.Count)
             {
-                m_NowClickID = (int)0;
+                m_NowClickID = 0;
             }
 
             S_Pve_Tmp tmpTemplate = m_DisplayData[m_NowClickID];
