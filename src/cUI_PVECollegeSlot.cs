@@ -33,16 +33,16 @@ public class cUI_PVECollegeSlot {
     /// </summary>
     public void Init(GameObject GameObjectParent)
     {
-        m_Base = GameObjectParent.GetComponent<tk2dUIItem>() as tk2dUIItem;
-        m_SpriteIcon = GameObjectParent.transform.Find("ButtonGraphic/MainContent/SpriteIcon").GetComponent<tk2dSprite>() as tk2dSprite;
-        m_DebugGUIDText = GameObjectParent.transform.Find("ButtonGraphic/MainContent/TextDebugGUID").GetComponent<tk2dTextMesh>() as tk2dTextMesh;
+        m_Base = GameObjectParent.GetComponent<tk2dUIItem>();
+        m_SpriteIcon = GameObjectParent.transform.Find("ButtonGraphic/MainContent/SpriteIcon").GetComponent<tk2dSprite>();
+        m_DebugGUIDText = GameObjectParent.transform.Find("ButtonGraphic/MainContent/TextDebugGUID").GetComponent<tk2dTextMesh>();
         m_DebugGUIDText.text = "GUID 0";
 
-        m_SelectContent = GameObjectParent.transform.Find("ButtonGraphic/SelectContent").gameObject as GameObject;
+        m_SelectContent = GameObjectParent.transform.Find("ButtonGraphic/SelectContent").gameObject;
         m_SelectContent.SetActive(false);
-        m_SelectSprite = m_SelectContent.transform.Find("SelectSprite").GetComponent<tk2dSprite>() as tk2dSprite;
+        m_SelectSprite = m_SelectContent.transform.Find("SelectSprite").GetComponent<tk2dSprite>();
 
-        m_DisableContent = GameObjectParent.transform.Find("ButtonGraphic/DisableContent").gameObject as GameObject;
+        m_DisableContent = GameObjectParent.transform.Find("ButtonGraphic/DisableContent").gameObject;
         m_DisableContent.SetActive(false);
 
         m_DifficultyText = GameObjectParent.transform.Find("ButtonGraphic/NameContent/DifficultyText").GetComponent<TMPro.TextMeshPro>();
