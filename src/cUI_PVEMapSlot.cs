@@ -23,19 +23,19 @@ public class cUI_PVEMapSlot {
 
     public void Init(GameObject GameObjectParent) {
 
-        m_Base = GameObjectParent.GetComponent<tk2dUIItem>() as tk2dUIItem;
-        m_Disable = GameObjectParent.transform.Find("ButtonGraphic_Disable").GetComponent<tk2dSlicedSprite>() as tk2dSlicedSprite;
-        m_DebugGUIDText = GameObjectParent.transform.Find("ButtonGraphic/DebugGUIDText").GetComponent<tk2dTextMesh>() as tk2dTextMesh;
+        m_Base = GameObjectParent.GetComponent<tk2dUIItem>();
+        m_Disable = GameObjectParent.transform.Find("ButtonGraphic_Disable").GetComponent<tk2dSlicedSprite>();
+        m_DebugGUIDText = GameObjectParent.transform.Find("ButtonGraphic/DebugGUIDText").GetComponent<tk2dTextMesh>();
         m_DebugGUIDText.text = "GUID 999";
-        m_ClearSprite = GameObjectParent.transform.Find("ButtonGraphic/ClearSprite").GetComponent<tk2dSprite>() as tk2dSprite;
+        m_ClearSprite = GameObjectParent.transform.Find("ButtonGraphic/ClearSprite").GetComponent<tk2dSprite>();
         m_ClearSprite.SetSprite("ToggleButton_Star_Off");
 
-        m_StageNameText = GameObjectParent.transform.Find("ButtonGraphic/StageNameText").GetComponent<TextMesh>() as TextMesh;
+        m_StageNameText = GameObjectParent.transform.Find("ButtonGraphic/StageNameText").GetComponent<TextMesh>();
         m_StageNameText.text = "第一關";
 
-        m_StarContent = GameObjectParent.transform.Find("ButtonGraphic/StarContent").gameObject as GameObject;
+        m_StarContent = GameObjectParent.transform.Find("ButtonGraphic/StarContent").gameObject;
         for (int i = 0; i < m_StarSprite.Length; i++) {
-            m_StarSprite[i] = m_StarContent.transform.Find("StarSprite" + i).GetComponent<tk2dSprite>() as tk2dSprite;
+            m_StarSprite[i] = m_StarContent.transform.Find("StarSprite" + i).GetComponent<tk2dSprite>();
         }
 
 
