@@ -16,8 +16,8 @@ public class cUI_PVPBallSlot : cUI_BallBaseSlot
     {
         base.Init(GameObjectParent);
 
-        m_PVPBG = GameObjectParent.transform.Find("PVPBG").gameObject as GameObject;
-        m_NameText = m_PVPBG.transform.Find("NameText").GetComponent<TextMesh>() as TextMesh;
+        m_PVPBG = GameObjectParent.transform.Find("PVPBG").gameObject;
+        m_NameText = m_PVPBG.transform.Find("NameText").GetComponent<TextMesh>();
 
         m_playerSimpleInfo = m_PVPBG.transform.Find("PlayerSimpleInfo").GetComponent<PlayerSimpleInfo>();
     }
