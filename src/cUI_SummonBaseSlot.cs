@@ -58,20 +58,20 @@ public class cUI_SummonBaseSlot
 
     public virtual void Init(GameObject GameObjectParent)
     {
-        m_Base = GameObjectParent.GetComponent<tk2dUIItem>() as tk2dUIItem;
-        m_DebugGUIDText = GameObjectParent.transform.Find("ButtonGraphic/DebugGUIDText").GetComponent<tk2dTextMesh>() as tk2dTextMesh;
+        m_Base = GameObjectParent.GetComponent<tk2dUIItem>();
+        m_DebugGUIDText = GameObjectParent.transform.Find("ButtonGraphic/DebugGUIDText").GetComponent<tk2dTextMesh>();
         m_DebugGUIDText.text = "GUID 0";
-        m_ButtonGraphic = GameObjectParent.transform.Find("ButtonGraphic").gameObject as GameObject;
-        m_SelectedFrame = GameObjectParent.transform.Find("ButtonGraphic/SelectedFrame").gameObject as GameObject;
+        m_ButtonGraphic = GameObjectParent.transform.Find("ButtonGraphic").gameObject;
+        m_SelectedFrame = GameObjectParent.transform.Find("ButtonGraphic/SelectedFrame").gameObject;
 
-        m_NameText = GameObjectParent.transform.Find("ButtonGraphic/NameContent/NameText").GetComponent<TextMesh>() as TextMesh;
+        m_NameText = GameObjectParent.transform.Find("ButtonGraphic/NameContent/NameText").GetComponent<TextMesh>();
 
-        m_StarSprite = GameObjectParent.transform.Find("ButtonGraphic/SingleStarContent/StarSprite").gameObject as GameObject;
-        m_StarSprite2 = GameObjectParent.transform.Find("ButtonGraphic/SingleStarContent/StarSprite2").gameObject as GameObject;
-        m_StarText = GameObjectParent.transform.Find("ButtonGraphic/SingleStarContent/StarValueText").GetComponent<TMPro.TextMeshPro>() as TMPro.TextMeshPro;
-        m_StarText2 = GameObjectParent.transform.Find("ButtonGraphic/SingleStarContent/StarValueText2").GetComponent<TMPro.TextMeshPro>() as TMPro.TextMeshPro;
+        m_StarSprite = GameObjectParent.transform.Find("ButtonGraphic/SingleStarContent/StarSprite").gameObject;
+        m_StarSprite2 = GameObjectParent.transform.Find("ButtonGraphic/SingleStarContent/StarSprite2").gameObject;
+        m_StarText = GameObjectParent.transform.Find("ButtonGraphic/SingleStarContent/StarValueText").GetComponent<TMPro.TextMeshPro>();
+        m_StarText2 = GameObjectParent.transform.Find("ButtonGraphic/SingleStarContent/StarValueText2").GetComponent<TMPro.TextMeshPro>();
 
-        m_IconSprite = GameObjectParent.transform.Find("ButtonGraphic/IconSprite").GetComponent<tk2dSpriteFromTexture>() as tk2dSpriteFromTexture;
+        m_IconSprite = GameObjectParent.transform.Find("ButtonGraphic/IconSprite").GetComponent<tk2dSpriteFromTexture>();
         m_IconSprite.gameObject.SetActive(false);
     }
 
