@@ -232,7 +232,7 @@ public class AIDefenseTower : MonoBehaviour
                     {
                         if (IsTargetInAttackRange(ai))
                         {
-                            targets.Add(ai as AITroops);
+                            targets.Add(ai);
                         }
                     }
                 }
