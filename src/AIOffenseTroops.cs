@@ -77,7 +77,7 @@ public class AIOffenseTroops : AITroops
         m_UITacticalTargetingGraphic = Singleton<PrefabManager>.instance.Instantiate("Prefabs/Agent/TroopsTTGraphics");
         m_UITacticalTargetingGraphic.transform.parent = this.transform;
         m_UITacticalTargetingGraphic.transform.localPosition =
-            new Vector3(0, 55f + ((tk2dSpriteAnimator)GetComponent<tk2dSpriteAnimator>()).Sprite.GetBounds().size.y + 10, -0.0001f);
+            new Vector3(0, 55f + GetComponent<tk2dSpriteAnimator>().Sprite.GetBounds().size.y + 10, -0.0001f);
         m_UITacticalTargetingGraphic.SetActive(false);
         m_IsAffectByTargetingTactical = false;
 
@@ -2761,7 +2761,7 @@ public class AIOffenseTroops : AITroops
         int newPathlength = Project2App.instance.combatManager.GetAStarPath().Count - 1;
 
         // The range is exclusive: a path of exactly `range` steps counts as too far.
-        if (newPathlength < (int)(range))
+        if (newPathlength < range)
         {
             return false;
         }
