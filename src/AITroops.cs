@@ -1581,7 +1581,7 @@ public class AITroops : MonoBehaviour
         m_BuffSkill = skillTmp;
 
         // Buff_EffectTime is in milliseconds. Example: 2500 gives 2.5 seconds.
-        double time = (double)skillTmp.Buff_EffectTime;
+        double time = skillTmp.Buff_EffectTime;
         time = time / 1000;
 
         tempTroops.buffTmpID = skillTmp.GUID;
@@ -1679,7 +1679,7 @@ public class AITroops : MonoBehaviour
                 }
                 else if (attackerType == ENUM_AttackerType.ENUM_AttackerType_Player)
                 {
-                    m_DotDamage = (int)(m_BuffSkill.DOT_Damage);
+                    m_DotDamage = m_BuffSkill.DOT_Damage;
                 }
             }
 
