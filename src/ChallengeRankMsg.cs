@@ -67,7 +67,7 @@ public class ChallengeRankMsg : MonoBehaviour {
         switch ((ENUM_Challenge_Type)eventTmp.ChallengeType)
         {
             case ENUM_Challenge_Type.ENUM_Challenge_Type_Time:
-                recordStr = string.Format(GameDataDB.StrID(2418), WelriNia.TimeSpanToString((long)m_RankData.iLastTime));
+                recordStr = string.Format(GameDataDB.StrID(2418), WelriNia.TimeSpanToString(m_RankData.iLastTime));
                 break;
             case ENUM_Challenge_Type.ENUM_Challenge_Type_Troop:
                 recordStr = string.Format(GameDataDB.StrID(2419), m_RankData.iLastTroopPoint);
