@@ -620,7 +620,7 @@ public class CombatManager
         int startY = buildingY - (buildingSizeY);
         int endY = buildingY - (buildingSizeY);
 
-        SetRoadProtect_Sub(startX, endX, startY, endY, (int)value);
+        SetRoadProtect_Sub(startX, endX, startY, endY, value);
 
         //右下
         startX = buildingX - (buildingSizeX - 1);
@@ -628,7 +628,7 @@ public class CombatManager
         startY = buildingY + 1;
         endY = buildingY + 1;
 
-        SetRoadProtect_Sub(startX, endX, startY, endY, (int)value);
+        SetRoadProtect_Sub(startX, endX, startY, endY, value);
 
         //右上
         startX = buildingX + 1;
@@ -636,7 +636,7 @@ public class CombatManager
         startY = buildingY - (buildingSizeY - 1);
         endY = buildingY;
 
-        SetRoadProtect_Sub(startX, endX, startY, endY, (int)value);
+        SetRoadProtect_Sub(startX, endX, startY, endY, value);
 
         //左上
         startX = buildingX - buildingSizeX;
@@ -644,7 +644,7 @@ public class CombatManager
         startY = buildingY - (buildingSizeY - 1);
         endY = buildingY;
 
-        SetRoadProtect_Sub(startX, endX, startY, endY, (int)value);
+        SetRoadProtect_Sub(startX, endX, startY, endY, value);
     }
 
     public void SetRoadProtect_Sub(int startX, int endX, int startY, int endY, int value)
@@ -1854,7 +1854,7 @@ public class CombatManager
 
         // Clearing the footprint to type 0 lets the occupy-zone BFS pass through where the
         // building was.
-        BFSSetTileType((int)buildingData.tmpID, buildingData.x, buildingData.y, 0);
+        BFSSetTileType(buildingData.tmpID, buildingData.x, buildingData.y, 0);
 
         //讓攻擊這棟建築物的角色，損失攻擊對象
         for (int i = 0; i < m_OffenseTroops.Count; i++)
@@ -2558,7 +2558,7 @@ public class CombatManager
         {
             // Tile types: 1 marks roads, 2 marks buildings that can be attacked, and 0 (set on
             // destruction) clears a footprint.
-            BFSSetTileType((int)Record.Value.tmpID, Record.Value.x, Record.Value.y, 1);
+            BFSSetTileType(Record.Value.tmpID, Record.Value.x, Record.Value.y, 1);
         }
 
         //設置建築物佔據
@@ -2574,7 +2574,7 @@ public class CombatManager
                 if (templete.Type == ENUM_UnitType.ENUM_UnitType_Teleport || templete.Type == ENUM_UnitType.ENUM_UnitType_Deco)
                     continue;
 
-                BFSSetTileType((int)buildingData.Value.tmpID, buildingData.Value.x, buildingData.Value.y, 2);
+                BFSSetTileType(buildingData.Value.tmpID, buildingData.Value.x, buildingData.Value.y, 2);
             }
         }
 
