@@ -229,7 +229,7 @@ public class CombatReplayer : MonoBehaviour {
 
                 // The trap type comes from the defender's trap data indexed by guid, not from the
                 // trap object; the trap must exist and carry the matching AI component.
-                switch ((ENUM_TrapType)GameDataDB.TrapDB.GetData(Project2App.instance.combatManager.DefenseSideRoleData.trapData[keyData.guid].tmpID).TrapType) {
+                switch (GameDataDB.TrapDB.GetData(Project2App.instance.combatManager.DefenseSideRoleData.trapData[keyData.guid].tmpID).TrapType) {
                     case ENUM_TrapType.ENUM_TrapType_Normal: {
                         AIPunctureTrap aiTrapPuncture = trap.gameObject.GetComponent<AIPunctureTrap>();
                         aiTrapPuncture.Trigger();
