@@ -98,7 +98,7 @@ public class DestroyHitEffect : MonoBehaviour {
 		} else {
 			// With no Animation component the loop exits at once and the owner is destroyed right
 			// away.
-			while( ((Animation)GetComponent<Animation>() != null) && GetComponent<Animation>().isPlaying ) {
+			while( (GetComponent<Animation>() != null) && GetComponent<Animation>().isPlaying ) {
 				//	Wait the animation is finish
 				yield return new WaitForSeconds( waitTime );
 			}
@@ -551,7 +551,7 @@ public class M_DestroyHitEffect : MonoBehaviour {
 		} else {
 			// Without an Animation component and with no positive lifetime, the object is never
 			// destroyed by this script.
-			if( ((Animation)GetComponent<Animation>()) == null ) {
+			if( GetComponent<Animation>() == null ) {
 				StopAllCoroutines();
 				yield break;
 			}
