@@ -124,7 +124,7 @@ public class GPAngelHeal : MonoBehaviour {
 			//紀錄回放點
 			m_ReplayKeyData = new ReplayKeyData();
 			m_ReplayKeyData.type = ENUM_ReplayKeyType.ENUM_ReplayKeyType_CastGodPower;
-			m_ReplayKeyData.guid = (int)m_GodPowerGUID;
+			m_ReplayKeyData.guid = m_GodPowerGUID;
 			m_ReplayKeyData.targets = new List<int>();
 			m_ReplayKeyData.spot = m_ReplaySpot;
 
