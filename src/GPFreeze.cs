@@ -37,7 +37,7 @@ public class GPFreeze : MonoBehaviour
 				{
 					if (GUIHUDFight.instance.IsMouseOnUI())
 					{
-						GUIHUDFight.instance.CancelGodPowerCast((ENUM_GodPowerID)ENUM_GodPowerID.ENUM_GodPowerID_Freeze, 0.1f);
+						GUIHUDFight.instance.CancelGodPowerCast(ENUM_GodPowerID.ENUM_GodPowerID_Freeze, 0.1f);
 						OnGodPowerEnd();
 					}
 					else
@@ -89,7 +89,7 @@ public class GPFreeze : MonoBehaviour
 						if(GUIHUDFight.instance.m_GodPowerCancelArea.OverlapPoint(worldMousePosition))
 						{
 							GUIHUDFight.instance.m_GodPowerCancelArea.gameObject.SetActive(false);
-							GUIHUDFight.instance.CancelGodPowerCast((ENUM_GodPowerID)ENUM_GodPowerID.ENUM_GodPowerID_Freeze, 0.1f);
+							GUIHUDFight.instance.CancelGodPowerCast(ENUM_GodPowerID.ENUM_GodPowerID_Freeze, 0.1f);
 							OnGodPowerEnd();
 						}
 						else
