@@ -476,7 +476,7 @@ public class GUIBuildingList : Singleton<GUIBuildingList>
         float locationBusinessPlus = bPlus ? GetLocationBusinessPlus(buildingGUID) * 0.01f : 1f;
         // Hourly value is 60 minutes times the per-minute price, then the bonuses: price 10,
         // citizen 1150 and location 110 give floor(60*10*1.15*1.1) = 759.
-        return ((int)Mathf.FloorToInt(60f * buildingUnit.ProductPrice * citizenBusinessPlus * locationBusinessPlus));
+        return (Mathf.FloorToInt(60f * buildingUnit.ProductPrice * citizenBusinessPlus * locationBusinessPlus));
     }
 
     public static int GetProduceOutputValue(int buildingGUID)
@@ -504,7 +504,7 @@ public class GUIBuildingList : Singleton<GUIBuildingList>
         float locationBusinessPlus = bPlus ? GetLocationBusinessPlus(buildingGUID) * 0.01f : 1f;
         // Pending units times price times bonuses, floored; it is 0 whenever the building is not
         // in the normal state.
-        return ((int)Mathf.FloorToInt(GetProduceOutput(buildingGUID) * buildingUnit.ProductPrice * citizenBusinessPlus * locationBusinessPlus));
+        return (Mathf.FloorToInt(GetProduceOutput(buildingGUID) * buildingUnit.ProductPrice * citizenBusinessPlus * locationBusinessPlus));
     }
 
     public static int GetProduceMaxOutputValue(int buildingGUID)
@@ -530,7 +530,7 @@ public class GUIBuildingList : Singleton<GUIBuildingList>
 
         float citizenBusinessPlus = bPlus ? GetCitizenBusinessPlus(buildingGUID) * 0.001f : 1f;
         float locationBusinessPlus = bPlus ? GetLocationBusinessPlus(buildingGUID) * 0.01f : 1f;
-        return ((int)Mathf.FloorToInt(buildingUnit.ProductMax * buildingUnit.ProductPrice * citizenBusinessPlus * locationBusinessPlus));
+        return (Mathf.FloorToInt(buildingUnit.ProductMax * buildingUnit.ProductPrice * citizenBusinessPlus * locationBusinessPlus));
     }
 
     public static int GetProduceOutput(int buildingGUID)
