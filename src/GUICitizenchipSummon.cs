@@ -507,7 +507,7 @@ public class GUICitizenchipSummon : Singleton<GUICitizenchipSummon>
         }
 
         // HP
-        int nHP = Mathf.FloorToInt((float)citizenData.maxHP);
+        int nHP = Mathf.FloorToInt(citizenData.maxHP);
         // A stat of zero or less shows "--" with no quality icon.
         if (nHP <= 0)
         {
@@ -538,7 +538,7 @@ public class GUICitizenchipSummon : Singleton<GUICitizenchipSummon>
         }
 
         // Defence
-        int nDefence = Mathf.FloorToInt((float)citizenData.defense);
+        int nDefence = Mathf.FloorToInt(citizenData.defense);
         if (nDefence <= 0)
         {
             m_Status[2].m_Text.text = "--";
