@@ -153,7 +153,7 @@ public class GUIGuildChannel : Singleton<GUIGuildChannel>
         GUIHUD.instance.EnableHUDMenu(false);
         m_Inside = true;
         UpdateTagNewIcon();
-        cSingleton singleton = (cSingleton)this;
+        cSingleton singleton = this;
         GUIRoot.instance.AddOpenUI(singleton, UICloseCondition.Both);
     }
 
@@ -179,7 +179,7 @@ public class GUIGuildChannel : Singleton<GUIGuildChannel>
         base.Close();
         Project2App.instance.mapManager.RemoveLockInputMenuList(this.gameObject);
         GUIHUD.instance.EnableHUDMenu(true);
-        cSingleton singleton = (cSingleton)this;
+        cSingleton singleton = this;
         GUIRoot.instance.RemoveOpenUI(singleton);
         m_Inside = false;
     }
