@@ -1806,7 +1806,7 @@ public class GUIHUD : MonoBehaviour
 		Singleton<GUIOKCancelBox>.instance.SetMessage(String.Format(GameDataDB.StrID(1051),
 		                                                             cost,
 		                                                             WelriNia.GetMoneyStringByType(ENUM_MoneyType.ENUM_MoneyType_SP),
-		                                                             WelriNia.TimeSpanToString((long)costTime)));
+		                                                             WelriNia.TimeSpanToString(costTime)));
 		Singleton<GUIOKCancelBox>.instance.SetOKButtonOnClick(Singleton<GUITemple>.instance.OnPrayAllButtonClick);
 		Singleton<GUIOKCancelBox>.instance.OpenEX();
 	}
