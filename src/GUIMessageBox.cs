@@ -154,7 +154,7 @@ public class GUIMessageBox : Singleton<GUIMessageBox>
             List<Delegate> delegates = new List<Delegate>();
             foreach (System.Action<tk2dUIItem> actioninvocation in m_OKActionStore.GetInvocationList())
             {
-                (actioninvocation as System.Action<tk2dUIItem>)(m_OKButton);
+                actioninvocation(m_OKButton);
                 m_OKButton.OnClickUIItem -= actioninvocation;
                 m_CloseButton.OnClickUIItem -= actioninvocation;
 
