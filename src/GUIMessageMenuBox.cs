@@ -183,7 +183,7 @@ public class GUIMessageMenuBox : Singleton<GUIMessageMenuBox>
                 int row = index / 4;
                 RewardItemData rewardItemData = rewardItemDataList[index];
                 cUI_MessageRewardItem newRewardItem = GameObject.Instantiate<cUI_MessageRewardItem>(m_RewardItemRef);
-                (newRewardItem as UnityEngine.Object).name = m_RewardItemRef.name + index;
+                newRewardItem.name = m_RewardItemRef.name + index;
                 newRewardItem.SetData(rewardItemData.m_GiftType, rewardItemData.m_GiftID, rewardItemData.m_Amount, citizenGUID);
                 //由於相對位置運作不是很理想，因此改採代碼控制
                 newRewardItem.transform.SetParent(m_MultiContent.transform);
