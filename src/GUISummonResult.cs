@@ -425,7 +425,7 @@ public class GUISummonResult : Singleton<GUISummonResult>
         m_LockSprite.transform.localPosition = pos;
 
         //市民狀態
-        int maxHp = (int)Mathf.FloorToInt( citizenData.maxHP );
+        int maxHp = Mathf.FloorToInt( citizenData.maxHP );
         // A value that floors to 0 or below shows "--" and hides its quality grade.
         if (maxHp <= 0)
         {
@@ -454,7 +454,7 @@ public class GUISummonResult : Singleton<GUISummonResult>
         }
         
         //市民防備力
-        int defense = (int)Mathf.FloorToInt( citizenData.defense );
+        int defense = Mathf.FloorToInt( citizenData.defense );
         if (defense <= 0)
         {
             m_Status[2].m_Text.text = "--";
