@@ -594,7 +594,7 @@ public class GUITemple : Singleton<GUITemple>
         {
             m_ActionButtonText.text = GameDataDB.StrID(3302);
             m_CostText.text = string.Format("{0:N0}", Template.CreateCost);
-            m_TimeText.text = WelriNia.TimeSpanToString((long)Template.CreateTime);
+            m_TimeText.text = WelriNia.TimeSpanToString(Template.CreateTime);
             SetActionButtonEnable(Own && !GetRoleData().IsAnyGodPowerUpgrading() && GodPower.nowCount + GodPower.waitCount < Math.Min(Template.MaxHeap, 20));
             m_CancelButton.gameObject.SetActive(GodPower.waitCount > 0);
             FinishSeconds = GetRoleData().CalTotalGPCreateRemainTime(0);
@@ -604,7 +604,7 @@ public class GUITemple : Singleton<GUITemple>
             S_GodPower_Tmp NextTemplate = GetTemplate(GetRoleData(), m_NowPos, 1);
             m_ActionButtonText.text = GameDataDB.StrID(3303);
             m_CostText.text = NextTemplate == null ? "--" : string.Format("{0:N0}", Template.UpgradeCost);
-            m_TimeText.text = NextTemplate == null ? GameDataDB.StrID(174) : WelriNia.TimeSpanToString((long)Template.UpgradeTime);
+            m_TimeText.text = NextTemplate == null ? GameDataDB.StrID(174) : WelriNia.TimeSpanToString(Template.UpgradeTime);
             SetActionButtonEnable(CanUpgrade(m_NowPos) && !GetRoleData().IsAnyGodPowerUpgrading() && !GetRoleData().IsAnyGodPowerCreating());
             m_CancelButton.gameObject.SetActive(GodPower.upgradeTime > NoTime);
             FinishSeconds = GodPower.upgradeTime > NoTime ? GetUpgradeRemainSeconds() : 0;
@@ -677,7 +677,7 @@ public class GUITemple : Singleton<GUITemple>
             return;
         }
         Singleton<GUIOKCancelBox>.instance.SetTitle(GameDataDB.StrID(3303));
-        Singleton<GUIOKCancelBox>.instance.SetMessage(string.Format(GameDataDB.StrID(3305), Template.UpgradeCost, WelriNia.GetMoneyStringByType(ENUM_MoneyType.ENUM_MoneyType_SP), Template.Name_CH, WelriNia.TimeSpanToString((long)Template.UpgradeTime)));
+        Singleton<GUIOKCancelBox>.instance.SetMessage(string.Format(GameDataDB.StrID(3305), Template.UpgradeCost, WelriNia.GetMoneyStringByType(ENUM_MoneyType.ENUM_MoneyType_SP), Template.Name_CH, WelriNia.TimeSpanToString(Template.UpgradeTime)));
         Singleton<GUIOKCancelBox>.instance.SetOKButtonOnClick(OnUpgradeConfirmOK);
         Singleton<GUIOKCancelBox>.instance.OpenEX();
     }
@@ -777,7 +777,7 @@ public class GUITemple : Singleton<GUITemple>
     void OnPrayAllButtonAsk(tk2dUIItem uiItem)
     {
         Singleton<GUIOKCancelBox>.instance.SetTitle(GameDataDB.StrID(1050));
-        Singleton<GUIOKCancelBox>.instance.SetMessage(string.Format(GameDataDB.StrID(1051), GetGodPowerCreateAllCost(), WelriNia.GetMoneyStringByType(ENUM_MoneyType.ENUM_MoneyType_SP), WelriNia.TimeSpanToString((long)GetGodPowerCreateAllTime())));
+        Singleton<GUIOKCancelBox>.instance.SetMessage(string.Format(GameDataDB.StrID(1051), GetGodPowerCreateAllCost(), WelriNia.GetMoneyStringByType(ENUM_MoneyType.ENUM_MoneyType_SP), WelriNia.TimeSpanToString(GetGodPowerCreateAllTime())));
         Singleton<GUIOKCancelBox>.instance.SetOKButtonOnClick(OnPrayAllButtonClick);
         Singleton<GUIOKCancelBox>.instance.OpenEX();
     }
