@@ -504,7 +504,7 @@ public class GameDataDB
 
         LanguageDB.Clear();
 
-        TextAsset pAsset = LanguageTextGenerator.GetText(FilePath as String);
+        TextAsset pAsset = LanguageTextGenerator.GetText(FilePath);
         if (pAsset == null || pAsset.text.Length == 0)
         {
             UnityEngine.Debug.LogError("無法載入[" + FilePath + "]");
@@ -605,9 +605,9 @@ public class GameDataDB
                             // Conversion happens once here at load time, so StrID returns already
                             // converted text and needs no per-lookup work.
                             if (C_ResourceControl.NowLanguageType == ENUM_LanguageType.ENUM_LanguageType_ZHCN)
-                                LanguageDB.Add(ID, ChineseConvertor.TCtoSC(text as String));
+                                LanguageDB.Add(ID, ChineseConvertor.TCtoSC(text));
                             else
-                                LanguageDB.Add(ID, text as String);
+                                LanguageDB.Add(ID, text);
                         }
                     }
                 }
