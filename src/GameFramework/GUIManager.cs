@@ -222,7 +222,7 @@ public class GUIManager
 		// Lookup initializes the window on first access, so AddOpenedUI, RemoveOpenedUI and
 		// HideAllOpenedUI can initialize windows too.
 		if (m_GuiList.ContainsKey (guiName)) {
-			IChildGUI gui = (IChildGUI)m_GuiList [guiName];
+			IChildGUI gui = m_GuiList [guiName];
 			if (gui.IsInitialize () == false) {
 				gui.Initialize ();
 			}
