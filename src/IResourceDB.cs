@@ -195,7 +195,7 @@ public abstract class TResourceDB<T> : IResourceDB where T : IAssetElement
 
         foreach (T Value in m_DB.Values)
         {
-            IAssetElement element = Value as IAssetElement;
+            IAssetElement element = Value;
 
 	     
             if (element.NeedDownLoadFromServer() == true)
@@ -214,7 +214,7 @@ public abstract class TResourceDB<T> : IResourceDB where T : IAssetElement
     {
         foreach (T Value in m_DB.Values)
         {
-            IAssetElement element = Value as IAssetElement;
+            IAssetElement element = Value;
             if (element.GetAssetLocation() == ENUM_AssetLocation.AssetBundle)
             {
                 pList.Add(element);
