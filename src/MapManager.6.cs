@@ -262,7 +262,7 @@ public partial class MapManager : MonoBehaviour
 		m_TileSelector.GetComponent<TileSelector>().SetSelector(unitTemplate.SpaceX);
 
 		S_coor newBuildingDefaultLocation = FindDefaultLocation();
-		BeginMoveBuilding((uint)TileIndex((uint)newBuildingDefaultLocation.x, (uint)newBuildingDefaultLocation.y), guid, unitTemplate.GUID, true);
+		BeginMoveBuilding(TileIndex((uint)newBuildingDefaultLocation.x, (uint)newBuildingDefaultLocation.y), guid, unitTemplate.GUID, true);
 
 		GUIHUD.instance.SwitchRCButton(false);
 	}
@@ -395,7 +395,7 @@ public partial class MapManager : MonoBehaviour
 		// Traps use a fixed selector size of 2, the same as the 2x2 road they sit on.
 		m_TileSelector.GetComponent<TileSelector>().SetSelector(2);
 
-		BeginMoveTrap((uint)TileIndex((uint)defaultTrapLocation.x, (uint)defaultTrapLocation.y), guid, unitTemplate.GUID, true);
+		BeginMoveTrap(TileIndex((uint)defaultTrapLocation.x, (uint)defaultTrapLocation.y), guid, unitTemplate.GUID, true);
 		
 		GUIHUD.instance.SwitchRCButton(false);
 	}
