@@ -798,7 +798,7 @@ public partial class MapManager : MonoBehaviour
                 // every tile's z within a small band around zero.
                 float posZ = (float)(posY + 24 - 10000) * 0.00001f;
 
-                m_TilesObject[num] = Instantiate(m_TilePrefab, new Vector3((float)posX, (float)posY, posZ), Quaternion.identity) as GameObject;
+                m_TilesObject[num] = Instantiate(m_TilePrefab, new Vector3(posX, posY, posZ), Quaternion.identity) as GameObject;
                 m_TilesObject[num].transform.parent = m_tilesParent.transform;
 
                 StringBuilder strTemp = new StringBuilder();
@@ -888,7 +888,7 @@ public partial class MapManager : MonoBehaviour
                     strTemp.Append("tile");
                     strTemp.Append(tileCount);
 
-                    m_TilesObject[tileCount] = Instantiate(m_TilePrefab, new Vector3((float)posX, (float)posY, posZ), Quaternion.identity) as GameObject;
+                    m_TilesObject[tileCount] = Instantiate(m_TilePrefab, new Vector3(posX, posY, posZ), Quaternion.identity) as GameObject;
                     m_TilesObject[tileCount].transform.parent = tilesBase.transform;
                     m_TilesObject[tileCount].name = strTemp.ToString();
 
