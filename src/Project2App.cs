@@ -520,7 +520,7 @@ public class Project2App : NetGameApplication
 
         //設定遊戲GUI
         this.mit2DSystem = new Mit2DSystem();
-        this.mit2DSystem.SetGUICamera(GameObject.Find("tk2dCamera") as GameObject);
+        this.mit2DSystem.SetGUICamera(GameObject.Find("tk2dCamera"));
 
         // With no network, initialization stops here. InitializeNormalGame never starts, the frame
         // rate is not set, and BuildingCompleteDuringCombat stays null. The message box's OK
