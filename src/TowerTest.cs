@@ -148,7 +148,7 @@ public class TowerTest : MonoBehaviour
         m_TowerShockPointC = gameObject.transform.position;
 
         iTween.MoveTo(gameObject, iTween.Hash(
-            "position", (Vector3)m_TowerShockPointA,
+            "position", m_TowerShockPointA,
             "time", 0.05,
             "easeType", iTween.EaseType.linear,
             "onComplete", "ToShockPointB"
@@ -158,7 +158,7 @@ public class TowerTest : MonoBehaviour
     private void ToShockPointB()
     {
         iTween.MoveTo(gameObject, iTween.Hash(
-            "position", (Vector3)m_TowerShockPointB,
+            "position", m_TowerShockPointB,
             "time", 0.1,
             "easeType", iTween.EaseType.linear,
             "onComplete", "ToShockPointC"
@@ -167,7 +167,7 @@ public class TowerTest : MonoBehaviour
     private void ToShockPointC()
     {
         iTween.MoveTo(gameObject, iTween.Hash(
-            "position", (Vector3)m_TowerShockPointC,
+            "position", m_TowerShockPointC,
             "time", 0.05,
             "easeType", iTween.EaseType.linear
        ));
