@@ -78,7 +78,7 @@ public class cUI_ChallengeEventListSlot : cUI_EventListSlot
 		switch( (ENUM_Challenge_Type) eventTmp.ChallengeType )
 		{
 			case ENUM_Challenge_Type.ENUM_Challenge_Type_Time:
-				recordMsg = string.Format( GameDataDB.StrID( 2418 ) , WelriNia.TimeSpanToString( (long) data.iLastTime ) );
+				recordMsg = string.Format( GameDataDB.StrID( 2418 ) , WelriNia.TimeSpanToString( data.iLastTime ) );
 				break; 
 
 			case ENUM_Challenge_Type.ENUM_Challenge_Type_Troop:
