@@ -166,15 +166,13 @@ public static class PackingInfoMgr
 		s_PackingInfo.emPaymentType = ENUM_PaymentType.Normal;
 		// On Android, the channel name gets the APK's own distribution-channel suffix. On iOS it
 		// is "IOS", and every other platform shares "OtherPlatform".
-		bool flag = Application.platform == RuntimePlatform.Android;
-		if (flag)
+		if (Application.platform == RuntimePlatform.Android)
 		{
 			s_PackingInfo.DistributionChannel = "GooglePlay_" + MitApkConfig.GetHolder().GetOwnDistributionChannelVerson();
 		}
 		else
 		{
-			bool flag2 = Application.platform == RuntimePlatform.IPhonePlayer;
-			if (flag2)
+			if (Application.platform == RuntimePlatform.IPhonePlayer)
 			{
 				s_PackingInfo.DistributionChannel = "IOS";
 			}
@@ -201,15 +199,13 @@ public static class PackingInfoMgr
 		s_PackingInfo.bGooglePlay = true;
 		s_PackingInfo.biTuneStore = false;
 		s_PackingInfo.emPaymentType = ENUM_PaymentType.Normal;
-		bool flag = Application.platform == RuntimePlatform.Android;
-		if (flag)
+		if (Application.platform == RuntimePlatform.Android)
 		{
 			s_PackingInfo.DistributionChannel = "GooglePlay_" + MitApkConfig.GetHolder().GetOwnDistributionChannelVerson();
 		}
 		else
 		{
-			bool flag2 = Application.platform == RuntimePlatform.IPhonePlayer;
-			if (flag2)
+			if (Application.platform == RuntimePlatform.IPhonePlayer)
 			{
 				s_PackingInfo.DistributionChannel = "IOS";
 			}
@@ -236,15 +232,13 @@ public static class PackingInfoMgr
 		s_PackingInfo.bGooglePlay = true;
 		s_PackingInfo.biTuneStore = false;
 		s_PackingInfo.emPaymentType = ENUM_PaymentType.Normal;
-		bool flag = Application.platform == RuntimePlatform.Android;
-		if (flag)
+		if (Application.platform == RuntimePlatform.Android)
 		{
 			s_PackingInfo.DistributionChannel = "GooglePlay_" + MitApkConfig.GetHolder().GetOwnDistributionChannelVerson();
 		}
 		else
 		{
-			bool flag2 = Application.platform == RuntimePlatform.IPhonePlayer;
-			if (flag2)
+			if (Application.platform == RuntimePlatform.IPhonePlayer)
 			{
 				s_PackingInfo.DistributionChannel = "IOS";
 			}
@@ -285,9 +279,8 @@ public static class PackingInfoMgr
 	public static S_PackingInfo GetNowPackingInfo()
 	{
 		string nowOperatorType = C_ResourceControl.NowOperatorType;
-		bool flag = !PackingInfoMgr.m_PackingInfos.ContainsKey(nowOperatorType);
 		S_PackingInfo result;
-		if (flag)
+		if (!PackingInfoMgr.m_PackingInfos.ContainsKey(nowOperatorType))
 		{
 			Debug.LogWarning("GetPackingInfo:無法取得版本[" + nowOperatorType + "]的打包資訊");
 			result = null;
@@ -307,8 +300,7 @@ public static class PackingInfoMgr
 	public static void GetNowPackingInfo(ENUM_GameResourceType emType, ref bool bInResource, ref int ResourcePackTime)
 	{
 		S_PackingInfo nowPackingInfo = PackingInfoMgr.GetNowPackingInfo();
-		bool flag = nowPackingInfo == null;
-		if (flag)
+		if (nowPackingInfo == null)
 		{
 			Debug.LogWarning("無法取得目前的打包資訊");
 		}
@@ -363,8 +355,7 @@ public static class PackingInfoMgr
 	public static void CheckLoadUpdateListFail(ENUM_GameResourceType emType, string URL, string ErrorMsg)
 	{
 		S_PackingInfo nowPackingInfo = PackingInfoMgr.GetNowPackingInfo();
-		bool flag = nowPackingInfo == null;
-		if (flag)
+		if (nowPackingInfo == null)
 		{
 			Debug.LogWarning("無法取得目前的打包資訊:" + ErrorMsg);
 		}
@@ -403,8 +394,7 @@ public static class PackingInfoMgr
 			// The message differs by case. A resource bundled in the app still works but cannot be
 			// updated, while a resource that is neither bundled nor downloadable is missing
 			// entirely.
-			bool flag3 = flag2;
-			if (flag3)
+			if (flag2)
 			{
 				Debug.LogWarning(string.Concat(new object[]
 				{
