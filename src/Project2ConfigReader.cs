@@ -88,15 +88,13 @@ public class Project2ConfigReader
 			result.ResourceType = xmlNode.SelectSingleNode("descendant::ResourceType").InnerText;
 			// The value "XX" leaves NowOperatorType unchanged. Any other value becomes the key
 			// used by PackingInfoMgr.
-			bool flag = result.ConnectSettingURL != "XX";
-			if (flag)
+			if (result.ConnectSettingURL != "XX")
 			{
 				C_ResourceControl.NowOperatorType = result.ConnectSettingURL;
 			}
 			// Any ResourceType other than "0" switches resource loading to RunTime. If
 			// OperatorSetting is absent, it is set to "0", so the switch is skipped.
-			bool flag2 = result.ResourceType != "0";
-			if (flag2)
+			if (result.ResourceType != "0")
 			{
 				C_ResourceControl.NowResourceType = ENUM_ResourceType.RunTime;
 			}
@@ -135,8 +133,7 @@ public class Project2ConfigReader
 		}
 		// An empty URL means the bundled file has no LoadFromWebServer entry for this operator, so
 		// the bundled text itself is used as the settings.
-		bool flag = url.Length == 0;
-		if (flag)
+		if (url.Length == 0)
 		{
 			this.ReadSetting(connectSettingData.text);
 		}
@@ -145,20 +142,17 @@ public class Project2ConfigReader
 			// The current time, down to the second, is appended as a query string so that each
 			// request URL differs and a cached copy of the settings is not returned.
 			url += string.Format("?{0:dd/MM/yyyy_HH:mm:ss}", DateTime.Now);
-			bool isDebugBuild = Debug.isDebugBuild;
-			if (isDebugBuild)
+			if (Debug.isDebugBuild)
 			{
 				ZalleNo.Log(MsgLv.ENUM_Login, "Read ConnectSetting From URL:" + url);
 			}
 			WWW www_setting_url = new WWW(url);
 			yield return www_setting_url;
-			bool isDone = www_setting_url.isDone;
-			if (isDone)
+			if (www_setting_url.isDone)
 			{
 				// On a download error nothing is parsed, and the main server info keeps the
 				// defaults it was constructed with.
-				bool flag2 = www_setting_url.error == null;
-				if (flag2)
+				if (www_setting_url.error == null)
 				{
 					C_ResourceControl.DownLoadSize += www_setting_url.size;
 					this.ReadSetting(www_setting_url.text);
@@ -181,8 +175,7 @@ public class Project2ConfigReader
         // Any text before the XML declaration is cut off, because LoadXml rejects content in front
         // of it. An index of 0 or -1 leaves the text untouched.
         int num = text.IndexOf("<?xml");
-		bool flag = num > 0;
-		if (flag)
+		if (num > 0)
 		{
 			text = text.Substring(num);
 		}
@@ -267,8 +260,7 @@ public class Project2ConfigReader
 			result.ServerPort = 0;
 			result.State = 0;
 		}
-		bool isDebugBuild = Debug.isDebugBuild;
-		if (isDebugBuild)
+		if (Debug.isDebugBuild)
 		{
 			ZalleNo.Log(string.Concat(new object[]
 			{
@@ -331,8 +323,7 @@ public class Project2ConfigReader
 		xmlDocument.XmlResolver = null;
 		xmlDocument.LoadXml(str);
 		XmlNode xmlNode = xmlDocument.SelectSingleNode("descendant::WebServer");
-		bool flag = xmlNode == null;
-		if (flag)
+		if (xmlNode == null)
 		{
 			Debug.LogError("還沒有設定WebServer的資訊");
 			result = default(WebServerSetting);
@@ -340,8 +331,7 @@ public class Project2ConfigReader
 		else
 		{
 			result.ServerURL = xmlNode.SelectSingleNode("descendant::URL").InnerText;
-			bool isDebugBuild = Debug.isDebugBuild;
-			if (isDebugBuild)
+			if (Debug.isDebugBuild)
 			{
 				ZalleNo.Log(MsgLv.ENUM_NetWork, "WebServerURL:" + result.ServerURL);
 			}
@@ -357,8 +347,7 @@ public class Project2ConfigReader
 		xmlDocument.XmlResolver = null;
 		xmlDocument.LoadXml(str);
 		XmlNode xmlNode = xmlDocument.SelectSingleNode("descendant::PatchServer");
-		bool flag = xmlNode == null;
-		if (flag)
+		if (xmlNode == null)
 		{
 			Debug.LogError("還沒有設定WebServer的資訊");
 			result = default(PatchServerSetting);
@@ -366,8 +355,7 @@ public class Project2ConfigReader
 		else
 		{
 			result.ServerURL = xmlNode.SelectSingleNode("descendant::URL").InnerText;
-			bool isDebugBuild = Debug.isDebugBuild;
-			if (isDebugBuild)
+			if (Debug.isDebugBuild)
 			{
 				ZalleNo.Log(MsgLv.ENUM_NetWork, "PatchServerURL:" + result.ServerURL);
 			}
@@ -419,22 +407,19 @@ public class Project2ConfigReader
 		xmlDocument.LoadXml(str);
 		XmlNode xmlNode = xmlDocument.SelectSingleNode("descendant::Setting");
 		bool result = true;
-		bool flag = xmlNode.Attributes["version"] == null;
-		if (flag)
+		if (xmlNode.Attributes["version"] == null)
 		{
 			result = false;
 		}
 		else
 		{
-			bool flag2 = Version != xmlNode.Attributes["version"].Value;
-			if (flag2)
+			if (Version != xmlNode.Attributes["version"].Value)
 			{
 				result = false;
 			}
 		}
-		bool flag3 = result;
 		bool result2;
-		if (flag3)
+		if (result)
 		{
 			result2 = true;
 		}
