@@ -151,8 +151,7 @@ public class GUIMessage : Singleton<GUIMessage>
 			{
 				if (checkData)
 				{
-					bool flag = Project2App.instance.m_GameDataManager.m_GameSystemData.CheckIfNewDefenseHistory(item.combatDBID);
-					if (flag)
+					if (Project2App.instance.m_GameDataManager.m_GameSystemData.CheckIfNewDefenseHistory(item.combatDBID))
 						m_IfIsNew.Add(true);
 					else
 						m_IfIsNew.Add(false);
@@ -557,8 +556,7 @@ public class GUIMessage : Singleton<GUIMessage>
 			m_IfIsNew.Clear();
 			foreach (MailShowData item in m_DisplayData)
 			{
-				bool flag = Project2App.instance.m_GameDataManager.m_GameSystemData.CheckIfNewMail(item.mailData.mailDBID);
-				if (flag)
+				if (Project2App.instance.m_GameDataManager.m_GameSystemData.CheckIfNewMail(item.mailData.mailDBID))
 					m_IfIsNew.Add(true);
 				else
 					m_IfIsNew.Add(false);
