@@ -291,7 +291,7 @@ public class CombatHistoryManager
         }
     }
 
-    //刪除過期的戰鬥歷程#0966
+    //刪除過期的戰鬥歷程
     public void DelExpireCombatHistory()
     {
         int count = 0;
