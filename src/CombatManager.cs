@@ -1583,7 +1583,7 @@ public class CombatManager
 
             // Each non-mercenary deployment costs 3 energy, which is one slot, clamped at 0. The
             // HUD shows slots, so both the old and the new value are divided by 3.
-            m_EnergyPoint -= 3;
+            m_EnergyPoint -= GameDefine.COMBAT_ENERGY_COST;
             if (m_EnergyPoint < 0)
                 m_EnergyPoint = 0;
             if (showEnergyPoint)
@@ -2060,9 +2060,9 @@ public class CombatManager
         m_EnergyPoint += 1;
         // Energy is capped at 99, which is 33 full slots. Once the cap is hit the HUD slot counter
         // is not advanced, so it cannot run ahead of the real value.
-        if (m_EnergyPoint > 99)
+        if (m_EnergyPoint > GameDefine.COMBAT_ENERGY_MAX)
         {
-            m_EnergyPoint = 99;
+            m_EnergyPoint = GameDefine.COMBAT_ENERGY_MAX;
             addOldScoreInUI = false;
         }
 
