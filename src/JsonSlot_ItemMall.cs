@@ -373,7 +373,7 @@ public class JsonSlot_ItemMall : BaseHandler
 			Project2App.instance.m_TalkingDataManager.OnEvent("RefreshPvP", customDataMapEvent);
         }
 
-        if (jSONPG_StoC_ItemMallBuyResult.iItemDBFID >= 2350 && jSONPG_StoC_ItemMallBuyResult.iItemDBFID <= 2354)
+        if (jSONPG_StoC_ItemMallBuyResult.iItemDBFID >= GameDefine.ITEMMALL_MAP_UNLOCK_STARTID && jSONPG_StoC_ItemMallBuyResult.iItemDBFID <= GameDefine.ITEMMALL_MAP_UNLOCK_ENDID)
         {
             if (Singleton<GUIBuildNew>.m_IsAwake && Singleton<GUIBuildNew>.instance.gameObject.activeInHierarchy)
             {
