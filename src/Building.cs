@@ -2273,7 +2273,7 @@ public class Building : Unit
 				}
 				if (!flag)
 				{
-					int index = (int)Project2App.instance.mapManager.FindEmptyDeployPoint(this.m_GUID);
+					int index = Project2App.instance.mapManager.FindEmptyDeployPoint(this.m_GUID);
 					for (int k = 0; k < this.m_DeployTiles.Count; k++)
 					{
 						if ((int)this.m_DeployTiles[k].GetIndex() == index)

@@ -1623,7 +1623,7 @@ public class C_RoleDataEx : S_RoleData
                 {
                     timeSpan = timeNow - pair.Value.createTime;
                     // Remaining seconds on the item being built, rounded up and never below 0.
-                    iWaitTimeReduce = Math.Max(0, (pGPTmp.CreateTime - (int)(Mathf.CeilToInt((float)timeSpan.TotalSeconds))));
+                    iWaitTimeReduce = Math.Max(0, (pGPTmp.CreateTime - Mathf.CeilToInt((float)timeSpan.TotalSeconds)));
                     iResult += iWaitTimeReduce;
                 }
 

@@ -704,7 +704,7 @@ public class GUIBuildNew : Singleton<GUIBuildNew>
 			return;
 		}
 
-		if ((ENUM_BuildNewType)m_TypeFilter.m_Type != (ENUM_BuildNewType)toggleButtonGroup.SelectedIndex)
+		if (m_TypeFilter.m_Type != (ENUM_BuildNewType)toggleButtonGroup.SelectedIndex)
 		{
 			m_TypeFilter.m_Type = (ENUM_BuildNewType)toggleButtonGroup.SelectedIndex;
 			m_SwitchType = true;
