@@ -994,18 +994,18 @@ public class Building : Unit
 		{
 			return true;
 		}
-		S_Skill_Tmp data = GameDataDB.SkillDB.GetData(skillID);
-		if (data == null)
+		S_Skill_Tmp skillTemplete = GameDataDB.SkillDB.GetData(skillID);
+		if (skillTemplete == null)
 		{
 			Debug.LogError("skillTemplete == null");
 			return false;
 		}
-		int num = 0;
-		bool flag = false;
+		int attack = 0;
+		bool isTargetGround = false;
 		// Ground flag for the target form, passed to the attacker's attack calculation.
 		if (this.m_BuildingTemplete.FormType == ENUM_FormType.ENUM_FormType_Ground)
 		{
-			flag = true;
+			isTargetGround = true;
 		}
 		if (attackerType == ENUM_AttackerType.ENUM_AttackerType_Citizen)
 		{
@@ -1013,137 +1013,137 @@ public class Building : Unit
 			// so their data is read from there.
 			if (!Project2App.instance.combatManager.UsePveBarrackFlag)
 			{
-				num = Project2App.instance.combatManager.OffenseSideRoleData.CalFinalAttack_Citizen(attackerGUID, skillID, flag);
+				attack = Project2App.instance.combatManager.OffenseSideRoleData.CalFinalAttack_Citizen(attackerGUID, skillID, isTargetGround);
 			}
 			else
 			{
-				num = Project2App.instance.combatManager.DefenseSideRoleData.CalFinalAttack_Citizen(attackerGUID, skillID, flag);
+				attack = Project2App.instance.combatManager.DefenseSideRoleData.CalFinalAttack_Citizen(attackerGUID, skillID, isTargetGround);
 			}
 		}
 		else if (attackerType == ENUM_AttackerType.ENUM_AttackerType_Player)
 		{
 			// A player (god power) attack uses the skill's raw power. Player attacks also count as
 			// ground for defense.
-			num = data.Effect_Power;
+			attack = skillTemplete.Effect_Power;
 		}
-		int num2 = 0;
-		bool flag2 = false;
-		S_Citizen_Tmp s_Citizen_Tmp = null;
+		int defense = 0;
+		bool isAttackerGround = false;
+		S_Citizen_Tmp attackerTemplete = null;
 		if (attackerType == ENUM_AttackerType.ENUM_AttackerType_Citizen)
 		{
-			S_CitizenData s_CitizenData = null;
+			S_CitizenData attackerData = null;
 			if (!Project2App.instance.combatManager.UsePveBarrackFlag)
 			{
-				s_CitizenData = Project2App.instance.combatManager.OffenseSideRoleData.citizenData[attackerGUID];
+				attackerData = Project2App.instance.combatManager.OffenseSideRoleData.citizenData[attackerGUID];
 			}
 			else
 			{
-				s_CitizenData = Project2App.instance.combatManager.DefenseSideRoleData.citizenData[attackerGUID];
+				attackerData = Project2App.instance.combatManager.DefenseSideRoleData.citizenData[attackerGUID];
 			}
-			if (s_CitizenData == null)
+			if (attackerData == null)
 			{
 				Debug.Log("attackerData == null");
 				return false;
 			}
-			s_Citizen_Tmp = GameDataDB.CitizenDB.GetData(s_CitizenData.tmpID);
-			if (s_Citizen_Tmp == null)
+			attackerTemplete = GameDataDB.CitizenDB.GetData(attackerData.tmpID);
+			if (attackerTemplete == null)
 			{
 				Debug.Log("attackerTemplete == null");
 				return false;
 			}
-			if (s_Citizen_Tmp.FormType == ENUM_FormType.ENUM_FormType_Ground)
+			if (attackerTemplete.FormType == ENUM_FormType.ENUM_FormType_Ground)
 			{
-				flag2 = true;
+				isAttackerGround = true;
 			}
 		}
 		else if (attackerType == ENUM_AttackerType.ENUM_AttackerType_Player)
 		{
-			flag2 = true;
+			isAttackerGround = true;
 		}
-		num2 = Project2App.instance.combatManager.DefenseSideRoleData.CalFinalDefense_Building(this.m_GUID, skillID, flag2);
-		int num3 = 0;
+		defense = Project2App.instance.combatManager.DefenseSideRoleData.CalFinalDefense_Building(this.m_GUID, skillID, isAttackerGround);
+		int damage = 0;
 		// Order matters: base damage, then halved for area hits, then scaled, then capped to
 		// remaining hp. For example, 80 becomes 40 as area damage, ×1.5 gives 60, and remaining hp
 		// 50 caps it to 50.
-		num3 = ((!Project2App.instance.combatManager.UsePveBarrackFlag) ? Project2App.instance.combatManager.OffenseSideRoleData.CalDamage(num, num2) : Project2App.instance.combatManager.DefenseSideRoleData.CalDamage(num, num2));
+		damage = ((!Project2App.instance.combatManager.UsePveBarrackFlag) ? Project2App.instance.combatManager.OffenseSideRoleData.CalDamage(attack, defense) : Project2App.instance.combatManager.DefenseSideRoleData.CalDamage(attack, defense));
 		if (isAreaDamage)
 		{
-			num3 /= 2;
+			damage /= 2;
 		}
-		num3 = (int)((float)num3 * damageScale);
+		damage = (int)((float)damage * damageScale);
 		// For this attacker GUID the computed damage is replaced by the raw attack value. The hp
 		// cap below still applies.
 		if (attackerGUID == 90001)
 		{
-			num3 = num;
+			damage = attack;
 		}
-		if (num3 >= buildingCombatData.hp)
+		if (damage >= buildingCombatData.hp)
 		{
-			num3 = buildingCombatData.hp;
+			damage = buildingCombatData.hp;
 		}
-		buildingCombatData.hp -= num3;
-		string text = string.Empty;
+		buildingCombatData.hp -= damage;
+		string logText = string.Empty;
 		if (attackerType == ENUM_AttackerType.ENUM_AttackerType_Citizen)
 		{
 			if (!isAreaDamage)
 			{
-				text = string.Concat(new object[]
+				logText = string.Concat(new object[]
 				{
 					"進攻方",
 					attackerGUID,
-					s_Citizen_Tmp.VocName_CH,
+					attackerTemplete.VocName_CH,
 					" 攻擊 "
 				});
 			}
 			else
 			{
-				text = string.Concat(new object[]
+				logText = string.Concat(new object[]
 				{
 					"進攻方",
 					attackerGUID,
-					s_Citizen_Tmp.VocName_CH,
+					attackerTemplete.VocName_CH,
 					" 範圍攻擊 "
 				});
 			}
 		}
 		else if (attackerType == ENUM_AttackerType.ENUM_AttackerType_Player)
 		{
-			text = "進攻方 神力 範圍攻擊 ";
+			logText = "進攻方 神力 範圍攻擊 ";
 		}
-		text = string.Concat(new object[]
+		logText = string.Concat(new object[]
 		{
-			text,
+			logText,
 			this.m_BuildingTemplete.Name_CH,
 			", 造成",
-			num3,
+			damage,
 			"點傷害, 剩餘",
 			buildingCombatData.hp,
 			"點血."
 		});
-		text = string.Concat(new object[]
+		logText = string.Concat(new object[]
 		{
-			text,
+			logText,
 			"\n使用: ",
-			data.Name_CH,
+			skillTemplete.Name_CH,
 			", 攻擊者最終攻擊力: ",
-			num,
+			attack,
 			", 受擊者最終防禦力: ",
-			num2
+			defense
 		});
-		ZalleNo.Log(MsgLv.ENUM_Combat, text, new object[0]);
+		ZalleNo.Log(MsgLv.ENUM_Combat, logText, new object[0]);
 		S_UnderAttackData s_UnderAttackData;
 		// Damage is tallied per attacker. New attackers are recorded only while fewer than 50 are
 		// tracked, but tracked ones keep accumulating.
 		if (this.UnderAtkData.ContainsKey(attackerGUID))
 		{
-			this.UnderAtkData[attackerGUID].totalDmg += num3;
+			this.UnderAtkData[attackerGUID].totalDmg += damage;
 		}
 		else if (this.UnderAtkData.Count < 50)
 		{
 			s_UnderAttackData = new S_UnderAttackData();
 			s_UnderAttackData.attackType = attackerType;
 			s_UnderAttackData.guid = attackerGUID;
-			s_UnderAttackData.totalDmg = num3;
+			s_UnderAttackData.totalDmg = damage;
 			this.UnderAtkData.Add(attackerGUID, s_UnderAttackData);
 		}
 		this.UpdatePreviewPanelHpOnBattel();
@@ -1155,7 +1155,7 @@ public class Building : Unit
 		}
 		float newValue = (float)buildingCombatData.hp / (float)this.m_BuildingTemplete.Attr.MaxHP;
 		this.UpdateBuildHpBar(newValue);
-		if (data.Effect_ResID != null)
+		if (skillTemplete.Effect_ResID != null)
 		{
 			Vector3 position = base.transform.position;
 			position.y += (float)((int)((float)this.m_BuildingTemplete.SpaceY / 2f * 48f));
@@ -1164,41 +1164,41 @@ public class Building : Unit
 			position.z += -0.0001f;
 			StringBuilder stringBuilder = new StringBuilder();
 			stringBuilder.Append("Prefabs/Effect/");
-			stringBuilder.Append(data.Effect_ResID.ToString());
-			GameObject gameObject = Singleton<PrefabManager>.instance.Load(stringBuilder.ToString());
-			if (gameObject == null)
+			stringBuilder.Append(skillTemplete.Effect_ResID.ToString());
+			GameObject effectPrefab = Singleton<PrefabManager>.instance.Load(stringBuilder.ToString());
+			if (effectPrefab == null)
 			{
 				Debug.LogError("擊中特效不存在: " + stringBuilder.ToString());
 			}
 			else
 			{
-				GameObject gameObject2 = UnityEngine.Object.Instantiate<GameObject>(gameObject);
-				gameObject2.transform.position = position;
-				UnityEngine.Object.Destroy(gameObject2, 3f);
-				if (data.Effect_Sound != null)
+				GameObject effect = UnityEngine.Object.Instantiate<GameObject>(effectPrefab);
+				effect.transform.position = position;
+				UnityEngine.Object.Destroy(effect, 3f);
+				if (skillTemplete.Effect_Sound != null)
 				{
-					SoundEffect.PlayOneShot(data.Effect_Sound);
+					SoundEffect.PlayOneShot(skillTemplete.Effect_Sound);
 				}
 			}
 		}
-		Vector3 position2 = base.transform.position;
-		position2.y += (float)((int)((float)this.m_BuildingTemplete.SpaceY / 2f * 48f));
-		position2.x += (float)UnityEngine.Random.Range(-5 * this.m_BuildingTemplete.SpaceX, 5 * this.m_BuildingTemplete.SpaceX);
-		position2.y += (float)UnityEngine.Random.Range(-5 * this.m_BuildingTemplete.SpaceY, 5 * this.m_BuildingTemplete.SpaceY);
-		position2.z += -0.0001f;
-		StringBuilder stringBuilder2 = new StringBuilder();
-		stringBuilder2.Append("Prefabs/Effect/BuildingHit");
-		stringBuilder2.Append(UnityEngine.Random.Range(1, 4).ToString());
-		GameObject gameObject3 = Singleton<PrefabManager>.instance.Load(stringBuilder2.ToString());
-		if (gameObject3 == null)
+		Vector3 hitPosition = base.transform.position;
+		hitPosition.y += (float)((int)((float)this.m_BuildingTemplete.SpaceY / 2f * 48f));
+		hitPosition.x += (float)UnityEngine.Random.Range(-5 * this.m_BuildingTemplete.SpaceX, 5 * this.m_BuildingTemplete.SpaceX);
+		hitPosition.y += (float)UnityEngine.Random.Range(-5 * this.m_BuildingTemplete.SpaceY, 5 * this.m_BuildingTemplete.SpaceY);
+		hitPosition.z += -0.0001f;
+		StringBuilder hitEffectPath = new StringBuilder();
+		hitEffectPath.Append("Prefabs/Effect/BuildingHit");
+		hitEffectPath.Append(UnityEngine.Random.Range(1, 4).ToString());
+		GameObject hitEffectPrefab = Singleton<PrefabManager>.instance.Load(hitEffectPath.ToString());
+		if (hitEffectPrefab == null)
 		{
-			Debug.LogError("建築物受擊特效不存在: " + stringBuilder2.ToString());
+			Debug.LogError("建築物受擊特效不存在: " + hitEffectPath.ToString());
 		}
 		else
 		{
-			GameObject gameObject4 = UnityEngine.Object.Instantiate<GameObject>(gameObject3);
-			gameObject4.transform.position = position2;
-			UnityEngine.Object.Destroy(gameObject4, 3f);
+			GameObject hitEffect = UnityEngine.Object.Instantiate<GameObject>(hitEffectPrefab);
+			hitEffect.transform.position = hitPosition;
+			UnityEngine.Object.Destroy(hitEffect, 3f);
 		}
 		return result;
 	}
