@@ -1253,10 +1253,10 @@ public class Building : Unit
 			this.HideHPBar();
 			return;
 		}
-		int num = 0;
+		int totalDamage = 0;
 		foreach (KeyValuePair<int, S_UnderAttackData> current in this.UnderAtkData)
 		{
-			num += current.Value.totalDmg;
+			totalDamage += current.Value.totalDmg;
 		}
 		// Replay keys are recorded only in live combat, so a replay does not append to its own
 		// script.
@@ -1276,15 +1276,15 @@ public class Building : Unit
 			// old remaining total to the new one.
 			int gotedGold = Project2App.instance.combatManager.GetCombatData().gotedGold;
 			Project2App.instance.combatManager.AddGotedGold(buildingCombatData.resGold);
-			int gotedGold2 = Project2App.instance.combatManager.GetCombatData().gotedGold;
-			GUIHUDFight.instance.UpdateOpponentGoldNumber(Project2App.instance.combatManager.GetCombatData().resGold - gotedGold, Project2App.instance.combatManager.GetCombatData().resGold - gotedGold2);
+			int newGotedGold = Project2App.instance.combatManager.GetCombatData().gotedGold;
+			GUIHUDFight.instance.UpdateOpponentGoldNumber(Project2App.instance.combatManager.GetCombatData().resGold - gotedGold, Project2App.instance.combatManager.GetCombatData().resGold - newGotedGold);
 		}
 		if (buildingCombatData.resSP > 0)
 		{
 			int gotedSP = Project2App.instance.combatManager.GetCombatData().gotedSP;
 			Project2App.instance.combatManager.AddGotedSP(buildingCombatData.resSP);
-			int gotedSP2 = Project2App.instance.combatManager.GetCombatData().gotedSP;
-			GUIHUDFight.instance.UpdateOpponentSPNumber(Project2App.instance.combatManager.GetCombatData().resSP - gotedSP, Project2App.instance.combatManager.GetCombatData().resSP - gotedSP2);
+			int newGotedSP = Project2App.instance.combatManager.GetCombatData().gotedSP;
+			GUIHUDFight.instance.UpdateOpponentSPNumber(Project2App.instance.combatManager.GetCombatData().resSP - gotedSP, Project2App.instance.combatManager.GetCombatData().resSP - newGotedSP);
 		}
 		this.ShowCollectNumber(buildingCombatData.resGold + buildingCombatData.resSP);
 		// The Destroyed state is written directly instead of through ChangeState, which skips the
@@ -1305,73 +1305,73 @@ public class Building : Unit
 		stringBuilder.Append(this.m_BuildingTemplete.SpaceX.ToString());
 		stringBuilder.Append("x");
 		stringBuilder.Append(this.m_BuildingTemplete.SpaceY.ToString());
-		GameObject gameObject = Resources.Load(stringBuilder.ToString()) as GameObject;
-		if (gameObject == null)
+		GameObject effectPrefab = Resources.Load(stringBuilder.ToString()) as GameObject;
+		if (effectPrefab == null)
 		{
 			Debug.LogError("建築物毀壞特效不存在: " + stringBuilder.ToString());
 		}
 		else
 		{
-			GameObject gameObject2 = UnityEngine.Object.Instantiate<GameObject>(gameObject);
-			gameObject2.transform.position = position;
-			UnityEngine.Object.Destroy(gameObject2, 3f);
+			GameObject effect = UnityEngine.Object.Instantiate<GameObject>(effectPrefab);
+			effect.transform.position = position;
+			UnityEngine.Object.Destroy(effect, 3f);
 			Project2App.PlaySoundEffectOneShotByGUID(20206);
 		}
 		if (this.m_BuildingTemplete.Type == ENUM_UnitType.ENUM_UnitType_Castle || this.m_BuildingTemplete.Type == ENUM_UnitType.ENUM_UnitType_Gold || this.m_BuildingTemplete.Type == ENUM_UnitType.ENUM_UnitType_SP)
 		{
-			Vector3 position2 = base.transform.position;
-			position2.y += (float)((int)((float)this.m_BuildingTemplete.SpaceY / 2f * 48f));
-			position2.x += (float)UnityEngine.Random.Range(-5 * this.m_BuildingTemplete.SpaceX, 5 * this.m_BuildingTemplete.SpaceX);
-			position2.y += (float)UnityEngine.Random.Range(-5 * this.m_BuildingTemplete.SpaceY, 5 * this.m_BuildingTemplete.SpaceY);
-			position2.z += -0.0001f;
-			StringBuilder stringBuilder2 = new StringBuilder();
+			Vector3 hitPosition = base.transform.position;
+			hitPosition.y += (float)((int)((float)this.m_BuildingTemplete.SpaceY / 2f * 48f));
+			hitPosition.x += (float)UnityEngine.Random.Range(-5 * this.m_BuildingTemplete.SpaceX, 5 * this.m_BuildingTemplete.SpaceX);
+			hitPosition.y += (float)UnityEngine.Random.Range(-5 * this.m_BuildingTemplete.SpaceY, 5 * this.m_BuildingTemplete.SpaceY);
+			hitPosition.z += -0.0001f;
+			StringBuilder hitEffectPath = new StringBuilder();
 			switch (this.m_BuildingTemplete.Type)
 			{
 			case ENUM_UnitType.ENUM_UnitType_Castle:
 			{
-				GameObject gameObject3 = Singleton<PrefabManager>.instance.Instantiate("Prefabs/Effect/BuildingHitGold3x3");
-				gameObject3.transform.position = position2;
-				UnityEngine.Object.Destroy(gameObject3, 3f);
-				GameObject gameObject4 = Singleton<PrefabManager>.instance.Instantiate("Prefabs/Effect/BuildingHitSoul3x3");
-				gameObject4.transform.position = position2;
-				UnityEngine.Object.Destroy(gameObject4, 3f);
+				GameObject goldHitEffect = Singleton<PrefabManager>.instance.Instantiate("Prefabs/Effect/BuildingHitGold3x3");
+				goldHitEffect.transform.position = hitPosition;
+				UnityEngine.Object.Destroy(goldHitEffect, 3f);
+				GameObject soulHitEffect = Singleton<PrefabManager>.instance.Instantiate("Prefabs/Effect/BuildingHitSoul3x3");
+				soulHitEffect.transform.position = hitPosition;
+				UnityEngine.Object.Destroy(soulHitEffect, 3f);
 				break;
 			}
 			case ENUM_UnitType.ENUM_UnitType_Gold:
 			{
-				stringBuilder2.Append("Prefabs/Effect/BuildingHitGold");
-				stringBuilder2.Append(this.m_BuildingTemplete.SpaceX.ToString());
-				stringBuilder2.Append("x");
-				stringBuilder2.Append(this.m_BuildingTemplete.SpaceY.ToString());
-				GameObject gameObject7 = Singleton<PrefabManager>.instance.Load(stringBuilder2.ToString());
-				if (gameObject7 == null)
+				hitEffectPath.Append("Prefabs/Effect/BuildingHitGold");
+				hitEffectPath.Append(this.m_BuildingTemplete.SpaceX.ToString());
+				hitEffectPath.Append("x");
+				hitEffectPath.Append(this.m_BuildingTemplete.SpaceY.ToString());
+				GameObject hitEffectPrefab = Singleton<PrefabManager>.instance.Load(hitEffectPath.ToString());
+				if (hitEffectPrefab == null)
 				{
-					Debug.LogError("建築物受擊特效不存在: " + stringBuilder2.ToString());
+					Debug.LogError("建築物受擊特效不存在: " + hitEffectPath.ToString());
 				}
 				else
 				{
-					GameObject gameObject8 = UnityEngine.Object.Instantiate<GameObject>(gameObject7);
-					gameObject8.transform.position = position2;
-					UnityEngine.Object.Destroy(gameObject8, 3f);
+					GameObject hitEffect = UnityEngine.Object.Instantiate<GameObject>(hitEffectPrefab);
+					hitEffect.transform.position = hitPosition;
+					UnityEngine.Object.Destroy(hitEffect, 3f);
 				}
 				break;
 			}
 			case ENUM_UnitType.ENUM_UnitType_SP:
 			{
-				stringBuilder2.Append("Prefabs/Effect/BuildingHitSoul");
-				stringBuilder2.Append(this.m_BuildingTemplete.SpaceX.ToString());
-				stringBuilder2.Append("x");
-				stringBuilder2.Append(this.m_BuildingTemplete.SpaceY.ToString());
-				GameObject gameObject5 = Singleton<PrefabManager>.instance.Load(stringBuilder2.ToString());
-				if (gameObject5 == null)
+				hitEffectPath.Append("Prefabs/Effect/BuildingHitSoul");
+				hitEffectPath.Append(this.m_BuildingTemplete.SpaceX.ToString());
+				hitEffectPath.Append("x");
+				hitEffectPath.Append(this.m_BuildingTemplete.SpaceY.ToString());
+				GameObject hitEffectPrefab = Singleton<PrefabManager>.instance.Load(hitEffectPath.ToString());
+				if (hitEffectPrefab == null)
 				{
-					Debug.LogError("建築物受擊特效不存在: " + stringBuilder2.ToString());
+					Debug.LogError("建築物受擊特效不存在: " + hitEffectPath.ToString());
 				}
 				else
 				{
-					GameObject gameObject6 = UnityEngine.Object.Instantiate<GameObject>(gameObject5);
-					gameObject6.transform.position = position2;
-					UnityEngine.Object.Destroy(gameObject6, 3f);
+					GameObject hitEffect = UnityEngine.Object.Instantiate<GameObject>(hitEffectPrefab);
+					hitEffect.transform.position = hitPosition;
+					UnityEngine.Object.Destroy(hitEffect, 3f);
 				}
 				break;
 			}
