@@ -1426,33 +1426,33 @@ public class Building : Unit
 
 	public void PlayTouchEffect(int skillID)
 	{
-		S_Skill_Tmp data = GameDataDB.SkillDB.GetData(skillID);
-		if (data == null)
+		S_Skill_Tmp skillTemplete = GameDataDB.SkillDB.GetData(skillID);
+		if (skillTemplete == null)
 		{
 			Debug.LogError("skillTemplete == null");
 			return;
 		}
-		if (data.Touch_ResID != null)
+		if (skillTemplete.Touch_ResID != null)
 		{
 			Vector3 position = this.m_LocatedTile.transform.position;
 			position.y += (float)((int)((float)this.m_BuildingTemplete.SpaceY / 2f * 48f));
 			position.z = this.m_LocatedTile.GetLayer1().transform.position.z - 0.001f;
 			StringBuilder stringBuilder = new StringBuilder();
 			stringBuilder.Append("Prefabs/Effect/");
-			stringBuilder.Append(data.Touch_ResID.ToString());
-			GameObject gameObject = Resources.Load(stringBuilder.ToString()) as GameObject;
-			if (gameObject == null)
+			stringBuilder.Append(skillTemplete.Touch_ResID.ToString());
+			GameObject effectPrefab = Resources.Load(stringBuilder.ToString()) as GameObject;
+			if (effectPrefab == null)
 			{
 				Debug.LogError("觸發特效不存在: " + stringBuilder.ToString());
 			}
 			else
 			{
-				GameObject gameObject2 = UnityEngine.Object.Instantiate<GameObject>(gameObject);
-				gameObject2.transform.position = position;
-				UnityEngine.Object.Destroy(gameObject2, 3f);
-				if (data.Touch_Sound != null)
+				GameObject effect = UnityEngine.Object.Instantiate<GameObject>(effectPrefab);
+				effect.transform.position = position;
+				UnityEngine.Object.Destroy(effect, 3f);
+				if (skillTemplete.Touch_Sound != null)
 				{
-					SoundEffect.PlayOneShot(data.Touch_Sound);
+					SoundEffect.PlayOneShot(skillTemplete.Touch_Sound);
 				}
 			}
 		}
@@ -1944,16 +1944,16 @@ public class Building : Unit
 		stringBuilder.Append(this.m_BuildingTemplete.SpaceX.ToString());
 		stringBuilder.Append("x");
 		stringBuilder.Append(this.m_BuildingTemplete.SpaceY.ToString());
-		GameObject gameObject = Resources.Load(stringBuilder.ToString()) as GameObject;
-		if (gameObject == null)
+		GameObject effectPrefab = Resources.Load(stringBuilder.ToString()) as GameObject;
+		if (effectPrefab == null)
 		{
 			Debug.LogError("建造/升級完成特效不存在: " + stringBuilder.ToString());
 		}
 		else
 		{
-			GameObject gameObject2 = UnityEngine.Object.Instantiate<GameObject>(gameObject);
-			gameObject2.transform.position = position;
-			UnityEngine.Object.Destroy(gameObject2, 6.2f);
+			GameObject effect = UnityEngine.Object.Instantiate<GameObject>(effectPrefab);
+			effect.transform.position = position;
+			UnityEngine.Object.Destroy(effect, 6.2f);
 		}
 		if (Project2App.instance.GetCurrentGameState().name != "FightState")
 		{
@@ -2577,16 +2577,16 @@ public class Building : Unit
 		stringBuilder.Append(this.m_BuildingTemplete.SpaceX.ToString());
 		stringBuilder.Append("x");
 		stringBuilder.Append(this.m_BuildingTemplete.SpaceY.ToString());
-		GameObject gameObject = Resources.Load(stringBuilder.ToString()) as GameObject;
-		if (gameObject == null)
+		GameObject effectPrefab = Resources.Load(stringBuilder.ToString()) as GameObject;
+		if (effectPrefab == null)
 		{
 			Debug.LogError("建築物建設特效不存在: " + stringBuilder.ToString());
 		}
 		else
 		{
-			GameObject gameObject2 = UnityEngine.Object.Instantiate<GameObject>(gameObject);
-			gameObject2.transform.position = position;
-			UnityEngine.Object.Destroy(gameObject2, 3f);
+			GameObject effect = UnityEngine.Object.Instantiate<GameObject>(effectPrefab);
+			effect.transform.position = position;
+			UnityEngine.Object.Destroy(effect, 3f);
 		}
 	}
 
@@ -2613,16 +2613,16 @@ public class Building : Unit
 			stringBuilder.Append(this.m_BuildingTemplete.SpaceX.ToString());
 			stringBuilder.Append("x");
 			stringBuilder.Append(this.m_BuildingTemplete.SpaceY.ToString());
-			GameObject gameObject = Singleton<PrefabManager>.instance.Load(stringBuilder.ToString());
-			if (gameObject == null)
+			GameObject effectPrefab = Singleton<PrefabManager>.instance.Load(stringBuilder.ToString());
+			if (effectPrefab == null)
 			{
 				Debug.LogError("建築物餘火特效不存在: " + stringBuilder.ToString());
 			}
 			else
 			{
-				GameObject gameObject2 = UnityEngine.Object.Instantiate<GameObject>(gameObject);
-				gameObject2.transform.position = position;
-				UnityEngine.Object.Destroy(gameObject2, (float)UnityEngine.Random.Range(10, 60));
+				GameObject effect = UnityEngine.Object.Instantiate<GameObject>(effectPrefab);
+				effect.transform.position = position;
+				UnityEngine.Object.Destroy(effect, (float)UnityEngine.Random.Range(10, 60));
 			}
 		}
 	}
