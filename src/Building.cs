@@ -2064,8 +2064,8 @@ public class Building : Unit
 		{
 			return;
 		}
-		S_BuildingData s_BuildingData2 = Project2App.instance.roleSystem.GetRoleData().GetBuildingData_Teleport();
-		if (s_BuildingData2 == null)
+		S_BuildingData teleportData = Project2App.instance.roleSystem.GetRoleData().GetBuildingData_Teleport();
+		if (teleportData == null)
 		{
 			return;
 		}
@@ -2077,23 +2077,23 @@ public class Building : Unit
 		}
 		// All income timing uses server-corrected UTC. A clock behind startTime returns without
 		// paying anything or moving startTime.
-		DateTime d = DateTime.UtcNow + Project2App.instance.CorrectionTime;
-		if (d <= s_BuildingData.business.startTime)
+		DateTime now = DateTime.UtcNow + Project2App.instance.CorrectionTime;
+		if (now <= s_BuildingData.business.startTime)
 		{
 			return;
 		}
-		TimeSpan timeSpan = d - s_BuildingData.business.startTime;
+		TimeSpan timeSpan = now - s_BuildingData.business.startTime;
 		// One production unit per whole elapsed minute, capped at ProductMax. For example, 95 s
 		// gives 1 unit, and 30 min with ProductMax 20 gives 20.
-		int num = (int)(timeSpan.TotalSeconds / 60.0);
-		num = Math.Min(num, this.m_BuildingTemplete.ProductMax);
-		if (num <= 0)
+		int productCount = (int)(timeSpan.TotalSeconds / 60.0);
+		productCount = Math.Min(productCount, this.m_BuildingTemplete.ProductMax);
+		if (productCount <= 0)
 		{
 			return;
 		}
 		// Per-mille multiplier. The base is 1000, and each assigned citizen adds its gold or sp
 		// stat. For example, citizens with 100 and 50 give 1150, which is ×1.15.
-		int num2 = 1000;
+		int citizenMultiplier = 1000;
 		for (int i = 0; i < 3; i++)
 		{
 			// A citizen slot of -1 is empty. This loop reads exactly three slots, whatever
@@ -2105,93 +2105,93 @@ public class Building : Unit
 				{
 					if (this.m_BuildingTemplete.Type == ENUM_UnitType.ENUM_UnitType_Gold)
 					{
-						num2 += s_CitizenData.gold;
+						citizenMultiplier += s_CitizenData.gold;
 					}
 					else if (this.m_BuildingTemplete.Type == ENUM_UnitType.ENUM_UnitType_SP)
 					{
-						num2 += s_CitizenData.sp;
+						citizenMultiplier += s_CitizenData.sp;
 					}
 				}
 			}
 		}
-		int buildingLv = Project2App.instance.roleSystem.GetRoleData().GetBuildingLv(s_BuildingData2);
+		int buildingLv = Project2App.instance.roleSystem.GetRoleData().GetBuildingLv(teleportData);
 		// The teleport level is floored at 1 before the location bonus is looked up.
 		buildingLv = Math.Max(1, buildingLv);
 		// Location bonus in percent, turned into a factor. A bonus of 10 gives 110, which is
 		// ×1.10.
-		float num3 = (float)C_RoleDataEx.CalLocationLvPlus(buildingLv, s_TempBuildingData.locationLv);
-		num3 += 100f;
+		float locationPercent = (float)C_RoleDataEx.CalLocationLvPlus(buildingLv, s_TempBuildingData.locationLv);
+		locationPercent += 100f;
 		// Worked example: ProductPrice 2 × 1150/1000 = 2.3 per minute, then × 110/100 = 2.53. Over
 		// 30 minutes (int)(30 × 2.53) = 75.
-		float num4 = this.m_BuildingTemplete.ProductPrice * num2 / 1000f;
-		num4 *= num3 / 100f;
-		int num5 = (int)((float)num * num4);
+		float incomePerUnit = this.m_BuildingTemplete.ProductPrice * citizenMultiplier / 1000f;
+		incomePerUnit *= locationPercent / 100f;
+		int income = (int)((float)productCount * incomePerUnit);
 		// Truncation can round small yields to zero. The method then returns with startTime
 		// unchanged, so the minutes keep accruing.
-		if (num5 <= 0)
+		if (income <= 0)
 		{
 			return;
 		}
-		int num6 = 0;
-		int num7 = 0;
-		int num8 = 0;
-		float num9 = 0f;
+		int newTotal = 0;
+		int storageMax = 0;
+		int overflow = 0;
+		float overflowRatio = 0f;
 		if (this.m_BuildingTemplete.Type == ENUM_UnitType.ENUM_UnitType_Gold)
 		{
-			num6 = num5 + Project2App.instance.roleSystem.GetRoleData().baseRoleData.gold;
-			num7 = Project2App.instance.roleSystem.GetRoleData().baseRoleData.resGoldMax;
+			newTotal = income + Project2App.instance.roleSystem.GetRoleData().baseRoleData.gold;
+			storageMax = Project2App.instance.roleSystem.GetRoleData().baseRoleData.resGoldMax;
 		}
 		else if (this.m_BuildingTemplete.Type == ENUM_UnitType.ENUM_UnitType_SP)
 		{
-			num6 = num5 + Project2App.instance.roleSystem.GetRoleData().baseRoleData.sp;
-			num7 = Project2App.instance.roleSystem.GetRoleData().baseRoleData.resSPMax;
+			newTotal = income + Project2App.instance.roleSystem.GetRoleData().baseRoleData.sp;
+			storageMax = Project2App.instance.roleSystem.GetRoleData().baseRoleData.resSPMax;
 		}
 		// Overflow above the storage cap is not paid. Its share of the yield is remembered so
 		// those minutes can be given back. For example, gold 990, cap 1000 and yield 75 give 65
 		// over, a ratio of 0.867 and a payout of 10.
-		if (num6 > num7)
+		if (newTotal > storageMax)
 		{
-			num8 = num6 - num7;
-			num9 = (float)num8 / (float)num5;
-			num5 -= num8;
+			overflow = newTotal - storageMax;
+			overflowRatio = (float)overflow / (float)income;
+			income -= overflow;
 		}
 		if (this.m_BuildingTemplete.Type == ENUM_UnitType.ENUM_UnitType_Gold)
 		{
-			if (num5 > 0)
+			if (income > 0)
 			{
 				// The pre-harvest amount is kept so the flying icons can count up from it.
 				// ShowResourceAnimation passes it on as IntAttrib.
 				this.m_TempResourceCount = Project2App.instance.roleSystem.GetRoleData().baseRoleData.gold;
-				Project2App.instance.roleSystem.AddGold(num5, true);
+				Project2App.instance.roleSystem.AddGold(income, true);
 				Project2App.PlaySoundEffectOneShotByGUID(20030);
 			}
 		}
-		else if (this.m_BuildingTemplete.Type == ENUM_UnitType.ENUM_UnitType_SP && num5 > 0)
+		else if (this.m_BuildingTemplete.Type == ENUM_UnitType.ENUM_UnitType_SP && income > 0)
 		{
 			this.m_TempResourceCount = Project2App.instance.roleSystem.GetRoleData().baseRoleData.sp;
-			Project2App.instance.roleSystem.AddSP(num5, true);
+			Project2App.instance.roleSystem.AddSP(income, true);
 			Project2App.PlaySoundEffectOneShotByGUID(20031);
 		}
 		// Production restarts now. If storage overflowed, startTime is moved back so the unpaid
 		// minutes stay collectable.
 		s_BuildingData.business.startTime = DateTime.UtcNow + Project2App.instance.CorrectionTime;
-		if (num9 > 0f)
+		if (overflowRatio > 0f)
 		{
 			// Continuing the example: (int)(30 × 0.867) = 26 minutes, so startTime moves back 1560
 			// s.
-			int num10 = (int)((int)((float)num * num9) * 60f);
-			s_BuildingData.business.startTime = s_BuildingData.business.startTime.AddSeconds((double)(-(double)num10));
+			int returnedSeconds = (int)((int)((float)productCount * overflowRatio) * 60f);
+			s_BuildingData.business.startTime = s_BuildingData.business.startTime.AddSeconds((double)(-(double)returnedSeconds));
 		}
 		// The server is told the full elapsed unit count, not the capped payout.
-		JsonSlot_Farm.BusinessHarvest(this.m_GUID, num);
+		JsonSlot_Farm.BusinessHarvest(this.m_GUID, productCount);
 		if (this.m_ResourceIcon != null || this.m_ResourceFilledIcon != null)
 		{
 			this.m_ResourceIcon.SetActive(false);
 			this.m_ResourceFilledIcon.SetActive(false);
-			if (num5 > 0)
+			if (income > 0)
 			{
-				this.ShowCollectNumber(num5);
-				this.BeginShowResourceAnimation(num5);
+				this.ShowCollectNumber(income);
+				this.BeginShowResourceAnimation(income);
 			}
 		}
 	}
