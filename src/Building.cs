@@ -923,19 +923,19 @@ public class Building : Unit
 		}
 		// The number of flying icons grows with log8(income)². For example, 4096 gives log8 = 4,
 		// 16/1.5 = 10.67, so 10 icons. The count is kept within 1..100.
-		int num = (int)(Mathf.Log((float)income, 8f) * (Mathf.Log((float)income, 8f) / 1.5f));
-		if (num <= 0)
+		int iconCount = (int)(Mathf.Log((float)income, 8f) * (Mathf.Log((float)income, 8f) / 1.5f));
+		if (iconCount <= 0)
 		{
-			num = 1;
+			iconCount = 1;
 		}
-		else if (num > 100)
+		else if (iconCount > 100)
 		{
-			num = 100;
+			iconCount = 100;
 		}
 		// The first icon is spawned at once with first = true, and the rest follow 0.05 s apart.
 		// So a count of 10 spawns 1 now plus 9 invoked.
 		this.ShowResourceAnimation(true);
-		for (int i = 1; i < num; i++)
+		for (int i = 1; i < iconCount; i++)
 		{
 			float time = (float)i * 0.05f;
 			base.Invoke("ShowResourceAnimation", time);
@@ -949,33 +949,33 @@ public class Building : Unit
 
 	private void ShowResourceAnimation(bool first)
 	{
-		GameObject original = null;
+		GameObject iconPrefab = null;
 		if (this.m_BuildingTemplete.Type == ENUM_UnitType.ENUM_UnitType_Gold)
 		{
-			original = Singleton<PrefabManager>.instance.Load("Prefabs/Effect/Gold_PL");
+			iconPrefab = Singleton<PrefabManager>.instance.Load("Prefabs/Effect/Gold_PL");
 		}
 		else if (this.m_BuildingTemplete.Type == ENUM_UnitType.ENUM_UnitType_SP)
 		{
-			original = Singleton<PrefabManager>.instance.Load("Prefabs/Effect/Soul_PL");
+			iconPrefab = Singleton<PrefabManager>.instance.Load("Prefabs/Effect/Soul_PL");
 		}
-		GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(original);
-		gameObject.transform.parent = base.transform;
+		GameObject icon = UnityEngine.Object.Instantiate<GameObject>(iconPrefab);
+		icon.transform.parent = base.transform;
 		Vector3 position = new Vector3(base.transform.position.x, base.transform.position.y + this.m_Animator.Sprite.GetBounds().size.y / 2f, -52f);
 		position.x += (float)UnityEngine.Random.Range(-5, 5);
 		position.y += (float)UnityEngine.Random.Range(-5, 5);
-		gameObject.transform.position = position;
-		ResourceIconAnimator component = gameObject.GetComponent<ResourceIconAnimator>();
+		icon.transform.position = position;
+		ResourceIconAnimator iconAnimator = icon.GetComponent<ResourceIconAnimator>();
 		if (this.m_BuildingTemplete.Type == ENUM_UnitType.ENUM_UnitType_Gold)
 		{
-			component.Init(GUIHUD.instance.GetGoldIconTransform(), 800f, true, ENUM_ResourceIconAnimateType.ENUM_ResourceIconAnimateType_1, new Action<bool, int>(GUIHUD.instance.ShowGoldIconEffect), true);
+			iconAnimator.Init(GUIHUD.instance.GetGoldIconTransform(), 800f, true, ENUM_ResourceIconAnimateType.ENUM_ResourceIconAnimateType_1, new Action<bool, int>(GUIHUD.instance.ShowGoldIconEffect), true);
 		}
 		else if (this.m_BuildingTemplete.Type == ENUM_UnitType.ENUM_UnitType_SP)
 		{
-			component.Init(GUIHUD.instance.GetSoulIconTransform(), 800f, true, ENUM_ResourceIconAnimateType.ENUM_ResourceIconAnimateType_1, new Action<bool, int>(GUIHUD.instance.ShowSPIconEffect), true);
+			iconAnimator.Init(GUIHUD.instance.GetSoulIconTransform(), 800f, true, ENUM_ResourceIconAnimateType.ENUM_ResourceIconAnimateType_1, new Action<bool, int>(GUIHUD.instance.ShowSPIconEffect), true);
 		}
-		component.BoolAttrib = first;
-		component.IntAttrib = this.m_TempResourceCount;
-		gameObject.SetActive(true);
+		iconAnimator.BoolAttrib = first;
+		iconAnimator.IntAttrib = this.m_TempResourceCount;
+		icon.SetActive(true);
 	}
 
 	/// <summary>
@@ -1219,19 +1219,19 @@ public class Building : Unit
 	{
 		if (this.guiHPBar == null)
 		{
-			GameObject gameObject = null;
+			GameObject hpBar = null;
 			if (Project2App.instance.mapManager.GameMode == ENUM_GameMode.ENUM_GameMode_Manage)
 			{
-				gameObject = UnityEngine.Object.Instantiate<GameObject>(GUIHUD.instance.GetBuildingHPBar());
+				hpBar = UnityEngine.Object.Instantiate<GameObject>(GUIHUD.instance.GetBuildingHPBar());
 			}
 			else if (Project2App.instance.mapManager.GameMode == ENUM_GameMode.ENUM_GameMode_Combat)
 			{
-				gameObject = UnityEngine.Object.Instantiate<GameObject>(GUIHUDFight.instance.m_BuildingHPBarRefObj);
+				hpBar = UnityEngine.Object.Instantiate<GameObject>(GUIHUDFight.instance.m_BuildingHPBarRefObj);
 			}
-			gameObject.transform.parent = base.transform;
-			gameObject.transform.position = new Vector3(base.transform.position.x, base.transform.position.y + this.m_Animator.Sprite.GetBounds().size.y + 10f, -50f);
-			gameObject.transform.Find("Background/ProgressBarHighlight").gameObject.GetComponent<tk2dClippedSprite>().color = new Color(1f, 0f, 0f, 1f);
-			this.guiHPBar = gameObject.GetComponent<tk2dUIProgressBar>();
+			hpBar.transform.parent = base.transform;
+			hpBar.transform.position = new Vector3(base.transform.position.x, base.transform.position.y + this.m_Animator.Sprite.GetBounds().size.y + 10f, -50f);
+			hpBar.transform.Find("Background/ProgressBarHighlight").gameObject.GetComponent<tk2dClippedSprite>().color = new Color(1f, 0f, 0f, 1f);
+			this.guiHPBar = hpBar.GetComponent<tk2dUIProgressBar>();
 			this.guiHPBar.Value = 1f;
 			this.guiHPBar.gameObject.SetActive(false);
 		}
@@ -1974,19 +1974,19 @@ public class Building : Unit
 		{
 			return;
 		}
-		int num = 0;
+		int iconCount = 0;
 		// The number of exp icons grows with log1.5(income)²/10. For example, 100 exp gives log ≈
 		// 11.36, 129/10, so 12 icons. The count is kept within 1..100.
-		num = (int)(Mathf.Log((float)income, 1.5f) * (Mathf.Log((float)income, 1.5f) / 10f));
-		if (num <= 0)
+		iconCount = (int)(Mathf.Log((float)income, 1.5f) * (Mathf.Log((float)income, 1.5f) / 10f));
+		if (iconCount <= 0)
 		{
-			num = 1;
+			iconCount = 1;
 		}
-		else if (num > 100)
+		else if (iconCount > 100)
 		{
-			num = 100;
+			iconCount = 100;
 		}
-		for (int i = 0; i < num; i++)
+		for (int i = 0; i < iconCount; i++)
 		{
 			// Exp icons start after 0.5 s and are spaced 0.06 s apart, so 12 icons span about
 			// 0.5–1.16 s.
@@ -1997,14 +1997,14 @@ public class Building : Unit
 
 	private void ShowGameExpAnimation()
 	{
-		GameObject gameObject = Singleton<PrefabManager>.instance.Instantiate("Prefabs/Effect/BuildingPoint");
-		gameObject.transform.parent = base.transform;
+		GameObject expIcon = Singleton<PrefabManager>.instance.Instantiate("Prefabs/Effect/BuildingPoint");
+		expIcon.transform.parent = base.transform;
 		Vector3 position = new Vector3(base.transform.position.x, base.transform.position.y + this.m_Animator.Sprite.GetBounds().size.y / 2f, base.transform.position.z + -51f);
 		position.x += (float)UnityEngine.Random.Range(-5, 5);
 		position.y += (float)UnityEngine.Random.Range(-5, 5);
-		gameObject.transform.position = position;
-		gameObject.GetComponent<ResourceIconAnimator>().Init(GUIHUD.instance.m_PlayerLevelIcon.transform, 600f, true, ENUM_ResourceIconAnimateType.ENUM_ResourceIconAnimateType_1, new Action<bool, int>(GUIHUD.instance.ShowGameExpEffect), true);
-		gameObject.SetActive(true);
+		expIcon.transform.position = position;
+		expIcon.GetComponent<ResourceIconAnimator>().Init(GUIHUD.instance.m_PlayerLevelIcon.transform, 600f, true, ENUM_ResourceIconAnimateType.ENUM_ResourceIconAnimateType_1, new Action<bool, int>(GUIHUD.instance.ShowGameExpEffect), true);
+		expIcon.SetActive(true);
 	}
 
 	public void StorageBuildingComplete()
@@ -2684,16 +2684,16 @@ public class Building : Unit
 	/// </summary>
 	public void BeginShowEnergyAnimation()
 	{
-		int num = 0;
+		int iconCount = 0;
 		if (this.m_BuildingTemplete.Type == ENUM_UnitType.ENUM_UnitType_Tower || this.m_BuildingTemplete.Type == ENUM_UnitType.ENUM_UnitType_Castle)
 		{
-			num = 4;
+			iconCount = 4;
 		}
 		else
 		{
-			num = 1;
+			iconCount = 1;
 		}
-		for (int i = 0; i < num; i++)
+		for (int i = 0; i < iconCount; i++)
 		{
 			float time = (float)i * 0.12f;
 			base.Invoke("ShowEnergyAnimation", time);
@@ -2702,15 +2702,15 @@ public class Building : Unit
 
 	private void ShowEnergyAnimation()
 	{
-		GameObject gameObject = Singleton<PrefabManager>.instance.Instantiate("Prefabs/Effect/ArmyEnergy_PL");
-		gameObject.transform.parent = base.transform;
+		GameObject energyIcon = Singleton<PrefabManager>.instance.Instantiate("Prefabs/Effect/ArmyEnergy_PL");
+		energyIcon.transform.parent = base.transform;
 		Vector3 position = new Vector3(base.transform.position.x, base.transform.position.y + this.m_Animator.Sprite.GetBounds().size.y / 2f, -100f);
 		position.x += (float)UnityEngine.Random.Range(-20, 20);
 		position.y += (float)UnityEngine.Random.Range(-20, 20);
 		position.y += 20f;
-		gameObject.transform.position = position;
-		gameObject.GetComponent<ResourceIconAnimator>().Init(GUIHUDFight.instance.m_EnergyText.transform, 660f, true, ENUM_ResourceIconAnimateType.ENUM_ResourceIconAnimateType_3, new Action<bool, int>(Project2App.instance.combatManager.AddOneEnergyPoint), false);
-		gameObject.SetActive(true);
+		energyIcon.transform.position = position;
+		energyIcon.GetComponent<ResourceIconAnimator>().Init(GUIHUDFight.instance.m_EnergyText.transform, 660f, true, ENUM_ResourceIconAnimateType.ENUM_ResourceIconAnimateType_3, new Action<bool, int>(Project2App.instance.combatManager.AddOneEnergyPoint), false);
+		energyIcon.SetActive(true);
 	}
 
 	/// <summary>
@@ -3060,19 +3060,19 @@ public class Building : Unit
 			this.m_CombatPreviewResourcePanel.transform.parent = base.transform;
 			this.m_CombatPreviewResourcePanel.transform.localPosition = new Vector3(0f, 160f, -51f);
 		}
-		string text = string.Format("+{0:N1}%", locationPlus);
+		string locationPlusText = string.Format("+{0:N1}%", locationPlus);
 		this.m_CombatPreviewResourcePanel.SetActive(true);
-		GameObject gameObject = this.m_CombatPreviewResourcePanel.transform.Find("ResourceIcon").gameObject;
-		TextMeshPro component = this.m_CombatPreviewResourcePanel.transform.Find("ResourceText").GetComponent<TextMeshPro>();
+		GameObject resourceIcon = this.m_CombatPreviewResourcePanel.transform.Find("ResourceIcon").gameObject;
+		TextMeshPro resourceText = this.m_CombatPreviewResourcePanel.transform.Find("ResourceText").GetComponent<TextMeshPro>();
 		if (buildingTemplete.Type == ENUM_UnitType.ENUM_UnitType_Gold)
 		{
-			gameObject.GetComponent<tk2dSprite>().SetSprite("Icon_Gold_2");
+			resourceIcon.GetComponent<tk2dSprite>().SetSprite("Icon_Gold_2");
 		}
 		else if (buildingTemplete.Type == ENUM_UnitType.ENUM_UnitType_SP)
 		{
-			gameObject.GetComponent<tk2dSprite>().SetSprite("Icon_Soul_2");
+			resourceIcon.GetComponent<tk2dSprite>().SetSprite("Icon_Soul_2");
 		}
-		component.text = text;
+		resourceText.text = locationPlusText;
 	}
 
 	private void CloseCombatPreviewResourcePanel()
