@@ -2231,9 +2231,9 @@ public class Building : Unit
 				for (int j = 0; j < 2; j++)
 				{
 					Tile tile = Project2App.instance.mapManager.GetTile(Project2App.instance.mapManager.TileIndex((uint)(current.Value.x - i), (uint)(current.Value.y - j)));
-					Vector2 vector = new Vector2(tile.gameObject.transform.position.x, tile.gameObject.transform.position.y);
-					vector.y += 24f;
-					if (this.m_DeployRadiusIndicator.GetComponent<Collider2D>().OverlapPoint(vector))
+					Vector2 testPoint = new Vector2(tile.gameObject.transform.position.x, tile.gameObject.transform.position.y);
+					testPoint.y += 24f;
+					if (this.m_DeployRadiusIndicator.GetComponent<Collider2D>().OverlapPoint(testPoint))
 					{
 						this.m_DeployTiles.Add(tile);
 					}
@@ -2261,17 +2261,17 @@ public class Building : Unit
 		{
 			if (s_BuildingData.bunker.citizenGUID[i] != -1)
 			{
-				bool flag = false;
+				bool isPlaced = false;
 				for (int j = 0; j < this.m_DeployTiles.Count; j++)
 				{
 					if ((int)this.m_DeployTiles[j].GetIndex() == s_BuildingData.bunker.defPosIndex[i])
 					{
 						this.CreateGuard(s_BuildingData, i, this.m_DeployTiles[j]);
-						flag = true;
+						isPlaced = true;
 						break;
 					}
 				}
-				if (!flag)
+				if (!isPlaced)
 				{
 					int index = Project2App.instance.mapManager.FindEmptyDeployPoint(this.m_GUID);
 					for (int k = 0; k < this.m_DeployTiles.Count; k++)
@@ -2303,10 +2303,10 @@ public class Building : Unit
 			{
 				// The path must match the name CreateGuard gives, "Guard" + citizen GUID under the
 				// marker clone.
-				Transform transform = Project2App.instance.mapManager.GetTile((uint)s_BuildingData.bunker.defPosIndex[i]).transform.Find("DeployMarker(Clone)/Guard" + s_BuildingData.bunker.citizenGUID[i]);
-				if (transform != null)
+				Transform guard = Project2App.instance.mapManager.GetTile((uint)s_BuildingData.bunker.defPosIndex[i]).transform.Find("DeployMarker(Clone)/Guard" + s_BuildingData.bunker.citizenGUID[i]);
+				if (guard != null)
 				{
-					UnityEngine.Object.Destroy(transform.gameObject);
+					UnityEngine.Object.Destroy(guard.gameObject);
 				}
 			}
 		}
@@ -2324,28 +2324,28 @@ public class Building : Unit
 	{
 		S_CitizenData s_CitizenData = Project2App.instance.roleSystem.GetRoleData().citizenData[buildingData.bunker.citizenGUID[index]];
 		S_Citizen_Tmp data = GameDataDB.CitizenDB.GetData(s_CitizenData.tmpID);
-		string text = "B_" + data.ResID;
-		GameObject gameObject = Project2App.instance.mapManager.AgentManager.PreLoadedAgentPrefab[text];
-		if (gameObject == null)
+		string prefabName = "B_" + data.ResID;
+		GameObject guardPrefab = Project2App.instance.mapManager.AgentManager.PreLoadedAgentPrefab[prefabName];
+		if (guardPrefab == null)
 		{
-			Debug.LogError("找不到角色資源: " + text);
+			Debug.LogError("找不到角色資源: " + prefabName);
 			return;
 		}
-		GameObject gameObject2 = UnityEngine.Object.Instantiate<GameObject>(gameObject);
-		Citizen component = gameObject2.GetComponent<Citizen>();
-		component.Init(s_CitizenData.guid);
-		component.Show();
-		gameObject2.name = "Guard" + buildingData.bunker.citizenGUID[index];
-		gameObject2.transform.parent = deployTile.GetDeployMarker().transform;
-		gameObject2.transform.localPosition = new Vector3(0f, -54f, -0.001f);
-		gameObject2.transform.localScale = new Vector3(1f, 1f, 1f);
-		gameObject2.transform.position = new Vector3(gameObject2.transform.position.x, gameObject2.transform.position.y, MapManager.GetBuildingZ(gameObject2.transform.position.y, 1));
-		component.attackRangeCollider.SetActive(true);
-		component.attackRangeCollider.GetComponent<tk2dSprite>().color = new Color(0.25f, 0.25f, 0.25f, 1f);
-		gameObject2.GetComponent<tk2dSpriteAnimator>().Play("nIdle-BR");
-		gameObject2.GetComponent<tk2dSprite>().color = new Color(0.25f, 0.25f, 0.25f, 1f);
-		gameObject2.SetActive(true);
-		UnityEngine.Object.Destroy(component);
+		GameObject guard = UnityEngine.Object.Instantiate<GameObject>(guardPrefab);
+		Citizen citizen = guard.GetComponent<Citizen>();
+		citizen.Init(s_CitizenData.guid);
+		citizen.Show();
+		guard.name = "Guard" + buildingData.bunker.citizenGUID[index];
+		guard.transform.parent = deployTile.GetDeployMarker().transform;
+		guard.transform.localPosition = new Vector3(0f, -54f, -0.001f);
+		guard.transform.localScale = new Vector3(1f, 1f, 1f);
+		guard.transform.position = new Vector3(guard.transform.position.x, guard.transform.position.y, MapManager.GetBuildingZ(guard.transform.position.y, 1));
+		citizen.attackRangeCollider.SetActive(true);
+		citizen.attackRangeCollider.GetComponent<tk2dSprite>().color = new Color(0.25f, 0.25f, 0.25f, 1f);
+		guard.GetComponent<tk2dSpriteAnimator>().Play("nIdle-BR");
+		guard.GetComponent<tk2dSprite>().color = new Color(0.25f, 0.25f, 0.25f, 1f);
+		guard.SetActive(true);
+		UnityEngine.Object.Destroy(citizen);
 	}
 
 	public void ShowLocationLV()
