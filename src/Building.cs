@@ -262,11 +262,11 @@ public class Building : Unit
 				// Scale follows SpaceY. For example, SpaceY 4 gives 4/8 × 0.9 = 0.45.
 				this.m_SelfRangeCollider.transform.localScale = new Vector3((float)this.m_BuildingTemplete.SpaceY / 8f * 0.9f, (float)this.m_BuildingTemplete.SpaceY / 8f * 0.9f, 1f);
 				this.m_SelfRangeCollider.SetActive(true);
-				PolygonCollider2D component = this.m_SelfRangeCollider.GetComponent<PolygonCollider2D>();
+				PolygonCollider2D polygonCollider = this.m_SelfRangeCollider.GetComponent<PolygonCollider2D>();
 				// The polygon points are copied pre-scaled by the collider's scale, so users of
 				// m_SelfRangeColliderPoints get scaled offsets.
-				this.m_SelfRangeColliderPoints = component.points;
-				for (int j = 0; j < component.GetTotalPointCount(); j++)
+				this.m_SelfRangeColliderPoints = polygonCollider.points;
+				for (int j = 0; j < polygonCollider.GetTotalPointCount(); j++)
 				{
 					this.m_SelfRangeColliderPoints[j].x = this.m_SelfRangeColliderPoints[j].x * this.m_SelfRangeCollider.transform.localScale.x;
 					this.m_SelfRangeColliderPoints[j].y = this.m_SelfRangeColliderPoints[j].y * this.m_SelfRangeCollider.transform.localScale.y;
@@ -293,9 +293,9 @@ public class Building : Unit
 		{
 			this.m_DeployRadiusIndicator = UnityEngine.Object.Instantiate<GameObject>(Project2App.instance.mapManager.m_RadiusIndicatorPrefab);
 			this.m_DeployRadiusIndicator.transform.parent = base.gameObject.transform;
-			Vector3 position2 = base.gameObject.transform.position;
-			position2.y += 48f;
-			this.m_DeployRadiusIndicator.transform.position = position2;
+			Vector3 position = base.gameObject.transform.position;
+			position.y += 48f;
+			this.m_DeployRadiusIndicator.transform.position = position;
 			this.m_DeployRadiusIndicator.transform.localScale = new Vector3(0.75f, 0.75f, 1f);
 			this.m_DeployRadiusIndicator.GetComponent<Renderer>().enabled = false;
 		}
@@ -474,11 +474,11 @@ public class Building : Unit
 			{
 				// The far edges lie at -SpaceY and -SpaceX. The door is the tile one step back
 				// inside, hence the +1.
-				int y2 = -this.m_BuildingTemplete.SpaceY;
-				if (this.FindPathToTeleport(k, y2))
+				int farY = -this.m_BuildingTemplete.SpaceY;
+				if (this.FindPathToTeleport(k, farY))
 				{
-					this.entryTile = Project2App.instance.mapManager.GetTile(this.m_LocatedTile.GetX() + (uint)k, this.m_LocatedTile.GetY() + (uint)y2);
-					this.doorTile = Project2App.instance.mapManager.GetTile(this.m_LocatedTile.GetX() + (uint)k, this.m_LocatedTile.GetY() + (uint)y2 + 1u);
+					this.entryTile = Project2App.instance.mapManager.GetTile(this.m_LocatedTile.GetX() + (uint)k, this.m_LocatedTile.GetY() + (uint)farY);
+					this.doorTile = Project2App.instance.mapManager.GetTile(this.m_LocatedTile.GetX() + (uint)k, this.m_LocatedTile.GetY() + (uint)farY + 1u);
 					break;
 				}
 			}
@@ -487,11 +487,11 @@ public class Building : Unit
 		{
 			for (int l = 0; l > -this.m_BuildingTemplete.SpaceY; l--)
 			{
-				int x2 = -this.m_BuildingTemplete.SpaceX;
-				if (this.FindPathToTeleport(x2, l))
+				int farX = -this.m_BuildingTemplete.SpaceX;
+				if (this.FindPathToTeleport(farX, l))
 				{
-					this.entryTile = Project2App.instance.mapManager.GetTile(this.m_LocatedTile.GetX() + (uint)x2, this.m_LocatedTile.GetY() + (uint)l);
-					this.doorTile = Project2App.instance.mapManager.GetTile(this.m_LocatedTile.GetX() + (uint)x2 + 1u, this.m_LocatedTile.GetY() + (uint)l);
+					this.entryTile = Project2App.instance.mapManager.GetTile(this.m_LocatedTile.GetX() + (uint)farX, this.m_LocatedTile.GetY() + (uint)l);
+					this.doorTile = Project2App.instance.mapManager.GetTile(this.m_LocatedTile.GetX() + (uint)farX + 1u, this.m_LocatedTile.GetY() + (uint)l);
 					break;
 				}
 			}
@@ -522,13 +522,13 @@ public class Building : Unit
 	/// </summary>
 	public bool FindPathToTeleport(int x, int y)
 	{
-		bool flag = false;
+		bool hasPath = false;
 		Tile tile = Project2App.instance.mapManager.GetTile(this.m_LocatedTile.GetX() + (uint)x, this.m_LocatedTile.GetY() + (uint)y);
 		if (tile != null && tile.GetTileType() == ENUM_UnitType.ENUM_UnitType_Road)
 		{
-			int x2 = (int)(this.m_LocatedTile.GetX() + (uint)x);
-			int y2 = (int)(this.m_LocatedTile.GetY() + (uint)y);
-			Project2App.instance.mapManager.SetAStarStart(x2, y2);
+			int startX = (int)(this.m_LocatedTile.GetX() + (uint)x);
+			int startY = (int)(this.m_LocatedTile.GetY() + (uint)y);
+			Project2App.instance.mapManager.SetAStarStart(startX, startY);
 			S_BuildingData s_BuildingData = null;
 			switch (Project2App.instance.mapManager.GameMode)
 			{
@@ -548,11 +548,11 @@ public class Building : Unit
 			Project2App.instance.mapManager.SetAStarTarget(s_BuildingData.x, s_BuildingData.y);
 			if (Project2App.instance.mapManager.GetAStar().FindPath() == 1)
 			{
-				flag = true;
+				hasPath = true;
 			}
 			Project2App.instance.mapManager.UpdateAStarMapData(s_BuildingData.tmpID, s_BuildingData.x, s_BuildingData.y, MapManager.GridType.GRID_FLAG_NORMAL);
 		}
-		if (flag)
+		if (hasPath)
 		{
 			this.isConnectTeleport = true;
 			return true;
@@ -634,7 +634,7 @@ public class Building : Unit
 		{
 			return;
 		}
-		ENUM_BuildingState state = this.m_State;
+		ENUM_BuildingState oldState = this.m_State;
 		this.m_State = newState;
 		s_BuildingData.state = newState;
 		switch (newState)
@@ -647,7 +647,7 @@ public class Building : Unit
 					// When leaving Destroyed, business timing is kept and citizens are only
 					// re-sent. Any other transition to Normal restarts business data, except
 					// during road editing.
-					if (state != ENUM_BuildingState.ENUM_BuildingState_Destroyed)
+					if (oldState != ENUM_BuildingState.ENUM_BuildingState_Destroyed)
 					{
 						if (!Project2App.instance.mapManager.RoadEditMode)
 						{
@@ -670,7 +670,7 @@ public class Building : Unit
 			break;
 		case ENUM_BuildingState.ENUM_BuildingState_Build:
 		case ENUM_BuildingState.ENUM_BuildingState_Upgrade:
-			if ((Project2App.instance.mapManager.GameMode == ENUM_GameMode.ENUM_GameMode_Manage || Project2App.instance.mapManager.GameMode == ENUM_GameMode.ENUM_GameMode_Visit) && this.m_IsInited && Project2App.instance.mapManager.IsMapInitialed && C_RoleDataEx.IsBizBuildingUnit(this.m_BuildingTemplete.Type) && state != ENUM_BuildingState.ENUM_BuildingState_Destroyed && Project2App.instance.mapManager.AgentManager != null)
+			if ((Project2App.instance.mapManager.GameMode == ENUM_GameMode.ENUM_GameMode_Manage || Project2App.instance.mapManager.GameMode == ENUM_GameMode.ENUM_GameMode_Visit) && this.m_IsInited && Project2App.instance.mapManager.IsMapInitialed && C_RoleDataEx.IsBizBuildingUnit(this.m_BuildingTemplete.Type) && oldState != ENUM_BuildingState.ENUM_BuildingState_Destroyed && Project2App.instance.mapManager.AgentManager != null)
 			{
 				Project2App.instance.mapManager.AgentManager.StopCitizen(this);
 			}
@@ -678,7 +678,7 @@ public class Building : Unit
 		case ENUM_BuildingState.ENUM_BuildingState_Disable:
 			if (Project2App.instance.mapManager.GameMode == ENUM_GameMode.ENUM_GameMode_Manage || Project2App.instance.mapManager.GameMode == ENUM_GameMode.ENUM_GameMode_Visit)
 			{
-				if (this.m_IsInited && Project2App.instance.mapManager.IsMapInitialed && C_RoleDataEx.IsBizBuildingUnit(this.m_BuildingTemplete.Type) && state != ENUM_BuildingState.ENUM_BuildingState_Destroyed)
+				if (this.m_IsInited && Project2App.instance.mapManager.IsMapInitialed && C_RoleDataEx.IsBizBuildingUnit(this.m_BuildingTemplete.Type) && oldState != ENUM_BuildingState.ENUM_BuildingState_Destroyed)
 				{
 					if (Project2App.instance.mapManager.AgentManager != null)
 					{
@@ -832,8 +832,8 @@ public class Building : Unit
 	{
 		// Remaining time uses server-corrected UTC. It goes negative once the required time has
 		// passed.
-		DateTime d = DateTime.UtcNow + Project2App.instance.CorrectionTime;
-		this.m_BuildLeftTime = requiredTime - (d - beginTime);
+		DateTime now = DateTime.UtcNow + Project2App.instance.CorrectionTime;
+		this.m_BuildLeftTime = requiredTime - (now - beginTime);
 		return WelriNia.TimeSpanToString(this.m_BuildLeftTime);
 	}
 
@@ -2898,14 +2898,14 @@ public class Building : Unit
 					S_BuildingData s_BuildingData = Project2App.instance.roleSystem.GetRoleData().buildingData[this.m_GUID];
 					if (s_BuildingData.business.startTime > new DateTime(1970, 1, 1))
 					{
-						DateTime d = DateTime.UtcNow + Project2App.instance.CorrectionTime;
-						if (d > s_BuildingData.business.startTime)
+						DateTime now = DateTime.UtcNow + Project2App.instance.CorrectionTime;
+						if (now > s_BuildingData.business.startTime)
 						{
-							TimeSpan timeSpan = d - s_BuildingData.business.startTime;
+							TimeSpan timeSpan = now - s_BuildingData.business.startTime;
 							// The collect icon appears only after 60 × level + 120 s of
 							// production. Level 3 gives 300 s.
-							int num = 60 * Project2App.instance.roleSystem.GetRoleData().GetBuildingLv(s_BuildingData) + 120;
-							if (timeSpan.TotalSeconds >= (double)num)
+							int waitSeconds = 60 * Project2App.instance.roleSystem.GetRoleData().GetBuildingLv(s_BuildingData) + 120;
+							if (timeSpan.TotalSeconds >= (double)waitSeconds)
 							{
 								this.m_StatePanel2.SetActive(false);
 								this.m_StatePanel1.SetActive(false);
@@ -2941,8 +2941,8 @@ public class Building : Unit
 				{
 					if (this.m_BuildingTemplete.Type == ENUM_UnitType.ENUM_UnitType_Gold)
 					{
-						int resGoldMax2 = Project2App.instance.roleSystem.GetRoleData().baseRoleData.resGoldMax;
-						if (Project2App.instance.roleSystem.GetRoleData().baseRoleData.gold < resGoldMax2)
+						int resGoldMax = Project2App.instance.roleSystem.GetRoleData().baseRoleData.resGoldMax;
+						if (Project2App.instance.roleSystem.GetRoleData().baseRoleData.gold < resGoldMax)
 						{
 							this.m_ResourceIcon.SetActive(true);
 							this.m_ResourceFilledIcon.SetActive(false);
@@ -2950,8 +2950,8 @@ public class Building : Unit
 					}
 					else if (this.m_BuildingTemplete.Type == ENUM_UnitType.ENUM_UnitType_SP)
 					{
-						int resSPMax2 = Project2App.instance.roleSystem.GetRoleData().baseRoleData.resSPMax;
-						if (Project2App.instance.roleSystem.GetRoleData().baseRoleData.sp < resSPMax2)
+						int resSPMax = Project2App.instance.roleSystem.GetRoleData().baseRoleData.resSPMax;
+						if (Project2App.instance.roleSystem.GetRoleData().baseRoleData.sp < resSPMax)
 						{
 							this.m_ResourceIcon.SetActive(true);
 							this.m_ResourceFilledIcon.SetActive(false);
@@ -2967,11 +2967,11 @@ public class Building : Unit
 			{
 				if (!Project2App.instance.mapManager.RoadEditMode)
 				{
-					S_BuildingData s_BuildingData2 = Project2App.instance.roleSystem.GetRoleData().buildingData[this.m_GUID];
+					S_BuildingData s_BuildingData = Project2App.instance.roleSystem.GetRoleData().buildingData[this.m_GUID];
 					// An empty citizen slot within MaxCitizen shows the missing-citizen icon.
 					for (int i = 0; i < this.m_BuildingTemplete.MaxCitizen; i++)
 					{
-						if (s_BuildingData2.business.citizenGUID[i] == -1)
+						if (s_BuildingData.business.citizenGUID[i] == -1)
 						{
 							this.m_StatePanel2.SetActive(false);
 							if (this.m_ResourceIcon != null)
@@ -2997,12 +2997,12 @@ public class Building : Unit
 			{
 				if (!Project2App.instance.mapManager.RoadEditMode)
 				{
-					S_BuildingData s_BuildingData3 = Project2App.instance.roleSystem.GetRoleData().buildingData[this.m_GUID];
+					S_BuildingData s_BuildingData = Project2App.instance.roleSystem.GetRoleData().buildingData[this.m_GUID];
 					for (int j = 0; j < this.m_BuildingTemplete.MaxCitizen; j++)
 					{
 						// A bunker slot without a citizen stops at the missing-citizen icon. A
 						// citizen without a position sets the disabled icon and keeps scanning.
-						if (s_BuildingData3.bunker.citizenGUID[j] == -1 || s_BuildingData3.bunker.defPosIndex[j] == -1)
+						if (s_BuildingData.bunker.citizenGUID[j] == -1 || s_BuildingData.bunker.defPosIndex[j] == -1)
 						{
 							this.m_StatePanel2.SetActive(false);
 							if (this.m_ResourceIcon != null)
@@ -3014,7 +3014,7 @@ public class Building : Unit
 								this.m_ResourceFilledIcon.SetActive(false);
 							}
 							this.m_StatePanel1.SetActive(true);
-							if (s_BuildingData3.bunker.citizenGUID[j] == -1)
+							if (s_BuildingData.bunker.citizenGUID[j] == -1)
 							{
 								this.m_StateIcon1.SetSprite("Icon_Citizen_ExistN_new");
 								return;
