@@ -1532,20 +1532,20 @@ public class Building : Unit
 		this.CheckCreatBuildHpBar();
 		// The rebuild duration grows with the square root of MaxHP and is clamped to 2..8 s. MaxHP
 		// 1250 gives √0.25 × 6.5 + 1.5 = 4.75 s, and MaxHP 5000 gives 8 s.
-		float num = Mathf.Pow((float)this.m_BuildingTemplete.Attr.MaxHP / 5000f, 0.5f) * 6.5f + 1.5f;
-		num = Mathf.Clamp(num, 2f, 8f);
+		float duration = Mathf.Pow((float)this.m_BuildingTemplete.Attr.MaxHP / 5000f, 0.5f) * 6.5f + 1.5f;
+		duration = Mathf.Clamp(duration, 2f, 8f);
 		this.guiHPBar.gameObject.SetActive(true);
 		this.guiHPBar.Value = 0f;
 		DOTween.To(() => this.guiHPBar.Value, delegate(float x)
 		{
 			this.guiHPBar.Value = x;
-		}, 1f, num).SetEase(Ease.Linear).OnComplete(new TweenCallback(this.EndRebuilding));
+		}, 1f, duration).SetEase(Ease.Linear).OnComplete(new TweenCallback(this.EndRebuilding));
 		tk2dClippedSprite sprite = this.guiHPBar.transform.Find("Background/ProgressBarHighlight").gameObject.GetComponent<tk2dClippedSprite>();
 		sprite.color = new Color(1f, 0f, 1f, 1f);
 		DOTween.To(() => sprite.color, delegate(Color x)
 		{
 			sprite.color = x;
-		}, new Color(1f, 1f, 1f, 1f), num).SetEase(Ease.Linear);
+		}, new Color(1f, 1f, 1f, 1f), duration).SetEase(Ease.Linear);
 		Project2App.instance.mapManager.IsMapRebuilding = true;
 		// Each StartRebuilding must be matched by one EndRebuilding. The map stays in rebuilding
 		// state until the count returns to zero.
