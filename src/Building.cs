@@ -937,8 +937,7 @@ public class Building : Unit
 		this.ShowResourceAnimation(true);
 		for (int i = 1; i < iconCount; i++)
 		{
-			float time = (float)i * 0.05f;
-			base.Invoke("ShowResourceAnimation", time);
+			base.Invoke("ShowResourceAnimation", (float)i * 0.05f);
 		}
 	}
 
@@ -1153,8 +1152,7 @@ public class Building : Unit
 		{
 			this.OnBeDestroy();
 		}
-		float newValue = (float)buildingCombatData.hp / (float)this.m_BuildingTemplete.Attr.MaxHP;
-		this.UpdateBuildHpBar(newValue);
+		this.UpdateBuildHpBar((float)buildingCombatData.hp / (float)this.m_BuildingTemplete.Attr.MaxHP);
 		if (skillTemplete.Effect_ResID != null)
 		{
 			Vector3 position = base.transform.position;
@@ -1990,8 +1988,7 @@ public class Building : Unit
 		{
 			// Exp icons start after 0.5 s and are spaced 0.06 s apart, so 12 icons span about
 			// 0.5–1.16 s.
-			float time = (float)i * 0.06f + 0.5f;
-			base.Invoke("ShowGameExpAnimation", time);
+			base.Invoke("ShowGameExpAnimation", (float)i * 0.06f + 0.5f);
 		}
 	}
 
@@ -2695,8 +2692,7 @@ public class Building : Unit
 		}
 		for (int i = 0; i < iconCount; i++)
 		{
-			float time = (float)i * 0.12f;
-			base.Invoke("ShowEnergyAnimation", time);
+			base.Invoke("ShowEnergyAnimation", (float)i * 0.12f);
 		}
 	}
 
