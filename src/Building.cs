@@ -217,14 +217,14 @@ public class Building : Unit
 					localPosition.x -= 35f;
 					localPosition.y += 72f;
 					this.m_LocationLVRadiusIndicators[i].transform.position = localPosition;
-					this.m_LocationLVRadiusIndicators[i].transform.localScale = new Vector3((float)(i + 1) * 8f / 8f, (float)(i + 1) * 8f / 8f, 1f);
+					this.m_LocationLVRadiusIndicators[i].transform.localScale = new Vector3((i + 1) * 8f / 8f, (i + 1) * 8f / 8f, 1f);
 					if (i == 4)
 					{
 						this.m_LocationLVRadiusIndicators[i].GetComponent<tk2dSprite>().color = new Color(1f, 1f, 1f, 0.3f);
 					}
 					else
 					{
-						this.m_LocationLVRadiusIndicators[i].GetComponent<tk2dSprite>().color = new Color(1f, 1f, 1f, 0.2f * (float)(5 - i));
+						this.m_LocationLVRadiusIndicators[i].GetComponent<tk2dSprite>().color = new Color(1f, 1f, 1f, 0.2f * (5 - i));
 					}
 					this.m_LocationLVRadiusIndicators[i].GetComponent<Renderer>().enabled = false;
 				}
@@ -256,11 +256,11 @@ public class Building : Unit
 				this.m_SelfRangeCollider.transform.parent = base.gameObject.transform;
 				Vector3 position = base.gameObject.transform.position;
 				// The collider is centred at half the footprint height, SpaceY × 24 up.
-				position.y += (float)this.m_BuildingTemplete.SpaceY / 2f * 48f;
+				position.y += this.m_BuildingTemplete.SpaceY / 2f * 48f;
 				this.m_SelfRangeCollider.transform.position = position;
 				this.m_SelfRangeCollider.GetComponent<Renderer>().enabled = false;
 				// Scale follows SpaceY. For example, SpaceY 4 gives 4/8 × 0.9 = 0.45.
-				this.m_SelfRangeCollider.transform.localScale = new Vector3((float)this.m_BuildingTemplete.SpaceY / 8f * 0.9f, (float)this.m_BuildingTemplete.SpaceY / 8f * 0.9f, 1f);
+				this.m_SelfRangeCollider.transform.localScale = new Vector3(this.m_BuildingTemplete.SpaceY / 8f * 0.9f, this.m_BuildingTemplete.SpaceY / 8f * 0.9f, 1f);
 				this.m_SelfRangeCollider.SetActive(true);
 				PolygonCollider2D polygonCollider = this.m_SelfRangeCollider.GetComponent<PolygonCollider2D>();
 				// The polygon points are copied pre-scaled by the collider's scale, so users of
@@ -923,7 +923,7 @@ public class Building : Unit
 		}
 		// The number of flying icons grows with log8(income)². For example, 4096 gives log8 = 4,
 		// 16/1.5 = 10.67, so 10 icons. The count is kept within 1..100.
-		int iconCount = (int)(Mathf.Log((float)income, 8f) * (Mathf.Log((float)income, 8f) / 1.5f));
+		int iconCount = (int)(Mathf.Log(income, 8f) * (Mathf.Log(income, 8f) / 1.5f));
 		if (iconCount <= 0)
 		{
 			iconCount = 1;
@@ -937,7 +937,7 @@ public class Building : Unit
 		this.ShowResourceAnimation(true);
 		for (int i = 1; i < iconCount; i++)
 		{
-			base.Invoke("ShowResourceAnimation", (float)i * 0.05f);
+			base.Invoke("ShowResourceAnimation", i * 0.05f);
 		}
 	}
 
@@ -1069,7 +1069,7 @@ public class Building : Unit
 		{
 			damage /= 2;
 		}
-		damage = (int)((float)damage * damageScale);
+		damage = (int)(damage * damageScale);
 		// For this attacker GUID the computed damage is replaced by the raw attack value. The hp
 		// cap below still applies.
 		if (attackerGUID == 90001)
@@ -1530,7 +1530,7 @@ public class Building : Unit
 		this.CheckCreatBuildHpBar();
 		// The rebuild duration grows with the square root of MaxHP and is clamped to 2..8 s. MaxHP
 		// 1250 gives √0.25 × 6.5 + 1.5 = 4.75 s, and MaxHP 5000 gives 8 s.
-		float duration = Mathf.Pow((float)this.m_BuildingTemplete.Attr.MaxHP / 5000f, 0.5f) * 6.5f + 1.5f;
+		float duration = Mathf.Pow(this.m_BuildingTemplete.Attr.MaxHP / 5000f, 0.5f) * 6.5f + 1.5f;
 		duration = Mathf.Clamp(duration, 2f, 8f);
 		this.guiHPBar.gameObject.SetActive(true);
 		this.guiHPBar.Value = 0f;
@@ -1975,7 +1975,7 @@ public class Building : Unit
 		int iconCount = 0;
 		// The number of exp icons grows with log1.5(income)²/10. For example, 100 exp gives log ≈
 		// 11.36, 129/10, so 12 icons. The count is kept within 1..100.
-		iconCount = (int)(Mathf.Log((float)income, 1.5f) * (Mathf.Log((float)income, 1.5f) / 10f));
+		iconCount = (int)(Mathf.Log(income, 1.5f) * (Mathf.Log(income, 1.5f) / 10f));
 		if (iconCount <= 0)
 		{
 			iconCount = 1;
@@ -1988,7 +1988,7 @@ public class Building : Unit
 		{
 			// Exp icons start after 0.5 s and are spaced 0.06 s apart, so 12 icons span about
 			// 0.5–1.16 s.
-			base.Invoke("ShowGameExpAnimation", (float)i * 0.06f + 0.5f);
+			base.Invoke("ShowGameExpAnimation", i * 0.06f + 0.5f);
 		}
 	}
 
@@ -2116,13 +2116,13 @@ public class Building : Unit
 		buildingLv = Math.Max(1, buildingLv);
 		// Location bonus in percent, turned into a factor. A bonus of 10 gives 110, which is
 		// ×1.10.
-		float locationPercent = (float)C_RoleDataEx.CalLocationLvPlus(buildingLv, s_TempBuildingData.locationLv);
+		float locationPercent = C_RoleDataEx.CalLocationLvPlus(buildingLv, s_TempBuildingData.locationLv);
 		locationPercent += 100f;
 		// Worked example: ProductPrice 2 × 1150/1000 = 2.3 per minute, then × 110/100 = 2.53. Over
 		// 30 minutes (int)(30 × 2.53) = 75.
 		float incomePerUnit = this.m_BuildingTemplete.ProductPrice * citizenMultiplier / 1000f;
 		incomePerUnit *= locationPercent / 100f;
-		int income = (int)((float)productCount * incomePerUnit);
+		int income = (int)(productCount * incomePerUnit);
 		// Truncation can round small yields to zero. The method then returns with startTime
 		// unchanged, so the minutes keep accruing.
 		if (income <= 0)
@@ -2176,8 +2176,8 @@ public class Building : Unit
 		{
 			// Continuing the example: (int)(30 × 0.867) = 26 minutes, so startTime moves back 1560
 			// s.
-			int returnedSeconds = (int)((int)((float)productCount * overflowRatio) * 60f);
-			s_BuildingData.business.startTime = s_BuildingData.business.startTime.AddSeconds((double)(-(double)returnedSeconds));
+			int returnedSeconds = (int)((int)(productCount * overflowRatio) * 60f);
+			s_BuildingData.business.startTime = s_BuildingData.business.startTime.AddSeconds(-(double)returnedSeconds);
 		}
 		// The server is told the full elapsed unit count, not the capped payout.
 		JsonSlot_Farm.BusinessHarvest(this.m_GUID, productCount);
@@ -2692,7 +2692,7 @@ public class Building : Unit
 		}
 		for (int i = 0; i < iconCount; i++)
 		{
-			base.Invoke("ShowEnergyAnimation", (float)i * 0.12f);
+			base.Invoke("ShowEnergyAnimation", i * 0.12f);
 		}
 	}
 
@@ -2901,7 +2901,7 @@ public class Building : Unit
 							// The collect icon appears only after 60 × level + 120 s of
 							// production. Level 3 gives 300 s.
 							int waitSeconds = 60 * Project2App.instance.roleSystem.GetRoleData().GetBuildingLv(s_BuildingData) + 120;
-							if (timeSpan.TotalSeconds >= (double)waitSeconds)
+							if (timeSpan.TotalSeconds >= waitSeconds)
 							{
 								this.m_StatePanel2.SetActive(false);
 								this.m_StatePanel1.SetActive(false);
