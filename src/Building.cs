@@ -1137,7 +1137,7 @@ public class Building : Unit
 		{
 			this.UnderAtkData[attackerGUID].totalDmg += damage;
 		}
-		else if (this.UnderAtkData.Count < 50)
+		else if (this.UnderAtkData.Count < GameDefine.COMBAT_DAMAGELISTSIZE_MAX)
 		{
 			s_UnderAttackData = new S_UnderAttackData();
 			s_UnderAttackData.attackType = attackerType;
