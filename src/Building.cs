@@ -1499,7 +1499,7 @@ public class Building : Unit
 			GUIHUD.instance.OpenBuildingMenu(this.m_GUID);
 		}
 		// GUID 0 is treated as the castle for the upgrade-complete callback.
-		if (this.m_GUID == 0)
+		if (this.m_GUID == GameDefine.MAP_BUILDING_CASTLE_GUID)
 		{
 			Project2App.instance.mapManager.OnCastleUpgradeComplete();
 		}
@@ -1814,7 +1814,7 @@ public class Building : Unit
 		{
 			GUIHUD.instance.OpenBuildingMenu(this.m_GUID);
 		}
-		if (this.m_GUID == 0)
+		if (this.m_GUID == GameDefine.MAP_BUILDING_CASTLE_GUID)
 		{
 			Project2App.instance.mapManager.OnCastleUpgradeComplete();
 		}
@@ -2011,7 +2011,7 @@ public class Building : Unit
 			Project2App.instance.roleSystem.GetRoleData().ResetBizData(this.m_GUID);
 		}
 		Project2App.instance.roleSystem.SetTemp_leftWorkerCount(true);
-		if (this.m_GUID == 0)
+		if (this.m_GUID == GameDefine.MAP_BUILDING_CASTLE_GUID)
 		{
 			Project2App.instance.mapManager.OnCastleUpgradeComplete();
 		}
