@@ -2091,7 +2091,7 @@ public class Building : Unit
 		// Per-mille multiplier. The base is 1000, and each assigned citizen adds its gold or sp
 		// stat. For example, citizens with 100 and 50 give 1150, which is ×1.15.
 		int citizenMultiplier = 1000;
-		for (int i = 0; i < 3; i++)
+		for (int i = 0; i < GameDefine.ROLE_MAX_BUILDING_ASSIGNCITIZEN; i++)
 		{
 			// A citizen slot of -1 is empty. This loop reads exactly three slots, whatever
 			// MaxCitizen is.
@@ -2254,7 +2254,7 @@ public class Building : Unit
 			deployMarker.GetComponent<PolygonCollider2D>().enabled = true;
 		}
 		S_BuildingData s_BuildingData = Project2App.instance.roleSystem.GetRoleData().buildingData[this.m_GUID];
-		for (int i = 0; i < 3; i++)
+		for (int i = 0; i < GameDefine.ROLE_MAX_BUILDING_ASSIGNCITIZEN; i++)
 		{
 			if (s_BuildingData.bunker.citizenGUID[i] != -1)
 			{
@@ -2294,7 +2294,7 @@ public class Building : Unit
 	public void HideDeployPoint()
 	{
 		S_BuildingData s_BuildingData = Project2App.instance.roleSystem.GetRoleData().buildingData[this.m_GUID];
-		for (int i = 0; i < 3; i++)
+		for (int i = 0; i < GameDefine.ROLE_MAX_BUILDING_ASSIGNCITIZEN; i++)
 		{
 			if (s_BuildingData.bunker.citizenGUID[i] != -1 && s_BuildingData.bunker.defPosIndex[i] != -1)
 			{
