@@ -2082,7 +2082,7 @@ public class Building : Unit
 		TimeSpan timeSpan = now - s_BuildingData.business.startTime;
 		// One production unit per whole elapsed minute, capped at ProductMax. For example, 95 s
 		// gives 1 unit, and 30 min with ProductMax 20 gives 20.
-		int productCount = (int)(timeSpan.TotalSeconds / 60.0);
+		int productCount = (int)(timeSpan.TotalSeconds / GameDefine.FARM_BIZUNIT_PRODUCE_CYCLE);
 		productCount = Math.Min(productCount, this.m_BuildingTemplete.ProductMax);
 		if (productCount <= 0)
 		{
@@ -2176,7 +2176,7 @@ public class Building : Unit
 		{
 			// Continuing the example: (int)(30 × 0.867) = 26 minutes, so startTime moves back 1560
 			// s.
-			int returnedSeconds = (int)((int)(productCount * overflowRatio) * 60f);
+			int returnedSeconds = (int)((int)(productCount * overflowRatio) * GameDefine.FARM_BIZUNIT_PRODUCE_CYCLE);
 			s_BuildingData.business.startTime = s_BuildingData.business.startTime.AddSeconds(-(double)returnedSeconds);
 		}
 		// The server is told the full elapsed unit count, not the capped payout.
