@@ -141,8 +141,8 @@ public class GUISlotReward : Singleton<GUISlotReward>
 			Invoke("CreateRewardItems", 1f);
 			return;
 		}
-		BoxCollider component = spinButton.GetComponent<BoxCollider>();
-		component.enabled = false;
+		BoxCollider spinCollider = spinButton.GetComponent<BoxCollider>();
+		spinCollider.enabled = false;
 		availableItem.Clear();
 		if (itemList.Count > 0)
 		{
@@ -158,13 +158,13 @@ public class GUISlotReward : Singleton<GUISlotReward>
 		}
 		else
 		{
-			// Ring walk: the cell at index 0 is the template, and the offset (num3, num4) is built
+			// Ring walk: the cell at index 0 is the template, and the offset (offsetX, offsetY) is built
 			// up step by step. Index 7 is the turn, so indices 1-4 step +x, 5-7 step +y, 8-11 step
 			// -x, and 12-13 step -y, which closes a 5 by 4 loop.
-			int num = 4;
-			int num2 = 7;
-			float num3 = 0f;
-			float num4 = 0f;
+			int xSteps = 4;
+			int turnIndex = 7;
+			float offsetX = 0f;
+			float offsetY = 0f;
 			Vector3 localPosition = itemRef.transform.localPosition;
 			for (int j = 0; j < 14; j++)
 			{
@@ -174,31 +174,31 @@ public class GUISlotReward : Singleton<GUISlotReward>
 				}
 				else
 				{
-					int num5 = j % num2;
-					if (num5 <= num && num5 != 0)
+					int stepInHalf = j % turnIndex;
+					if (stepInHalf <= xSteps && stepInHalf != 0)
 					{
-						if (j < num2)
+						if (j < turnIndex)
 						{
-							num3 += xDis;
+							offsetX += xDis;
 						}
 						else
 						{
-							num3 -= xDis;
+							offsetX -= xDis;
 						}
 					}
-					else if (j <= num2)
+					else if (j <= turnIndex)
 					{
-						num4 += yDis;
+						offsetY += yDis;
 					}
 					else
 					{
-						num4 -= yDis;
+						offsetY -= yDis;
 					}
-					GameObject gameObject = UnityEngine.Object.Instantiate(itemRef.gameObject);
-					gameObject.transform.name = j.ToString();
-					gameObject.transform.parent = itemRef.transform.parent;
-					gameObject.transform.localPosition = new Vector3(localPosition.x + num3, localPosition.y + num4, localPosition.z);
-					itemList.Add(gameObject.GetComponent<GUISlotItem>().init(slotBonusData));
+					GameObject itemObject = UnityEngine.Object.Instantiate(itemRef.gameObject);
+					itemObject.transform.name = j.ToString();
+					itemObject.transform.parent = itemRef.transform.parent;
+					itemObject.transform.localPosition = new Vector3(localPosition.x + offsetX, localPosition.y + offsetY, localPosition.z);
+					itemList.Add(itemObject.GetComponent<GUISlotItem>().init(slotBonusData));
 				}
 				if (slotBonusData.state[j] == 0)
 				{
@@ -208,7 +208,7 @@ public class GUISlotReward : Singleton<GUISlotReward>
 		}
 		if (availableItem.Count > 0)
 		{
-			component.enabled = true;
+			spinCollider.enabled = true;
 		}
 		// -1 means that no cell is highlighted.
 		GUISlotItem.shineIndex = -1;
@@ -219,8 +219,7 @@ public class GUISlotReward : Singleton<GUISlotReward>
 		// The server time is the client UTC clock plus the correction offset. The result is
 		// clamped at zero so the countdown never goes negative.
 		TimeSpan timeSpan = slotBonusData.availableTime - (DateTime.UtcNow + Project2App.instance.CorrectionTime);
-		TimeSpan left = new TimeSpan(0L);
-		if (timeSpan <= left)
+		if (timeSpan <= new TimeSpan(0L))
 		{
 			timeSpan = new TimeSpan(0L);
 		}
@@ -230,8 +229,7 @@ public class GUISlotReward : Singleton<GUISlotReward>
 	public TimeSpan GetSlotRefreshTime()
 	{
 		TimeSpan timeSpan = slotBonusData.refreshTime - (DateTime.UtcNow + Project2App.instance.CorrectionTime);
-		TimeSpan left = new TimeSpan(0L);
-		if (timeSpan <= left)
+		if (timeSpan <= new TimeSpan(0L))
 		{
 			timeSpan = new TimeSpan(0L);
 		}
