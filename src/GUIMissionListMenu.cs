@@ -19,32 +19,32 @@ public class GUIMissionListMenu : Singleton<GUIMissionListMenu>
 		{
 			public int Compare(MissionShowData x, MissionShowData y)
 			{
-				int num = 0;
-				int num2 = x.TopPriority;
-				int num3 = y.TopPriority;
-				double num4 = x.SortValue;
-				double num5 = y.SortValue;
-				if (num2 < num3)
+				int result = 0;
+				int xPriority = x.TopPriority;
+				int yPriority = y.TopPriority;
+				double xSortValue = x.SortValue;
+				double ySortValue = y.SortValue;
+				if (xPriority < yPriority)
 				{
-					num = 1;
+					result = 1;
 				}
-				else if (num2 > num3)
+				else if (xPriority > yPriority)
 				{
-					num = -1;
+					result = -1;
 				}
-				else if (num4 < num5)
+				else if (xSortValue < ySortValue)
 				{
-					num = -1;
+					result = -1;
 				}
-				else if (num4 > num5)
+				else if (xSortValue > ySortValue)
 				{
-					num = 1;
+					result = 1;
 				}
 				else
 				{
-					num = 0;
+					result = 0;
 				}
-				return num;
+				return result;
 			}
 		}
 
@@ -68,17 +68,17 @@ public class GUIMissionListMenu : Singleton<GUIMissionListMenu>
 		public void GetMissionData(int MissionType = 1)
 		{
 			m_ShowData.Clear();
-			bool flag = false;
+			bool isNewDay = false;
 			DateTime serverTimeNow = Project2App.instance.ServerTimeNow;
 			// The stored last daily refresh time is shifted by the server time-zone hours before
 			// its calendar date is compared with the server's current date. For example, a stored
 			// 23:00 plus 8 hours falls on the next day.
-			DateTime dateTime = Project2App.instance.roleSystem.GetRoleData().baseRoleData.lastRefreshDailyRTime.AddHours(Project2App.instance.m_ServerTimeZone);
+			DateTime lastRefreshTime = Project2App.instance.roleSystem.GetRoleData().baseRoleData.lastRefreshDailyRTime.AddHours(Project2App.instance.m_ServerTimeZone);
 			// A date change since the last refresh marks every daily random quest on this list as
 			// refreshable.
-			if (serverTimeNow.Date != dateTime.Date)
+			if (serverTimeNow.Date != lastRefreshTime.Date)
 			{
-				flag = true;
+				isNewDay = true;
 			}
 			foreach (KeyValuePair<int, S_QuestData> questDatum in Project2App.instance.roleSystem.GetRoleData().questData)
 			{
@@ -110,10 +110,10 @@ public class GUIMissionListMenu : Singleton<GUIMissionListMenu>
 				}
 				// The gift box is looked up once here, so the reward check and the reward pop-ups
 				// later use this same data.
-				S_GiftBox_Tmp data2 = GameDataDB.GiftBoxDB.GetData(data.RewardBoxID);
+				S_GiftBox_Tmp giftBox = GameDataDB.GiftBoxDB.GetData(data.RewardBoxID);
 				MissionShowData missionShowData = new MissionShowData();
 				missionShowData.Key = questDatum.Key;
-				if (data.QuestType == ENUM_QuestType.ENUM_QuestType_DailyRandom && flag)
+				if (data.QuestType == ENUM_QuestType.ENUM_QuestType_DailyRandom && isNewDay)
 				{
 					missionShowData.ShowRefreshButton = true;
 				}
@@ -135,12 +135,12 @@ public class GUIMissionListMenu : Singleton<GUIMissionListMenu>
 				if (data.Cycle > 0 && data.QuestType == ENUM_QuestType.ENUM_QuestType_Event)
 				{
 					DateTime t = Convert.ToDateTime(data.EndTime);
-					int num = -1 * data.Cycle;
+					int daysBack = -1 * data.Cycle;
 					// The loop uses <=, so if now falls exactly on a boundary it steps past it,
 					// and the deadline becomes that boundary plus one cycle.
 					while (serverTimeNow <= t)
 					{
-						t = t.AddDays(num);
+						t = t.AddDays(daysBack);
 					}
 					t = t.AddDays(data.Cycle);
 					missionShowData.MissionDeadLine = t.ToString();
@@ -151,7 +151,7 @@ public class GUIMissionListMenu : Singleton<GUIMissionListMenu>
 					missionShowData.MissionDeadLine = data.EndTime;
 				}
 				missionShowData.RemoveSlotCallBack = RemoveSlotWithTransform;
-				missionShowData.GiftData = data2;
+				missionShowData.GiftData = giftBox;
 				missionShowData.TopPriority = data.TopPriority;
 				missionShowData.SortValue = data.Order;
 				m_ShowData.Add(missionShowData);
@@ -172,15 +172,15 @@ public class GUIMissionListMenu : Singleton<GUIMissionListMenu>
 		/// </summary>
 		public int GetUncollectedRewardCount()
 		{
-			int num = 0;
+			int count = 0;
 			foreach (MissionShowData item in m_ShowData)
 			{
 				if (item.state == ENUM_QuestState.ENUM_QuestState_Finish)
 				{
-					num++;
+					count++;
 				}
 			}
-			return num;
+			return count;
 		}
 
 		/// <summary>
@@ -189,14 +189,14 @@ public class GUIMissionListMenu : Singleton<GUIMissionListMenu>
 		/// </summary>
 		public int GetUncollectedRewardDataIndex()
 		{
-			int num = 0;
+			int index = 0;
 			foreach (MissionShowData item in m_ShowData)
 			{
 				if (item.state == ENUM_QuestState.ENUM_QuestState_Finish)
 				{
-					return num;
+					return index;
 				}
-				num++;
+				index++;
 			}
 			return -1;
 		}
@@ -218,26 +218,26 @@ public class GUIMissionListMenu : Singleton<GUIMissionListMenu>
 		public void CheckIfShowNew(tk2dUIScrollableArea scrollableArea)
 		{
 			Bounds bounds = m_ScrollableArea.gameObject.GetComponent<BoxCollider>().bounds;
-			int num = 0;
+			int offset = 0;
 			foreach (Transform item in m_CachedContentItems)
 			{
 				// Cached slot positions are offset by m_FirstCachedItem to find their data index.
-				MissionShowData missionShowData = m_ShowData[num + m_FirstCachedItem];
+				MissionShowData missionShowData = m_ShowData[offset + m_FirstCachedItem];
 				if (Project2App.instance.m_GameDataManager.m_GameSystemData.CheckIfNewQuest(missionShowData.GUID))
 				{
-					Transform transform = item.Find("Background").transform;
+					Transform background = item.Find("Background").transform;
 					// The point takes the collider's own z, so Contains tests only x and y.
 					// Without this, a depth mismatch would hide slots that are actually on screen.
-					Vector3 vector = new Vector3(transform.position.x, transform.position.y, bounds.center.z);
+					Vector3 point = new Vector3(background.position.x, background.position.y, bounds.center.z);
 					// The "new" mark is cleared only once the slot's background is actually inside
 					// the visible area, and the change is saved straight away.
-					if (bounds.Contains(vector))
+					if (bounds.Contains(point))
 					{
 						Project2App.instance.m_GameDataManager.m_GameSystemData.RemoveNewQuest(missionShowData.GUID);
 						Project2App.instance.m_GameDataManager.SaveData();
 					}
 				}
-				num++;
+				offset++;
 			}
 		}
 
@@ -292,33 +292,33 @@ public class GUIMissionListMenu : Singleton<GUIMissionListMenu>
 		/// </summary>
 		private void PressSlotButton(tk2dUIItem buttonItem)
 		{
-			int num = 0;
-			int num2 = -1;
-			bool flag = false;
+			int offset = 0;
+			int clickedOffset = -1;
+			bool isRefreshable = false;
 			foreach (Transform item in m_CachedContentItems)
 			{
 				if (buttonItem.transform.IsChildOf(item))
 				{
-					num2 = num;
+					clickedOffset = offset;
 					// The refresh flag is read from the slot component, not from m_ShowData.
-					flag = item.gameObject.GetComponent<cUI_MissionListMenuSlot>().m_ShowRefreshButton;
+					isRefreshable = item.gameObject.GetComponent<cUI_MissionListMenuSlot>().m_ShowRefreshButton;
 					break;
 				}
-				num++;
+				offset++;
 			}
-			if (num2 == -1)
+			if (clickedOffset == -1)
 			{
 				return;
 			}
-			int num3 = num2 + m_FirstCachedItem;
-			if (num3 < 0 || num3 > m_ShowData.Count)
+			int dataIndex = clickedOffset + m_FirstCachedItem;
+			if (dataIndex < 0 || dataIndex > m_ShowData.Count)
 			{
 				return;
 			}
-			m_NowClickID = num3;
+			m_NowClickID = dataIndex;
 			// A refreshable daily quest asks for confirmation first, and the refresh only runs
 			// from the OK button.
-			if (flag)
+			if (isRefreshable)
 			{
 				Singleton<GUIOKCancelBox>.instance.SetTitle(GameDataDB.StrID(2208));
 				Singleton<GUIOKCancelBox>.instance.SetMessage(GameDataDB.StrID(2209));
@@ -333,7 +333,7 @@ public class GUIMissionListMenu : Singleton<GUIMissionListMenu>
 				WelriNia.InviteFbFriend(true);
 				return;
 			}
-			bool flag2 = true;
+			bool allGiftsFit = true;
 			// Gifts are checked in order, and only the first one that would exceed its limit opens
 			// a dialog. The loop then stops, so later gifts are never checked.
 			for (int i = 0; i < m_ShowData[m_NowClickID].GiftData.Gifts.Count; i++)
@@ -341,7 +341,7 @@ public class GUIMissionListMenu : Singleton<GUIMissionListMenu>
 				S_GiftData s_GiftData = m_ShowData[m_NowClickID].GiftData.Gifts[i];
 				if (!WelriNia.CheckRewardLimitEnough(s_GiftData.Type, s_GiftData.Count, s_GiftData.ID))
 				{
-					flag2 = false;
+					allGiftsFit = false;
 					switch (s_GiftData.Type)
 					{
 					case ENUM_GiftType.ENUM_GiftType_ItemmallPoint:
@@ -391,7 +391,7 @@ public class GUIMissionListMenu : Singleton<GUIMissionListMenu>
 				}
 			}
 			// The reward is requested directly only when no gift hit its limit.
-			if (flag2)
+			if (allGiftsFit)
 			{
 				GetReward(null);
 			}
@@ -434,25 +434,23 @@ public class GUIMissionListMenu : Singleton<GUIMissionListMenu>
 			// This full-screen collider blocks input while the slot slides out and the list closes
 			// up.
 			Singleton<GUIMissionListMenu>.instance.m_InputItemCollider.gameObject.SetActive(true);
-			int index = m_NowClickID - m_FirstCachedItem;
-			Transform tempTrans = m_CachedContentItems[index];
+			Transform tempTrans = m_CachedContentItems[m_NowClickID - m_FirstCachedItem];
 			// Slides the claimed slot 1500 units left over 0.5 s, then closes the gap.
 			TweenSettingsExtensions.OnComplete<Tweener>(ShortcutExtensions.DOLocalMoveX(tempTrans, tempTrans.localPosition.x - 1500f, 0.5f, true), MoveSlotUp);
 		}
 
 		private void MoveSlotUp()
 		{
-			bool flag = false;
-			int num = m_NowClickID - m_FirstCachedItem;
-			Transform tempTrans = m_CachedContentItems[num];
+			bool hasMover = false;
+			Transform tempTrans = m_CachedContentItems[m_NowClickID - m_FirstCachedItem];
 			// Every slot below the removed one moves up by one stride.
 			foreach (Transform item in m_CachedContentItems)
 			{
 				if (item != tempTrans && item.localPosition.y < tempTrans.localPosition.y)
 				{
-					if (!flag)
+					if (!hasMover)
 					{
-						flag = true;
+						hasMover = true;
 						// The first mover lasts 0.51 s, slightly longer than the others, so its
 						// completion callback fires after all the moves have finished.
 						TweenSettingsExtensions.OnComplete<Tweener>(ShortcutExtensions.DOLocalMoveY(item, item.localPosition.y + m_ItemStride, 0.51f, true), MoveEffectEnd);
@@ -465,7 +463,7 @@ public class GUIMissionListMenu : Singleton<GUIMissionListMenu>
 			}
 			// If nothing sits below the removed slot, no tween will call MoveEffectEnd, so it is
 			// called directly.
-			if (!flag)
+			if (!hasMover)
 			{
 				MoveEffectEnd();
 			}
@@ -582,8 +580,8 @@ public class GUIMissionListMenu : Singleton<GUIMissionListMenu>
 		{
 			m_ShowData.Clear();
 			S_Achievement achievement = Project2App.instance.roleSystem.GetRoleData().achievement;
-			int num = -1;
-			int num2 = -1;
+			int rewardStage = -1;
+			int finishStage = -1;
 			// Achievement types are the fixed range 0 to 17, and the per-type arrays are indexed
 			// by that same number.
 			for (int i = 0; i < 18; i++)
@@ -602,22 +600,22 @@ public class GUIMissionListMenu : Singleton<GUIMissionListMenu>
 				{
 					continue;
 				}
-				num = achievement.rewardStage[i];
-				num2 = achievement.finishStage[i];
+				rewardStage = achievement.rewardStage[i];
+				finishStage = achievement.finishStage[i];
 				AchievementShowData achievementShowData = new AchievementShowData();
 				// A reward stage of 5 or more means every stage has been claimed. The display is
 				// clamped to stage 4, the last index.
-				if (num >= 5)
+				if (rewardStage >= 5)
 				{
 					achievementShowData.State = ENUM_Achievement_State.FinishLastStage;
-					num = 4;
+					rewardStage = 4;
 				}
-				else if (data.RewardBoxID[num] == -1)
+				else if (data.RewardBoxID[rewardStage] == -1)
 				{
 					achievementShowData.State = ENUM_Achievement_State.FinishLastStage;
-					num--;
+					rewardStage--;
 				}
-				else if (num == num2)
+				else if (rewardStage == finishStage)
 				{
 					achievementShowData.State = ENUM_Achievement_State.InProgress;
 				}
@@ -625,7 +623,7 @@ public class GUIMissionListMenu : Singleton<GUIMissionListMenu>
 				{
 					achievementShowData.State = ENUM_Achievement_State.Achieved;
 				}
-				S_GiftBox_Tmp data2 = GameDataDB.GiftBoxDB.GetData(data.RewardBoxID[num]);
+				S_GiftBox_Tmp giftBox = GameDataDB.GiftBoxDB.GetData(data.RewardBoxID[rewardStage]);
 				achievementShowData.GUID = data.GetGUID();
 				achievementShowData.Type = i;
 				achievementShowData.IconName = data.ResID;
@@ -633,10 +631,10 @@ public class GUIMissionListMenu : Singleton<GUIMissionListMenu>
 				achievementShowData.Note = data.Note_CH;
 				// The condition and gift box are read for the stage shown, after the clamping
 				// above.
-				achievementShowData.FinishCond = data.Condition[num];
+				achievementShowData.FinishCond = data.Condition[rewardStage];
 				achievementShowData.Progress = achievement.value[i];
 				achievementShowData.ShowProgressBar = Convert.ToBoolean(data.ProgressBar);
-				achievementShowData.GiftData = data2;
+				achievementShowData.GiftData = giftBox;
 				achievementShowData.SortValue = data.Sort;
 				m_ShowData.Add(achievementShowData);
 			}
@@ -648,27 +646,27 @@ public class GUIMissionListMenu : Singleton<GUIMissionListMenu>
 		/// </summary>
 		public int GetUncollectedRewardCount()
 		{
-			int num = 0;
+			int count = 0;
 			foreach (AchievementShowData item in m_ShowData)
 			{
 				if (item.State == ENUM_Achievement_State.Achieved)
 				{
-					num++;
+					count++;
 				}
 			}
-			return num;
+			return count;
 		}
 
 		public int GetUncollectedRewardDataIndex()
 		{
-			int num = 0;
+			int index = 0;
 			foreach (AchievementShowData item in m_ShowData)
 			{
 				if (item.State == ENUM_Achievement_State.Achieved)
 				{
-					return num;
+					return index;
 				}
-				num++;
+				index++;
 			}
 			return -1;
 		}
@@ -678,14 +676,14 @@ public class GUIMissionListMenu : Singleton<GUIMissionListMenu>
 		/// </summary>
 		public int GetAchievementIndexByType(ENUM_AchievementType type)
 		{
-			int num = 0;
+			int index = 0;
 			foreach (AchievementShowData item in m_ShowData)
 			{
 				if (item.Type == (int)type)
 				{
-					return num;
+					return index;
 				}
-				num++;
+				index++;
 			}
 			return -1;
 		}
@@ -745,27 +743,27 @@ public class GUIMissionListMenu : Singleton<GUIMissionListMenu>
 
 		private void PressSlotButton(tk2dUIItem buttonItem)
 		{
-			int num = 0;
-			int num2 = -1;
+			int offset = 0;
+			int clickedOffset = -1;
 			foreach (Transform item in m_CachedContentItems)
 			{
 				if (buttonItem.transform.IsChildOf(item))
 				{
-					num2 = num;
+					clickedOffset = offset;
 					break;
 				}
-				num++;
+				offset++;
 			}
-			if (num2 == -1)
+			if (clickedOffset == -1)
 			{
 				return;
 			}
-			int num3 = num2 + m_FirstCachedItem;
-			if (num3 < 0 || num3 > m_ShowData.Count)
+			int dataIndex = clickedOffset + m_FirstCachedItem;
+			if (dataIndex < 0 || dataIndex > m_ShowData.Count)
 			{
 				return;
 			}
-			m_NowClickID = num3;
+			m_NowClickID = dataIndex;
 			// While in progress, achievements 14, 15 and 13 open the fan page, the rating page and
 			// the friend invite, respectively, instead of claiming.
 			if (m_ShowData[m_NowClickID].GUID == 14 && m_ShowData[m_NowClickID].State == ENUM_Achievement_State.InProgress)
@@ -782,7 +780,7 @@ public class GUIMissionListMenu : Singleton<GUIMissionListMenu>
 			}
 			else
 			{
-				bool flag = true;
+				bool allGiftsFit = true;
 				// The same limit check as for missions applies: only the first over-limit gift
 				// opens a dialog.
 				for (int i = 0; i < m_ShowData[m_NowClickID].GiftData.Gifts.Count; i++)
@@ -790,7 +788,7 @@ public class GUIMissionListMenu : Singleton<GUIMissionListMenu>
 					S_GiftData s_GiftData = m_ShowData[m_NowClickID].GiftData.Gifts[i];
 					if (!WelriNia.CheckRewardLimitEnough(s_GiftData.Type, s_GiftData.Count, s_GiftData.ID))
 					{
-						flag = false;
+						allGiftsFit = false;
 						switch (s_GiftData.Type)
 						{
 						case ENUM_GiftType.ENUM_GiftType_ItemmallPoint:
@@ -835,7 +833,7 @@ public class GUIMissionListMenu : Singleton<GUIMissionListMenu>
 						break;
 					}
 				}
-				if (flag)
+				if (allGiftsFit)
 				{
 					GetReward(null);
 				}
@@ -861,8 +859,8 @@ public class GUIMissionListMenu : Singleton<GUIMissionListMenu>
 				Singleton<GUIMessageBox>.instance.Show("無法取得成就樣版", "GetRewardSuccess Failed!", ENUM_MessageBoxType.OK);
 				return;
 			}
-			int num = Project2App.instance.roleSystem.GetRoleData().achievement.rewardStage[type];
-			if (GameDataDB.GiftBoxDB.GetData(data.RewardBoxID[num]) == null)
+			int rewardStage = Project2App.instance.roleSystem.GetRoleData().achievement.rewardStage[type];
+			if (GameDataDB.GiftBoxDB.GetData(data.RewardBoxID[rewardStage]) == null)
 			{
 				Singleton<GUIMessageBox>.instance.Show("無法取得禮包樣版", "GetRewardSuccess Failed!", ENUM_MessageBoxType.OK);
 				return;
@@ -1301,30 +1299,30 @@ public class GUIMissionListMenu : Singleton<GUIMissionListMenu>
 	/// </summary>
 	public int GetUncollectedRewardCount()
 	{
-		int num = 0;
+		int count = 0;
 		foreach (KeyValuePair<int, S_QuestData> questDatum in Project2App.instance.roleSystem.GetRoleData().questData)
 		{
 			if (questDatum.Value.state == ENUM_QuestState.ENUM_QuestState_Finish)
 			{
-				num++;
+				count++;
 			}
 		}
 		S_Achievement achievement = Project2App.instance.roleSystem.GetRoleData().achievement;
-		int num2 = -1;
-		int num3 = -1;
+		int rewardStage = -1;
+		int finishStage = -1;
 		for (int i = 0; i < 18; i++)
 		{
 			GameDataDB.AchievementDB.GetData(i);
-			num2 = achievement.rewardStage[i];
-			num3 = achievement.finishStage[i];
+			rewardStage = achievement.rewardStage[i];
+			finishStage = achievement.finishStage[i];
 			// A reward stage that differs from the finish stage counts as one claimable
 			// achievement.
-			if (num2 != num3)
+			if (rewardStage != finishStage)
 			{
-				num++;
+				count++;
 			}
 		}
-		return num;
+		return count;
 	}
 
 	private void checkMissionCurrentTab()
