@@ -178,12 +178,12 @@ public class GUIPVP : Singleton<GUIPVP>
 		// missing from the collection.
 		for (int i = 0; i < 7; i++)
 		{
-			string text = $"Button_PVP_Ball{(i + 1).ToString().PadLeft(2, '0')}";
-			if (m_PVPPVESprite.Collection.GetSpriteIdByName(text, -1) == -1)
+			string ballName = $"Button_PVP_Ball{(i + 1).ToString().PadLeft(2, '0')}";
+			if (m_PVPPVESprite.Collection.GetSpriteIdByName(ballName, -1) == -1)
 			{
 				break;
 			}
-			m_RefBallNameList.Add(text);
+			m_RefBallNameList.Add(ballName);
 		}
 		m_PropContScript = m_PropertyContent.GetComponent<GUIPropertyContent>();
 		m_LoseGamePrompt.SetActive(false);
@@ -277,8 +277,8 @@ public class GUIPVP : Singleton<GUIPVP>
 		}
 		if (m_tipScript.GetShow() && Input.GetKeyDown(KeyCode.Mouse0))
 		{
-			RaycastHit hitInfo2;
-			if (m_InputMaskCollider.GetComponent<BoxCollider>().Raycast(Project2App.instance.mit2DSystem.GetGUICamera().GetComponent<Camera>().ScreenPointToRay(Input.mousePosition), out hitInfo2, float.PositiveInfinity))
+			RaycastHit hitInfo;
+			if (m_InputMaskCollider.GetComponent<BoxCollider>().Raycast(Project2App.instance.mit2DSystem.GetGUICamera().GetComponent<Camera>().ScreenPointToRay(Input.mousePosition), out hitInfo, float.PositiveInfinity))
 			{
 				m_tipScript.SetHide();
 			}
@@ -372,9 +372,9 @@ public class GUIPVP : Singleton<GUIPVP>
 	private void PlayShootingStar()
 	{
 		// Turning the object off and on again restarts a star that is already showing.
-		int num = UnityEngine.Random.Range(0, m_ShootingStar.Length);
-		m_ShootingStar[num].SetActive(value: false);
-		m_ShootingStar[num].SetActive(value: true);
+		int starIndex = UnityEngine.Random.Range(0, m_ShootingStar.Length);
+		m_ShootingStar[starIndex].SetActive(value: false);
+		m_ShootingStar[starIndex].SetActive(value: true);
 	}
 
 	public override void Close()
@@ -430,8 +430,8 @@ public class GUIPVP : Singleton<GUIPVP>
 		TimeSpan result = default(TimeSpan);
 		// Server-corrected UTC is compared with the cooldown end. A past end is clamped to zero,
 		// so the result is never negative.
-		DateTime dateTime = DateTime.UtcNow + Project2App.instance.CorrectionTime;
-		result = Project2App.instance.roleSystem.GetRoleData().baseRoleData.pvpRivalListCD - dateTime;
+		DateTime serverNow = DateTime.UtcNow + Project2App.instance.CorrectionTime;
+		result = Project2App.instance.roleSystem.GetRoleData().baseRoleData.pvpRivalListCD - serverNow;
 		if (result <= default(TimeSpan))
 		{
 			result = default(TimeSpan);
@@ -543,15 +543,15 @@ public class GUIPVP : Singleton<GUIPVP>
 	{
 		// The return value says whether a refresh is needed, even when no request could be sent.
 		// This happens when a request is already pending or no free refreshes are left.
-		bool flag = CheckIsFirstTime() || CheckPVPIsEmpty();
+		bool needsRefresh = CheckIsFirstTime() || CheckPVPIsEmpty();
 		// m_RefershingRivalList blocks duplicate requests until ResetRefreshingFlag clears it.
-		if (flag && !m_RefershingRivalList && Project2App.instance.roleSystem.GetRoleData().baseRoleData.refreshRivalListCount > 0)
+		if (needsRefresh && !m_RefershingRivalList && Project2App.instance.roleSystem.GetRoleData().baseRoleData.refreshRivalListCount > 0)
 		{
 			JsonSlot_Combat.RefreshPvpRivalList();
 			m_RefershingRivalList = true;
 			m_ShowDiamondRefreshHint = false;
 		}
-		return flag;
+		return needsRefresh;
 	}
 
 	public void SetAttackConfirmBoxData(S_PvpRivalData pvpRivalData)
@@ -614,8 +614,8 @@ public class GUIPVP : Singleton<GUIPVP>
 			return;
 		}
 		Vector3 localPosition = slot.m_Base.transform.localPosition;
-		Vector3 size = slot.m_Base.GetComponent<BoxCollider>().size;
-		Vector3 size2 = attackConfirmBox.GetComponent<BoxCollider>().size;
+		Vector3 slotSize = slot.m_Base.GetComponent<BoxCollider>().size;
+		Vector3 boxSize = attackConfirmBox.GetComponent<BoxCollider>().size;
 		float x = attackConfirmBox.transform.localPosition.x;
 		float y = attackConfirmBox.transform.localPosition.y;
 		float z = attackConfirmBox.transform.localPosition.z;
@@ -624,34 +624,34 @@ public class GUIPVP : Singleton<GUIPVP>
 		// box width 300 means x is held between -350 and 350.
 		if (localPosition.x > appearRange.offset.x)
 		{
-			x = localPosition.x - size.x * 0.5f - size2.x * 0.5f;
+			x = localPosition.x - slotSize.x * 0.5f - boxSize.x * 0.5f;
 		}
 		else
 		{
-			x = localPosition.x + size.x * 0.5f + size2.x * 0.5f;
+			x = localPosition.x + slotSize.x * 0.5f + boxSize.x * 0.5f;
 		}
-		float num = appearRange.offset.x - appearRange.size.x * 0.5f;
-		float num2 = appearRange.offset.x + appearRange.size.x * 0.5f;
-		if (x - size2.x * 0.5f < num)
+		float rangeLeft = appearRange.offset.x - appearRange.size.x * 0.5f;
+		float rangeRight = appearRange.offset.x + appearRange.size.x * 0.5f;
+		if (x - boxSize.x * 0.5f < rangeLeft)
 		{
-			x = num + size2.x * 0.5f;
+			x = rangeLeft + boxSize.x * 0.5f;
 		}
-		else if (x + size2.x * 0.5f > num2)
+		else if (x + boxSize.x * 0.5f > rangeRight)
 		{
-			x = num2 - size2.x * 0.5f;
+			x = rangeRight - boxSize.x * 0.5f;
 		}
-		float num3 = appearRange.offset.y + appearRange.size.y * 0.5f;
-		float num4 = appearRange.offset.y - appearRange.size.y * 0.5f;
+		float rangeTop = appearRange.offset.y + appearRange.size.y * 0.5f;
+		float rangeBottom = appearRange.offset.y - appearRange.size.y * 0.5f;
 		// Vertically, the box lines up with the bubble and is only moved when it would cross the
 		// top or bottom of the range.
 		y = localPosition.y;
-		if (localPosition.y + size2.y * 0.5f > num3)
+		if (localPosition.y + boxSize.y * 0.5f > rangeTop)
 		{
-			y = num3 - size2.y * 0.5f;
+			y = rangeTop - boxSize.y * 0.5f;
 		}
-		else if (localPosition.y - size2.y * 0.5f < num4)
+		else if (localPosition.y - boxSize.y * 0.5f < rangeBottom)
 		{
-			y = num4 + size2.y * 0.5f;
+			y = rangeBottom + boxSize.y * 0.5f;
 		}
 		attackConfirmBox.transform.localPosition = new Vector3(x, y, z);
 	}
@@ -677,9 +677,9 @@ public class GUIPVP : Singleton<GUIPVP>
 		}
 		else
 		{
-			foreach (cUI_PVPBallSlot mSlot2 in m_SlotList)
+			foreach (cUI_PVPBallSlot mSlot in m_SlotList)
 			{
-				ExitSlot(mSlot2, base.gameObject.name + "ExitSlot", true);
+				ExitSlot(mSlot, base.gameObject.name + "ExitSlot", true);
 			}
 			// A new layout is drawn and saved only on a refresh. Opening the menu reuses the saved
 			// layout, so bubble positions stay the same between visits.
@@ -688,13 +688,12 @@ public class GUIPVP : Singleton<GUIPVP>
 		}
 		m_SlotList.Clear();
 		// The saved layout index must be below m_RefTypeList.Count, or the indexer throws.
-		int pVE_PlanType = Project2App.instance.m_GameDataManager.m_GameSystemData.PVE_PlanType;
-		S_RefPosContent s_RefPosContent = m_RefTypeList[pVE_PlanType];
-		if (s_RefPosContent != null)
+		S_RefPosContent refPosContent = m_RefTypeList[Project2App.instance.m_GameDataManager.m_GameSystemData.PVE_PlanType];
+		if (refPosContent != null)
 		{
 			foreach (KeyValuePair<int, S_PvpRivalData> pvpRivalDatum in Project2App.instance.roleSystem.GetRoleData().pvpRivalData)
 			{
-				CreateSlot(pvpRivalDatum.Value, s_RefPosContent, bOpen);
+				CreateSlot(pvpRivalDatum.Value, refPosContent, bOpen);
 			}
 		}
 	}
@@ -702,13 +701,13 @@ public class GUIPVP : Singleton<GUIPVP>
 	public void ResetRefreshingFlag()
 	{
 		m_RefershingRivalList = false;
-		int pVPRefreshTimes = Project2App.instance.m_GameDataManager.m_GameSystemData.GetPVPRefreshTimes();
+		int refreshTimes = Project2App.instance.m_GameDataManager.m_GameSystemData.GetPVPRefreshTimes();
 		Project2App.instance.m_GameDataManager.m_GameSystemData.AddPVPRefreshTimes(1);
 		Project2App.instance.m_GameDataManager.SaveData();
-		pVPRefreshTimes = Project2App.instance.m_GameDataManager.m_GameSystemData.GetPVPRefreshTimes();
+		refreshTimes = Project2App.instance.m_GameDataManager.m_GameSystemData.GetPVPRefreshTimes();
 		// The count is read after the increment, so these prompts come on the second and third
 		// refresh. Each shows once, gated by its guide flag.
-		if (pVPRefreshTimes == 2 && !Singleton<GUIUserGuide>.instance.UserGuidePlayedCheckByGUID(42))
+		if (refreshTimes == 2 && !Singleton<GUIUserGuide>.instance.UserGuidePlayedCheckByGUID(42))
 		{
 			Singleton<GUIOKCancelBox>.instance.SetTitle(GameDataDB.StrID(1836));
 			Singleton<GUIOKCancelBox>.instance.SetMessage(GameDataDB.StrID(1837));
@@ -716,7 +715,7 @@ public class GUIPVP : Singleton<GUIPVP>
 			Singleton<GUIOKCancelBox>.instance.OpenEX();
 			Singleton<GUIUserGuide>.instance.SetUserGuidePlayed(42);
 		}
-		else if (pVPRefreshTimes == 3 && !Singleton<GUIUserGuide>.instance.UserGuidePlayedCheckByGUID(43))
+		else if (refreshTimes == 3 && !Singleton<GUIUserGuide>.instance.UserGuidePlayedCheckByGUID(43))
 		{
 			Singleton<GUIOKCancelBox>.instance.SetTitle(GameDataDB.StrID(1838));
 			Singleton<GUIOKCancelBox>.instance.SetMessage(GameDataDB.StrID(1839));
@@ -737,23 +736,22 @@ public class GUIPVP : Singleton<GUIPVP>
 			slotItem.name = m_SlotRefObj.name + pvpRivalData.rivalRoleDBID;
 			slotItem.transform.parent = m_SlotRefObj.transform.parent;
 			slotItem.transform.localScale = m_SlotRefObj.transform.localScale;
-			int count = m_SlotList.Count;
 			// The slot index is m_SlotList.Count, so each layout needs at least as many positions
 			// as there are rivals.
-			Vector3 localPosition = refPosContent.m_RefPosList[count].transform.localPosition;
-			Vector3 vector = CaculateScale(pvpRivalData);
+			Vector3 localPosition = refPosContent.m_RefPosList[m_SlotList.Count].transform.localPosition;
+			Vector3 scale = CaculateScale(pvpRivalData);
 			// Z is set from the scale, so bigger bubbles sit nearer the camera and draw over
 			// smaller ones. Example: scale 1.5 gives z -0.15.
-			slotItem.transform.localPosition = new Vector3(localPosition.x, localPosition.y, -vector.x * 0.1f);
+			slotItem.transform.localPosition = new Vector3(localPosition.x, localPosition.y, -scale.x * 0.1f);
 			cUI_PVPBallSlot slot = new cUI_PVPBallSlot();
 			slot.Init(slotItem);
 			slot.m_Base.OnClickUIItem += OnSlotButtonClick;
-			slot.m_ButtonGraphic.transform.localScale = vector;
+			slot.m_ButtonGraphic.transform.localScale = scale;
 			// The pressed size is 80% of this bubble's own scale, not of 1.
-			slot.m_ButtonGraphic.GetComponent<tk2dUITweenItem>().onDownScale = new Vector3(vector.x * 0.8f, vector.y * 0.8f, 1f);
-			slot.m_ArrowContent.transform.localScale = vector;
+			slot.m_ButtonGraphic.GetComponent<tk2dUITweenItem>().onDownScale = new Vector3(scale.x * 0.8f, scale.y * 0.8f, 1f);
+			slot.m_ArrowContent.transform.localScale = scale;
 			// The background offset is scaled vertically so it stays attached to the resized ball.
-			slot.m_PVPBG.transform.localPosition = new Vector3(slot.m_PVPBG.transform.localPosition.x, slot.m_PVPBG.transform.localPosition.y * vector.y, slot.m_PVPBG.transform.localPosition.z);
+			slot.m_PVPBG.transform.localPosition = new Vector3(slot.m_PVPBG.transform.localPosition.x, slot.m_PVPBG.transform.localPosition.y * scale.y, slot.m_PVPBG.transform.localPosition.z);
 			slot.SetData(pvpRivalData);
 			slot.m_MainSprite.SetSprite(GetSpriteName(pvpRivalData));
 			// Spent rivals (attackTimes -1) still get a slot but stay hidden. This keeps list
@@ -779,29 +777,29 @@ public class GUIPVP : Singleton<GUIPVP>
 		// Bubble size comes from the rival's share of all listed loot, with SP counted double.
 		// Example: gold 1000, SP 500 and total 14000 give (1000 + 1000) / 14000 = 0.143, and times
 		// 7 that is 1.0.
-		float num = ((float)pvpRivalData.resGold + 0f + (float)pvpRivalData.resSP * 2f) / pvpRivalTotalResources;
-		num = num * 7f;
+		float scale = (pvpRivalData.resGold + 0f + pvpRivalData.resSP * 2f) / pvpRivalTotalResources;
+		scale = scale * 7f;
 		// This pulls the value part way toward 1, so sizes spread less. Example: a share of 0.05
 		// gives 0.35, then 0.35 + 0.65 / 1.8 = 0.71. A value of 2.0 becomes 2.0 - 1 / 1.8 = 1.44.
-		num += (1f - num) / 1.8f;
+		scale += (1f - scale) / 1.8f;
 		// The final scale always stays between 0.7 and 1.5, whatever the share.
-		num = Mathf.Clamp(num, 0.7f, 1.5f);
-		return new Vector3(1f * num, 1f * num, 1f);
+		scale = Mathf.Clamp(scale, 0.7f, 1.5f);
+		return new Vector3(1f * scale, 1f * scale, 1f);
 	}
 
 	private string GetSpriteName(S_PvpRivalData pvpRivalData)
 	{
-		float num = pvpRivalData.resGold;
-		float num2 = (float)pvpRivalData.resSP * 2f;
+		float gold = pvpRivalData.resGold;
+		float doubledSP = pvpRivalData.resSP * 2f;
 		// This compares gold against doubled SP. Example: gold 1500 and SP 500 give 1.5, so Ball01
 		// is used. With SP 0 and some gold, float division gives infinity and also picks Ball01.
 		// With both at 0 the result is NaN, every comparison fails, and Ball03 is used.
-		float num3 = num / num2;
-		if (num3 > 1.3f)
+		float ratio = gold / doubledSP;
+		if (ratio > 1.3f)
 		{
 			return "Button_PVP_Ball01";
 		}
-		if (num3 > 0.8f)
+		if (ratio > 0.8f)
 		{
 			return "Button_PVP_Ball02";
 		}
@@ -817,27 +815,27 @@ public class GUIPVP : Singleton<GUIPVP>
 		float screenWidthForUI = SpriteHelper.GetScreenWidthForUI();
 		Vector3 size = pSlot.m_Base.GetComponent<BoxCollider>().size;
 		Vector3 localPosition = pSlot.m_Base.transform.localPosition;
-		Vector3 vector = Vector3.zero;
-		Vector3 vector2 = Vector3.zero;
+		Vector3 startPos = Vector3.zero;
+		Vector3 waypoint = Vector3.zero;
 		if (pSlot.m_RightToLeft)
 		{
 			// The bubble starts one screen width plus its own width off to the side and two
 			// heights lower. It passes a waypoint three widths out and then reaches its resting
 			// place.
-			vector = new Vector3(localPosition.x + screenWidthForUI + size.x, localPosition.y - size.y * 2f, localPosition.z);
-			vector2 = new Vector3(localPosition.x + size.x * 3f, localPosition.y - size.y * 0.5f, localPosition.z);
+			startPos = new Vector3(localPosition.x + screenWidthForUI + size.x, localPosition.y - size.y * 2f, localPosition.z);
+			waypoint = new Vector3(localPosition.x + size.x * 3f, localPosition.y - size.y * 0.5f, localPosition.z);
 		}
 		else
 		{
-			vector = new Vector3(localPosition.x - screenWidthForUI - size.x, localPosition.y - size.y * 2f, localPosition.z);
-			vector2 = new Vector3(localPosition.x - size.x * 3f, localPosition.y - size.y * 0.5f, localPosition.z);
+			startPos = new Vector3(localPosition.x - screenWidthForUI - size.x, localPosition.y - size.y * 2f, localPosition.z);
+			waypoint = new Vector3(localPosition.x - size.x * 3f, localPosition.y - size.y * 0.5f, localPosition.z);
 		}
-		pSlot.m_Base.transform.localPosition = vector;
+		pSlot.m_Base.transform.localPosition = startPos;
 		// The resting position is stored because the entry tween moves the transform away from it,
 		// and ExitSlot starts from this stored value.
 		pSlot.m_CurrectPos = localPosition;
 		List<Vector3> list = new List<Vector3>();
-		list.Add(vector2);
+		list.Add(waypoint);
 		list.Add(localPosition);
 		float time = 1f;
 		float delay = UnityEngine.Random.Range(0f, 0.5f);
@@ -865,16 +863,16 @@ public class GUIPVP : Singleton<GUIPVP>
 		{
 			cUI_BallBaseSlot slot = (cUI_BallBaseSlot)((object[])tweenData.parms)[0];
 			string idName = (string)((object[])tweenData.parms)[1];
-			Vector3 vector = new Vector3(slot.m_AnimContent.transform.localPosition.x, slot.m_AnimContent.transform.localPosition.y + 8f, slot.m_AnimContent.transform.localPosition.z);
+			Vector3 yoyoTarget = new Vector3(slot.m_AnimContent.transform.localPosition.x, slot.m_AnimContent.transform.localPosition.y + 8f, slot.m_AnimContent.transform.localPosition.z);
 			float randomSecond = 0f;
 			// The bob id becomes the EnterSlot id plus "SlotMoveToYoyo". Close kills tweens by
 			// exactly that name.
-			SpriteHelper.MoveToYoyo(slot.m_AnimContent.transform, vector, 1f, randomSecond, idName + "SlotMoveToYoyo");
+			SpriteHelper.MoveToYoyo(slot.m_AnimContent.transform, yoyoTarget, 1f, randomSecond, idName + "SlotMoveToYoyo");
 			if (slot.m_PVEGiftIcon != null)
 			{
-				vector = new Vector3(slot.m_PVEGiftIcon.transform.localPosition.x, slot.m_PVEGiftIcon.transform.localPosition.y + 8f, slot.m_PVEGiftIcon.transform.localPosition.z);
+				yoyoTarget = new Vector3(slot.m_PVEGiftIcon.transform.localPosition.x, slot.m_PVEGiftIcon.transform.localPosition.y + 8f, slot.m_PVEGiftIcon.transform.localPosition.z);
 				randomSecond = 0f;
-				SpriteHelper.MoveToYoyo(slot.m_PVEGiftIcon.transform, vector, 1f, randomSecond, idName + "GiftMoveToYoyo");
+				SpriteHelper.MoveToYoyo(slot.m_PVEGiftIcon.transform, yoyoTarget, 1f, randomSecond, idName + "GiftMoveToYoyo");
 			}
 			if (Singleton<GUIPVE>.m_IsAwake && Singleton<GUIPVE>.instance.gameObject.activeInHierarchy)
 			{
@@ -892,17 +890,17 @@ public class GUIPVP : Singleton<GUIPVP>
 		float screenWidthForUI = SpriteHelper.GetScreenWidthForUI();
 		Vector3 size = pSlot.m_Base.GetComponent<BoxCollider>().size;
 		Vector3 currectPos = pSlot.m_CurrectPos;
-		Vector3 b = Vector3.zero;
-		Vector3 vector = Vector3.zero;
+		Vector3 waypoint = Vector3.zero;
+		Vector3 endPos = Vector3.zero;
 		if (bRightToLeft)
 		{
-			b = new Vector3(currectPos.x - size.x * 3f, currectPos.y - size.y * 0.5f, currectPos.z);
-			vector = new Vector3(currectPos.x - screenWidthForUI - size.x, currectPos.y - size.y * 2f, currectPos.z);
+			waypoint = new Vector3(currectPos.x - size.x * 3f, currectPos.y - size.y * 0.5f, currectPos.z);
+			endPos = new Vector3(currectPos.x - screenWidthForUI - size.x, currectPos.y - size.y * 2f, currectPos.z);
 		}
 		else
 		{
-			b = new Vector3(currectPos.x + size.x * 3f, currectPos.y - size.y * 0.5f, currectPos.z);
-			vector = new Vector3(currectPos.x + screenWidthForUI + size.x, currectPos.y - size.y * 2f, currectPos.z);
+			waypoint = new Vector3(currectPos.x + size.x * 3f, currectPos.y - size.y * 0.5f, currectPos.z);
+			endPos = new Vector3(currectPos.x + screenWidthForUI + size.x, currectPos.y - size.y * 2f, currectPos.z);
 		}
 		List<Vector3> list = new List<Vector3>();
 		// A slot that leaves the same way it entered starts from its resting point. Otherwise the
@@ -911,8 +909,8 @@ public class GUIPVP : Singleton<GUIPVP>
 		{
 			list.Add(currectPos);
 		}
-		list.Add(b);
-		list.Add(vector);
+		list.Add(waypoint);
+		list.Add(endPos);
 		float time = 0.8f;
 		float delay = 0f;
 		TweenParms tweenParms = new TweenParms();
@@ -977,8 +975,7 @@ public class GUIPVP : Singleton<GUIPVP>
 
 	public void UpdateCombatProtectTime()
 	{
-		TimeSpan t = WelriNia.RemainTime(Project2App.instance.roleSystem.m_PlayerRoleData.baseRoleData.protectEndTime);
-		m_CombatProtectTimeText.text = WelriNia.TimeSpanToString(t);
+		m_CombatProtectTimeText.text = WelriNia.TimeSpanToString(WelriNia.RemainTime(Project2App.instance.roleSystem.m_PlayerRoleData.baseRoleData.protectEndTime));
 		RefreshCombatProtectVisible();
 	}
 
@@ -996,16 +993,16 @@ public class GUIPVP : Singleton<GUIPVP>
 
 	public void HideAllBallSlotArrow(int ExceptIndex)
 	{
-		int num = 0;
+		int index = 0;
 		foreach (cUI_PVPBallSlot mSlot in m_SlotList)
 		{
-			if (ExceptIndex == num)
+			if (ExceptIndex == index)
 			{
-				num++;
+				index++;
 				continue;
 			}
 			mSlot.SetArrowContentVisible(false);
-			num++;
+			index++;
 		}
 	}
 
@@ -1140,18 +1137,18 @@ public class GUIPVP : Singleton<GUIPVP>
 		int rivalRoleDBID = Convert.ToInt32(uiItem.name.Substring(m_SlotRefObj.name.Length));
 		// If no rival matches, FirstOrDefault returns a default pair whose Key is 0, so the lookup
 		// below runs with key 0.
-		int num = Project2App.instance.roleSystem.GetRoleData().pvpRivalData.FirstOrDefault((KeyValuePair<int, S_PvpRivalData> x) => x.Value.rivalRoleDBID == rivalRoleDBID).Key;
+		int mapDataDBID = Project2App.instance.roleSystem.GetRoleData().pvpRivalData.FirstOrDefault((KeyValuePair<int, S_PvpRivalData> x) => x.Value.rivalRoleDBID == rivalRoleDBID).Key;
 		S_PvpRivalData data = null;
-		Project2App.instance.roleSystem.GetRoleData().pvpRivalData.TryGetValue(num, out data);
+		Project2App.instance.roleSystem.GetRoleData().pvpRivalData.TryGetValue(mapDataDBID, out data);
 		if (data != null)
 		{
 			// A value of -1 means the clicked rival has no slot in the current list, and the click
 			// is then ignored.
-			int num2 = m_SlotList.FindIndex((cUI_PVPBallSlot r) => r.m_PvpRivalData.rivalRoleDBID.Equals(rivalRoleDBID));
-			if (num2 != -1)
+			int slotIndex = m_SlotList.FindIndex((cUI_PVPBallSlot r) => r.m_PvpRivalData.rivalRoleDBID.Equals(rivalRoleDBID));
+			if (slotIndex != -1)
 			{
-				HideAllBallSlotArrow(num2);
-				cUI_PVPBallSlot slot = m_SlotList[num2];
+				HideAllBallSlotArrow(slotIndex);
+				cUI_PVPBallSlot slot = m_SlotList[slotIndex];
 				if (slot != null)
 				{
 					slot.SetArrowContentVisible(true);
@@ -1244,14 +1241,14 @@ public class GUIPVP : Singleton<GUIPVP>
 
 	private bool CheckIfEnoughResourceSpace(S_PvpRivalData pvpRivalData)
 	{
-		int num = CombatManager.CalPrepareCombatFee(false);
+		int combatFee = CombatManager.CalPrepareCombatFee(false);
 		int gold = Project2App.instance.roleSystem.m_PlayerRoleData.baseRoleData.gold;
 		int resGoldMax = Project2App.instance.roleSystem.GetRoleData().baseRoleData.resGoldMax;
 		int sp = Project2App.instance.roleSystem.m_PlayerRoleData.baseRoleData.sp;
 		int resSPMax = Project2App.instance.roleSystem.GetRoleData().baseRoleData.resSPMax;
 		// Storage must hold current gold minus the fee plus the rival's gold. SP has no fee.
 		// Example: gold 9000, fee 1000, loot 3000 and max 10000 give 11000, which is too much.
-		if (pvpRivalData.resGold + gold - num > resGoldMax || pvpRivalData.resSP + sp > resSPMax)
+		if (pvpRivalData.resGold + gold - combatFee > resGoldMax || pvpRivalData.resSP + sp > resSPMax)
 		{
 			return false;
 		}
@@ -1320,8 +1317,7 @@ public class GUIPVP : Singleton<GUIPVP>
 	{
 		if (!m_tipScript.GetShow())
 		{
-			string item = TextMeshHelper.WarpWord(GameDataDB.TipDB.GetData(30000).TipText, 999);
-			m_tipScript.ShowTip(item, uiItem.transform.position);
+			m_tipScript.ShowTip(TextMeshHelper.WarpWord(GameDataDB.TipDB.GetData(30000).TipText, 999), uiItem.transform.position);
 		}
 	}
 
@@ -1383,7 +1379,7 @@ public class GUIPVP : Singleton<GUIPVP>
 		int godPowerCreateAllCost = GUITemple.GetGodPowerCreateAllCost();
 		int godPowerCreateAllTime = GUITemple.GetGodPowerCreateAllTime();
 		Singleton<GUIOKCancelBox>.instance.SetTitle(GameDataDB.StrID(1050));
-		Singleton<GUIOKCancelBox>.instance.SetMessage(string.Format(GameDataDB.StrID(1051), godPowerCreateAllCost, WelriNia.GetMoneyStringByType(ENUM_MoneyType.ENUM_MoneyType_SP), WelriNia.TimeSpanToString((long)godPowerCreateAllTime)));
+		Singleton<GUIOKCancelBox>.instance.SetMessage(string.Format(GameDataDB.StrID(1051), godPowerCreateAllCost, WelriNia.GetMoneyStringByType(ENUM_MoneyType.ENUM_MoneyType_SP), WelriNia.TimeSpanToString(godPowerCreateAllTime)));
 		Singleton<GUIOKCancelBox>.instance.SetOKButtonOnClick(Singleton<GUITemple>.instance.OnPrayAllButtonClick);
 		Singleton<GUIOKCancelBox>.instance.OpenEX();
 	}
