@@ -34,14 +34,13 @@ public class GUIMessage : Singleton<GUIMessage>
 			// The template is hidden before the base class clones the row, so every row clone
 			// carries a hidden copy. The six visible copies made below are then placed from that
 			// template.
-			GameObject obj = base.m_SlotRefObj.transform.Find("ButtonGraphic/AllCitizenContent/CitizenSlot").gameObject;
-			DoSetActive(obj.transform, false);
+			GameObject citizenSlot = base.m_SlotRefObj.transform.Find("ButtonGraphic/AllCitizenContent/CitizenSlot").gameObject;
+			DoSetActive(citizenSlot.transform, false);
 			base.CreateListGraphics();
-			Vector3 size = obj.GetComponent<BoxCollider>().size;
-			Vector3 localPosition = obj.transform.localPosition;
-			float num = 4f;
-			float num2 = size.x + num;
-			int num3 = 0;
+			Vector3 size = citizenSlot.GetComponent<BoxCollider>().size;
+			Vector3 localPosition = citizenSlot.transform.localPosition;
+			float step = size.x + 4f;
+			int slotIndex = 0;
 			// Each unused row gets six citizen icons laid out left to right. The step between
 			// icons is the collider width plus 4; for example, a width of 60 gives a step of 64,
 			// so the icons sit at x offsets 0, 64, 128, 192, 256 and 320 from the template.
@@ -49,24 +48,24 @@ public class GUIMessage : Singleton<GUIMessage>
 			{
 				for (int i = 0; i < 6; i++)
 				{
-					GameObject gameObject = UnityEngine.Object.Instantiate(obj);
-					DoSetActive(gameObject.transform, true);
-					gameObject.transform.name = obj.transform.name + i;
-					gameObject.transform.parent = m_UnusedContentItem.Find("ButtonGraphic/AllCitizenContent");
-					gameObject.transform.localPosition = new Vector3(localPosition.x + i * num2, localPosition.y, localPosition.z);
+					GameObject citizenIcon = UnityEngine.Object.Instantiate(citizenSlot);
+					DoSetActive(citizenIcon.transform, true);
+					citizenIcon.transform.name = citizenSlot.transform.name + i;
+					citizenIcon.transform.parent = m_UnusedContentItem.Find("ButtonGraphic/AllCitizenContent");
+					citizenIcon.transform.localPosition = new Vector3(localPosition.x + i * step, localPosition.y, localPosition.z);
 				}
 				// Exactly one slot wrapper is made per row, and its m_SlotGUID is the row's
 				// position in m_UnusedContentItems. All four button events of the row are routed
 				// to this controller.
-				cUI_MessageBattleSlot cUI_MessageBattleSlot = new cUI_MessageBattleSlot();
-				cUI_MessageBattleSlot.Init(m_UnusedContentItem.gameObject);
-				cUI_MessageBattleSlot.m_SlotGUID = num3;
-				cUI_MessageBattleSlot.m_ShareButton.OnClickUIItem += OnSlotShareButtonClick;
-				cUI_MessageBattleSlot.m_ReplayButton.OnClickUIItem += OnSlotReplayButtonClick;
-				cUI_MessageBattleSlot.m_RevengeButton.OnClickUIItem += OnSlotRevengeButtonClick;
-				cUI_MessageBattleSlot.m_DefBonusButton.OnClickUIItem += OnSlotBonusButtonClick;
-				m_SlotList.Add(cUI_MessageBattleSlot);
-				num3++;
+				cUI_MessageBattleSlot slot = new cUI_MessageBattleSlot();
+				slot.Init(m_UnusedContentItem.gameObject);
+				slot.m_SlotGUID = slotIndex;
+				slot.m_ShareButton.OnClickUIItem += OnSlotShareButtonClick;
+				slot.m_ReplayButton.OnClickUIItem += OnSlotReplayButtonClick;
+				slot.m_RevengeButton.OnClickUIItem += OnSlotRevengeButtonClick;
+				slot.m_DefBonusButton.OnClickUIItem += OnSlotBonusButtonClick;
+				m_SlotList.Add(slot);
+				slotIndex++;
 			}
 		}
 
@@ -76,9 +75,9 @@ public class GUIMessage : Singleton<GUIMessage>
 			// Rows are recycled as the list scrolls, so the slot is found by its root transform,
 			// not by itemId. m_IfIsNew must have one entry per m_DisplayData entry, because itemId
 			// indexes both lists.
-			int num = m_SlotList.FindIndex((cUI_MessageBattleSlot r) => r.m_Base.transform.Equals(contentRoot));
-			if(num >= 0 && num < m_SlotList.Count)
-				m_SlotList[num].SetData(m_DisplayData[itemId], m_Type, m_IfIsNew[itemId]);
+			int slotIndex = m_SlotList.FindIndex((cUI_MessageBattleSlot r) => r.m_Base.transform.Equals(contentRoot));
+			if(slotIndex >= 0 && slotIndex < m_SlotList.Count)
+				m_SlotList[slotIndex].SetData(m_DisplayData[itemId], m_Type, m_IfIsNew[itemId]);
 		}
 
 		public override void UpdateListGraphics()
@@ -111,7 +110,7 @@ public class GUIMessage : Singleton<GUIMessage>
 		public void CheckIfShowNew(tk2dUIScrollableArea scrollableArea)
 		{
 			Bounds bounds = base.m_ScrollableArea.gameObject.GetComponent<BoxCollider>().bounds;
-			int num = 0;
+			int offset = 0;
 			using (List<Transform>.Enumerator enumerator = base.m_CachedContentItems.GetEnumerator())
 			{
 				while (enumerator.MoveNext())
@@ -120,22 +119,20 @@ public class GUIMessage : Singleton<GUIMessage>
 					// m_FirstCachedItem. The n-th cached row therefore shows entry
 					// m_FirstCachedItem + n; for example, with first item 7, the third row (n = 2)
 					// shows entry 9.
-					S_CombatHistory s_CombatHistory = this.m_DisplayData[(num + base.m_FirstCachedItem)];
-					bool flag = false;
-					flag = Project2App.instance.m_GameDataManager.m_GameSystemData.CheckIfNewDefenseHistory(s_CombatHistory.combatDBID);
-					if (flag)
+					S_CombatHistory s_CombatHistory = this.m_DisplayData[(offset + base.m_FirstCachedItem)];
+					if (Project2App.instance.m_GameDataManager.m_GameSystemData.CheckIfNewDefenseHistory(s_CombatHistory.combatDBID))
 					{
-						Transform transform = enumerator.Current.Find("ButtonGraphic").transform;
+						Transform buttonGraphic = enumerator.Current.Find("ButtonGraphic").transform;
 						// The z value is taken from the bounds centre, so only the x/y position
 						// decides whether the row counts as visible.
-						Vector3 point = new Vector3(transform.position.x, transform.position.y, bounds.center.z);
+						Vector3 point = new Vector3(buttonGraphic.position.x, buttonGraphic.position.y, bounds.center.z);
 						if (bounds.Contains(point))
 						{
 							Project2App.instance.m_GameDataManager.m_GameSystemData.RemoveNewDefenseHistory(s_CombatHistory.combatDBID);
 							Project2App.instance.m_GameDataManager.SaveData();
 						}
 					}
-					num++;
+					offset++;
 				}
 			}
 		}
@@ -169,21 +166,21 @@ public class GUIMessage : Singleton<GUIMessage>
 		/// </summary>
 		protected void OnSlotShareButtonClick(tk2dUIItem uiItem)
 		{
-			int num = 0;
-			int num2 = -1;
+			int offset = 0;
+			int clickedOffset = -1;
 			foreach (Transform m_CachedContentItem in base.m_CachedContentItems)
 			{
 				if (uiItem.transform.IsChildOf(m_CachedContentItem))
 				{
-					num2 = num;
+					clickedOffset = offset;
 					break;
 				}
-				num++;
+				offset++;
 			}
-			m_NowClickID = base.m_FirstCachedItem + num2;
+			m_NowClickID = base.m_FirstCachedItem + clickedOffset;
 			if (m_NowClickID < 0 || m_NowClickID > m_DisplayData.Count)
 				return;
-			m_NowClickID = base.m_FirstCachedItem + num2;
+			m_NowClickID = base.m_FirstCachedItem + clickedOffset;
 		}
 
 		/// <summary>
@@ -195,8 +192,7 @@ public class GUIMessage : Singleton<GUIMessage>
 			S_CombatHistory s_CombatHistory = m_DisplayData[m_NowClickID];
 			s_CombatHistory.flag.SharedReplay = true;
 			Project2App.instance.m_GameDataManager.SaveData();
-			int num = m_NowClickID - base.m_FirstCachedItem;
-			Transform mcontentItem = base.m_CachedContentItems[num];
+			Transform mcontentItem = base.m_CachedContentItems[m_NowClickID - base.m_FirstCachedItem];
 			m_SlotList.Find((cUI_MessageBattleSlot r) => r.m_Base.transform.Equals(mcontentItem)).SetData(s_CombatHistory, m_Type, m_IfIsNew[m_NowClickID]);
 		}
 
@@ -211,18 +207,18 @@ public class GUIMessage : Singleton<GUIMessage>
 		/// </summary>
 		protected void OnSlotRevengeButtonClick(tk2dUIItem uiItem)
 		{
-			int num = 0;
-			int num2 = -1;
+			int offset = 0;
+			int clickedOffset = -1;
 			foreach (Transform m_CachedContentItem in base.m_CachedContentItems)
 			{
 				if (uiItem.transform.IsChildOf(m_CachedContentItem))
 				{
-					num2 = num;
+					clickedOffset = offset;
 					break;
 				}
-				num++;
+				offset++;
 			}
-			m_NowClickID = base.m_FirstCachedItem + num2;
+			m_NowClickID = base.m_FirstCachedItem + clickedOffset;
 			if (m_NowClickID < 0 || m_NowClickID >= m_DisplayData.Count)
 				return;
 			S_CombatHistory s_CombatHistory = m_DisplayData[m_NowClickID];
@@ -254,32 +250,32 @@ public class GUIMessage : Singleton<GUIMessage>
 
 		protected void OnSlotBonusButtonClick(tk2dUIItem uiItem)
 		{
-			int num = 0;
-			int num2 = -1;
+			int offset = 0;
+			int clickedOffset = -1;
 			foreach (Transform m_CachedContentItem in base.m_CachedContentItems)
 			{
 				if (uiItem.transform.IsChildOf(m_CachedContentItem))
 				{
-					num2 = num;
+					clickedOffset = offset;
 					break;
 				}
-				num++;
+				offset++;
 			}
-			int num3 = base.m_FirstCachedItem + num2;
-			if (num3 < 0 || num3 >= m_DisplayData.Count)
+			int dataIndex = base.m_FirstCachedItem + clickedOffset;
+			if (dataIndex < 0 || dataIndex >= m_DisplayData.Count)
 				return;
-			m_NowClickID = num3;
+			m_NowClickID = dataIndex;
 			// Claiming is blocked when any gift would go past the player's limit. The first such
 			// gift decides which dialog is shown.
 			S_GiftBox_Tmp data = GameDataDB.GiftBoxDB.GetData(m_DisplayData[m_NowClickID].bonusTmpID);
 
-			bool flag = true;
+			bool allGiftsFit = true;
 			for (int i = 0; i < data.Gifts.Count; i++)
 			{
 				S_GiftData s_GiftData = data.Gifts[i];
 				if (!WelriNia.CheckRewardLimitEnough(s_GiftData.Type, s_GiftData.Count, s_GiftData.ID))
 				{
-					flag = false;
+					allGiftsFit = false;
 					// For currency, point and item gifts, OK still claims the bonus. For citizens,
 					// the player is offered the citizen list (OK) or the shop (Cancel) instead.
 					switch (s_GiftData.Type)
@@ -328,7 +324,7 @@ public class GUIMessage : Singleton<GUIMessage>
 				}
 			}
 			// When every gift fits, the bonus is claimed straight away without a dialog.
-			if(flag)
+			if(allGiftsFit)
 				GetDefBonus(null);
 		}
 
@@ -343,8 +339,7 @@ public class GUIMessage : Singleton<GUIMessage>
 		public void GetDefBonusSuccess()
 		{
 			S_CombatHistory s_CombatHistory = m_DisplayData[m_NowClickID];
-			int key = s_CombatHistory.bonusTmpID;
-			S_GiftBox_Tmp data = GameDataDB.GiftBoxDB.GetData(key);
+			S_GiftBox_Tmp data = GameDataDB.GiftBoxDB.GetData(s_CombatHistory.bonusTmpID);
 			if (data == null)
 			{
 				Singleton<GUIMessageBox>.instance.Show("無法取得禮包樣版", "GetRewardSuccess Failed!", ENUM_MessageBoxType.OK);
@@ -356,8 +351,7 @@ public class GUIMessage : Singleton<GUIMessage>
 			// Setting the bonus template to -1 marks the bonus as taken, so the slot redraws
 			// without the bonus button.
 			s_CombatHistory.bonusTmpID = -1;
-			int num = m_NowClickID - base.m_FirstCachedItem;
-			Transform mcontentItem = base.m_CachedContentItems[num];
+			Transform mcontentItem = base.m_CachedContentItems[m_NowClickID - base.m_FirstCachedItem];
 			m_SlotList.Find((cUI_MessageBattleSlot r) => r.m_Base.transform.Equals(mcontentItem)).SetData(s_CombatHistory, ENUM_MessageType.Defense, m_IfIsNew[m_NowClickID]);
 		}
 
@@ -398,22 +392,22 @@ public class GUIMessage : Singleton<GUIMessage>
 		{
 			public int Compare(MailShowData x, MailShowData y)
 			{
-				int num = 0;
+				int result = 0;
 				DateTime sendTime = x.mailData.sendTime;
 				DateTime sendTime2 = y.mailData.sendTime;
 				if (sendTime < sendTime2)
 				{
-					num = 1;
+					result = 1;
 				}
 				else if (sendTime > sendTime2)
 				{
-					num = -1;
+					result = -1;
 				}
 				else
 				{
-					num = 0;
+					result = 0;
 				}
-				return num;
+				return result;
 			}
 		}
 
@@ -475,14 +469,14 @@ public class GUIMessage : Singleton<GUIMessage>
 		public override void CreateListGraphics()
 		{
 			base.CreateListGraphics();
-			int num = 0;
+			int slotIndex = 0;
 			foreach (Transform m_UnusedContentItem in base.m_UnusedContentItems)
 			{
-				cUI_MessageMailSlot cUI_MessageMailSlot = new cUI_MessageMailSlot();
-				cUI_MessageMailSlot.Init(m_UnusedContentItem.gameObject);
-				cUI_MessageMailSlot.m_SlotGUID = num;
-				m_SlotList.Add(cUI_MessageMailSlot);
-				num++;
+				cUI_MessageMailSlot slot = new cUI_MessageMailSlot();
+				slot.Init(m_UnusedContentItem.gameObject);
+				slot.m_SlotGUID = slotIndex;
+				m_SlotList.Add(slot);
+				slotIndex++;
 			}
 		}
 
@@ -509,10 +503,10 @@ public class GUIMessage : Singleton<GUIMessage>
 		protected override void CustomizeListObject(Transform contentRoot, int itemId)
 		{
 			base.CustomizeListObject(contentRoot, itemId);
-			int num = m_SlotList.FindIndex((cUI_MessageMailSlot r) => r.m_Base.transform.Equals(contentRoot));
-			if(num >= 0 && num < m_SlotList.Count)
+			int slotIndex = m_SlotList.FindIndex((cUI_MessageMailSlot r) => r.m_Base.transform.Equals(contentRoot));
+			if(slotIndex >= 0 && slotIndex < m_SlotList.Count)
 			{
-				m_SlotList[num].SetData(m_DisplayData[itemId], m_IfIsNew[itemId]);
+				m_SlotList[slotIndex].SetData(m_DisplayData[itemId], m_IfIsNew[itemId]);
 			}
 		}
 
@@ -526,27 +520,25 @@ public class GUIMessage : Singleton<GUIMessage>
 		public void CheckIfShowNew(tk2dUIScrollableArea scrollableArea)
 		{
 			Bounds bounds = base.m_ScrollableArea.gameObject.GetComponent<BoxCollider>().bounds;
-			int num = 0;
+			int offset = 0;
 			using (List<Transform>.Enumerator enumerator = base.m_CachedContentItems.GetEnumerator())
 			{
 				while (enumerator.MoveNext())
 				{
 					// Same row-to-data mapping as the battle list: cached row n shows mail
 					// m_FirstCachedItem + n.
-					MailShowData mailShowData = this.m_DisplayData[(num + base.m_FirstCachedItem)];
-					bool flag = false;
-					flag = Project2App.instance.m_GameDataManager.m_GameSystemData.CheckIfNewMail(mailShowData.mailData.mailDBID);
-					if (flag)
+					MailShowData mailShowData = this.m_DisplayData[(offset + base.m_FirstCachedItem)];
+					if (Project2App.instance.m_GameDataManager.m_GameSystemData.CheckIfNewMail(mailShowData.mailData.mailDBID))
 					{
-						Transform transform = enumerator.Current.Find("ButtonGraphic").transform;
-						Vector3 point = new Vector3(transform.position.x, transform.position.y, bounds.center.z);
+						Transform buttonGraphic = enumerator.Current.Find("ButtonGraphic").transform;
+						Vector3 point = new Vector3(buttonGraphic.position.x, buttonGraphic.position.y, bounds.center.z);
 						if (bounds.Contains(point))
 						{
 							Project2App.instance.m_GameDataManager.m_GameSystemData.RemoveNewMail(mailShowData.mailData.mailDBID);
 							Project2App.instance.m_GameDataManager.SaveData();
 						}
 					}
-					num++;
+					offset++;
 				}
 			}
 		}
@@ -642,9 +634,9 @@ public class GUIMessage : Singleton<GUIMessage>
 	private void Start()
 	{
 		InitPos();
-		BoxCollider component = m_InputMaskCollider.GetComponent<BoxCollider>();
+		BoxCollider maskCollider = m_InputMaskCollider.GetComponent<BoxCollider>();
 		// The input mask is widened to the full screen width so taps outside the panel are caught.
-		component.size = new Vector3(SpriteHelper.GetScreenWidthForUI(), component.size.y, 1f);
+		maskCollider.size = new Vector3(SpriteHelper.GetScreenWidthForUI(), maskCollider.size.y, 1f);
 		m_CloseButton.OnClickUIItem += OnCloseButtonClick;
 		m_OnlyShowRevengeButton.OnClickUIItem += OnChangeShowCanRevengeButtonClick;
 		m_TagToggleButtonGroup.OnChange += OnTagToggleButtonGroupChange;
@@ -718,18 +710,18 @@ public class GUIMessage : Singleton<GUIMessage>
 		// Guide 15 plays once, and only when at least one defense entry is not a practice fight.
 		if (m_DefenseDynamicListController.m_DisplayData.Count > 0)
 		{
-			bool flag = false;
+			bool hasNonPractice = false;
 			using (List<S_CombatHistory>.Enumerator enumerator = m_DefenseDynamicListController.m_DisplayData.GetEnumerator())
 			{
 				while (enumerator.MoveNext())
 				{
 					if (!enumerator.Current.flag.Practice)
 					{
-						flag = true;
+						hasNonPractice = true;
 					}
 				}
 			}
-			if (!Singleton<GUIUserGuide>.instance.UserGuidePlayedCheckByGUID(15) && flag)
+			if (!Singleton<GUIUserGuide>.instance.UserGuidePlayedCheckByGUID(15) && hasNonPractice)
 			{
 				Singleton<GUIUserGuide>.instance.PlayByGUID(15);
 			}
@@ -954,20 +946,20 @@ public class GUIMessage : Singleton<GUIMessage>
 		OutData.Clear();
 		foreach (S_CombatHistory InDatum in InData)
 		{
-			bool flag = true;
+			bool canRevenge = true;
 			if (InDatum.flag.Revenge)
-				flag = false;
+				canRevenge = false;
 			else if (InDatum.score > 0)
-				flag = true;
+				canRevenge = true;
 			else
-				flag = false;
+				canRevenge = false;
 
 			if (InDatum.flag.FromRevenge)
-				flag = false;
+				canRevenge = false;
 
 			if (InDatum.flag.Practice)
-				flag = false;
-			if (emType != ENUM_MessageType.Defense || !Singleton<GUIMessage>.instance.m_OnlyShowCanRevenge || flag)
+				canRevenge = false;
+			if (emType != ENUM_MessageType.Defense || !Singleton<GUIMessage>.instance.m_OnlyShowCanRevenge || canRevenge)
 				OutData.Add(InDatum);
 		}
 	}
