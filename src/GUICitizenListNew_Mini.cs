@@ -323,31 +323,31 @@ public class GUICitizenListNew_Mini : Singleton<GUICitizenListNew_Mini>
 	public void RefreshPosForBarrackNew (bool bOpen)
 	{
 		GameObject barrackContent = Singleton<GUIBarrack>.instance.m_TeamContentRefObj;
-		float num = 0f;
-		float num2 = 0f;
-		float num3 = -3f;
+		float prevY = 0f;
+		float contentOffsetY = 0f;
+		float openShiftY = -3f;
 		int i;
 		if (!bOpen) {
 			for (i = 0; i < Singleton<GUIBarrack>.instance.m_TeamList.Count; i++) {
 				GUIBarrack.S_BarrackTeam barrackTeam = Singleton<GUIBarrack>.instance.m_TeamList [i];
 				if (i == 0) {
-					num = barrackTeam.m_OriLocalPos.y;
+					prevY = barrackTeam.m_OriLocalPos.y;
 				}
 				// Closing places each team's content at the base offset plus the gap from the
 				// previous team's original Y, scaled by the team's index. For example, with
 				// original Ys of 0 and -60, team 1 gets (-60 - 0) * 1 = -60.
-				num2 = (barrackTeam.m_OriLocalPos.y - num) * i;
-				iTween.MoveTo (barrackTeam.m_TeamContent.gameObject, iTween.Hash ("y", barrackContent.transform.localPosition.y + num2, "islocal", true, "time", 0.15f, "easetype", iTween.EaseType.linear));
-				num = barrackTeam.m_OriLocalPos.y;
+				contentOffsetY = (barrackTeam.m_OriLocalPos.y - prevY) * i;
+				iTween.MoveTo (barrackTeam.m_TeamContent.gameObject, iTween.Hash ("y", barrackContent.transform.localPosition.y + contentOffsetY, "islocal", true, "time", 0.15f, "easetype", iTween.EaseType.linear));
+				prevY = barrackTeam.m_OriLocalPos.y;
 				iTween.ScaleTo (barrackTeam.m_Team, iTween.Hash ("x", 1.0, "y", 1.0, "time", 0.15f, "easetype", iTween.EaseType.linear));
 				iTween.MoveTo (barrackTeam.m_Team, iTween.Hash ("x", 0, "y", barrackTeam.m_OriLocalPos.y, "islocal", true, "time", 0.15f, "easetype", iTween.EaseType.linear, "oncomplete", "OnBarrackNewMovingComplete", "oncompletetarget", base.gameObject));
 			}
 			Vector3 barrackPos = Singleton<GUIBarrack>.instance.m_MercenaryTeamData.m_OriLocalPos;
 			// Here i equals the team count after the loop, so the mercenary text is offset as if
 			// it were the next team in the list.
-			num2 = (barrackPos.y - num) * i;
-			iTween.MoveTo (Singleton<GUIBarrack>.instance.m_MercenaryTextContent.gameObject, iTween.Hash ("y", barrackContent.transform.localPosition.y + num2, "islocal", true, "time", 0.15f, "easetype", iTween.EaseType.linear));
-            num = barrackPos.y;
+			contentOffsetY = (barrackPos.y - prevY) * i;
+			iTween.MoveTo (Singleton<GUIBarrack>.instance.m_MercenaryTextContent.gameObject, iTween.Hash ("y", barrackContent.transform.localPosition.y + contentOffsetY, "islocal", true, "time", 0.15f, "easetype", iTween.EaseType.linear));
+            prevY = barrackPos.y;
 			iTween.ScaleTo (Singleton<GUIBarrack>.instance.m_MercenaryFrame.gameObject, iTween.Hash ("x", 1.0, "y", 1.0, "time", 0.15f, "easetype", iTween.EaseType.linear));
 			iTween.MoveTo (Singleton<GUIBarrack>.instance.m_MercenaryFrame.gameObject, iTween.Hash ("x", 0, "y", barrackPos.y, "islocal", true, "time", 0.15f, "easetype", iTween.EaseType.linear, "oncomplete", "OnBarrackNewMovingComplete", "oncompletetarget", base.gameObject));
 			// Close runs from this tween's oncomplete, so the panel is fully closed only after it
@@ -361,39 +361,39 @@ public class GUICitizenListNew_Mini : Singleton<GUICitizenListNew_Mini>
 			Vector2 barrackSize = smallTeamRef.GetComponent<tk2dSlicedSprite> ().dimensions;
 			barrackSize.x *= localScale.x;
 			barrackSize.y *= localScale.y;
-			Vector3 vector = default(Vector3);
-			vector.x = 0f;
+			Vector3 referencePos = default(Vector3);
+			referencePos.x = 0f;
 			// Places the panel's reference point below all the shrunken teams plus the mercenary
 			// row (count + 1 rows), with a 3-unit gap per row. For example, with 4 teams, a row
 			// height of 50 and a reference Y of 0, the result is 0 + 25 - 5 * 53 = -240.
-			vector.y = localPosition.y + barrackSize.y / 2f - ((Singleton<GUIBarrack>.instance.m_TeamList.Count + 1) * (barrackSize.y + 3f));
-			vector.z = localPosition.z;
-			float num4 = 77f;
-			Vector3 vector2 = default(Vector3);
-			vector2.x = 0f;
-			vector2.y = vector.y - barrackSize.y / 2f + num4;
-			vector2.z = base.gameObject.transform.localPosition.z;
+			referencePos.y = localPosition.y + barrackSize.y / 2f - ((Singleton<GUIBarrack>.instance.m_TeamList.Count + 1) * (barrackSize.y + 3f));
+			referencePos.z = localPosition.z;
+			float panelOffsetY = 77f;
+			Vector3 panelPos = default(Vector3);
+			panelPos.x = 0f;
+			panelPos.y = referencePos.y - barrackSize.y / 2f + panelOffsetY;
+			panelPos.z = base.gameObject.transform.localPosition.z;
 			for (i = 0; i < Singleton<GUIBarrack>.instance.m_TeamList.Count; i++) {
-				GUIBarrack.S_BarrackTeam barrackTeam2 = Singleton<GUIBarrack>.instance.m_TeamList [i];
+				GUIBarrack.S_BarrackTeam barrackTeam = Singleton<GUIBarrack>.instance.m_TeamList [i];
 				float teamY = localPosition.y - i * barrackSize.y;
 				if (i == 0) {
-					num = teamY;
+					prevY = teamY;
 				}
-				// num3 shifts every team content down by 3 units while the panel is open. teamY
+				// openShiftY shifts every team content down by 3 units while the panel is open. teamY
 				// steps down by one shrunken row height per index.
-				num2 = num3 + (teamY - num) * i;
-				iTween.MoveTo (barrackTeam2.m_TeamContent.gameObject, iTween.Hash ("x", barrackContent.transform.localPosition.x, "y", barrackContent.transform.localPosition.y + num2, "islocal", true, "time", 0.15f, "easetype", iTween.EaseType.linear));
-				num = teamY;
-				iTween.ScaleTo (barrackTeam2.m_Team, iTween.Hash ("x", localScale.x, "y", localScale.y, "time", 0.15f, "easetype", iTween.EaseType.linear));
-				iTween.MoveTo (barrackTeam2.m_Team, iTween.Hash ("x", smallTeamRef.transform.localPosition.x, "y", teamY, "islocal", true, "time", 0.15f, "easetype", iTween.EaseType.linear, "oncomplete", "OnBarrackNewMovingComplete", "oncompletetarget", base.gameObject));
+				contentOffsetY = openShiftY + (teamY - prevY) * i;
+				iTween.MoveTo (barrackTeam.m_TeamContent.gameObject, iTween.Hash ("x", barrackContent.transform.localPosition.x, "y", barrackContent.transform.localPosition.y + contentOffsetY, "islocal", true, "time", 0.15f, "easetype", iTween.EaseType.linear));
+				prevY = teamY;
+				iTween.ScaleTo (barrackTeam.m_Team, iTween.Hash ("x", localScale.x, "y", localScale.y, "time", 0.15f, "easetype", iTween.EaseType.linear));
+				iTween.MoveTo (barrackTeam.m_Team, iTween.Hash ("x", smallTeamRef.transform.localPosition.x, "y", teamY, "islocal", true, "time", 0.15f, "easetype", iTween.EaseType.linear, "oncomplete", "OnBarrackNewMovingComplete", "oncompletetarget", base.gameObject));
 			}
 			// i is now the team count, so the mercenary frame sits one row below the last team.
 			float y = localPosition.y - i * barrackSize.y;
-			num2 = num3 + (y - num) * i;
-			iTween.MoveTo (Singleton<GUIBarrack>.instance.m_MercenaryTextContent.gameObject, iTween.Hash ("x", barrackContent.transform.localPosition.x, "y", barrackContent.transform.localPosition.y + num2, "islocal", true, "time", 0.15f, "easetype", iTween.EaseType.linear));
+			contentOffsetY = openShiftY + (y - prevY) * i;
+			iTween.MoveTo (Singleton<GUIBarrack>.instance.m_MercenaryTextContent.gameObject, iTween.Hash ("x", barrackContent.transform.localPosition.x, "y", barrackContent.transform.localPosition.y + contentOffsetY, "islocal", true, "time", 0.15f, "easetype", iTween.EaseType.linear));
 			iTween.ScaleTo (Singleton<GUIBarrack>.instance.m_MercenaryFrame.gameObject, iTween.Hash ("x", localScale.x, "y", localScale.y, "time", 0.15f, "easetype", iTween.EaseType.linear));
 			iTween.MoveTo (Singleton<GUIBarrack>.instance.m_MercenaryFrame.gameObject, iTween.Hash ("x", smallTeamRef.transform.localPosition.x, "y", y, "islocal", true, "time", 0.15f, "easetype", iTween.EaseType.linear, "oncomplete", "OnBarrackNewMovingComplete", "oncompletetarget", base.gameObject));
-			iTween.MoveTo (base.gameObject, iTween.Hash ("y", vector2.y, "islocal", true, "time", 0.15f, "easetype", iTween.EaseType.linear));
+			iTween.MoveTo (base.gameObject, iTween.Hash ("y", panelPos.y, "islocal", true, "time", 0.15f, "easetype", iTween.EaseType.linear));
 		}
 	}
 
@@ -411,18 +411,18 @@ public class GUICitizenListNew_Mini : Singleton<GUICitizenListNew_Mini>
 		} else {
 			base.gameObject.transform.parent = GUIHUD.instance.m_LowerCenterAnchor.transform;
 			Vector3 size = Singleton<GUIBuilding>.instance.m_BuildingDescPanel.GetComponent<tk2dSprite> ().GetUntrimmedBounds ().size;
-			Vector3 b = default(Vector3);
-			b.x = 0f;
-			b.y = Singleton<GUIBuilding>.instance.gameObject.transform.localPosition.y + Singleton<GUIBuilding>.instance.m_BuildingDescPanel.transform.localPosition.y;
-			b.z = Singleton<GUIBuilding>.instance.gameObject.transform.localPosition.z;
-			float num = 10f;
-			Vector3 vector = default(Vector3);
-			vector.x = 0f;
+			Vector3 descPanelPos = default(Vector3);
+			descPanelPos.x = 0f;
+			descPanelPos.y = Singleton<GUIBuilding>.instance.gameObject.transform.localPosition.y + Singleton<GUIBuilding>.instance.m_BuildingDescPanel.transform.localPosition.y;
+			descPanelPos.z = Singleton<GUIBuilding>.instance.gameObject.transform.localPosition.z;
+			float gap = 10f;
+			Vector3 targetPos = default(Vector3);
+			targetPos.x = 0f;
 			// The panel's final Y is the top edge of the building description panel, plus the
 			// panel's full height (title plus background for this show type), plus a 10-unit gap.
-			vector.y = b.y + size.y / 2f + m_MiniSize [(int)m_emShowType].y + num;
-			vector.z = base.gameObject.transform.localPosition.z;
-			iTween.MoveTo (base.gameObject, iTween.Hash ("y", vector.y, "islocal", true, "time", 0.15f, "easetype", iTween.EaseType.linear, "oncomplete", "OnMovingComplete", "oncompletetarget", base.gameObject));
+			targetPos.y = descPanelPos.y + size.y / 2f + m_MiniSize [(int)m_emShowType].y + gap;
+			targetPos.z = base.gameObject.transform.localPosition.z;
+			iTween.MoveTo (base.gameObject, iTween.Hash ("y", targetPos.y, "islocal", true, "time", 0.15f, "easetype", iTween.EaseType.linear, "oncomplete", "OnMovingComplete", "oncompletetarget", base.gameObject));
 		}
 	}
 
@@ -750,12 +750,12 @@ public class GUICitizenListNew_Mini : Singleton<GUICitizenListNew_Mini>
 			base.CreateListGraphics ();
 			int num = 0;
 			foreach (Transform current in this.m_UnusedContentItems) {
-				cUI_CitizenListNew_MiniSlot cUI_CitizenListNew_MiniSlot = new cUI_CitizenListNew_MiniSlot ();
-				cUI_CitizenListNew_MiniSlot.Init (current.gameObject);
-				cUI_CitizenListNew_MiniSlot.m_Base.OnClickUIItem += OnSlotButtonClick;
-				cUI_CitizenListNew_MiniSlot.m_Base.OnDragUIItem += OnSlotButtonDrag;
-				cUI_CitizenListNew_MiniSlot.m_Base.OnDropUIItem += OnSlotButtonDrop;
-				m_SlotList.Add (cUI_CitizenListNew_MiniSlot);
+				cUI_CitizenListNew_MiniSlot slot = new cUI_CitizenListNew_MiniSlot ();
+				slot.Init (current.gameObject);
+				slot.m_Base.OnClickUIItem += OnSlotButtonClick;
+				slot.m_Base.OnDragUIItem += OnSlotButtonDrag;
+				slot.m_Base.OnDropUIItem += OnSlotButtonDrop;
+				m_SlotList.Add (slot);
 				num++;
 			}
 		}
