@@ -72,7 +72,7 @@ public class cUI_ItemMallGoodsSlot : cUI_ItemMallBaseSlot
 		{
 			m_SellCountText.gameObject.SetActive(value: false);
 		}
-		bool flag = true;
+		bool hasRequiredLevel = true;
 		// Barrack star upgrades are gated by barrack level; everything else is gated by castle
 		// level.
 		if (sData.ServiceType == ENUM_ItemMallServiceType.ENUM_IMService_AddMax_BarrackStarLv)
@@ -81,7 +81,7 @@ public class cUI_ItemMallGoodsSlot : cUI_ItemMallBaseSlot
 			m_NeedText.gameObject.SetActive(value: false);
 			if (barrackLv < sData.RequireLV)
 			{
-				flag = false;
+				hasRequiredLevel = false;
 				m_NeedText.text = string.Format(GameDataDB.StrID(169), sData.RequireLV);
 				m_NeedText.gameObject.SetActive(value: true);
 			}
@@ -92,7 +92,7 @@ public class cUI_ItemMallGoodsSlot : cUI_ItemMallBaseSlot
 			m_NeedText.gameObject.SetActive(value: false);
 			if (castleLv < sData.RequireLV)
 			{
-				flag = false;
+				hasRequiredLevel = false;
 				m_NeedText.text = string.Format(GameDataDB.StrID(106), sData.RequireLV);
 				m_NeedText.gameObject.SetActive(value: true);
 			}
@@ -113,15 +113,15 @@ public class cUI_ItemMallGoodsSlot : cUI_ItemMallBaseSlot
 		{
 			m_NeedText.gameObject.SetActive(value: false);
 			m_LimitTimeContent.SetActive(value: true);
-			DateTime beginTime2 = sData.GetBeginTime();
-			m_LimitTimeText.text = TextMeshHelper.WarpWord($"{beginTime2.Year}/{beginTime2.Month}/{beginTime2.Day}~", 12);
+			DateTime beginTime = sData.GetBeginTime();
+			m_LimitTimeText.text = TextMeshHelper.WarpWord($"{beginTime.Year}/{beginTime.Month}/{beginTime.Day}~", 12);
 		}
 		else if (sData.BeginTime == "-1" && sData.EndTime != "-1")
 		{
 			m_NeedText.gameObject.SetActive(value: false);
 			m_LimitTimeContent.SetActive(value: true);
-			DateTime endTime2 = sData.GetEndTime();
-			m_LimitTimeText.text = TextMeshHelper.WarpWord($"~{endTime2.Year}/{endTime2.Month}/{endTime2.Day}", 12);
+			DateTime endTime = sData.GetEndTime();
+			m_LimitTimeText.text = TextMeshHelper.WarpWord($"~{endTime.Year}/{endTime.Month}/{endTime.Day}", 12);
 		}
 		m_MaxContent.gameObject.SetActive(value: false);
 		// A negative MaxBuyCount means unlimited, which shows the owned count. Zero shows neither
@@ -162,41 +162,41 @@ public class cUI_ItemMallGoodsSlot : cUI_ItemMallBaseSlot
 		}
 		if (sData.ServiceType == ENUM_ItemMallServiceType.ENUM_IMService_Item_Normal)
 		{
-			int num = 0;
+			int ownedCount = 0;
 			// Owned count is zero when the player has no such item. MaxHeap of -1 means no stack
 			// cap.
 			S_ItemData itemData_ByItemDBFID = Project2App.instance.roleSystem.GetRoleData().GetItemData_ByItemDBFID(sData.GetGUID());
 			if (itemData_ByItemDBFID != null)
 			{
-				num += itemData_ByItemDBFID.count;
+				ownedCount += itemData_ByItemDBFID.count;
 			}
-			m_HaveCountText.text = $"{GameDataDB.StrID(1423)}{num:N0}";
-			if (sData.MaxHeap != -1 && num >= sData.MaxHeap)
+			m_HaveCountText.text = $"{GameDataDB.StrID(1423)}{ownedCount:N0}";
+			if (sData.MaxHeap != -1 && ownedCount >= sData.MaxHeap)
 			{
 				m_MaxContent.gameObject.SetActive(value: true);
 			}
 		}
 		else
 		{
-			int num2 = 0;
+			int currentMax = 0;
 			if (sData.ServiceType == ENUM_ItemMallServiceType.ENUM_IMService_AddMax_Worker)
 			{
-				num2 = Project2App.instance.roleSystem.GetRoleData().GetResourceMaxNow(ENUM_ResourceMaxType.ENUM_ResourceMax_Worker);
+				currentMax = Project2App.instance.roleSystem.GetRoleData().GetResourceMaxNow(ENUM_ResourceMaxType.ENUM_ResourceMax_Worker);
 			}
 			else if (sData.ServiceType == ENUM_ItemMallServiceType.ENUM_IMService_AddMax_Citizen)
 			{
-				num2 = Project2App.instance.roleSystem.GetRoleData().GetResourceMaxNow(ENUM_ResourceMaxType.ENUM_ResourceMax_Citizen);
+				currentMax = Project2App.instance.roleSystem.GetRoleData().GetResourceMaxNow(ENUM_ResourceMaxType.ENUM_ResourceMax_Citizen);
 			}
 			else if (sData.ServiceType == ENUM_ItemMallServiceType.ENUM_IMService_AddMax_BarrackStarLv)
 			{
-				num2 = Project2App.instance.roleSystem.GetRoleData().GetResourceMaxNow(ENUM_ResourceMaxType.ENUM_ResourceMax_BarrackStarLv);
+				currentMax = Project2App.instance.roleSystem.GetRoleData().GetResourceMaxNow(ENUM_ResourceMaxType.ENUM_ResourceMax_BarrackStarLv);
 			}
-			m_HaveCountText.text = $"{GameDataDB.StrID(1423)}{num2:N0}";
+			m_HaveCountText.text = $"{GameDataDB.StrID(1423)}{currentMax:N0}";
 		}
 		// This overwrites the base class's time card disable, leaving only the level requirement
 		// in control here.
 		m_BaseSprite_Disable.gameObject.SetActive(value: false);
-		if (!flag)
+		if (!hasRequiredLevel)
 		{
 			m_BaseSprite_Disable.gameObject.SetActive(value: true);
 		}
