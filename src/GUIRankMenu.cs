@@ -259,23 +259,23 @@ public class GUIRankMenu : Singleton<GUIRankMenu>
 	public void UpdateRankStage()
 	{
 		int pvpExp = Project2App.instance.roleSystem.GetRoleData().baseRoleData.pvpExp;
-		int num = 0;
+		int trophyIndex = 0;
 		// A mismatch only logs in the editor. GetTrophyIndex must still stay below the slot count
 		// or the indexing below throws.
 		if (this.m_TrophySlots.Length != GameDataDB.PvpLvDB.GetDataSize())
 		{
 			WelriNia.DebugErrorLogForUnityEditor("數量不符!!");
 		}
-		for (num = 0; num < this.m_TrophySlots.Length; num++)
+		for (trophyIndex = 0; trophyIndex < this.m_TrophySlots.Length; trophyIndex++)
 		{
-			this.m_TrophySlots[num].ResetContentPos();
+			this.m_TrophySlots[trophyIndex].ResetContentPos();
 		}
 		// Only the slot for the current tier is raised, and the stage label follows it 8 units to
 		// its left.
-		num = WelriNia.GetTrophyIndex(pvpExp);
-		this.m_TrophySlots[num].MoveUpContentPos();
+		trophyIndex = WelriNia.GetTrophyIndex(pvpExp);
+		this.m_TrophySlots[trophyIndex].MoveUpContentPos();
 		Vector3 localPosition;
-		float x = this.m_TrophySlots[num].transform.localPosition.x;
+		float x = this.m_TrophySlots[trophyIndex].transform.localPosition.x;
 		localPosition = this.m_NowStage.transform.localPosition;
 		localPosition.x = x - 8f;
 		this.m_NowStage.transform.localPosition = localPosition;
@@ -380,14 +380,14 @@ public class GUIRankMenu : Singleton<GUIRankMenu>
 		this.m_LoginRewardTitle.text = string.Format("-{0}-", GameDataDB.StrID(1010));
 		// This tier value is overwritten at once by the index of the tapped tip button, so the tip
 		// follows the button pressed.
-		int num = WelriNia.GetTrophyIndex(Project2App.instance.roleSystem.GetRoleData().baseRoleData.pvpExp);
-		num = this.m_TrophyTipButton.FindIndex((tk2dUIItem x) => x.Equals(uiItem));
+		int trophyIndex = WelriNia.GetTrophyIndex(Project2App.instance.roleSystem.GetRoleData().baseRoleData.pvpExp);
+		trophyIndex = this.m_TrophyTipButton.FindIndex((tk2dUIItem x) => x.Equals(uiItem));
 		// Gift box IDs are grouped by tier in blocks of 100, with six entries per tier. Tier 2
 		// reads 70200 to 70205.
-		int num2 = GameDefine.TMP_GIFTBOX_LOGINBONUS_STARTID + num * 100;
+		int giftBoxStartId = GameDefine.TMP_GIFTBOX_LOGINBONUS_STARTID + trophyIndex * 100;
 		for (int i = 0; i < GameDefine.ROLE_MAX_LOGINBONUS; i++)
 		{
-			S_GiftBox_Tmp data = GameDataDB.GiftBoxDB.GetData(num2 + i);
+			S_GiftBox_Tmp data = GameDataDB.GiftBoxDB.GetData(giftBoxStartId + i);
 			if (data == null)
 			{
 				WelriNia.DebugErrorLogForUnityEditor("取 giftbox 樣板錯誤, GUID:" + i.ToString());
@@ -397,7 +397,7 @@ public class GUIRankMenu : Singleton<GUIRankMenu>
 		this.m_EventRewardTitle.text = string.Format("-{0}-", GameDataDB.StrID(3918));
 		GameDataDB.EventDB.ResetByOrder();
 		int dataSize = GameDataDB.EventDB.GetDataSize();
-		int num3 = 0;
+		int eventCount = 0;
 		for (int k = 0; k < this.m_EventRewardText.Length; k++)
 		{
 			this.m_EventRewardText[k].text = "";
@@ -407,21 +407,21 @@ public class GUIRankMenu : Singleton<GUIRankMenu>
 			S_Event_Tmp dataByOrder = GameDataDB.EventDB.GetDataByOrder();
 			// An event belongs to a tier when the last digit of its GUID equals the tier index.
 			// Each event uses two text lines, a name and a bonus line.
-			if (dataByOrder.GetGUID() % 10 == num && dataByOrder.ShowOnTip == 1)
+			if (dataByOrder.GetGUID() % 10 == trophyIndex && dataByOrder.ShowOnTip == 1)
 			{
-				this.m_EventRewardText[num3 * 2].text = dataByOrder.Name_CH;
-				this.m_EventRewardText[num3 * 2 + 1].text = string.Format(GameDataDB.StrID(3919), dataByOrder.GoldBonus_All, dataByOrder.SPBonus_All);
-				num3++;
+				this.m_EventRewardText[eventCount * 2].text = dataByOrder.Name_CH;
+				this.m_EventRewardText[eventCount * 2 + 1].text = string.Format(GameDataDB.StrID(3919), dataByOrder.GoldBonus_All, dataByOrder.SPBonus_All);
+				eventCount++;
 			}
 			// Stops once every pair of event lines is filled. Lines left over from an earlier tip
 			// are cleared before the loop.
-			if (num3 >= this.m_EventRewardText.Length / 2)
+			if (eventCount >= this.m_EventRewardText.Length / 2)
 			{
 				break;
 			}
 		}
 		Vector3 position = this.m_TrophyTipArrow.transform.position;
-		position.x = this.m_TrophySlots[num].m_TipSprite.transform.position.x;
+		position.x = this.m_TrophySlots[trophyIndex].m_TipSprite.transform.position.x;
 		this.m_TrophyTipArrow.transform.position = position;
 		this.m_TrophyTip.SetActive(true);
 	}
