@@ -361,7 +361,7 @@ public static class PackingInfoMgr
 		}
 		else
 		{
-			bool flag2 = false;
+			bool isBundled = false;
 			ENUM_GameResourceType enum_GameResourceType = emType;
 			if (enum_GameResourceType != ENUM_GameResourceType.DBF)
 			{
@@ -375,26 +375,26 @@ public static class PackingInfoMgr
 							Debug.LogWarning(string.Concat(new object[]{"載入資源[", emType, "]失敗:", ErrorMsg}));
 							return;
 						}
-						flag2 = nowPackingInfo.bScene;
+						isBundled = nowPackingInfo.bScene;
 					}
 					else
 					{
-						flag2 = nowPackingInfo.bSound;
+						isBundled = nowPackingInfo.bSound;
 					}
 				}
 				else
 				{
-					flag2 = nowPackingInfo.bLanguage;
+					isBundled = nowPackingInfo.bLanguage;
 				}
 			}
 			else
 			{
-				flag2 = nowPackingInfo.bDBF;
+				isBundled = nowPackingInfo.bDBF;
 			}
 			// The message differs by case. A resource bundled in the app still works but cannot be
 			// updated, while a resource that is neither bundled nor downloadable is missing
 			// entirely.
-			if (flag2)
+			if (isBundled)
 			{
 				Debug.LogWarning(string.Concat(new object[]
 				{
