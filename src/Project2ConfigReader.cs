@@ -61,17 +61,17 @@ public class Project2ConfigReader
 		{
 			return "";
 		}
-		XmlNode xmlNode2 = xmlNode.SelectSingleNode("descendant::" + operatorSetting.ConnectSettingURL);
-		if (xmlNode2 == null)
+		XmlNode connectSettingNode = xmlNode.SelectSingleNode("descendant::" + operatorSetting.ConnectSettingURL);
+		if (connectSettingNode == null)
 		{
 			return "";
 		}
 
         // This is a side effect on static state. ClientVersion is what the review-server check
         // compares against.
-        ClientVersion = xmlNode2.SelectSingleNode("descendant::ClientVersion").InnerText;
+        ClientVersion = connectSettingNode.SelectSingleNode("descendant::ClientVersion").InnerText;
         
-        return xmlNode2.SelectSingleNode("descendant::URL").InnerText;
+        return connectSettingNode.SelectSingleNode("descendant::URL").InnerText;
 	}
 
 	private OperatorSetting GetOperatorSetting(string str)
@@ -174,10 +174,10 @@ public class Project2ConfigReader
 	{
         // Any text before the XML declaration is cut off, because LoadXml rejects content in front
         // of it. An index of 0 or -1 leaves the text untouched.
-        int num = text.IndexOf("<?xml");
-		if (num > 0)
+        int xmlStart = text.IndexOf("<?xml");
+		if (xmlStart > 0)
 		{
-			text = text.Substring(num);
+			text = text.Substring(xmlStart);
 		}
 		this.m_ServerSetting = this.GetServerSetting(text);
 
@@ -215,8 +215,7 @@ public class Project2ConfigReader
 		// The node's children are re-wrapped in a document of their own. This way the descendant
 		// lookups for PolicyServer, WebServer and PatchServer only see the review copies, not the
 		// main ones.
-		string str = string.Format("<{0}>{1}</{2}>", NodeName, xmlNode.InnerXml, NodeName);
-		this.ReadServerInfo(str, pServerInfo);
+		this.ReadServerInfo(string.Format("<{0}>{1}</{2}>", NodeName, xmlNode.InnerXml, NodeName), pServerInfo);
 	}
 
 	private void CheckReviewVersion(string Version, ServerInfo pServerInfo)
@@ -382,18 +381,18 @@ public class Project2ConfigReader
 
 	private void CopyConfig(string FileName)
 	{
-		string text = Application.dataPath + "//Mit Assets//Resources//" + FileName;
-		string text2 = text + ".tmp";
-		Debug.Log("CopyConfig From[" + text2 + "] To[" + text + "]");
+		string configPath = Application.dataPath + "//Mit Assets//Resources//" + FileName;
+		string tmpPath = configPath + ".tmp";
+		Debug.Log("CopyConfig From[" + tmpPath + "] To[" + configPath + "]");
 		// The .tmp copy overwrites the target, which DelConfig has already removed.
-		File.Copy(text2, text, true);
+		File.Copy(tmpPath, configPath, true);
 	}
 
 	private void DelConfig(string FileName)
 	{
-		string text = Application.dataPath + "//Mit Assets//Resources//" + FileName;
-		Debug.Log("DelConfig [" + text + "]");
-		File.Delete(text);
+		string configPath = Application.dataPath + "//Mit Assets//Resources//" + FileName;
+		Debug.Log("DelConfig [" + configPath + "]");
+		File.Delete(configPath);
 	}
 
 	/// <summary>
@@ -406,29 +405,29 @@ public class Project2ConfigReader
 		XmlDocument xmlDocument = new XmlDocument();
 		xmlDocument.LoadXml(str);
 		XmlNode xmlNode = xmlDocument.SelectSingleNode("descendant::Setting");
-		bool result = true;
+		bool versionMatches = true;
 		if (xmlNode.Attributes["version"] == null)
 		{
-			result = false;
+			versionMatches = false;
 		}
 		else
 		{
 			if (Version != xmlNode.Attributes["version"].Value)
 			{
-				result = false;
+				versionMatches = false;
 			}
 		}
-		bool result2;
-		if (result)
+		bool result;
+		if (versionMatches)
 		{
-			result2 = true;
+			result = true;
 		}
 		else
 		{
 			this.DelConfig("ConnectSetting.xml");
 			this.CopyConfig("ConnectSetting.xml");
-			result2 = false;
+			result = false;
 		}
-		return result2;
+		return result;
 	}
 }
