@@ -54,9 +54,9 @@ public class cUI_PVEBallSlot : cUI_BallBaseSlot
 		}
 		m_PveTemplete = sData;
 		// A locked stage either plays the unlock effect or shows the lock and a dimmed sprite.
-		bool flag = GUIPVE.IsStageOpen(sData);
+		bool isOpen = GUIPVE.IsStageOpen(sData);
 		m_LockedSprite.gameObject.SetActive(value: false);
-		if (!flag)
+		if (!isOpen)
 		{
 			if (isShowUpgradeEffect)
 			{
@@ -77,20 +77,20 @@ public class cUI_PVEBallSlot : cUI_BallBaseSlot
 			m_StarIcon[i].gameObject.SetActive(value: false);
 			m_StarIcon_Empty[i].gameObject.SetActive(value: false);
 		}
-		S_PveLevelData value = null;
-		int num = 0;
-		Project2App.instance.roleSystem.GetRoleData().pveLevelData.TryGetValue(sData.GUID, out value);
-		if (value != null)
+		S_PveLevelData levelData = null;
+		int starCount = 0;
+		Project2App.instance.roleSystem.GetRoleData().pveLevelData.TryGetValue(sData.GUID, out levelData);
+		if (levelData != null)
 		{
 			// Stars earned are clamped to 0 to 3; the rest of the three positions show empty
 			// stars.
-			num = Mathf.Min(value.score, 3);
-			num = Mathf.Max(0, num);
-			for (int j = 0; j < num; j++)
+			starCount = Mathf.Min(levelData.score, 3);
+			starCount = Mathf.Max(0, starCount);
+			for (int j = 0; j < starCount; j++)
 			{
 				m_StarIcon[j].gameObject.SetActive(value: true);
 			}
-			for (int k = num; k < 3; k++)
+			for (int k = starCount; k < 3; k++)
 			{
 				m_StarIcon_Empty[k].gameObject.SetActive(value: true);
 			}
@@ -104,10 +104,9 @@ public class cUI_PVEBallSlot : cUI_BallBaseSlot
 		}
 		// GUID splits into chapter and stage, one-based: GUID 23 shows "03-04". This relies on ten
 		// stages per chapter.
-		int num2 = sData.GUID / 10;
-		int num3 = sData.GUID % 10;
-		string text = $"{(num2 + 1).ToString().PadLeft(2, '0')}-{(num3 + 1).ToString().PadLeft(2, '0')}";
-		m_StageText.text = text;
+		int chapter = sData.GUID / 10;
+		int stage = sData.GUID % 10;
+		m_StageText.text = $"{(chapter + 1).ToString().PadLeft(2, '0')}-{(stage + 1).ToString().PadLeft(2, '0')}";
 		if (sData.DefaultWarriors == 0)
 		{
 			m_DefaultWarriorsTip.gameObject.SetActive(value: false);
@@ -118,7 +117,7 @@ public class cUI_PVEBallSlot : cUI_BallBaseSlot
 		}
 		// The gift icon is marked collected once at least one star was earned.
 		bool haveSrore = false;
-		if (num > 0)
+		if (starCount > 0)
 		{
 			haveSrore = true;
 		}
@@ -131,7 +130,7 @@ public class cUI_PVEBallSlot : cUI_BallBaseSlot
 		// The chapter's difficulty level picks the first PVE quest for this stage at that level;
 		// with no match the gift icon stays hidden.
 		int guidePhase = pveTmp.GUID / 10;
-		int num = Project2App.instance.roleSystem.GetRoleData().pveData.hardLv[guidePhase];
+		int hardLevel = Project2App.instance.roleSystem.GetRoleData().pveData.hardLv[guidePhase];
 		// The quest table's cursor is shared, so it is rewound before walking it in order.
 		GameDataDB.QuestDB.ResetByOrder();
 		int dataSize = GameDataDB.QuestDB.GetDataSize();
@@ -139,7 +138,7 @@ public class cUI_PVEBallSlot : cUI_BallBaseSlot
 		for (int i = 0; i < dataSize; i++)
 		{
 			S_Quest_Tmp dataByOrder = GameDataDB.QuestDB.GetDataByOrder();
-			if (dataByOrder.QuestType == ENUM_QuestType.ENUM_QuestType_Pve && dataByOrder.FinishCond1 == pveTmp.GetGUID() && dataByOrder.FinishCond2 == num)
+			if (dataByOrder.QuestType == ENUM_QuestType.ENUM_QuestType_Pve && dataByOrder.FinishCond1 == pveTmp.GetGUID() && dataByOrder.FinishCond2 == hardLevel)
 			{
 				m_PVEGiftIcon.gameObject.SetActive(value: true);
 				m_PVEGiftIcon.SetGiftIconData(dataByOrder.RewardBoxID, haveSrore);
