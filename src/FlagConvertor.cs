@@ -4,37 +4,37 @@ public static class FlagConvertor
 {
 	public static int BitToInt<T>(T sFlag)
 	{
-		int num = 1;
-		int num2 = 0;
+		int bit = 1;
+		int result = 0;
 		FieldInfo[] fields = sFlag.GetType().GetFields();
 		foreach (FieldInfo fieldInfo in fields)
 		{
 			if ((bool)fieldInfo.GetValue(sFlag))
 			{
-				num2 |= num;
+				result |= bit;
 			}
-			num <<= 1;
+			bit <<= 1;
 		}
-		return num2;
+		return result;
 	}
 
 	public static void IntToBit<T>(int iValue, ref T sFlag)
 	{
-		int num = 1;
-		object obj = sFlag;
+		int bit = 1;
+		object boxedFlag = sFlag;
 		FieldInfo[] fields = sFlag.GetType().GetFields();
 		foreach (FieldInfo fieldInfo in fields)
 		{
-			if ((iValue & num) == 1)
+			if ((iValue & bit) == 1)
 			{
-				fieldInfo.SetValue(obj, true);
+				fieldInfo.SetValue(boxedFlag, true);
 			}
 			else
 			{
-				fieldInfo.SetValue(obj, false);
+				fieldInfo.SetValue(boxedFlag, false);
 			}
 			iValue >>= 1;
 		}
-		sFlag = (T)obj;
+		sFlag = (T)boxedFlag;
 	}
 }
