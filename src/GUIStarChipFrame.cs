@@ -29,8 +29,7 @@ public class GUIStarChipFrame : MonoBehaviour
 	public void SetStarChipType(int type)
 	{
 		// The sprite name is built from type; for example, type 3 gives "Icon_StarChip3".
-		string name = $"Icon_StarChip{type}";
-		m_Icon.SetSprite(name);
+		m_Icon.SetSprite($"Icon_StarChip{type}");
 	}
 
 	public void SetStarChipAmount(int amount)
@@ -41,16 +40,16 @@ public class GUIStarChipFrame : MonoBehaviour
 
 	public void SetStarChipAmountWithAnimaton(int amount)
 	{
-		float num = 1.5f;
-		float num2 = 0.5f;
-		Vector3 endValue = new Vector3(1.2f, 1.2f, 1f);
-		Vector3 endValue2 = new Vector3(1f, 1f, 1f);
+		float countDuration = 1.5f;
+		float pulseDuration = 0.5f;
+		Vector3 pulseScale = new Vector3(1.2f, 1.2f, 1f);
+		Vector3 normalScale = new Vector3(1f, 1f, 1f);
 		// Counts up from the number currently shown over 1.5 s. The text must still parse as a
 		// plain number, so N0 group separators at 1000 and above can make the parse fail. m_Amount
 		// is not updated here.
-		DOTween.To(UpdateAmount, float.Parse(m_AmountText.text), amount, num);
+		DOTween.To(UpdateAmount, float.Parse(m_AmountText.text), amount, countDuration);
 		// The icon pulses to 1.2x and back, 0.5 s each way.
-		DOTween.Sequence().Append(m_Icon.transform.DOScale(endValue, num2).SetEase(Ease.InElastic, 0.3f, 0f)).Append(m_Icon.transform.DOScale(endValue2, num2).SetEase(Ease.OutElastic, 0.3f, 0f));
+		DOTween.Sequence().Append(m_Icon.transform.DOScale(pulseScale, pulseDuration).SetEase(Ease.InElastic, 0.3f, 0f)).Append(m_Icon.transform.DOScale(normalScale, pulseDuration).SetEase(Ease.OutElastic, 0.3f, 0f));
 	}
 
 	private void UpdateAmount(float amount)
