@@ -240,7 +240,7 @@ public class LoginState : SceneState
 			// On failure the policy connection is closed before the error box; its button logs the
 			// player out.
 			Project2App.instance.serverSevice.DisconnectPolicyServer();
-			string text = "";
+			string message = "";
 			switch (result)
 			{
 			case ENUM_CreateAccount_Result.ENUM_CreateAccount_Failed:
@@ -254,17 +254,17 @@ public class LoginState : SceneState
 			case ENUM_CreateAccount_Result.ENUM_CreateAccount_MainShipFail:
 				// The result code is appended to the text, e.g. a result of 5 appends that number
 				// through string 7106.
-				text = GameDataDB.StrID(7102) + string.Format(GameDataDB.StrID(7106), (int)result);
+				message = GameDataDB.StrID(7102) + string.Format(GameDataDB.StrID(7106), (int)result);
 				break;
 			default:
 				// A result not listed above and not ServerShutdown keeps an empty text.
 				if (result == ENUM_CreateAccount_Result.ENUM_CreateAccount_ServerShutdown)
 				{
-					text = GameDataDB.StrID(7103);
+					message = GameDataDB.StrID(7103);
 				}
 				break;
 			}
-			Singleton<GUIMessageBox>.instance.Show(text, GameDataDB.StrID(7101), ENUM_MessageBoxType.OK, OnCreateAccountFailed);
+			Singleton<GUIMessageBox>.instance.Show(message, GameDataDB.StrID(7101), ENUM_MessageBoxType.OK, OnCreateAccountFailed);
 		}
 	}
 
@@ -387,7 +387,7 @@ public class LoginState : SceneState
 	/// </summary>
 	public static void LoginResultFaultHandler(ENUM_PlayerLogin_Result emResult)
 	{
-		string text = GameDataDB.StrID(10) + $" {(int)emResult}:";
+		string message = GameDataDB.StrID(10) + $" {(int)emResult}:";
 		switch (emResult)
 		{
 		case ENUM_PlayerLogin_Result.ENUM_PlayerLogin_Failed:
@@ -397,41 +397,41 @@ public class LoginState : SceneState
 		case ENUM_PlayerLogin_Result.ENUM_PlayerLogin_AccountOnGameServer:
 		case ENUM_PlayerLogin_Result.ENUM_PlayerLogin_Systemdisable:
 		case ENUM_PlayerLogin_Result.ENUM_PlayerLogin_ExpendBillionFail:
-			text = GameDataDB.StrID(7105);
+			message = GameDataDB.StrID(7105);
 			break;
 		case ENUM_PlayerLogin_Result.ENUM_PlayerLogin_LoginDuplicate_AccountLock:
 		case ENUM_PlayerLogin_Result.ENUM_PlayerLogin_LoginDuplicate_CliLock:
 		case ENUM_PlayerLogin_Result.ENUM_PlayerLogin_LoginDuplicate_DBLock:
-			text = GameDataDB.StrID(25);
+			message = GameDataDB.StrID(25);
 			break;
 		case ENUM_PlayerLogin_Result.ENUM_PlayerLogin_ServerShutdown:
-			text = GameDataDB.StrID(56);
+			message = GameDataDB.StrID(56);
 			break;
 		case ENUM_PlayerLogin_Result.ENUM_PlayerLogin_ConnectionsFull:
-			text = GameDataDB.StrID(32);
+			message = GameDataDB.StrID(32);
 			break;
 		case ENUM_PlayerLogin_Result.ENUM_PlayerLogin_AccountNotExist:
-			text = GameDataDB.StrID(22);
+			message = GameDataDB.StrID(22);
 			break;
 		case ENUM_PlayerLogin_Result.ENUM_PlayerLogin_PasswordError:
-			text = GameDataDB.StrID(24);
+			message = GameDataDB.StrID(24);
 			break;
 		case ENUM_PlayerLogin_Result.ENUM_PlayerLogin_Banned:
-			text = GameDataDB.StrID(26);
+			message = GameDataDB.StrID(26);
 			break;
 		case ENUM_PlayerLogin_Result.ENUM_PlayerLogin_LoginLockEnable:
-			text = GameDataDB.StrID(50);
+			message = GameDataDB.StrID(50);
 			break;
 		}
 		// For results in this range the code number is also appended through string 7106.
 		if (emResult >= ENUM_PlayerLogin_Result.ENUM_PlayerLogin_Failed && emResult <= ENUM_PlayerLogin_Result.ENUM_PlayerLogin_Exit)
 		{
-			text += string.Format(GameDataDB.StrID(7106), (int)emResult);
+			message += string.Format(GameDataDB.StrID(7106), (int)emResult);
 		}
-		Debug.LogWarning(text);
+		Debug.LogWarning(message);
 		// Auto login is turned off so the next start does not repeat a failing login.
 		Project2App.instance.m_GameDataManager.m_GameSystemData.bAutoLogin = false;
-		Singleton<GUIMessageBox>.instance.Show(text, GameDataDB.StrID(7101), ENUM_MessageBoxType.OK, OnLoginFaultBtn, needDisconnect: true);
+		Singleton<GUIMessageBox>.instance.Show(message, GameDataDB.StrID(7101), ENUM_MessageBoxType.OK, OnLoginFaultBtn, needDisconnect: true);
 	}
 
 	public static void OnLoginFaultBtn(tk2dUIItem uiItem)
