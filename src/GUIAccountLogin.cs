@@ -104,14 +104,14 @@ public class GUIAccountLogin : MonoBehaviour
 		{
 			if (current.type == EventType.KeyDown && current.control && current.keyCode == KeyCode.V)
 			{
-				string text = ClipboardHelper.clipBoard;
-				this.m_AccountInput.Text += text;
+				string pastedText = ClipboardHelper.clipBoard;
+				this.m_AccountInput.Text += pastedText;
 			}
 		}
 		else if (this.m_PasswordInput.IsFocus && current.type == EventType.KeyDown && current.control && current.keyCode == KeyCode.V)
 		{
-			string text2 = ClipboardHelper.clipBoard;
-			this.m_PasswordInput.Text += text2;
+			string pastedText = ClipboardHelper.clipBoard;
+			this.m_PasswordInput.Text += pastedText;
 		}
 	}
 
@@ -292,8 +292,7 @@ public class GUIAccountLogin : MonoBehaviour
 			ZalleNo.Log(MsgLv.ENUM_Login, "自動登入", Array.Empty<object>());
 		}
 		this.LoadLoginSetting();
-		ENUM_LoginType enum_LoginType = this.m_emLoginType;
-		if (enum_LoginType != ENUM_LoginType.ENUM_LoginType_Normal)
+		if (this.m_emLoginType != ENUM_LoginType.ENUM_LoginType_Normal)
 		{
 			Debug.LogWarning("AutoLogin_ByUserData:未知的登入方式[" + this.m_emLoginType + "]");
 			return false;
