@@ -805,8 +805,8 @@ public class Project2App : NetGameApplication
 
     private void InitQualitySetting()
     {
-        string result = QualitySettings.names[QualitySettings.GetQualityLevel()];
-        Debug.Log("Init Quality Level:" + result);
+        string qualityName = QualitySettings.names[QualitySettings.GetQualityLevel()];
+        Debug.Log("Init Quality Level:" + qualityName);
         // This switches to the quality level named "Fantastic". If no level has that name, the
         // current level is kept.
         for(int i = 0, length = QualitySettings.names.Length; i < length; i++)
@@ -817,8 +817,8 @@ public class Project2App : NetGameApplication
                 break;
             }
         }
-        result = QualitySettings.names[QualitySettings.GetQualityLevel()];
-        Debug.Log("Now Quality Level:" + result);
+        qualityName = QualitySettings.names[QualitySettings.GetQualityLevel()];
+        Debug.Log("Now Quality Level:" + qualityName);
     }
     
     public void SetQualitySetting(int Level)
@@ -1304,7 +1304,7 @@ public class Project2App : NetGameApplication
         }
 
         // DelayTime is stored in milliseconds. For example, 1500 × 0.001 = 1.5 s.
-        SoundEffect.PlayDelayed(Name, (float)pSoundData.DelayTime * 0.001f);
+        SoundEffect.PlayDelayed(Name, pSoundData.DelayTime * 0.001f);
     }
 
     public static void PlaySoundEffectLoopByGUID(int GUID)
@@ -1374,7 +1374,7 @@ public class Project2App : NetGameApplication
                 }
                 // Skill sound delays are in milliseconds and are converted to seconds, as in
                 // PlaySoundEffectDelayedByGUID.
-                SoundEffect.PlayDelayed(Name, (float)pSoundData.Missile_Sound_Delay * 0.001f);
+                SoundEffect.PlayDelayed(Name, pSoundData.Missile_Sound_Delay * 0.001f);
                 break;
             case ENUM_SkillSoundType.TouchSound:
                 Name = pSoundData.Touch_Sound;
@@ -1382,7 +1382,7 @@ public class Project2App : NetGameApplication
                 {
                     return;
                 }
-                SoundEffect.PlayDelayed(Name, (float)pSoundData.Touch_Sound_Delay * 0.001f);
+                SoundEffect.PlayDelayed(Name, pSoundData.Touch_Sound_Delay * 0.001f);
                 break;
             case ENUM_SkillSoundType.EffectSound:
                 Name = pSoundData.Effect_Sound;
@@ -1390,7 +1390,7 @@ public class Project2App : NetGameApplication
                 {
                     return;
                 }
-                SoundEffect.PlayDelayed(Name, (float)pSoundData.Effect_Sound_Delay * 0.001f);
+                SoundEffect.PlayDelayed(Name, pSoundData.Effect_Sound_Delay * 0.001f);
                 break;
         }
     }
