@@ -142,7 +142,7 @@ public class AIBananaTrap : AITrap
 
 		// The clone is what slides; the real unit is held by SlidePause until the clone reports
 		// its end tile.
-		GameObject trapTroops = Object.Instantiate (troops.gameObject) as GameObject;
+		GameObject trapTroops = Object.Instantiate (troops.gameObject);
 
 		// Removes the clone's own AI so it does not move or fight as a second unit.
 		Object.Destroy (trapTroops.GetComponent<AIOffenseTroops> ());
