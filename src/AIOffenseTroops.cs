@@ -2543,7 +2543,7 @@ public class AIOffenseTroops : AITroops
         }
         else
         {
-            var tPolymorphEffect = Instantiate(polymorphEffect) as GameObject;
+            var tPolymorphEffect = Instantiate(polymorphEffect);
             tPolymorphEffect.transform.parent = m_APFeet;
             tPolymorphEffect.transform.localPosition = new Vector3(0, 0, -0.001f);
             GameObject.Destroy(tPolymorphEffect,3.0f);
@@ -2572,7 +2572,7 @@ public class AIOffenseTroops : AITroops
             }
             else
             {
-                var tPolymorphEffect = Instantiate(polymorphEffect) as GameObject;
+                var tPolymorphEffect = Instantiate(polymorphEffect);
                 tPolymorphEffect.transform.parent = m_APFeet;
                 tPolymorphEffect.transform.localPosition = new Vector3(0, 0, -0.001f);
                 GameObject.Destroy(tPolymorphEffect, 3.0f);
@@ -2658,7 +2658,7 @@ public class AIOffenseTroops : AITroops
         }
         else
         {
-            var tDizzyEffect = Instantiate(dizzyEffect) as GameObject;
+            var tDizzyEffect = Instantiate(dizzyEffect);
             tDizzyEffect.transform.parent = m_APHead;
             tDizzyEffect.transform.localPosition = new Vector3(0, 0, -0.001f);
             GameObject.Destroy(tDizzyEffect, t);
