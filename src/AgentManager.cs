@@ -242,7 +242,7 @@ public class AgentManager : MonoBehaviour
             m_PreLoadedAgentPrefab.Add(characterResourceName, characterResource);
         }
 
-        GameObject citizenObject = Instantiate(characterResource) as GameObject;
+        GameObject citizenObject = Instantiate(characterResource);
         citizenObject.transform.parent = m_CitizenContainer.transform;
 
         Citizen citizen = citizenObject.GetComponent<Citizen>();
@@ -519,7 +519,7 @@ public class AgentManager : MonoBehaviour
 
         // Uses the model cached by PreLoadAllAgent; calling this before preloading, or after
         // ReleaseAllAgentPrefab, throws.
-        GameObject workerObject = Instantiate(m_PreLoadedAgentPrefab["B_9000000_HammerTalpa"]) as GameObject;
+        GameObject workerObject = Instantiate(m_PreLoadedAgentPrefab["B_9000000_HammerTalpa"]);
         workerObject.transform.parent = m_WorkerContainer.transform;
 
         Worker worker = workerObject.GetComponent<Worker>();
@@ -539,7 +539,7 @@ public class AgentManager : MonoBehaviour
             return;
         }
 
-        GameObject workerObject = Instantiate(characterResource) as GameObject;
+        GameObject workerObject = Instantiate(characterResource);
         workerObject.transform.parent = m_WorkerContainer.transform;
 
         Worker worker = workerObject.GetComponent<Worker>();
@@ -997,7 +997,7 @@ public class AgentManager : MonoBehaviour
             yield break;
         }
 
-        GameObject playerTouristObject = Instantiate(characterResource) as GameObject;
+        GameObject playerTouristObject = Instantiate(characterResource);
         playerTouristObject.transform.parent = m_PlayerTouristContainer.transform;
 
         // The loaded character models carry a Citizen component, which is swapped for the avatar
@@ -1207,7 +1207,7 @@ public class AgentManager : MonoBehaviour
             yield break;
         }
 
-        GameObject roninObject = Instantiate(characterResource) as GameObject;
+        GameObject roninObject = Instantiate(characterResource);
         roninObject.name = "Ronin";
         Destroy(roninObject.GetComponent<Citizen>());
         roninObject.AddComponent<Ronin>();
