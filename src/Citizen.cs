@@ -37,7 +37,7 @@ public class Citizen : Agent
         }
 
         GameObject attackRangeAsset = Singleton<PrefabManager>.instance.Load("Prefabs/Agent/AttackRangeCollider");
-        attackRangeCollider = GameObject.Instantiate(attackRangeAsset) as GameObject;
+        attackRangeCollider = GameObject.Instantiate(attackRangeAsset);
         attackRangeCollider.name = "AttackRangeCollider";
         // If AP_Feet is missing the parent is null and the collider sits at the scene root; the
         // log above is the only warning.
