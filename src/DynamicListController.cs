@@ -90,7 +90,7 @@ public class DynamicListController {
         m_MaxVisibleItems = Mathf.CeilToInt( m_ScrollableArea.VisibleAreaLength / m_ItemStride ) + 1;
 
         for( int i = 0 ; i < m_MaxVisibleItems ; i++ ) {
-            GameObject contentObj = GameObject.Instantiate( m_SlotRefObj ) as GameObject;
+            GameObject contentObj = GameObject.Instantiate( m_SlotRefObj );
             contentObj.transform.name = m_SlotRefObj.name + i;
             //parent need set before localScale
             contentObj.transform.parent = m_ScrollableArea.contentContainer.transform;
