@@ -164,7 +164,7 @@ public class ElectronicAttack : MonoBehaviour {
     }
 
     private void CreateChainBolt(AIOffenseTroops transfer, AIOffenseTroops target) {
-        GameObject boltObj = Instantiate(Resources.Load("Prefabs/Projectile/ChainBolt1") as GameObject) as GameObject;
+        GameObject boltObj = Instantiate(Resources.Load("Prefabs/Projectile/ChainBolt1") as GameObject);
         boltObj.SetActive(true);
         boltObj.transform.parent = transform;
 
