@@ -1007,7 +1007,7 @@ public class GUIHUD : MonoBehaviour
 	//播放特效......
 	public void ShowGameLevelUpEffect()
 	{
-		GameObject video = GameObject.Instantiate(Resources.Load("Prefabs/Effect/UI_effect/Ui_ArchLvup") as GameObject) as GameObject;
+		GameObject video = GameObject.Instantiate(Resources.Load("Prefabs/Effect/UI_effect/Ui_ArchLvup") as GameObject);
 		video.transform.position = m_PlayerLevelIcon.transform.position;
 		Destroy(video, 6.0f);
 		Project2App.PlaySoundEffectOneShotByGUID(20101);
@@ -1016,7 +1016,7 @@ public class GUIHUD : MonoBehaviour
 	//播放特效......
 	public void ShowGameExpEffect(bool first, int oldValue)
 	{
-		GameObject video = GameObject.Instantiate(Resources.Load("Prefabs/Effect/UI_effect/Ui_GetArchPoint") as GameObject) as GameObject;
+		GameObject video = GameObject.Instantiate(Resources.Load("Prefabs/Effect/UI_effect/Ui_GetArchPoint") as GameObject);
 		video.transform.position = m_PlayerLevelIcon.transform.position;
 		Destroy(video, 3.0f);
 		Project2App.PlaySoundEffectOneShotByGUID(20024);
@@ -1125,7 +1125,7 @@ public class GUIHUD : MonoBehaviour
 	//播放特效......
 	public void ShowGoldIconEffect(bool first, int oldValue)
 	{
-		GameObject video = GameObject.Instantiate(Resources.Load("Prefabs/Effect/UI_effect/Ui_GetGold") as GameObject) as GameObject;
+		GameObject video = GameObject.Instantiate(Resources.Load("Prefabs/Effect/UI_effect/Ui_GetGold") as GameObject);
 		video.transform.position = m_PropContScript.m_GoldIcon.transform.position;
 		Destroy(video, 3.0f);
 
@@ -1157,7 +1157,7 @@ public class GUIHUD : MonoBehaviour
 	//播放特效......
 	public void ShowSPIconEffect(bool first, int oldValue)
 	{
-		GameObject video = GameObject.Instantiate(Resources.Load("Prefabs/Effect/UI_effect/Ui_GetSoul") as GameObject) as GameObject;
+		GameObject video = GameObject.Instantiate(Resources.Load("Prefabs/Effect/UI_effect/Ui_GetSoul") as GameObject);
 		video.transform.position = m_PropContScript.m_SoulIcon.transform.position;
 		Destroy(video, 3.0f);
 
@@ -1222,7 +1222,7 @@ public class GUIHUD : MonoBehaviour
 	}
 	private void ShowItemMallAnimation(bool first, int intAttrib)
 	{
-		GameObject resourceIconAnimator = GameObject.Instantiate(Resources.Load("Prefabs/Effect/Diamond") as GameObject) as GameObject;
+		GameObject resourceIconAnimator = GameObject.Instantiate(Resources.Load("Prefabs/Effect/Diamond") as GameObject);
 		Vector3 position = new Vector3(Project2App.instance.mit2DSystem.GetGUICamera().nativeResolutionWidth/2.0f, Project2App.instance.mit2DSystem.GetGUICamera().nativeResolutionHeight/2.0f, 0.0f);
 		position.x += UnityEngine.Random.Range(-5, 5);
 		position.y += UnityEngine.Random.Range(-5, 5);
@@ -1238,7 +1238,7 @@ public class GUIHUD : MonoBehaviour
 	//播放特效......
 	public void ShowItemMallIconEffect(bool first, int oldValue)
 	{
-		GameObject video = GameObject.Instantiate(Resources.Load("Prefabs/Effect/UI_effect/Ui_GetItemMallPoint") as GameObject) as GameObject;
+		GameObject video = GameObject.Instantiate(Resources.Load("Prefabs/Effect/UI_effect/Ui_GetItemMallPoint") as GameObject);
 		video.transform.position = m_PropContScript.m_DiamondIcon.transform.position;
 		Destroy(video, 3.0f);
 
@@ -2133,7 +2133,7 @@ public class GUIHUD : MonoBehaviour
 		foreach(KeyValuePair<int, S_PKDefCitizen> kv in Project2App.instance.pkManager.DefenseSideCitizenData)
 		{
 			UIItemPKDefenseSideCitizen uiItem = new UIItemPKDefenseSideCitizen();
-			uiItem.itemObject = Instantiate(m_PKDefenseSideCitizenRefObj) as GameObject;
+			uiItem.itemObject = Instantiate(m_PKDefenseSideCitizenRefObj);
 			uiItem.itemObject.SetActive(true);
 			uiItem.itemObject.name = "DefenseSideCitizen" + kv.Value.citizenGUID; 
 			uiItem.itemObject.transform.parent = m_PKDefenseSideCitizenRefObj.transform.parent;
@@ -2256,7 +2256,7 @@ public class GUIHUD : MonoBehaviour
 	//指標......
 	public void ShowRoadTutorial()
 	{
-		m_RoadTutorial = GameObject.Instantiate(Resources.Load("Prefabs/HUD/UserGuideUI/UserGuide_RoadToturial") as GameObject) as GameObject;
+		m_RoadTutorial = GameObject.Instantiate(Resources.Load("Prefabs/HUD/UserGuideUI/UserGuide_RoadToturial") as GameObject);
 		m_RoadTutorial.SetActive(true);
 		m_RoadTutorial.transform.parent = m_MiddleCenterAnchor.transform;
 		m_RoadTutorial.transform.localPosition = new Vector3(0.0f, 0.0f, -400.0f);
