@@ -1159,7 +1159,7 @@ public class GUIPVE: Singleton<GUIPVE> {
     {
         if (pveTemplete == null) return;
 
-        tk2dUIItem info = Instantiate(this.m_SlotRefObj) as tk2dUIItem;
+        tk2dUIItem info = Instantiate(this.m_SlotRefObj);
         info.gameObject.name = m_SlotRefObj.name + pveTemplete.GUID;
         // 將 Gameobject 實體創建後，指定 Hierachy 架構關係
         info.gameObject.transform.parent = this.m_SlotRefObj.transform.parent;
