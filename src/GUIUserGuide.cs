@@ -907,7 +907,7 @@ public class GUIUserGuide : Singleton<GUIUserGuide>
             Debug.LogWarning("CreateUserGuideGameObject:要使用的Prefab:[" + pUserGuideTmp.GUIName + "]不存在");
             return null;
         }
-        GameObject pObj = GameObject.Instantiate(pFile) as GameObject;
+        GameObject pObj = GameObject.Instantiate(pFile);
         if (pObj == null)
         {
             return null;
