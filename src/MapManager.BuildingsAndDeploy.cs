@@ -831,7 +831,7 @@ public partial class MapManager : MonoBehaviour {
         }
 
         // 替換新的位置
-        GameObject newGuard = GameObject.Instantiate(dragedCitizen) as GameObject;
+        GameObject newGuard = GameObject.Instantiate(dragedCitizen);
         newGuard.name = "Guard" + data.bunker.citizenGUID[operateBunkerSlot];
         newGuard.transform.parent = deployTiles[index].GetDeployMarker().transform;
         // This local position is then overridden by the world position of the dragged citizen. The
@@ -939,7 +939,7 @@ public partial class MapManager : MonoBehaviour {
         // Uses a separate circle clone, so these queries do not move the circle shown in deploy
         // mode.
         if (radiusIndicatorForCD == null) {
-            radiusIndicatorForCD = UnityEngine.Object.Instantiate(m_RadiusIndicator) as GameObject;
+            radiusIndicatorForCD = UnityEngine.Object.Instantiate(m_RadiusIndicator);
         }
 
         GameObject building = GetTile((uint)m_BuildingData[bunkerGUID].x, (uint)m_BuildingData[bunkerGUID].y).GetLayer1();
