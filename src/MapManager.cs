@@ -869,7 +869,7 @@ public partial class MapManager : MonoBehaviour
 
         if (tilesBase == null)
         {
-            tilesBase = Instantiate(m_tilesParent) as GameObject;
+            tilesBase = Instantiate(m_tilesParent);
             tilesBase.name = m_MapBaseName;
 
             DontDestroyOnLoad(tilesBase);
