@@ -79,7 +79,7 @@ public class PlayerTourist : Agent
         }
 
         GameObject playerTouristInfoPanelAsset = Singleton<PrefabManager>.instance.Load("Prefabs/Agent/PlayerTouristInfoPanel");
-        m_PlayerTouristInfoPanel = GameObject.Instantiate(playerTouristInfoPanelAsset) as GameObject;
+        m_PlayerTouristInfoPanel = GameObject.Instantiate(playerTouristInfoPanelAsset);
         m_PlayerTouristInfoPanel.transform.parent = transform.Find("AP_HeadUp");
         m_PlayerTouristInfoPanel.transform.localPosition = new Vector3(0, 0, -50);
         m_PlayerTouristInfoPanel.SetActive(true);
