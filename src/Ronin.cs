@@ -42,7 +42,7 @@ public class Ronin : Agent
         base.Init(0);
 
         GameObject hireIconAsset = Resources.Load("Prefabs/Agent/HireIcon") as GameObject;
-        m_HireIcon = GameObject.Instantiate(hireIconAsset) as GameObject;
+        m_HireIcon = GameObject.Instantiate(hireIconAsset);
         m_HireIcon.transform.parent = transform.Find("AP_HireIcon");
         m_HireIcon.transform.localPosition = new Vector3(0, 0, 0);
         m_HireIcon.SetActive(true);
