@@ -23,7 +23,7 @@ public class SceneEffect : MonoBehaviour
         GameObject prefab = Resources.Load("Prefabs/Theme/" + themeName + "SceneEffect") as GameObject;
         if (prefab == null)
             return;
-        GameObject effect = Instantiate(prefab) as GameObject;
+        GameObject effect = Instantiate(prefab);
         effect.name = themeName;
         effect.transform.parent = effectRoot.transform;
     }
