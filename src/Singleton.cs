@@ -52,7 +52,7 @@ public class Singleton<T> : cSingleton where T : MonoBehaviour
 			m_Prefab = Resources.Load(((PrefabAttribute)attrs[0]).Name) as GameObject;
 			if (m_Prefab != null)
 			{
-				obj = Object.Instantiate(m_Prefab) as GameObject;
+				obj = Object.Instantiate(m_Prefab);
 			}
 			else
 			{
