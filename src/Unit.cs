@@ -128,7 +128,7 @@ public class Unit : MonoBehaviour
             }
             else
             {
-                GameObject effect = Instantiate(fogOfWar) as GameObject;	//不會改到原本的Effect
+                GameObject effect = Instantiate(fogOfWar);	//不會改到原本的Effect
                 effect.transform.position = position;
                 Destroy(effect, 3);	// 特效跑完後消滅
             }
