@@ -72,7 +72,7 @@ public class ChannelCombatRecordWindow : Singleton<ChannelCombatRecordWindow>
 		// Builds exactly six slots to match m_CitizenSlot and the six troop IDs read in SetUI.
 		for(int i=0; i<6; i++)
 		{
-			GameObject obj = (GameObject)Instantiate(m_CitizenSlotRefObj);
+			GameObject obj = Instantiate(m_CitizenSlotRefObj);
 			obj.SetActive(true);
 			obj.name = m_CitizenSlotRefObj.name + i;
 			obj.transform.parent = m_AllCitizenContent.transform;
