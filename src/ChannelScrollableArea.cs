@@ -56,7 +56,7 @@ public class ChannelScrollableArea : MonoBehaviour
 
 		// New slots start at the reference slot's position; ResetSlotPos then pushes every older
 		// slot down by the new slot's height.
-		cUI_ChannelMessageSlot newSlot = (cUI_ChannelMessageSlot)Instantiate(m_SlotRefObj);
+		cUI_ChannelMessageSlot newSlot = Instantiate(m_SlotRefObj);
 		newSlot.name = m_SlotRefObj.name + m_SlotCounter;
 		newSlot.transform.parent = m_SlotRefObj.transform.parent;
 		newSlot.transform.localScale = m_SlotRefObj.transform.localScale;
@@ -70,7 +70,7 @@ public class ChannelScrollableArea : MonoBehaviour
 	private cUI_GuildChannelRecordSlot CreateRecordSlot()
 	{
 		
-		cUI_GuildChannelRecordSlot newSlot = (cUI_GuildChannelRecordSlot)Instantiate(m_RecordSlotRefObj);
+		cUI_GuildChannelRecordSlot newSlot = Instantiate(m_RecordSlotRefObj);
 		// Record slots take their name, parent, scale and position from the message reference
 		// slot, so both kinds share one list layout.
 		newSlot.name = m_SlotRefObj.name + m_SlotCounter;
