@@ -165,7 +165,7 @@ public class GPAngelHeal : MonoBehaviour {
 
 		for(int i=0; i<m_CastTargets.Count; i++) {
 			//施放角色
-			GameObject angel = (GameObject)GameObject.Instantiate(Resources.Load("Prefabs/GodPower/GPAngelHeal_Angel") as GameObject);
+			GameObject angel = GameObject.Instantiate(Resources.Load("Prefabs/GodPower/GPAngelHeal_Angel") as GameObject);
 			GPAngelHeal_Angel angelScript = angel.GetComponent<GPAngelHeal_Angel>();
 
 			//計算飛行路線
@@ -191,7 +191,7 @@ public class GPAngelHeal : MonoBehaviour {
 				if(skillResource == null) {
 					Debug.LogError("觸發特效不存在: " + scSkillResourcePath.ToString());
 				}else {
-					GameObject skillInstance = (GameObject)GameObject.Instantiate(skillResource);
+					GameObject skillInstance = GameObject.Instantiate(skillResource);
 
 					skillInstance.transform.parent = m_CastTargets[i].APFeet;
 					skillInstance.transform.localPosition = new Vector3(0, 0, -0.01f);
@@ -206,7 +206,7 @@ public class GPAngelHeal : MonoBehaviour {
 		InvokeRepeating("DoHeal", 0.001f, m_SkillTemplete.Touch_AttackDelay/1000f);
 
 		//結界特效
-		m_TouchEffect = (GameObject)GameObject.Instantiate(Resources.Load("Prefabs/GodPower/GPAngelHealTouchEffect") as GameObject);
+		m_TouchEffect = GameObject.Instantiate(Resources.Load("Prefabs/GodPower/GPAngelHealTouchEffect") as GameObject);
 		m_TouchEffect.transform.parent = this.gameObject.transform;
 		m_TouchEffect.transform.localPosition = new Vector3(0, 0, 0);
 		//結界特效在地上必須要將z軸壓到最前
