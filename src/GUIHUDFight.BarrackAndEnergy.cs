@@ -58,7 +58,7 @@ public partial class GUIHUDFight : MonoBehaviour
         for (int i = 0; i < m_BarrackRowSize; i++)
         {
             UIItemBarrackSubMenu menu = new UIItemBarrackSubMenu();
-            menu.itemObject = (GameObject)Instantiate(m_BarrackSubMenuRefObj);
+            menu.itemObject = Instantiate(m_BarrackSubMenuRefObj);
 			
 			StringBuilder Buf = new StringBuilder();
 			Buf.Append("BarrackRow");
@@ -99,7 +99,7 @@ public partial class GUIHUDFight : MonoBehaviour
                 {
 
                     UIItemBarrackCitizen bcitizen = new UIItemBarrackCitizen();
-                    bcitizen.itemObject = (GameObject)Instantiate(refObj);
+                    bcitizen.itemObject = Instantiate(refObj);
                     bcitizen.itemObject.name = "Slot" + index;
 
                     bcitizen.itemObject.transform.parent = menu.itemObject.transform;
@@ -203,7 +203,7 @@ public partial class GUIHUDFight : MonoBehaviour
         for (int i = 0; i < m_BarrackRowSize; i++)
         {
             UIItemBarrackTab btab = new UIItemBarrackTab();
-            btab.itemObject = (GameObject)Instantiate(m_BarrackTabRefObj);
+            btab.itemObject = Instantiate(m_BarrackTabRefObj);
 			
 			StringBuilder Buf = new StringBuilder();
 			Buf.Append("BarrackTab");
@@ -251,7 +251,7 @@ public partial class GUIHUDFight : MonoBehaviour
             if (Project2App.instance.roleSystem.GetRoleData().mercenaryIn.Count > 0)
             {
                 UIItemBarrackSubMenu msmenu = new UIItemBarrackSubMenu();
-                msmenu.itemObject = (GameObject)Instantiate(m_BarrackSubMenuRefObj);
+                msmenu.itemObject = Instantiate(m_BarrackSubMenuRefObj);
                 // OnCitizenButtonClick and OnSendRowButtonClick recognise this row by the "Mer"
                 // prefix of its name, as they do the "MercenarySlot" names below. Renaming either
                 // breaks those checks.
@@ -276,7 +276,7 @@ public partial class GUIHUDFight : MonoBehaviour
 
                     bcitizen.guid = -1;
                     
-                    bcitizen.itemObject = (GameObject)Instantiate(mrefObj);
+                    bcitizen.itemObject = Instantiate(mrefObj);
                     bcitizen.itemObject.name = "MercenarySlot" + j;
 
                     bcitizen.itemObject.transform.parent = msmenu.itemObject.transform;
@@ -349,7 +349,7 @@ public partial class GUIHUDFight : MonoBehaviour
                 // on so the guild tab clone starts active, then disabled again below.
                 m_BarrackTabRefObj.SetActive(true);
                 UIItemBarrackTab gbtab = new UIItemBarrackTab();
-                gbtab.itemObject = (GameObject)Instantiate(m_BarrackTabRefObj);
+                gbtab.itemObject = Instantiate(m_BarrackTabRefObj);
                 gbtab.itemObject.name = "GuildTab";
 
                 gbtab.itemObject.transform.parent = m_BarrackTabRefObj.transform.parent;
@@ -684,7 +684,7 @@ public partial class GUIHUDFight : MonoBehaviour
             "oncompletetarget", this.gameObject)
         );
 		
-		GameObject _effectobj = (GameObject)Instantiate(Resources.Load("Prefabs/Effect/UI_effect/Ui_GetArmyEnergy") as GameObject);
+		GameObject _effectobj = Instantiate(Resources.Load("Prefabs/Effect/UI_effect/Ui_GetArmyEnergy") as GameObject);
 		_effectobj.transform.parent = m_EnergyText.transform;
 		_effectobj.transform.localPosition = new Vector3(0f, 0f, 0f);
 		// The effect destroys itself after 3 seconds, so repeated gains do not pile up objects.
@@ -734,7 +734,7 @@ public partial class GUIHUDFight : MonoBehaviour
     //能量格升級是slot0 --> 有1條能量
     public void ShowEnergySlotEffect(int slot)
     {
-        GameObject _effectobj = (GameObject)Instantiate(Resources.Load("Prefabs/Effect/UI_effect/Ui_GetArmyBarEnergy_0" + slot) as GameObject);
+        GameObject _effectobj = Instantiate(Resources.Load("Prefabs/Effect/UI_effect/Ui_GetArmyBarEnergy_0" + slot) as GameObject);
         _effectobj.transform.parent = m_EnergyBar.transform;
         // Slots are 32 units apart, starting at -64: slot 0 is at -64, slot 1 at -32, slot 2 at 0.
         _effectobj.transform.localPosition = new Vector3(-64+32*slot, 0f, -0.3f);
