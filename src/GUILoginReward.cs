@@ -155,7 +155,7 @@ public class GUILoginReward : Singleton<GUILoginReward>
 			}
 
 
-			tk2dUIItem itemObj = (tk2dUIItem)(GameObject.Instantiate(m_rewardItemRef));
+			tk2dUIItem itemObj = GameObject.Instantiate(m_rewardItemRef);
 			Vector3 pos = m_rewardItemRef.transform.localPosition;
 			
 			itemObj.gameObject.transform.name = m_rewardItemRef.name + i;
