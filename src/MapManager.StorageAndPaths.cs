@@ -228,7 +228,7 @@ public partial class MapManager : MonoBehaviour
 		m_NewUnitGUID = guid;
 		m_NewUnitTempleteID = unitTemplate.GUID;
 
-		m_MovingBuilding = (GameObject)Instantiate(m_BuildingTileResObj);
+		m_MovingBuilding = Instantiate(m_BuildingTileResObj);
 		m_MovingBuilding.AddComponent<Building>();
 		m_MovingBuilding.GetComponent<Building>().InitForNew(unitTemplate.GUID);
 		m_MovingBuilding.GetComponent<Building>().IsMoving = true;
