@@ -753,7 +753,7 @@ public partial class MapManager : MonoBehaviour
         m_MapSizeY = sizeY;
 
         // The tile arrays are laid out row by row, with index = y * sizeX + x. The loops below
-        // fill them in that order, so num always equals the tile's own index.
+        // fill them in that order, so tileIndex always equals the tile's own index.
         m_MapSize = sizeX * sizeY;
 
         if (m_GameMode == ENUM_GameMode.ENUM_GameMode_Manage)
@@ -774,7 +774,7 @@ public partial class MapManager : MonoBehaviour
         m_TilesObject = new GameObject[m_MapSize];
         m_Tiles = new Tile[m_MapSize];
 
-        int num = 0;
+        int tileIndex = 0;
 
 
         uint tileCount = 0;
@@ -798,24 +798,24 @@ public partial class MapManager : MonoBehaviour
                 // every tile's z within a small band around zero.
                 float posZ = (float)(posY + 24 - 10000) * 0.00001f;
 
-                m_TilesObject[num] = Instantiate(m_TilePrefab, new Vector3(posX, posY, posZ), Quaternion.identity) as GameObject;
-                m_TilesObject[num].transform.parent = m_tilesParent.transform;
+                m_TilesObject[tileIndex] = Instantiate(m_TilePrefab, new Vector3(posX, posY, posZ), Quaternion.identity) as GameObject;
+                m_TilesObject[tileIndex].transform.parent = m_tilesParent.transform;
 
                 StringBuilder strTemp = new StringBuilder();
                 strTemp.Append("tile");
                 strTemp.Append(tileCount);
 
-                m_TilesObject[num].name = strTemp.ToString();
+                m_TilesObject[tileIndex].name = strTemp.ToString();
 
-                m_Tiles[num] = m_TilesObject[num].GetComponent("Tile") as Tile;
-                m_Tiles[num].Init((uint)num, (uint)x, (uint)y, this, m_TileSelector, m_LocatingMark);
+                m_Tiles[tileIndex] = m_TilesObject[tileIndex].GetComponent("Tile") as Tile;
+                m_Tiles[tileIndex].Init((uint)tileIndex, (uint)x, (uint)y, this, m_TileSelector, m_LocatingMark);
                 // Whatever a tile puts on top is drawn 0.2 nearer than the tile itself, which is
                 // far more than the gap between neighbouring tiles. That keeps overlays above the
                 // whole tile layer.
-                m_Tiles[num].SetOnTopZ(posZ - 0.2f);
+                m_Tiles[tileIndex].SetOnTopZ(posZ - 0.2f);
 
                 ++tileCount;
-                ++num;
+                ++tileIndex;
             }
         }
 
