@@ -97,8 +97,8 @@ public class FacebookSystem
             if (WelriNia.CheckIfStageCompleted(7) || Project2App.instance.m_GameDataManager.m_GameSystemData.GetPVPRefreshTimes() >= 2)
             {
                 var achievement = Project2App.instance.roleSystem.GetRoleData().achievement;
-                var nCurGotRewardStage = (int)achievement.rewardStage[(int)ENUM_AchievementType.ENUM_Achievement_FBLiked];
-                var nCurFinishStage = (int)achievement.finishStage[(int)ENUM_AchievementType.ENUM_Achievement_FBLiked];
+                var nCurGotRewardStage = achievement.rewardStage[(int)ENUM_AchievementType.ENUM_Achievement_FBLiked];
+                var nCurFinishStage = achievement.finishStage[(int)ENUM_AchievementType.ENUM_Achievement_FBLiked];
                 if (nCurGotRewardStage == nCurFinishStage && nCurGotRewardStage == 0)
                 {
                     JsonSlot_Achievement.CompleteAchievement(ENUM_AchievementType.ENUM_Achievement_FBLiked);
