@@ -924,7 +924,7 @@ public class GUICitizenListNew_Full : Singleton<GUICitizenListNew_Full>
 				// Worked example: attack 200, Effect_Power 150, Touch_AttackDelay 1000 gives 200 *
 				// 150 * 0.01 * 1000 / 1000 = 300 per second. The 0.00999... constant is 0.01f
 				// widened to double, so the result matches the float branch below up to rounding.
-				result = Mathf.RoundToInt((float)((double)s_TempCitizenData.citizenAttr.final.attack * (double)skillTmp.Effect_Power * 0.009999999776482582 * 1000.0 / (double)skillTmp.Touch_AttackDelay));
+				result = Mathf.RoundToInt((float)(s_TempCitizenData.citizenAttr.final.attack * skillTmp.Effect_Power * 0.009999999776482582 * 1000.0 / skillTmp.Touch_AttackDelay));
 			}
 			else
 			{
