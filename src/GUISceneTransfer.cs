@@ -75,10 +75,10 @@ public class GUISceneTransfer : MonoBehaviour
 		m_ChangeCitizenIconFlag = true;
 
 		GameDataDB.CitizenDB.ResetByOrder();
-		int num = GameDataDB.CitizenDB.GetDataSize();
+		int citizenCount = GameDataDB.CitizenDB.GetDataSize();
 		List<S_Citizen_Tmp> addDatas = new List<S_Citizen_Tmp>();
 		S_Citizen_Tmp citizenTmp = null;
-		for (int i = 0; i < num; i++)
+		for (int i = 0; i < citizenCount; i++)
 		{
 			citizenTmp = GameDataDB.CitizenDB.GetDataByOrder();
 			// Only citizens of 4 stars or more that are not STUFF are candidates; if none qualify,
@@ -184,9 +184,9 @@ public class GUISceneTransfer : MonoBehaviour
 			level = Project2App.instance.roleSystem.GetRoleData().GetCastleLv();
 		}
 
-		int num = GameDataDB.LoadingTip.GetDataSize();
+		int tipCount = GameDataDB.LoadingTip.GetDataSize();
 		GameDataDB.LoadingTip.ResetByOrder();
-		for (int i = 0; i < num; i++)
+		for (int i = 0; i < tipCount; i++)
 		{
 			S_LoadingTip_Tmp tipTmp = GameDataDB.LoadingTip.GetDataByOrder();
 			if ((level >= tipTmp.EnableLv) && (level <= tipTmp.DisableLv))
