@@ -63,16 +63,16 @@ public class cUI_MissionListMenuSlot : MonoBehaviour
 		// plus UseGodPower.
 		if ((data.FinishType >= ENUM_QuestFinishType.ENUM_QFType_EquipFirstStar && data.FinishType < ENUM_QuestFinishType.ENUM_QFType_ComicPass) || data.FinishType == ENUM_QuestFinishType.ENUM_QFType_UseGodPower)
 		{
-			int num = data.Progress;
+			int progress = data.Progress;
 			// Progress is capped at the goal, so 12 of 10 shows "10/10" with a full bar; a goal of
 			// 0 would divide by zero.
-			if (num > data.FinishCond1)
+			if (progress > data.FinishCond1)
 			{
-				num = data.FinishCond1;
+				progress = data.FinishCond1;
 			}
 			m_ProgressBar.gameObject.SetActive(value: true);
-			m_ProgressBar.Value = (float)num / (float)data.FinishCond1;
-			m_ProgressText.text = $"{num:N0}/{data.FinishCond1:N0}";
+			m_ProgressBar.Value = (float)progress / (float)data.FinishCond1;
+			m_ProgressText.text = $"{progress:N0}/{data.FinishCond1:N0}";
 		}
 		else
 		{
