@@ -1295,7 +1295,8 @@ public class GUIPVP : Singleton<GUIPVP>
 			int num2 = CombatManager.CalPrepareCombatFee(false) - Project2App.instance.roleSystem.m_PlayerRoleData.baseRoleData.gold;
 			int giveNV = 0;
 			C_RoleDataEx.GetResourceBuyPrice(ENUM_ResourceBuyType.ENUM_ResourceBuy_Gold, num2, ref giveNV);
-			if (giveNV > 0 && Project2App.instance.roleSystem.GetRoleData().GetItemMallPoint() < giveNV)
+			int num3 = giveNV;
+			if (num3 > 0 && Project2App.instance.roleSystem.GetRoleData().GetItemMallPoint() < num3)
 			{
 				Singleton<GUIOKCancelBox>.instance.SetTitle(string.Format(GameDataDB.StrID(144)));
 				Singleton<GUIOKCancelBox>.instance.SetMessage(string.Format(GameDataDB.StrID(1419)));
