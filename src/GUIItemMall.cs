@@ -2108,7 +2108,7 @@ public partial class GUIItemMall : Singleton<GUIItemMall>
             }
 
             Project2App.instance.m_ItemMallManager.AddUseDataAndItemMallBuy(
-                GameDefine.ITEMMALL_INSTANTLY_BUYGOLD,
+                2400,
                 1,
                 itemGUID,
                 iNeedConsume,
@@ -2193,7 +2193,7 @@ public partial class GUIItemMall : Singleton<GUIItemMall>
             }
 
             Project2App.instance.m_ItemMallManager.AddUseDataAndItemMallBuy(
-                GameDefine.ITEMMALL_INSTANTLY_BUYSOUL,
+                2401,
                 1,
                 itemGUID,
                 iNeedConsume,
