@@ -384,8 +384,8 @@ public class GUIGuildChannel : Singleton<GUIGuildChannel>
             // OK runs the same send.
             if (Project2App.instance.roleSystem.GetRoleData().GetItemMallPoint() < diamondCost)
             {
-                // Shortfall is taken from the diamond balance, e.g. a cost of 5 with 3 diamonds gives 2.
-                int costExchange = diamondCost - Project2App.instance.roleSystem.GetRoleData().GetItemMallPoint();
+                // Shortfall is taken from the gold field, e.g. a cost of 5 with 3 gold gives 2.
+                int costExchange = diamondCost - Project2App.instance.roleSystem.m_PlayerRoleData.baseRoleData.gold;
 
                 Singleton<GUIItemMallConfirmBox>.instance.SetTitle(GameDataDB.StrID(3575));
 
