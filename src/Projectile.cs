@@ -919,7 +919,7 @@ public class Projectile : MonoBehaviour
                 }
                 else if (m_ParentType == ENUM_PROJECTILE_PARENT_TYPE.ENUM_PROJECTILE_PARENT_TYPE_DEFENSE)
                 {
-                    nextTarget = Project2App.instance.combatManager.FindOffenseTroops(m_ReplayTargets[m_ReplayTargetIndex]).gameObject.GetComponent<AIOffenseTroops>();
+                    nextTarget = Project2App.instance.combatManager.FindOffenseTroopsAI(m_ReplayTargets[m_ReplayTargetIndex]);
                 }
 
                 if (nextTarget != null)
