@@ -311,7 +311,7 @@ public class GUIMissionListMenu : Singleton<GUIMissionListMenu>
 				return;
 			}
 			int dataIndex = clickedOffset + m_FirstCachedItem;
-			if (dataIndex < 0 || dataIndex > m_ShowData.Count)
+			if (dataIndex < 0 || dataIndex >= m_ShowData.Count)
 			{
 				return;
 			}
@@ -759,7 +759,7 @@ public class GUIMissionListMenu : Singleton<GUIMissionListMenu>
 				return;
 			}
 			int dataIndex = clickedOffset + m_FirstCachedItem;
-			if (dataIndex < 0 || dataIndex > m_ShowData.Count)
+			if (dataIndex < 0 || dataIndex >= m_ShowData.Count)
 			{
 				return;
 			}
