@@ -178,7 +178,7 @@ public class GUIMessage : Singleton<GUIMessage>
 				offset++;
 			}
 			m_NowClickID = base.m_FirstCachedItem + clickedOffset;
-			if (m_NowClickID < 0 || m_NowClickID > m_DisplayData.Count)
+			if (m_NowClickID < 0 || m_NowClickID >= m_DisplayData.Count)
 				return;
 			m_NowClickID = base.m_FirstCachedItem + clickedOffset;
 		}
@@ -189,6 +189,8 @@ public class GUIMessage : Singleton<GUIMessage>
 		/// </summary>
 		public void ShareReplaySuccess()
 		{
+			if (m_NowClickID < 0 || m_NowClickID >= m_DisplayData.Count)
+				return;
 			S_CombatHistory s_CombatHistory = m_DisplayData[m_NowClickID];
 			s_CombatHistory.flag.SharedReplay = true;
 			Project2App.instance.m_GameDataManager.SaveData();
