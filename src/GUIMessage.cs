@@ -877,6 +877,7 @@ public class GUIMessage : Singleton<GUIMessage>
 		}
 		m_DefenseDynamicListController.UpdateListGraphics();
 		m_DefenseDynamicListController.RefreshAllListObject();
+		m_DefenseDynamicListController.m_ScrollableArea.OnScroll -= m_DefenseDynamicListController.CheckIfShowNew;
 		m_DefenseDynamicListController.m_ScrollableArea.OnScroll += m_DefenseDynamicListController.CheckIfShowNew;
 	}
 
@@ -891,6 +892,7 @@ public class GUIMessage : Singleton<GUIMessage>
 		m_MailDynamicListController.UpdateContentLength();
 		m_MailDynamicListController.UpdateListGraphics();
 		m_MailDynamicListController.RefreshAllListObject();
+		m_MailDynamicListController.m_ScrollableArea.OnScroll -= m_MailDynamicListController.CheckIfShowNew;
 		m_MailDynamicListController.m_ScrollableArea.OnScroll += m_MailDynamicListController.CheckIfShowNew;
 		UpdateMailCount();
 	}
