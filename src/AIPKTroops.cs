@@ -496,7 +496,10 @@ public class AIPKTroops : AITroops
                 break;
         }
 
-        RangeAttack(skillTemplete);
+        if(m_TargetTroops != null)
+        {
+            RangeAttack(skillTemplete);
+        }
 
         // The target can die in RangeAttack or earlier. An ally or self skill still restores the
         // enemy saved before the switch, so the attack loop keeps its real target.
