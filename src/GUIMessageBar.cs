@@ -77,6 +77,7 @@ public class GUIMessageBar : Singleton<GUIMessageBar>
     {
         base.Close();
         m_InputMaskCollider.GetComponent<tk2dSlicedSprite>().color = new Color(1, 1, 1, 1);
+        CancelInvoke("CloseDlg");
         // Reopens immediately with the next queued message, which chains the queue one message per
         // Close.
         OpenDlg();
