@@ -21,6 +21,8 @@ public class cUI_ItemMallSpecialItemSlot : MonoBehaviour
     public GameObject m_SelectContent;
     public tk2dSlicedSprite m_BaseSprite_Disable;
 
+    private string m_IconResID;
+
     // Use this for initialization
     void Start()
     {
@@ -91,7 +93,14 @@ public class cUI_ItemMallSpecialItemSlot : MonoBehaviour
         // The icon stays hidden until the texture callback arrives, so a slot reused for another
         // item does not show the old icon meanwhile.
         m_IconSprite.gameObject.SetActive(false);
-        Project2App.instance.m_TextureManager.DoPreLoadTexture(itemData.IconResID, SetTexture);
+        m_IconResID = itemData.IconResID;
+        Project2App.instance.m_TextureManager.DoPreLoadTexture(itemData.IconResID, texture =>
+        {
+            if (m_IconResID == itemData.IconResID)
+            {
+                SetTexture(texture);
+            }
+        });
 
         m_NameText.text = TextMeshHelper.WarpWord(itemData.Name_CH, 99);
         // m_GUID is set only after the display is updated, so it keeps the previous item's value
