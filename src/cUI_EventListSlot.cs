@@ -23,6 +23,7 @@ public class cUI_EventListSlot : MonoBehaviour
 
 	protected DateTime m_EndTime;
 	protected bool m_Selected;
+	private string m_IconID;
 
 	protected virtual void Awake ()
 	{
@@ -39,7 +40,14 @@ public class cUI_EventListSlot : MonoBehaviour
 		m_Icon.gameObject.SetActive(false);
 		// The icon stays hidden until the texture load calls back, so a slot reused for another
 		// event never shows the previous icon.
-		Project2App.instance.m_TextureManager.DoPreLoadTexture(slotData.m_IconID, SetIconTexture);
+		m_IconID = slotData.m_IconID;
+		Project2App.instance.m_TextureManager.DoPreLoadTexture(slotData.m_IconID, texture =>
+		{
+			if (m_IconID == slotData.m_IconID)
+			{
+				SetIconTexture(texture);
+			}
+		});
 
         S_PvpLv_Tmp pvpLv = GameDataDB.PvpLvDB.GetData(slotData.m_PveLv);
         if(slotData.m_PveProgress >= 0)
