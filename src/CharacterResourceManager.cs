@@ -35,6 +35,7 @@ public class CharacterResourceManager : MonoBehaviour
         if ( null == characterAsset)
         {
             Debug.LogWarning("資料庫中沒有[" + characterResourceName + "]料件");
+            yield return StartCoroutine(callback(characterResourceName, null, guid, param));
             yield break;
         }
 
@@ -44,7 +45,7 @@ public class CharacterResourceManager : MonoBehaviour
         if (!string.IsNullOrEmpty(www.error))
         {
             ZalleNo.Log( MsgLv.ENUM_DBF, www.error );
-            // On download error the callback is never called.
+            yield return StartCoroutine(callback(characterResourceName, null, guid, param));
             yield break;
         }
 		
