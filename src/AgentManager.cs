@@ -119,6 +119,9 @@ public class AgentManager : MonoBehaviour
         if (characterResource == null)
         {
             Debug.LogError("角色資源載入錯誤: " + characterResourceName);
+            if (m_PreLoadedAgentPrefabCount == m_PreLoadedAgentPrefab.Count) {
+                AgentPreloadDone();
+            }
             yield break;
         }
         if (!m_PreLoadedAgentPrefab.ContainsKey(characterResourceName))
