@@ -162,10 +162,10 @@ public class GUIDialogue : Singleton<GUIDialogue>
     
     void Update()
     {
+        m_NextDialogueTimer -= Time.deltaTime;
+
         if (m_EndTimer <= 0)
             return;
-
-        m_NextDialogueTimer -= Time.deltaTime;
 
         m_EndTimer -= Time.deltaTime;
         if (m_EndTimer <= 0)
