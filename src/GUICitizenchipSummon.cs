@@ -607,7 +607,7 @@ public class GUICitizenchipSummon : Singleton<GUICitizenchipSummon>
             string sprite_name = String.Format("I_Icon{0}", icon_num);
             Project2App.instance.m_TextureManager.DoPreLoadTexture(sprite_name, SetGiftTexture);
             // The amount text stays hidden until ShowGiftBoxAmount runs, 0.4 seconds into the
-            // reveal.
+            // reveal; a reveal without the effect shows it at once.
             m_GiftBoxAmountText.text = String.Format("X{0}", giftData.Count);
 
             if (m_EffectSequence1 != null)
@@ -642,6 +642,7 @@ public class GUICitizenchipSummon : Singleton<GUICitizenchipSummon>
                 m_GiftBoxIconSpriteColor.color = new Color(1, 1, 1);
                 m_GiftBoxIconSprite.transform.localScale = new Vector3(1f, 1f, 1);
                 m_GiftBoxIconSpriteShadow.gameObject.SetActive(false);
+                m_GiftBoxAmountText.gameObject.SetActive(true);
             }
         }
     }
@@ -777,6 +778,10 @@ public class GUICitizenchipSummon : Singleton<GUICitizenchipSummon>
         if (m_GachaType == ENUM_GachaType.ENUM_GachaType_Citizen_GiftBox)
         {
             ShowSummonCitizen(false);
+        }
+        else
+        {
+            ShowGiftBoxEffect(false);
         }
         // The skip finishes through the same final step as a naturally ended animation.
         OnCitizenAniComplete();
