@@ -129,7 +129,9 @@ public class cUI_MissionListMenuSlot : MonoBehaviour
 		if (data.MissionDeadLine != null)
 		{
 			m_TimeText.gameObject.SetActive(value: true);
-			// Counts down once per second, starting one second after an immediate first update.
+			// Counts down once per second, starting one second after an immediate first update. The
+			// callback is set only after that update, so a mission already past its deadline is
+			// removed at the first tick rather than while the list is still binding its slots.
 			m_MissionDeadLine = Convert.ToDateTime(data.MissionDeadLine);
 			UpdateMissionDeadLine();
 			InvokeRepeating("UpdateMissionDeadLine", 1f, 1f);
@@ -226,7 +228,7 @@ public class cUI_MissionListMenuSlot : MonoBehaviour
 		if (timeSpan.CompareTo(t) >= 0)
 		{
 			CancelInvoke("UpdateMissionDeadLine");
-			m_RemoveSlotCallBack(base.transform);
+			m_RemoveSlotCallBack?.Invoke(base.transform);
 		}
 		else
 		{
