@@ -2293,7 +2293,14 @@ public class AITroops : MonoBehaviour
                     counter++;
                 }
                 //最終位置為此磚的中心點
-                pos = Project2App.instance.combatManager.GetCombatTile(m_PathNodes[endIndex].x, m_PathNodes[endIndex].y).transform.position;
+                if (!m_IsPKTroops)
+                {
+                    pos = Project2App.instance.combatManager.GetCombatTile(m_PathNodes[endIndex].x, m_PathNodes[endIndex].y).transform.position;
+                }
+                else
+                {
+                    pos = Project2App.instance.pkManager.GetCombatTile(m_PathNodes[endIndex].x, m_PathNodes[endIndex].y).transform.position;
+                }
                 //中心點取應需對圖片原始位置進行遞補.
                 pos.y += m_APCenter.localPosition.y - m_APFeet.localPosition.y;
                 pos.z += m_APCenter.localPosition.z;
