@@ -586,7 +586,7 @@ public class AITroops : MonoBehaviour
             {
                 m_StraightLineCollider.transform.localEulerAngles = new Vector3(0, 0, AngleBetweenTargetBuilding());
             }
-            else
+            else if (m_TargetTroops != null)
             {
                 m_StraightLineCollider.transform.localEulerAngles = new Vector3(0, 0, AngleBetweenTargetTroops());
             }
