@@ -132,17 +132,18 @@ public class Projectile : MonoBehaviour
             else
             {
                 // A building or defense shooter always aims at an offense troop, and an offense
-                // shooter aims at a defense troop. The target object must carry that component.
+                // shooter aims at a defense troop. In a colosseum fight both sides are PK troops,
+                // so the target's troop AI is read whatever its side.
                 if (m_ParentType == ENUM_PROJECTILE_PARENT_TYPE.ENUM_PROJECTILE_PARENT_TYPE_BUILDING
                     || m_ParentType == ENUM_PROJECTILE_PARENT_TYPE.ENUM_PROJECTILE_PARENT_TYPE_DEFENSE)
                 {
                     //我知道設計上是side是給怪，但是你建築沒有side的欄位，而且就算有，表現上呢？你該讓她打到的是部隊，但是你卻給他撈建築，原則上不對的
                     //但是是坦尼爾就可以
-                    targetPos = m_Target.GetComponent<AIOffenseTroops>().GetBeAimPos(false);
+                    targetPos = m_Target.GetComponent<AITroops>().GetBeAimPos(false);
                 }
                 else if (m_ParentType == ENUM_PROJECTILE_PARENT_TYPE.ENUM_PROJECTILE_PARENT_TYPE_OFFENSE)
                 {
-                    targetPos = m_Target.GetComponent<AIDefenseTroops>().GetBeAimPos(false);
+                    targetPos = m_Target.GetComponent<AITroops>().GetBeAimPos(false);
                 }
                 else
                 {
