@@ -623,8 +623,9 @@ public class AITroops : MonoBehaviour
             // Outside replay, chain attacks are recorded with a time relative to combat start, so
             // replay can refire them. Building targets are stored as GUID + 10000 to keep them
             // apart from troop GUIDs. A shot whose troop target is gone is not fired below, so it
-            // is not recorded either. time stays -1 when nothing is recorded.
-            if (!Project2App.instance.combatManager.IsReplayMode && m_SkillCurrent.Missile_Type == ENUM_MissileType.ENUM_MissileType_Chain && (isBuilding || m_TargetTroops != null))
+            // is not recorded either, and colosseum fights record no replay. time stays -1 when
+            // nothing is recorded.
+            if (!m_IsPKTroops && !Project2App.instance.combatManager.IsReplayMode && m_SkillCurrent.Missile_Type == ENUM_MissileType.ENUM_MissileType_Chain && (isBuilding || m_TargetTroops != null))
             {
                 ReplayKeyData newKeyData = new ReplayKeyData();
                 newKeyData.time = Time.time - Project2App.instance.combatManager.GetCombatData().combatStartTime;
