@@ -698,9 +698,10 @@ public class Projectile : MonoBehaviour
 
     public void CleanUp()
     {
-        // Only a live chain records its targets for replay. Replayed chains were recorded already
-        // and must not add a second entry.
-        if (m_Skill != null && m_Skill.Missile_Type == ENUM_MissileType.ENUM_MissileType_Chain && m_ReplayTargets == null)
+        // Only a live chain of a combat records its targets for replay; colosseum fights record
+        // none. Replayed chains were recorded already and must not add a second entry.
+        if (m_Skill != null && m_Skill.Missile_Type == ENUM_MissileType.ENUM_MissileType_Chain && m_ReplayTargets == null
+            && Project2App.instance.mapManager.GameMode != ENUM_GameMode.ENUM_GameMode_PKGame)
         {
             Project2App.instance.combatManager.AssignTargetsToReplayKeyData(m_FireTime, m_TargetsList, m_ParentGUID);
         }
