@@ -1894,8 +1894,8 @@ public class AITroops : MonoBehaviour
                     // refer to this unit.
                     m_TargetTroops = this;
                     // In replay, movement tweens are left running so recorded playback keeps its
-                    // timing.
-                    if (!Project2App.instance.combatManager.IsReplayMode)
+                    // timing. A colosseum fight is never a replay.
+                    if (m_IsPKTroops || !Project2App.instance.combatManager.IsReplayMode)
                     {
                         transform.DOKill();
                         CancelInvoke("BeginMove");
