@@ -254,6 +254,9 @@ public class GUIMissionListMenu : Singleton<GUIMissionListMenu>
 		protected override void ClearListObject(Transform contentRoot)
 		{
 			base.ClearListObject(contentRoot);
+			// A slot back in the pool stops its countdown, so it cannot remove an entry it no
+			// longer shows; SetData starts it again when the slot is reused.
+			contentRoot.gameObject.GetComponent<cUI_MissionListMenuSlot>().CancelInvoke("UpdateMissionDeadLine");
 		}
 
 		public override void UpdateListGraphics()
@@ -514,13 +517,14 @@ public class GUIMissionListMenu : Singleton<GUIMissionListMenu>
 		}
 
 		/// <summary>
-		/// The index used is the transform's position among the cached slots.
+		/// The transform's position among the cached slots, offset by m_FirstCachedItem, gives the
+		/// data index.
 		/// </summary>
 		public void RemoveSlotWithTransform(Transform tempTransform)
 		{
 			int index = -1;
 			index = m_CachedContentItems.FindIndex((Transform r) => r == tempTransform);
-			m_ShowData.RemoveAt(index);
+			m_ShowData.RemoveAt(m_FirstCachedItem + index);
 			UpdateListGraphics();
 			RefreshAllListObject();
 			// All three badges are updated because this controller type serves every mission tab.
