@@ -699,7 +699,10 @@ public class GUICitizenchipSummon : Singleton<GUICitizenchipSummon>
         StopAllEffectObject();
         StopAllAbilityEffect();
 
-        ShowSummonCitizen(false);
+        if (m_GachaType == ENUM_GachaType.ENUM_GachaType_Citizen_GiftBox)
+        {
+            ShowSummonCitizen(false);
+        }
 
         SetButtonEnable(true);
         ShowStatusUI(true);
